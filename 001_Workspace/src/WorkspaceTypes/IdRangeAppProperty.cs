@@ -1,0 +1,129 @@
+namespace Vallavan.Workspace
+{
+[System.Serializable]
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 1, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+[Microsoft.FSharp.Core.Struct]
+[Microsoft.FSharp.Core.RequireQualifiedAccess]
+[System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
+[Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
+public readonly struct IdRangeAppProperty : System.IEquatable<global::Vallavan.Workspace.IdRangeAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.IdRangeAppProperty>, System.IComparable, System.Collections.IStructuralComparable
+{
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal readonly int _tag;
+    [System.Diagnostics.DebuggerNonUserCode]
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    public static global::Vallavan.Workspace.IdRangeAppProperty From {
+        [System.Diagnostics.DebuggerNonUserCode]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)]
+        get {
+            return new global::Vallavan.Workspace.IdRangeAppProperty(0);
+        }
+    }
+    [System.Diagnostics.DebuggerNonUserCode]
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    public bool IsFrom {
+        [System.Diagnostics.DebuggerNonUserCode]
+        get {
+            return Tag == 0;
+        }
+    }
+    [System.Diagnostics.DebuggerNonUserCode]
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    public static global::Vallavan.Workspace.IdRangeAppProperty To {
+        [System.Diagnostics.DebuggerNonUserCode]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
+        get {
+            return new global::Vallavan.Workspace.IdRangeAppProperty(1);
+        }
+    }
+
+    [System.Diagnostics.DebuggerNonUserCode]
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    public bool IsTo {
+        [System.Diagnostics.DebuggerNonUserCode]
+        get {
+            return Tag == 1;
+        }
+    }
+    [System.Diagnostics.CodeAnalysis.DynamicDependency((System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties), typeof(global::Vallavan.Workspace.IdRangeAppProperty))]
+    [System.Diagnostics.DebuggerNonUserCode]
+    internal IdRangeAppProperty(int _tag) {
+        this._tag = _tag;
+    }
+    [System.Diagnostics.DebuggerNonUserCode]
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    public int Tag {
+        [System.Diagnostics.DebuggerNonUserCode]
+        get {
+            return this._tag;
+        }
+    }
+
+    [System.Diagnostics.DebuggerNonUserCode]
+    [System.Runtime.CompilerServices.SpecialName]
+    internal object __DebugDisplay() {
+        return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.IdRangeAppProperty, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.IdRangeAppProperty, string>, global::Microsoft.FSharp.Core.Unit, string, string>("%+0.8A")).Invoke(this);
+    }
+
+    public override string ToString() {
+        return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.IdRangeAppProperty, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.IdRangeAppProperty, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Vallavan.Workspace.IdRangeAppProperty>("%+A")).Invoke(this);
+    }
+    public int CompareTo(global::Vallavan.Workspace.IdRangeAppProperty obj) {
+        int _tag = this._tag;
+        int tag = obj._tag;
+        if (_tag == tag) {
+            return 0;
+        }
+        return _tag - tag;
+    }
+
+    public int CompareTo(object obj) {
+        return CompareTo((global::Vallavan.Workspace.IdRangeAppProperty)obj);
+    }
+
+    public int CompareTo(object obj, System.Collections.IComparer comp) {
+        global::Vallavan.Workspace.IdRangeAppProperty other = (global::Vallavan.Workspace.IdRangeAppProperty)obj;
+        int _tag = this._tag;
+        int tag = other._tag;
+        if (_tag == tag) {
+            return 0;
+        }
+        return _tag - tag;
+    }
+
+    public int GetHashCode(System.Collections.IEqualityComparer comp) {
+        return _tag;
+    }
+
+    public override int GetHashCode() {
+        return GetHashCode(global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+    }
+
+    public bool Equals(global::Vallavan.Workspace.IdRangeAppProperty obj, System.Collections.IEqualityComparer comp) {
+        int thisTag = _tag;
+        int otherTag = obj._tag;
+        return thisTag == otherTag;
+    }
+
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) {
+        if (obj is global::Vallavan.Workspace.IdRangeAppProperty) {
+            global::Vallavan.Workspace.IdRangeAppProperty other = (global::Vallavan.Workspace.IdRangeAppProperty)obj;
+            return Equals(other, comp);
+        }
+
+        return false;
+    }
+
+    public bool Equals(global::Vallavan.Workspace.IdRangeAppProperty obj) {
+        return _tag == obj._tag;
+    }
+
+    public override bool Equals(object obj) {
+        if (obj is global::Vallavan.Workspace.IdRangeAppProperty) {
+            return Equals((global::Vallavan.Workspace.IdRangeAppProperty)obj);
+        }
+
+        return false;
+    }
+}
+}

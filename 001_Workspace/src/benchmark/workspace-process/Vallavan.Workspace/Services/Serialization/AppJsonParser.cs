@@ -1,0 +1,28 @@
+using System.Buffers;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using Microsoft.FSharp.Core;
+using static Microsoft.FSharp.Core.CompilationMappingAttribute;
+using Microsoft.FSharp.Collections;
+using Vallavan.Basis;
+using Vallavan.Syntax;
+using Vallavan.SymbolReference;
+using Version = Vallavan.Basis.Version;
+namespace Vallavan.Workspace {
+[RequireQualifiedAccess]
+public static class AppJsonParser {
+  internal static ATrace trace {
+    get {
+      return Support.TraceLoggers.JsonParserTrace;
+    }
+  }
+}
+[RequireQualifiedAccess]
+public static class AppJsonPropertyMapParser {
+  internal static ATrace trace {
+    get {
+      return Support.TraceLoggers.PropertyMapTrace;
+    }
+  }
+}
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using FSharp.Control;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Serilog;
+using Serilog.Events;
+using Vallavan.Basis;
+using static Vallavan.Basis.IoPath;
+using static Vallavan.Basis.OpenTelemetryExtensions;
+using static Vallavan.Basis.PrismActivitySources;
+using static Vallavan.Graph.RdfNamespaces;
+using static Vallavan.Graph.Server.GraphServiceJsonParser;
+using PredicateWithin_ = System.Func<int, bool>;
+
+namespace DispatchSupport;
+
+internal static partial class AsyncClosures
+{
+    [global::System.Serializable]
+    internal sealed class SparqlErrorGuard : global::Microsoft.FSharp.Core.FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
+    {
+        public global::System.Diagnostics.Activity span;
+
+        public string responseMessageString;
+
+        [global::System.Diagnostics.DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+
+        [global::System.Diagnostics.DebuggerNonUserCode]
+        internal SparqlErrorGuard(global::System.Diagnostics.Activity span, string responseMessageString, FSharpAsync<Microsoft.FSharp.Core.Unit> computation)
+        {
+            this.span = span;
+            this.responseMessageString = responseMessageString;
+            this.computation = computation;
+        }
+
+        public override AsyncReturn
+        Invoke(AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
+        {
+            return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, computation, (global::Microsoft.FSharp.Core.FSharpFunc<global::System.Exception, global::Microsoft.FSharp.Core.FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>>)new SparqlErrorHandler(span, responseMessageString));
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using FSharp.Control;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Serilog;
+using Serilog.Events;
+using Vallavan.Basis;
+using static Vallavan.Basis.IoPath;
+using static Vallavan.Basis.OpenTelemetryExtensions;
+using static Vallavan.Basis.PrismActivitySources;
+using static Vallavan.Graph.RdfNamespaces;
+using static Vallavan.Graph.Server.GraphServiceJsonParser;
+using PredicateWithin_ = System.Func<int, bool>;
+
+namespace DispatchSupport;
+
+internal static partial class AsyncClosures
+{
+    [global::System.Serializable]
+    internal sealed class ErrorBodyHandler : global::Microsoft.FSharp.Core.FSharpFunc<string, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    {
+        public global::System.Diagnostics.Activity span;
+
+        public global::System.Net.Http.HttpResponseMessage responseMessage;
+
+        [global::System.Diagnostics.DebuggerNonUserCode]
+        internal ErrorBodyHandler(global::System.Diagnostics.Activity span, global::System.Net.Http.HttpResponseMessage responseMessage)
+        {
+            this.span = span;
+            this.responseMessage = responseMessage;
+        }
+
+        public override FSharpAsync<Microsoft.FSharp.Core.Unit>
+        Invoke(string responseMessageString)
+        {
+            FSharpAsync<Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>)new SuccessStatusChecker(responseMessage));
+            return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)new SparqlErrorGuard(span, responseMessageString, computation));
+        }
+    }
+}

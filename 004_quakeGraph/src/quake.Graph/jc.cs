@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using System.Threading;
+using FSharp.Control;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Serilog;
+using Serilog.Events;
+using Vallavan.Basis;
+using static Vallavan.Basis.IoPath;
+using static Vallavan.Basis.OpenTelemetryExtensions;
+using static Vallavan.Basis.PrismActivitySources;
+using static Vallavan.Graph.RdfNamespaces;
+using static Vallavan.Graph.Server.GraphServiceJsonParser;
+using PredicateWithin_ = System.Func<int, bool>;
+
+namespace DispatchSupport;
+
+internal static partial class AsyncClosures
+{
+    [global::System.Serializable]
+    internal sealed class GraphNodePathTracer : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Diagnostics.Activity, FSharpAsync<Vallavan.Graph.GraphNodePath>>
+    {
+        public Vallavan.Graph.Server.GraphHttpClient Client;
+
+        public int nodeId;
+
+        public global::Microsoft.FSharp.Core.FSharpFunc<int, bool> isFlowNode;
+
+        [global::System.Diagnostics.DebuggerNonUserCode]
+        internal GraphNodePathTracer(Vallavan.Graph.Server.GraphHttpClient client, int nodeId, global::Microsoft.FSharp.Core.FSharpFunc<int, bool> isFlowNode)
+        {
+            this.Client = client;
+            this.nodeId = nodeId;
+            this.isFlowNode = isFlowNode;
+        }
+
+        public override FSharpAsync<Vallavan.Graph.GraphNodePath>
+        Invoke(global::System.Diagnostics.Activity span)
+        {
+            this.Client.addServerInfoTags(span);
+            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "node.id", this.nodeId);
+
+            FSharpAsync<global::System.Threading.CancellationToken> computation = global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken;
+            FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<Vallavan.Graph.GraphNodePath>> binder = new GraphNodePathRequest(this.Client, this.nodeId, this.isFlowNode);
+            return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Graph.GraphNodePath>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Graph.GraphNodePath>, global::Microsoft.FSharp.Control.AsyncReturn>)new CancellationTokenPathBinder(computation, binder));
+        }
+    }
+}

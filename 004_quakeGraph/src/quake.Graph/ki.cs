@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using FSharp.Control;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using static Vallavan.Basis.IoPath;
+using static Vallavan.Basis.OpenTelemetryExtensions;
+using static Vallavan.Basis.PrismActivitySources;
+using static Vallavan.Graph.RdfNamespaces;
+using static Vallavan.Graph.Server.GraphServiceJsonParser;
+using static System.Collections.Frozen.FrozenSet;
+
+namespace DispatchSupport;
+
+internal static partial class AsyncClosures
+{
+    [global::System.Serializable]
+    internal sealed class InsightsDelayPassthrough : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.ContextFreeImmediateInsights>>
+    {
+        [global::System.Diagnostics.DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public FSharpAsync<Vallavan.Graph.ContextFreeImmediateInsights> computation2;
+
+        [global::System.Diagnostics.DebuggerNonUserCode]
+        internal InsightsDelayPassthrough(FSharpAsync<Vallavan.Graph.ContextFreeImmediateInsights> computation2)
+        {
+            this.computation2 = computation2;
+        }
+
+        public override FSharpAsync<Vallavan.Graph.ContextFreeImmediateInsights>
+        Invoke(global::Microsoft.FSharp.Core.Unit unitVar0)
+        {
+            return this.computation2;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using FSharp.Control;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using static Vallavan.Basis.IoPath;
+using static Vallavan.Basis.OpenTelemetryExtensions;
+using static Vallavan.Basis.PrismActivitySources;
+using static Vallavan.Graph.RdfNamespaces;
+using static Vallavan.Graph.Server.GraphServiceJsonParser;
+
+namespace DispatchSupport;
+
+internal static partial class AsyncClosures
+{
+    [global::System.Serializable]
+    internal sealed class GraphErrorBodyHandler : global::Microsoft.FSharp.Core.FSharpFunc<string, FSharpAsync<global::Microsoft.FSharp.Core.Unit>>
+    {
+        public global::System.Net.Http.HttpResponseMessage responseMessage;
+
+        [global::System.Diagnostics.DebuggerNonUserCode]
+        internal GraphErrorBodyHandler(global::System.Net.Http.HttpResponseMessage responseMessage)
+        {
+            this.responseMessage = responseMessage;
+        }
+
+        public override FSharpAsync<global::Microsoft.FSharp.Core.Unit>
+        Invoke(string responseMessageString)
+        {
+            FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>)new ResponseSuccessEnsurer(this.responseMessage));
+            return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)new GraphErrorGuard(responseMessageString, computation));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Vallavan.Basis
+{
+  using System;
+
+  [Serializable]
+  enum HalfRegion : byte { Lower, Upper }
+}

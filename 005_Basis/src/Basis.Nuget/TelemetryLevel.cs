@@ -1,0 +1,35 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Basis;
+
+[Serializable]
+[Sealed]
+[CompilationMapping(SourceConstructFlags.ObjectType)]
+public sealed class LambdaEqualityComparer<T> : EqualityComparer<T>
+{
+    internal FSharpFunc<T, int> hashCode;
+
+    internal FSharpFunc<T, FSharpFunc<T, bool>> eq;
+}
+
+[Serializable]
+[Sealed]
+[CompilationMapping(SourceConstructFlags.ObjectType)]
+public sealed class LambdaComparer<T> : Comparer<T>
+{
+    internal FSharpFunc<T, FSharpFunc<T, int>> compare;
+}
+
+[Serializable]
+[CompilationMapping(SourceConstructFlags.ObjectType)]
+public enum TelemetryLevel
+{
+    Error = -2,
+    Warning = -1,
+    Information = 0,
+    Debug = 1,
+    Verbose = 2,
+}

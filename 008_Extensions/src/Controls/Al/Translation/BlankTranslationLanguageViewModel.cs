@@ -1,0 +1,7 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.Translation;
+
+
+public sealed class BlankTranslationLanguageViewModel : SelectableTranslationLanguageViewModel {
+    public BlankTranslationLanguageViewModel() {
+    }
+}

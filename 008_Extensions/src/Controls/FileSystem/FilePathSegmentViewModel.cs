@@ -1,0 +1,4 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.FileSystem;
+
+public sealed class FilePathSegmentViewModel : FileSystemPathSegmentViewModel {
+}

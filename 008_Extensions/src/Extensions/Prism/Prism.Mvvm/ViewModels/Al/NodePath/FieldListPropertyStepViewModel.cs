@@ -1,0 +1,6 @@
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
+
+/// <summary> 探索パスにおいて指す（つもりでいる）、挙動がまさに「フィールドリスト型プロパティ」なステップの画面表現を司る <see cref="ViewModel"/> </summary>
+public sealed class FieldListPropertyStepViewModel : PropertyStepViewModelBase { }

@@ -1,0 +1,17 @@
+using System.Collections.Immutable;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
+
+/// <summary> 探索パスにおいて指す（つもりでいる）、コントロールの変更のステップの画面表現を司る <see cref="ViewModel"/> </summary>
+public sealed class PageControlChangeStepViewModel : NodePathStepViewModel
+{
+    /// <summary> アンカーコントロール名 </summary>
+    public required string AnchorName { get; init; }
+
+    /// <summary> 追加コントロール名 </summary>
+    public required ImmutableArray<string> AdditionalNames { get; init; }
+
+    /// <summary> <see cref="AdditionalNames"/> が空でないか </summary>
+    public bool HasAdditionalNames => AdditionalNames.Length > 0;
+}

@@ -1,0 +1,3 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Pages.FeatureDashboard;
+
+public enum Thumbs { Up, Down }

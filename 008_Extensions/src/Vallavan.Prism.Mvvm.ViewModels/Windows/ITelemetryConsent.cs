@@ -1,0 +1,6 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Windows;
+
+public interface ITelemetryConsent
+{
+    void SaveConsentChoice(bool hasUserConsent);
+}

@@ -1,0 +1,3 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
+
+public sealed class CalcFormulaPropertyStepViewModel : NodePathStepViewModel;

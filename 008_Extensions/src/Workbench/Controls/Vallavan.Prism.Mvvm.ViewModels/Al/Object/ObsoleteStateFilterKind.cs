@@ -1,0 +1,7 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+
+public enum ObsoleteStateFilterKind
+{
+    Accept,
+    Reject
+}

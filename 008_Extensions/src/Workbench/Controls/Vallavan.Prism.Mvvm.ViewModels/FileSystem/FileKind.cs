@@ -1,0 +1,7 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.FileSystem;
+
+public enum FileKind
+{
+    Directory,
+    File
+}

@@ -1,0 +1,6 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Notification;
+
+public interface INotifiableViewModel
+{
+    NotificationCollectionViewModel Notifications { get; }
+}

@@ -1,0 +1,10 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Notification;
+
+public enum NotificationStatus
+{
+    Success,
+    Tip,
+    Information,
+    Warning,
+    Error
+}

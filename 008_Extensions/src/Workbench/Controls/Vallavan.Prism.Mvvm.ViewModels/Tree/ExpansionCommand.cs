@@ -1,0 +1,3 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Tree;
+
+public enum ExpansionCommand { ExpandAll, CollapseAll, ExpandModules, ExpandObjects, ExpandPinned }

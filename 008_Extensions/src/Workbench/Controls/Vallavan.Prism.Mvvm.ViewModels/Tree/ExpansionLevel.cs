@@ -1,0 +1,2 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Tree;
+public enum ExpansionLevel { Module, Object }

@@ -1,0 +1,6 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Window;
+
+public interface IEscapeClosesWindow
+{
+    bool EscapeClosesWindow(WindowViewModel viewModel);
+}

@@ -1,0 +1,6 @@
+namespace Vallavan.Prism.Mvvm.ViewModels.Window;
+
+public enum PrismSound
+{
+    Success1
+}
