@@ -440,7 +440,7 @@ namespace App.SuspendableEvents
       Vallavan.Basis.PrismEnv.isContinuousIntegration = Vallavan.Basis.EnvironmentVariables.ContinuousIntegration;
       Vallavan.Basis.PrismEnv.initializationStage = 4;
       bool isPotentialEndUserEnvironment;
-      if (Vallavan.Basis.PrismEnv.target.Equals(Vallavan.Basis.PrismTargetEnvironment.ReleaseMilestone, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+      if (Vallavan.Basis.PrismEnv.target.Equals(Vallavan.Basis.PrismTargetEnvironment.ReleaseMilestone))
       {
         isPotentialEndUserEnvironment = !Vallavan.Basis.PrismEnv.isContinuousIntegration;
       }

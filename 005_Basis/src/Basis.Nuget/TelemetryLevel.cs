@@ -13,6 +13,10 @@ public sealed class LambdaEqualityComparer<T> : EqualityComparer<T>
     internal FSharpFunc<T, int> hashCode;
 
     internal FSharpFunc<T, FSharpFunc<T, bool>> eq;
+
+    public override bool Equals(T x, T y) => FSharpFunc<T, T>.InvokeFast(eq, x, y);
+
+    public override int GetHashCode(T obj) => hashCode.Invoke(obj);
 }
 
 [Serializable]
@@ -21,6 +25,8 @@ public sealed class LambdaEqualityComparer<T> : EqualityComparer<T>
 public sealed class LambdaComparer<T> : Comparer<T>
 {
     internal FSharpFunc<T, FSharpFunc<T, int>> compare;
+
+    public override int Compare(T x, T y) => FSharpFunc<T, T>.InvokeFast(compare, x, y);
 }
 
 [Serializable]

@@ -6,9 +6,9 @@ using Vallavan.Basis.Cleanup;
 
 namespace Vallavan.Basis.Cleanup
 {
-    public partial class CleanupQueue<TTag>
+    public partial class CleanupQueue<T>
     {
-        public async Task DisposeAsync()
+        public async Task DisposeTaskAsync()
         {
             if (usage.TryStartDispose())
             {
@@ -54,23 +54,21 @@ namespace Vallavan.Basis.Cleanup
     {
         public static ITaglessCleanupQueue CreateTaglessView<TTag>(this CleanupQueue<TTag> queue, TTag tag)
         {
-            return new CleanupAsyncHelpers.TaggedCleanupQueueAdapter<TTag>
-            {
-                queue = queue,
-                tag = tag
-            };
+            return queue.WithTag(tag);
         }
     }
 }
 
 namespace App.SuspendableEvents
 {
-    internal static class CleanupAsyncHelpers
+    internal static partial class CleanupAsyncHelpers
     {
         internal sealed class TaggedCleanupQueueAdapter<TTag> : ITaglessCleanupQueue
         {
             public CleanupQueue<TTag> queue;
             public TTag tag;
+
+            internal TaggedCleanupQueueAdapter(CleanupQueue<TTag> queue, TTag tag) => (this.queue, this.tag) = (queue, tag);
 
             void ITaglessCleanupQueue.Add(DisposeAction action)
             {

@@ -36,15 +36,15 @@ namespace Vallavan.Basis
             }
         }
 
-        public static IAsyncEnumerable<ProcessDataLine> StartCommandAsyncSeq(Command command)
+        public static FSharp.Control.IAsyncEnumerable<ProcessDataLine> StartCommandAsyncSeq(Command command)
         {
             var asyncSeq = AsyncSeqExtensions.asyncSeq;
-            return asyncSeq.Delay(FuncConvert.FromFunc<Unit, IAsyncEnumerable<ProcessDataLine>>(_ =>
-                asyncSeq.Using(atrace.Info("StartCommandAsyncSeq"), FuncConvert.FromFunc<Activity, IAsyncEnumerable<ProcessDataLine>>(job =>
-                    asyncSeq.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, IAsyncEnumerable<ProcessDataLine>>(cancellationToken =>
+            return asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(_ =>
+                asyncSeq.Using(atrace.Info("StartCommandAsyncSeq"), FuncConvert.FromFunc<Activity, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(job =>
+                    asyncSeq.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(cancellationToken =>
                         AsyncSeq.collect(
-                            FuncConvert.FromFunc<CommandEvent, IAsyncEnumerable<ProcessDataLine>>(ev => AsyncSeq.singleton(ToProcessDataLine(ev))),
-                            AsyncSeq.ofAsyncEnum(command.ListenAsync(cancellationToken)))))))));
+                            FuncConvert.FromFunc<CommandEvent, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(ev => AsyncSeq.singleton(ToProcessDataLine(ev))),
+                            AsyncSeqInterop.ofAsyncEnum(command.ListenAsync(cancellationToken)))))))));
         }
 
         internal static int ComputeHash(IEqualityComparer comp, StartCommandProgressOptions options)

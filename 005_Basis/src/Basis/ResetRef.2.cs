@@ -30,6 +30,8 @@ namespace App.SuspendableEvents
         {
             public ResetRef<T> resetRef;
 
+            internal ResetRefDisposer(ResetRef<T> resetRef) => this.resetRef = resetRef;
+
             void IDisposable.Dispose()
             {
                 resetRef.temp = null;

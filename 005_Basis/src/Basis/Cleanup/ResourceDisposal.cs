@@ -24,6 +24,8 @@ namespace App.SuspendableEvents
             public FSharpFunc<Unit, Unit> action;
             public FSharpRef<int> disposed;
 
+            internal OnceDisposable(FSharpFunc<Unit, Unit> action, FSharpRef<int> disposed) => (this.action, this.disposed) = (action, disposed);
+
             void IDisposable.Dispose()
             {
                 bool first;

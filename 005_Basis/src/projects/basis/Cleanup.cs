@@ -47,7 +47,7 @@ public static partial class Cleanup
             builder.TryWith(
                 delay(() =>
                     bind(
-                        step.context == null ? builder.Zero() : FSharpAsync.SwitchToContext(step.context),
+                        step.synchronizationContext == null ? builder.Zero() : FSharpAsync.SwitchToContext(step.synchronizationContext),
                         _ => delay(() => runAction(step)))),
                 FuncConvert.FromFunc<Exception, FSharpAsync<FSharpResult<Unit, Tuple<T, Exception>>>>(ex => stepFailure(step, ex))));
 

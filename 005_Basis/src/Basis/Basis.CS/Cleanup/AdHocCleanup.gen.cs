@@ -50,7 +50,7 @@ public sealed partial class AdHocCleanup
   {
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
     string a = tag != null ? tag.Value : null;
-    var tmp1 = TaglessDisposeAction.tag<string>(action, a, this.synchronizationContext);
+    var tmp1 = TaglessDisposeAction.WithTag<string>(action, a, this.synchronizationContext);
     this.actions = FSharpList<TaggedDisposeAction<string>>.Cons(tmp1, this.actions);
     return this;
   }
