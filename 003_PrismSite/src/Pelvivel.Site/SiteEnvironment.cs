@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Microsoft.FSharp.Core;
+using Vallavan.Basis;
 
 namespace Vallavan.Prism.Site;
 

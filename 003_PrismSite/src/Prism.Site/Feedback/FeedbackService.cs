@@ -24,7 +24,7 @@ public class FeedbackSizeExceededException : Exception, IStructuralEquatable
 }
 
 [Serializable]
-public sealed record Feedback(
+public sealed partial record Feedback(
 	string ProductName,
 	string ProductVersion,
 	string Description,

@@ -4,7 +4,7 @@ using System.Collections;
 using App.Serialization;
 
 [Serializable]
-public sealed record TrialLicenseOptions(
+public sealed partial record TrialLicenseOptions(
 	string Name,
 	string Email,
 	string Company,

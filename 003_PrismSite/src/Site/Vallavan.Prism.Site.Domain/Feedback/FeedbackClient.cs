@@ -87,13 +87,13 @@ namespace Vallavan.Prism.Site.Feedback
             {
                 case FeedbackSizeExceededException:
 
-                    span.ReportError(x);
+                    span.RecordException(x);
 
                     throw x;
 
                 default:
 
-                    span.ReportError(x);
+                    span.RecordException(x);
 
                     throw new Exception("Error sending feedback", x);
             }
@@ -110,7 +110,7 @@ namespace Vallavan.Prism.Site.Feedback
         {
             using var span = trace.Info("sendAsync");
 
-            span
+            span?
                 .SetTag("resource", resource)
                 ;
 

@@ -683,7 +683,7 @@ public static class TrialLicenseClient
             if (reasonCode.IsValueSome)
             {
                 int value = reasonCode.Item;
-                requestSpan.SetTag("response.reason.code", value);
+                requestSpan?.SetTag("response.reason.code", value);
                 switch (value)
                 {
                     case 0:
@@ -707,7 +707,7 @@ public static class TrialLicenseClient
                         break;
 
                     default:
-                        requestSpan.SetTag("response.reason.error", "UnknownReasonCode");
+                        requestSpan?.SetTag("response.reason.error", "UnknownReasonCode");
                         result = Response.NewFailed($"unkown reason (reasonCode={value})");
                         break;
                 }
@@ -841,7 +841,7 @@ public static class TrialLicenseClient
             input.machineCode, Pseudonymizer.transformFull(PrismEnv.CustomMachineCode)
             );
 
-            _ = requestSpan
+            _ = requestSpan?
                 .SetTag("user.name", request.nameValue)
                 .SetTag("user.company", request.companyValue)
                 .SetTag("user.email", request.emailValue)
@@ -859,7 +859,7 @@ public static class TrialLicenseClient
 
             var requestContent = Encoding.UTF8.GetString(JsonSerializer.SerializeToUtf8Bytes(request, writeOptions));
 
-            _ = requestSpan.SetTag("request.content.json", requestContent);
+            _ = requestSpan?.SetTag("request.content.json", requestContent);
 
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using(VallavanSite.Current.CreateHttpClient(descriptor), new PostLicenseRequest(logger, requestSpan, cancellationToken,
                     requestContent))

@@ -1,0 +1,7 @@
+namespace Vallavan.Basis;
+
+/// Traces named for what they follow rather than for a type.
+public static class Tracers
+{
+  public static ATrace atrace(string contextName) => new ATrace(PrismActivitySources.activitySource, contextName);
+}
