@@ -1,4 +1,3 @@
-using Basis.Core;
 using System;
 using System.Collections.Immutable;
 using System.Diagnostics;
