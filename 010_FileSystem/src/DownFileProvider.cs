@@ -96,7 +96,7 @@ public partial class DownFileProvider : IFileProvider, IAsyncDisposable
 
       return FSharpOption<FileSystemInfo>.Some(
         FileSystemInfo.NewDirectory(
-          new DirectoryInfo(resolveOutput(directory.path), directory.parent, directory.fullName, directory.lastWriteTime)));
+          new DirectoryInfo(resolveOutput(directory.path), directory.fullName, directory.lastWriteTime, directory.parent)));
     }
 
     FileInfo file = ((FileSystemInfo.File)found.Value).item;

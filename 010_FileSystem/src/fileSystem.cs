@@ -22,10 +22,10 @@ namespace Closures
         if (!((object) (option = fsharpOption).Value is FileSystemInfo.Directory))
         {
           FileInfo filePath = ((FileSystemInfo.File) (object) option.Value).item;
-          return FSharpOption<FileSystemInfo>.Some(FileSystemInfo.NewFile(new FileInfo(provider.resolvePath(filePath.kq), filePath.kr, filePath.ks, filePath.kt, filePath.ku)));
+          return FSharpOption<FileSystemInfo>.Some(FileSystemInfo.NewFile(new FileInfo(provider.resolvePath(filePath.path), filePath.fullName, filePath.length, filePath.lastWriteTime, filePath.contentHash)));
         }
         DirectoryInfo dirPath = ((FileSystemInfo.Directory) (object) option.Value).item;
-        return FSharpOption<FileSystemInfo>.Some(FileSystemInfo.NewDirectory(new DirectoryInfo(provider.resolvePath(dirPath.kv), dirPath.kw, dirPath.kx, dirPath.ky)));
+        return FSharpOption<FileSystemInfo>.Some(FileSystemInfo.NewDirectory(new DirectoryInfo(provider.resolvePath(dirPath.path), dirPath.fullName, dirPath.lastWriteTime, dirPath.parent)));
       }
       return null;
     }

@@ -155,7 +155,7 @@ public sealed partial class PhysicalFileProvider : IFileProvider
 
                         yield return fn;
 
-                if (depth.HasFlag(PathRecursionDepth.Sub))
+                if (depth.Tag == 1 || depth.item > 0)
                 {
                     foreach (var f in @this.listSubDirectories(current))
 

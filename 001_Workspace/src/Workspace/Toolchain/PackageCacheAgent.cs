@@ -31,7 +31,7 @@ internal static partial class PackageCacheAgentSteps
 
             FSharpOption<Vallavan.FileSystem.FileInfo> info = packageAccessor.Info;
             System.DateTimeOffset lastWrite = info != null
-                ? info.Value.LastWrite
+                ? info.Value.lastWriteTime
                 : new System.DateTimeOffset(new System.DateTime(2000, 1, 1));
 
             var commitOptions = new PackageCache.CommitOptions(
