@@ -6,7 +6,7 @@ namespace Vallavan.Basis
 {
     [RequireQualifiedAccess]
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class FnvHash
+    public static partial class FnvHash
     {
         [CompilationMapping(SourceConstructFlags.Value)]
         internal static System.Text.Encoding encoding
