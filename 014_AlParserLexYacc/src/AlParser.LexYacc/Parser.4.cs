@@ -157,6 +157,7 @@ namespace Vallavan.Syntax
       internal static readonly ProtectedAsIdentifier Instance = new ProtectedAsIdentifier();
     }
 
+#if REPEATED_IN_PARSER_2
     [Serializable]
     internal sealed class TableDataAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -171,6 +172,7 @@ namespace Vallavan.Syntax
 
       internal static readonly TableDataAsIdentifier Instance = new TableDataAsIdentifier();
     }
+#endif
 
     [Serializable]
     internal sealed class FieldAsIdentifier : FSharpFunc<IParseState, object>
@@ -502,6 +504,7 @@ namespace Vallavan.Syntax
       internal static readonly EntitlementAsIdentifier Instance = new EntitlementAsIdentifier();
     }
 
+#if REPEATED_IN_PARSER_2
     [Serializable]
     internal sealed class PageAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -531,6 +534,7 @@ namespace Vallavan.Syntax
 
       internal static readonly IdAsIdentifier Instance = new IdAsIdentifier();
     }
+#endif
 
     [Serializable]
     internal sealed class DataSetAsIdentifier : FSharpFunc<IParseState, object>
@@ -547,6 +551,7 @@ namespace Vallavan.Syntax
       internal static readonly DataSetAsIdentifier Instance = new DataSetAsIdentifier();
     }
 
+#if REPEATED_IN_PARSER_2
     [Serializable]
     internal sealed class FileUploadActionAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -576,6 +581,7 @@ namespace Vallavan.Syntax
 
       internal static readonly CaseAsIdentifier Instance = new CaseAsIdentifier();
     }
+#endif
 
     [Serializable]
     internal sealed class PropertyTypeDataItemLinkAsIdentifier : FSharpFunc<IParseState, object>
@@ -607,6 +613,7 @@ namespace Vallavan.Syntax
       internal static readonly PropertyTypeTableRelationAsIdentifier Instance = new PropertyTypeTableRelationAsIdentifier();
     }
 
+#if REPEATED_IN_PARSER_2
     [Serializable]
     internal sealed class TemporaryAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -636,6 +643,7 @@ namespace Vallavan.Syntax
 
       internal static readonly NamespaceAsIdentifier Instance = new NamespaceAsIdentifier();
     }
+#endif
 
     [Serializable]
     internal sealed class PropertyTypeOrderByAsIdentifier : FSharpFunc<IParseState, object>
@@ -652,6 +660,7 @@ namespace Vallavan.Syntax
       internal static readonly PropertyTypeOrderByAsIdentifier Instance = new PropertyTypeOrderByAsIdentifier();
     }
 
+#if REPEATED_IN_PARSER_2
     [Serializable]
     internal sealed class LocalAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -681,6 +690,7 @@ namespace Vallavan.Syntax
 
       internal static readonly LayoutAsIdentifier Instance = new LayoutAsIdentifier();
     }
+#endif
 
     [Serializable]
     internal sealed class TriggerAsIdentifier : FSharpFunc<IParseState, object>
@@ -697,6 +707,7 @@ namespace Vallavan.Syntax
       internal static readonly TriggerAsIdentifier Instance = new TriggerAsIdentifier();
     }
 
+#if REPEATED_IN_PARSER_2
     [Serializable]
     internal sealed partial class FixedAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -710,5 +721,6 @@ namespace Vallavan.Syntax
         return new Identifier(((string) parseState.GetInput(1)).Trim('"'), TokenPosition.Of(1, "T_FIXED", parseState));
       }
     }
+#endif
   }
 }

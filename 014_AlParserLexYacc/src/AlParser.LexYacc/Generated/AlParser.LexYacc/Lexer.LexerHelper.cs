@@ -1,10 +1,10 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
 using System;
-using LanguageServer = Vallavan.Syntax.LanguageServer;
+// using LanguageServer = Vallavan.Syntax.LanguageServer;
 using static Vallavan.Syntax.Parser;
-using Range = Basis.Total.Range;
-using Position = Basis.Total.Position;
+// using Range = Basis.Total.Range;
+// using Position = Basis.Total.Position;
 
 public static partial class LexerHelper
 {
