@@ -156,5 +156,5 @@ public partial class DownFileProvider : IFileProvider, IAsyncDisposable
   internal FilePath resolveInput(FilePath path) => OptionModule.GetValue(downPath.TryCombine(path));
 
   internal FilePath resolveOutput(FilePath path) =>
-    FilePath.New(new[] { path.item.Substring(downPath.item.Length) });
+    FilePath.New(new[] { path.item.Substring(downPath.item.Length).TrimStart('/') });
 }

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.FileSystem;
 
 [Serializable]
-public class FileProviderFileAccessor : IFileAccessor
+public partial class FileProviderFileAccessor : IFileAccessor
 {
   internal IFileProvider provider;
   internal FilePath path;

@@ -5,7 +5,7 @@ using Vallavan.Basis;
 namespace Vallavan.FileSystem;
 
 [Serializable]
-public class PhysicalFileAccessor : IFileAccessor
+public partial class PhysicalFileAccessor : IFileAccessor
 {
   internal FilePath path;
   internal IAccessControlToken accessToken;

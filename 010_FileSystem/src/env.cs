@@ -13,7 +13,7 @@ using System;
 
 namespace Closures
 {
-  internal static class PhysicalFileProviderHelpers
+  internal static partial class PhysicalFileProviderHelpers
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal static int Counter;

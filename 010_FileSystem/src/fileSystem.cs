@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace Closures
 {
-  internal static class UpFileProviderHelpers
+  internal static partial class UpFileProviderHelpers
   {
     internal static FSharpOption<FileSystemInfo> TryGetResolvedInfo(UpFileProvider provider, FileName fn)
     {

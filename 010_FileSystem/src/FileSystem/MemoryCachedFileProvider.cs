@@ -471,8 +471,8 @@ namespace Closures {
         internal static int Marker;
         static StaticInitializers()
         {
-            Vallavan.FileSystem.NullFileProvider.singleton = new NullFileProvider();
-            Vallavan.FileSystem.NullFileProvider.initStage = 3;
+            // Vallavan.FileSystem.NullFileProvider.singleton = new NullFileProvider(); (kept out: the singleton is initialised inline in Fs.NullFileProvider.cs)
+            // Vallavan.FileSystem.NullFileProvider.initStage = 3;
         }
         [Serializable]
         internal sealed class CompletedTaskFunc : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Task>

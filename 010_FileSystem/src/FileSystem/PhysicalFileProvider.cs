@@ -136,7 +136,7 @@ public sealed partial class PhysicalFileProvider : IFileProvider
 
         accessToken.Ensure(AccessControl.Read, path.item);
 
-        return list(@this.resolve(path.item));
+        return new Closures.PhysicalFileProviderHelpers.PhysicalFileNameEnumerable(@this, depth, @this, @this.resolve(path.item), default, null, null, null, 0, default);
 
         IEnumerable<FileName>
         list(string current)
