@@ -194,13 +194,13 @@ namespace Vallavan.Workspace
                     KeyValuePair<ModuleRef, RequiredModuleStatus> entry = remaining.HeadOrDefault;
                     ResolvedModule resolvedModule = entry.Value.cnw.Value;
                     Module module = resolvedModule.cod;
-                    writer.Var("modulePublisher:l", module.cij);
+                    writer.Var("modulePublisher:l", module.publisher);
                     writer.Text(" / ");
-                    writer.Var("moduleName:l", module.cii);
+                    writer.Var("moduleName:l", module.name);
                     writer.Text(" / ");
-                    writer.Var("moduleVersion:l", module.cim);
+                    writer.Var("moduleVersion:l", module.version);
                     writer.Text(" (");
-                    writer.Var("moduleId", module.cih);
+                    writer.Var("moduleId", module.id);
                     writer.Text(")");
                     writer.Newline();
                     ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new ResolvedPathWriter(writer, entry, resolvedModule));

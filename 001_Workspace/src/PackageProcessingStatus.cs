@@ -293,9 +293,9 @@ namespace Vallavan.Workspace
                     if (moduleValue.IsOk) {
                         Module module = moduleValue.ResultValue;
                         writer.Text("Parsing package manifest ");
-                        writer.Var("id", module.cih);
-                        writer.Var("publisher", module.cij);
-                        writer.Var("name", module.cii);
+                        writer.Var("id", module.id);
+                        writer.Var("publisher", module.publisher);
+                        writer.Var("name", module.name);
                         writer.Text(" ok");
                     }
                     else {

@@ -12,7 +12,7 @@ namespace Vallavan.Workspace;
 [RequireQualifiedAccess]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
 [CompilationMapping(SourceConstructFlags.SumType)]
-public readonly struct AppProperty : IEquatable<AppProperty>,
+public readonly partial struct AppProperty : IEquatable<AppProperty>,
     IStructuralEquatable, IComparable<AppProperty>, IComparable,
     IStructuralComparable {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]

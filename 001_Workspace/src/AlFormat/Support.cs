@@ -53,8 +53,8 @@ internal static class BuiltInModuleCatalog
     internal static BasicModuleData CreateSystemModuleData()
     {
         BasicModuleData data = new BasicModuleData(new Guid("8874ed3a-0643-4247-9ced-7a7002f7135d"), "System", "Microsoft", null);
-        ModuleDependency dependency = new ModuleDependency(data.cln, "System", "Microsoft", null, "15.0.0.0", null, FSharpOption<DependencyMagic>.Some(DependencyMagic.System));
-        return new BasicModuleData(data.cln, "System", "Microsoft", FSharpOption<ModuleDependency>.Some(dependency));
+        ModuleDependency dependency = new ModuleDependency(data.id, "System", "Microsoft", null, "15.0.0.0", null, FSharpOption<DependencyMagic>.Some(DependencyMagic.System));
+        return new BasicModuleData(data.id, "System", "Microsoft", FSharpOption<ModuleDependency>.Some(dependency));
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
@@ -75,7 +75,7 @@ internal static class BuiltInModuleCatalog
     internal static BasicModuleData CreateBaseApplicationModuleData()
     {
         BasicModuleData systemApplication = SystemApplicationModuleData.Value;
-        ModuleDependency dependency = new ModuleDependency(systemApplication.cln, systemApplication.clo, systemApplication.clp, null, null, null, null);
+        ModuleDependency dependency = new ModuleDependency(systemApplication.id, systemApplication.name, systemApplication.publisher, null, null, null, null);
         return new BasicModuleData(new Guid("437dbf0e-84ff-417a-965d-ed2bb9650972"), "Base Application", "Microsoft", FSharpOption<ModuleDependency>.Some(dependency));
     }
 
@@ -92,13 +92,13 @@ internal static class BuiltInModuleCatalog
         FSharpOption<string> version = FSharpOption<string>.Some("0.0.0.0");
         return new Module(
             null, id, "Artificial", "Vallavan", description, brief,
-            template.cim, template.cin, template.cio, template.cip, template.ciq, template.cir,
-            SetModule.Empty<ModuleDependency>(), template.cit, version, template.civ,
+            template.version, template.property7, template.property8, template.property9, template.property10, template.property11,
+            SetModule.Empty<ModuleDependency>(), template.property13, version, template.property15,
             FSharpOption<bool>.Some(true),
-            template.cix, template.ciy, template.ciz, template.cja, template.cjb, template.cjc,
-            template.cjd, template.cje, template.cjf, runtimeVersion,
-            template.cjh, template.cji, template.cjj, template.cjk, template.cjl, template.cjm,
-            template.cjn, template.cjo, template.cjp, template.cjq, template.cjr);
+            template.resourceExposurePolicy, template.target, template.property19, template.property20, template.property21, template.property22,
+            template.property23, template.property24, template.property25, runtimeVersion,
+            template.propagateDependencies, template.property28, template.property29, template.property30, template.property31, template.property32,
+            template.property33, template.property34, template.property35, template.property36, template.property37);
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]

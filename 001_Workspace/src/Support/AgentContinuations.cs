@@ -82,7 +82,7 @@ namespace Support
       public CompilationUnitFile cuf;
       public override FSharpAsync<Unit> Invoke(AlObjectInfo alObjectInfo)
       {
-        QualifiedObjectReference qualifiedCodeunitReference = new QualifiedObjectReference(cuf.clu, alObjectInfo.cmf);
+        QualifiedObjectReference qualifiedCodeunitReference = new QualifiedObjectReference(cuf.id, alObjectInfo.idReference);
         this.@this.objectCompilationUnitMap = this.@this.objectCompilationUnitMap.SetItem(qualifiedCodeunitReference, cuf);
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
@@ -146,13 +146,13 @@ namespace Support
         workspaceAgent.aggregateProgress = ProgressIndex.Sum(SeqModule.Map(AgentContinuations.ProgressSelector.Instance, x));
         WorkspaceFile liftedWorkspaceFile = this.@this.cro.crk ? workspaceFile : WorkspaceFileExtensions.MapCompilationUnitFile(workspaceFile);
         this.@this.files = FSharpList<WorkspaceFile>.Cons(liftedWorkspaceFile, this.@this.files);
-        this.@this.fileMap = this.@this.fileMap.SetItem(WorkspaceFileExtensions.GetFileStamp(workspaceFile).cjy, liftedWorkspaceFile);
+        this.@this.fileMap = this.@this.fileMap.SetItem(WorkspaceFileExtensions.GetFileStamp(workspaceFile).filePath, liftedWorkspaceFile);
         WorkspaceFile workspaceFile0 = liftedWorkspaceFile;
         FSharpAsync<Unit> b;
         if (workspaceFile0 is WorkspaceFile.CompilationUnitFile compilationUnitFile)
         {
           CompilationUnitFile cuf = compilationUnitFile.item;
-          FSharpResult<CompilationUnitInfo, Exception> matchResult1 = cuf.clw;
+          FSharpResult<CompilationUnitInfo, Exception> matchResult1 = cuf.compilationUnitResult;
           if (matchResult1.IsError)
           {
             b = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -160,7 +160,7 @@ namespace Support
           else
           {
             CompilationUnitInfo cui = matchResult1.ResultValue;
-            b = ExtraTopLevelOperators.DefaultAsyncBuilder.For(cui.cly, new AgentContinuations.CompilationUnitObjectRegistrar(@this, cuf));
+            b = ExtraTopLevelOperators.DefaultAsyncBuilder.For(cui.objects, new AgentContinuations.CompilationUnitObjectRegistrar(@this, cuf));
           }
         }
         else
@@ -174,7 +174,7 @@ namespace Support
           else
           {
             Module module = matchResult0.ResultValue;
-            this.@this.moduleDefinitionMap = this.@this.moduleDefinitionMap.Add(module.cih, moduleFile);
+            this.@this.moduleDefinitionMap = this.@this.moduleDefinitionMap.Add(module.id, moduleFile);
             b = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
           }
         }

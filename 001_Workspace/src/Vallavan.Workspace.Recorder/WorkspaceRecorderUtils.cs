@@ -10,7 +10,7 @@ namespace Vallavan.Workspace.Recorder;
 
 public static partial class WorkspaceRecorderUtils
 {
-    internal static ATrace trace { get; } = ATrace.Create("");
+    internal static ATrace trace { get; } = Tracers.atrace("");
     public static FSharpValueOption<string> resolvePathRelativeToAppJsonDirectory(string appJsonDirectory, string packageCachePath)
     {
         if (string.IsNullOrWhiteSpace(packageCachePath))
@@ -19,7 +19,7 @@ public static partial class WorkspaceRecorderUtils
         }
         if (Path.IsPathRooted(packageCachePath))
         {
-            return FSharpValueOption<string>.NewValueSome(new DirectoryInfo(packageCachePath).FullName);
+            return FSharpValueOption<string>.NewValueSome(new System.IO.DirectoryInfo(packageCachePath).FullName);
         }
         return FSharpValueOption<string>.NewValueSome(pathCombine(appJsonDirectory, packageCachePath));
     }

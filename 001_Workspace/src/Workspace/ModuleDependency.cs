@@ -22,7 +22,7 @@ public abstract class TraceableVersionConstraint : IEquatable<TraceableVersionCo
   }
 
   public static FSharpOption<TraceableVersionConstraint> FromApplication(FilePath path, Module moduleDefinition, ModuleSource source) {
-    var versionConstraint = moduleDefinition.GetMinimumVersionConstraint();
+    var versionConstraint = ModuleExtensions.GetMinimumVersionConstraint(moduleDefinition);
     return versionConstraint is not null
       ? FSharpOption<TraceableVersionConstraint>.Some(NewApplication(path, moduleDefinition, versionConstraint.Value, source))
       : FSharpOption<TraceableVersionConstraint>.None;
@@ -32,7 +32,7 @@ public abstract class TraceableVersionConstraint : IEquatable<TraceableVersionCo
     if (!moduleDefinition.Dependencies.Contains(dependency))
       throw new Exception("Attempt to create TraceableVersionConstraint from dependency not found in module definition.");
 
-    var constraint = dependency.GetVersionSpecification();
+    var constraint = ModuleExtensions.GetDependencyVersionConstraint(dependency);
 
     if (constraint is null)
       throw new Exception("Attempt to create TraceableVersionConstraint from dependency without version constraint");

@@ -276,7 +276,7 @@ internal static class AgentErrorHandlers
 	{
 		var moduleFile = WorkspaceFile.NewModuleFile(
 			new ModuleFile(
-				Vallavan.Workspace.IFileProviderExtensions.GetFile(@this.context.fileProvider, path),
+				Vallavan.FileSystem.IFileProviderExtensions.GetFile(@this.context.fileProvider, path),
 				FSharpResult<Module, Exception>.NewOk(resolution.module)));
 
 		@this.files = FSharpList<WorkspaceFile>.Cons(moduleFile, @this.files);
@@ -294,7 +294,7 @@ internal static class AgentErrorHandlers
 			WorkspaceFilePatterns.CompilationUnitFilePathPattern);
 
 		var compilationUnitPaths = SeqModule.ToList(
-			Vallavan.Workspace.IFileProviderExtensions.FindFiles(
+			Vallavan.FileSystem.IFileProviderExtensions.FindFiles(
 				@this.context.fileProvider,
 				searchPath,
 				PathRecursionDepth.Bottom,

@@ -6,7 +6,7 @@ namespace Vallavan.Workspace
 [Microsoft.FSharp.Core.RequireQualifiedAccess]
 [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
 [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
-public readonly struct DependencyAppProperty : System.IEquatable<global::Vallavan.Workspace.DependencyAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.DependencyAppProperty>, System.IComparable, System.Collections.IStructuralComparable
+public readonly partial struct DependencyAppProperty : System.IEquatable<global::Vallavan.Workspace.DependencyAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.DependencyAppProperty>, System.IComparable, System.Collections.IStructuralComparable
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _tag;

@@ -6,7 +6,7 @@ namespace Vallavan.Workspace
 [Microsoft.FSharp.Core.RequireQualifiedAccess]
 [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
 [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
-public readonly struct IdRangeAppProperty : System.IEquatable<global::Vallavan.Workspace.IdRangeAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.IdRangeAppProperty>, System.IComparable, System.Collections.IStructuralComparable
+public readonly partial struct IdRangeAppProperty : System.IEquatable<global::Vallavan.Workspace.IdRangeAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.IdRangeAppProperty>, System.IComparable, System.Collections.IStructuralComparable
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _tag;

@@ -6,7 +6,7 @@ namespace Vallavan.Workspace
 [Microsoft.FSharp.Core.RequireQualifiedAccess]
 [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
 [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
-public readonly struct ResourceExposurePolicyAppProperty : System.IEquatable<global::Vallavan.Workspace.ResourceExposurePolicyAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.ResourceExposurePolicyAppProperty>, System.IComparable, System.Collections.IStructuralComparable
+public readonly partial struct ResourceExposurePolicyAppProperty : System.IEquatable<global::Vallavan.Workspace.ResourceExposurePolicyAppProperty>, System.Collections.IStructuralEquatable, System.IComparable<global::Vallavan.Workspace.ResourceExposurePolicyAppProperty>, System.IComparable, System.Collections.IStructuralComparable
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _tag;

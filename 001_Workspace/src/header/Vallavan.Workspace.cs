@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
+using Vallavan.Syntax;
 
 namespace Vallavan.Workspace
 {

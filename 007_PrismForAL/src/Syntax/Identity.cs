@@ -123,7 +123,7 @@ public sealed class CompilerDirective : IEquatable<CompilerDirective>
 
 // The kind of a compilation unit: an .al file, a SymbolReference.json, or one object of it.
 [Serializable]
-public sealed class CompilationUnitType : IEquatable<CompilationUnitType>, IComparable<CompilationUnitType>, IComparable
+public sealed class CompilationUnitType : IEquatable<CompilationUnitType>, IComparable<CompilationUnitType>, IComparable, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable
 {
     public static class Tags { public const int Al = 0; public const int SymbolReference = 1; public const int SymbolReferenceObject = 2; }
     internal readonly int _tag;
@@ -140,6 +140,11 @@ public sealed class CompilationUnitType : IEquatable<CompilationUnitType>, IComp
     public override int GetHashCode() => _tag;
     public int CompareTo(CompilationUnitType o) => o is null ? 1 : _tag.CompareTo(o._tag);
     public int CompareTo(object obj) => CompareTo(obj as CompilationUnitType);
+    // F# structural members, called by 001's WorkspaceFileType.
+    public int CompareTo(object obj, System.Collections.IComparer comp) => CompareTo(obj);
+    public bool Equals(CompilationUnitType o, System.Collections.IEqualityComparer comp) => Equals(o);
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) => Equals(obj);
+    public int GetHashCode(System.Collections.IEqualityComparer comp) => _tag;
     public override string ToString() => _tag switch { 0 => "Al", 1 => "SymbolReference", _ => "SymbolReferenceObject" };
 }
 

@@ -4,7 +4,7 @@ using System.Collections;
 namespace Vallavan.Workspace;
 
 [Serializable]
-public readonly struct InternalsVisibleToAppProperty : IEquatable<InternalsVisibleToAppProperty>, IStructuralEquatable, IComparable<InternalsVisibleToAppProperty>, IComparable, IStructuralComparable
+public readonly partial struct InternalsVisibleToAppProperty : IEquatable<InternalsVisibleToAppProperty>, IStructuralEquatable, IComparable<InternalsVisibleToAppProperty>, IComparable, IStructuralComparable
 {
     internal readonly int _tag;
 
@@ -53,7 +53,7 @@ public readonly struct InternalsVisibleToAppProperty : IEquatable<InternalsVisib
 }
 
 [Serializable]
-public readonly struct SourceAppProperty : IEquatable<SourceAppProperty>, IStructuralEquatable, IComparable<SourceAppProperty>, IComparable, IStructuralComparable
+public readonly partial struct SourceAppProperty : IEquatable<SourceAppProperty>, IStructuralEquatable, IComparable<SourceAppProperty>, IComparable, IStructuralComparable
 {
     internal readonly int _tag;
 
@@ -102,7 +102,7 @@ public readonly struct SourceAppProperty : IEquatable<SourceAppProperty>, IStruc
 }
 
 [Serializable]
-public readonly struct BuildAppProperty : IEquatable<BuildAppProperty>, IStructuralEquatable, IComparable<BuildAppProperty>, IComparable, IStructuralComparable
+public readonly partial struct BuildAppProperty : IEquatable<BuildAppProperty>, IStructuralEquatable, IComparable<BuildAppProperty>, IComparable, IStructuralComparable
 {
     internal readonly int _tag;
 

@@ -113,7 +113,7 @@ namespace Vallavan.Workspace
 
                         return builder.Using(cacheProvider.OpenRead(commitFileName), FuncConvert.FromFunc<Stream, FSharpAsync<ScanResult>>(commitStream =>
                             builder.Bind(tryLoadCommitFromStreamAsync(commitStream, logger), FuncConvert.FromFunc<FSharpResult<PackageCommit, Exception>, FSharpAsync<ScanResult>>(commitResult =>
-                                builder.Return(ScanResult.NewOk(new PackageCacheScanResult(moduleDef, Modules.TryParseVersion(moduleDef.cim), packageDirectoryPath, commitResult)))))));
+                                builder.Return(ScanResult.NewOk(new PackageCacheScanResult(moduleDef, Modules.TryParseVersion(moduleDef.version), packageDirectoryPath, commitResult)))))));
                     }))))));
         }
 

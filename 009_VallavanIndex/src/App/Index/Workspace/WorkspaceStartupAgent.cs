@@ -19,11 +19,11 @@ public partial class WorkspaceStartupAgent
         {
             switch (sourceRef)
             {
-                case WorkspaceSourceRef.Storage:
-                case WorkspaceSourceRef.Snapshot:
-                case WorkspaceSourceRef.ProjectList:
-                case WorkspaceSourceRef.Fragment:
-                case WorkspaceSourceRef.FragmentList:
+                case WorkspaceSourceRef.Directory:
+                case WorkspaceSourceRef.FileProvider:
+                case WorkspaceSourceRef.WorkspaceFile:
+                case WorkspaceSourceRef.SingleCompilationUnit:
+                case WorkspaceSourceRef.SinglePackage:
                     IFileProvider fileProvider = await FSharpAsync.StartAsTask(sourceRef.GetFileProviderAsync(logger, loading, memoryCacheFiles, null), null, null);
 
                     var pattern = WorkspaceFilePatterns.GetModulePattern(acceptedModuleFormats?.Value ?? ModuleFormats.PrettyText);

@@ -315,7 +315,7 @@ public static partial class PackageCache
         {
             PackageCommit commit = new PackageCommit(options.prismVersion, options.fileLength, DateTimeOffset.Now,
                 options.fileLastWrite, options.fileSignature, commitFileName.Name, options.entries,
-                options.manifestModule.cih, options.manifestModule.cim);
+                options.manifestModule.id, options.manifestModule.version);
             return DefaultAsyncBuilder.Using<Stream, bool>(
                 IFileProviderExtensions.__n7d26ffa4ff560e32f177ed44(options.targetProvider, commitFileName),
                 new PackageCache.SaveCommitToStream(options, commit));

@@ -1,0 +1,44 @@
+using System.Collections.Immutable;
+using System.Diagnostics;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Basis;
+
+// Log-writer helpers the workspace model uses: lines, indented blocks and level-tagged lines.
+public static class ILogWriterExtensions
+{
+  /// Writes the text as a line of its own.
+  public static void __n78acb6a3620f13e846893f4c(this ILogWriter writer, string text) { writer.Text(text); writer.Newline(); }
+
+  /// Writes the instructions as a line of their own.
+  public static void __n78acb6a3620f13e846893f4c(this ILogWriter writer, params LogInstr[] instructions) { writer.Write(instructions); writer.Newline(); }
+
+  /// Runs the body one indent deeper.
+  public static void __ndc2204ae12ac5c7603b78f32(this ILogWriter writer, FSharpFunc<Unit, Unit> body) => Indent(writer, body);
+
+  /// Runs the body one indent deeper.
+  public static void Indent(this ILogWriter writer, FSharpFunc<Unit, Unit> body)
+  {
+    writer.Indent();
+    try { body.Invoke(null); } finally { writer.Unindent(); }
+  }
+
+  /// Writes an information line.
+  public static void AtInformation(this ILogWriter writer, string text) => __n78acb6a3620f13e846893f4c(writer, text);
+
+  /// Writes a value as a line of its own.
+  public static void Atom(this ILogWriter writer, string text) => __n78acb6a3620f13e846893f4c(writer, text);
+}
+
+// Functions over immutable arrays (F# Block module).
+public static class Block
+{
+  public static FSharpOption<T> tryHead<T>(ImmutableArray<T> block) => block.IsDefaultOrEmpty ? null : FSharpOption<T>.Some(block[0]);
+  public static FSharpOption<T> tryLast<T>(ImmutableArray<T> block) => block.IsDefaultOrEmpty ? null : FSharpOption<T>.Some(block[^1]);
+}
+
+// Attributes on a trace span that may not be recording.
+public static class ActivityAttributeExtensions
+{
+  public static void setAttribute(this Activity activity, string name, object value) => activity?.SetTag(name, value);
+}
