@@ -3,6 +3,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.ALParser.Common;
 using Vallavan.Syntax;
+using Vallavan.Workspace;
 
 namespace Vallavan.ALParser;
 
@@ -38,5 +39,27 @@ public static class AlSourceParser
         return new AlParseResult(parser.Namespace, ListModule.OfSeq(parser.Usings), ListModule.OfSeq(parser.Objects),
             ListModule.OfSeq(directives.Concat(lexer.Directives)),
             errors.Count == 0 ? FSharpOption<AlParseException>.None : FSharpOption<AlParseException>.Some(new AlParseException(ListModule.OfSeq(errors))));
+    }
+
+    // The parser function of the workspace: one .al source file into its compilation unit file. Syntax errors stand beside the
+    // objects that parsed; a failure to read or parse the file at all is the file's error result.
+    public static CompilationUnitFile parse(SourceFileInfo source, FSharpSet<PreprocessorSymbol> symbols, FSharpList<CompilerDirective> directives)
+    {
+        FSharpResult<CompilationUnitInfo, Exception> result;
+        try
+        {
+            var parsed = parseText(source.Content.ReadText(), symbols, directives);
+            var objects = parsed.Objects.Select(o => Extensions.__n20bc25f99bdcea3bf02f27ca(o) is var at
+                ? new AlObjectInfo(o.IdReference, o.NameReference, source.Id, at[0], at[^1], FSharpOption<AlObject>.Some(o)) : null);
+            var namespaces = parsed.Namespace.IsGlobal ? FSharpList<NamespaceName>.Empty : ListModule.Singleton(parsed.Namespace);
+            var errors = parsed.Error is { } error ? ListModule.Singleton<Exception>(error.Value) : FSharpList<Exception>.Empty;
+            result = FSharpResult<CompilationUnitInfo, Exception>.NewOk(new CompilationUnitInfo(source, ListModule.OfSeq(objects),
+                parsed.Usings, namespaces, parsed.Directives, errors, FSharpList<Exception>.Empty));
+        }
+        catch (Exception ex)
+        {
+            result = FSharpResult<CompilationUnitInfo, Exception>.NewError(ex);
+        }
+        return new CompilationUnitFile(source.Id, source.ModuleId, CompilationUnitType.Al, result);
     }
 }

@@ -8,6 +8,7 @@ namespace Vallavan.Workspace;
 /// A dependency of a module on another module.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public sealed class ModuleDependency : IEquatable<ModuleDependency>, IStructuralEquatable, IComparable<ModuleDependency>, IComparable, IStructuralComparable
 {
     internal Guid moduleId;
@@ -35,18 +36,25 @@ public sealed class ModuleDependency : IEquatable<ModuleDependency>, IStructural
         magicScope = magic;
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public Guid Id => moduleId;
 
+    [CompilationMapping(SourceConstructFlags.Field, 1)]
     public string Name => moduleName;
 
+    [CompilationMapping(SourceConstructFlags.Field, 2)]
     public string Publisher => publisherName;
 
+    [CompilationMapping(SourceConstructFlags.Field, 3)]
     public string Version => versionNumber;
 
+    [CompilationMapping(SourceConstructFlags.Field, 4)]
     public string MinVersion => minimumVersion;
 
+    [CompilationMapping(SourceConstructFlags.Field, 5)]
     public string CompatibilityId => compatibilityKey;
 
+    [CompilationMapping(SourceConstructFlags.Field, 6)]
     public FSharpOption<DependencyMagic> Magic => magicScope;
 
     public override string ToString()
