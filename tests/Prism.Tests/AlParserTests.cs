@@ -33,10 +33,11 @@ public class AlParserTests
         }).ToList();
         Assert.Equal(new[]
         {
-            "Table 50100", "Codeunit 50101", "Interface IContoso", "Enum 50102", "Page 50103", "TableExtension 50104", "PageExtension 50105",
+            "Table 50100", "Page 50121", "PageExtension 50122", "XmlPort 50126", "Query 50125", "Report 50123", "ReportExtension 50124",
+            "Codeunit 50101", "Interface IContoso", "Enum 50102", "Page 50103", "TableExtension 50104", "PageExtension 50105",
             "Report 50106", "ReportExtension 50107", "XmlPort 50108", "Query 50109", "EnumExtension 50110", "PermissionSet 50111",
             "PermissionSetExtension 50112", "ControlAddIn Contoso Chart", "Profile Contoso Manager", "ProfileExtension Manager Ext",
-            "PageCustomization Card Custom", "Entitlement Contoso Entitlement", "DotNet",
+            "PageCustomization Card Custom", "Entitlement Contoso Entitlement", "DotNet", "Codeunit 50120",
         }, objects.Select(o => o.GetType().Name + (o.IdReference?.Reference is { } r ? " " + r : "")).Select(s => s.TrimEnd()));
     }
 

@@ -36,7 +36,8 @@ internal sealed partial class SyntaxParser
         ("TABLERELATION", "TableRelation"),
         ("CALCFORMULA", "CalcFormula"),
         ("DATAITEMLINK", "DataItemLink"),
-        ("TABLEFILTER", "RunPageLink SubPageLink"),
+        ("TABLEFILTER", "RunPageLink SubPageLink DataItemTableFilter ColumnFilter"),
+        ("FILTERS", "Filters"),
         ("TABLEVIEW", "SourceTableView RunPageView DataItemTableView SubPageView"),
         ("ORDERBY", "OrderBy"),
         ("PERMISSION", "Permissions"),
@@ -117,7 +118,7 @@ internal sealed partial class SyntaxParser
         T.T_PROPERTYTYPE_TABLERELATION => Vallavan.Syntax.Property.NewTableRelationProperty(Tuple.Create(name, TableRelations())),
         T.T_PROPERTYTYPE_CALCFORMULA => Vallavan.Syntax.Property.NewCalcFormulaProperty(Tuple.Create(name, CalcFormula())),
         T.T_PROPERTYTYPE_DATAITEMLINK => Vallavan.Syntax.Property.NewDataItemLinkProperty(Tuple.Create(name, ConditionList())),
-        T.T_PROPERTYTYPE_FILTERS => Vallavan.Syntax.Property.NewFiltersProperty(Tuple.Create(name, ConditionList())),
+        T.T_PROPERTYTYPE_FILTERS => Vallavan.Syntax.Property.NewFiltersProperty(Tuple.Create(name, Cur.Is("where") ? (FSharpList<Condition>)Where().Value : ConditionList())),
         T.T_PROPERTYTYPE_TABLEFILTER => Vallavan.Syntax.Property.NewTableFilterProperty(Tuple.Create(name, ConditionList())),
         T.T_PROPERTYTYPE_TABLEVIEW => Vallavan.Syntax.Property.NewTableViewProperty(Tuple.Create(name, TableView())),
         T.T_PROPERTYTYPE_ORDERBY => Vallavan.Syntax.Property.NewOrderByProperty(Tuple.Create(name, Separated(OrderByItem))),
@@ -368,7 +369,7 @@ internal sealed partial class SyntaxParser
         }
     }
 
-    // Expressions (of property values and attribute arguments): or/xor < and < comparisons < + - < * / div mod < unary < member, call, index.
+    // Expressions, by AL's operator hierarchy: .. < comparisons and in < + - or < * / div mod and xor < unary < member, ::, call, index.
     Expression Expr() => Binary(0);
 
     FSharpList<Expression> Arguments(string close)
@@ -384,18 +385,19 @@ internal sealed partial class SyntaxParser
         string s = t.Kind == TokenKind.Symbol ? t.Text : t.Kind == TokenKind.Identifier ? t.Text.ToLowerInvariant() : "";
         return (level, s) switch
         {
-            (0, "or") => BinaryOperator.Or, (0, "xor") => BinaryOperator.Xor, (1, "and") => BinaryOperator.And,
-            (2, "=") => BinaryOperator.Equal, (2, "<>") => BinaryOperator.NotEqual, (2, "<") => BinaryOperator.Less, (2, "<=") => BinaryOperator.LessOrEqual,
-            (2, ">") => BinaryOperator.Greater, (2, ">=") => BinaryOperator.GreaterOrEqual, (2, "in") => BinaryOperator.In, (2, "is") => BinaryOperator.Is, (2, "as") => BinaryOperator.As,
-            (3, "+") => BinaryOperator.Add, (3, "-") => BinaryOperator.Subtract, (3, "..") => BinaryOperator.Range,
-            (4, "*") => BinaryOperator.Multiply, (4, "/") => BinaryOperator.Divide, (4, "div") => BinaryOperator.IntegerDivide, (4, "mod") => BinaryOperator.Modulo,
+            (0, "..") => BinaryOperator.Range,
+            (1, "=") => BinaryOperator.Equal, (1, "<>") => BinaryOperator.NotEqual, (1, "<") => BinaryOperator.Less, (1, "<=") => BinaryOperator.LessOrEqual,
+            (1, ">") => BinaryOperator.Greater, (1, ">=") => BinaryOperator.GreaterOrEqual, (1, "in") => BinaryOperator.In, (1, "is") => BinaryOperator.Is, (1, "as") => BinaryOperator.As,
+            (2, "+") => BinaryOperator.Add, (2, "-") => BinaryOperator.Subtract, (2, "or") => BinaryOperator.Or,
+            (3, "*") => BinaryOperator.Multiply, (3, "/") => BinaryOperator.Divide, (3, "div") => BinaryOperator.IntegerDivide, (3, "mod") => BinaryOperator.Modulo,
+            (3, "and") => BinaryOperator.And, (3, "xor") => BinaryOperator.Xor,
             _ => null,
         };
     }
 
     Expression Binary(int level)
     {
-        if (level == 5) return Unary();
+        if (level == 4) return Unary();
         var left = Binary(level + 1);
         for (var op = Operator(level); op != null; op = Operator(level))
         {

@@ -8,9 +8,9 @@ using P = Vallavan.Syntax.Parser;
 
 namespace Vallavan.ALParser;
 
-// The recursive-descent AL parser, object level: namespace and usings, object headers, properties, fields, keys, field groups,
-// enum values, var sections and procedure/trigger/event signatures. Code bodies and the nested page, report, query and xmlport
-// sections are kept as their positions. Nodes are built through the surviving reduction actions where one matches the rule.
+// The recursive-descent AL parser: namespace and usings, object headers, properties, fields, keys, field groups, enum values,
+// var sections and procedure/trigger/event declarations (their bodies in SyntaxParser.Code.cs, the nested page, report, query
+// and xmlport sections in SyntaxParser.Sections.cs). Nodes are built through the surviving reduction actions where one matches the rule.
 internal sealed partial class SyntaxParser
 {
     static readonly HashSet<string> ObjectKeywords = new(StringComparer.OrdinalIgnoreCase)
@@ -142,8 +142,8 @@ internal sealed partial class SyntaxParser
         {
             case "table": { var h = Numbered(P.NumberedHeaderReduction1.Instance); var m = Body(); return Reduce<AlObject>(P.TableReduction.Instance, h, m, Tuple.Create(m.Properties, m.Fields, m.Keys, m.FieldGroups, m.Code)); }
             case "tableextension": { var h = NumberedExtension(P.NumberedExtensionHeaderReduction1.Instance); var m = Body(); return Reduce<AlObject>(P.TableExtensionReduction.Instance, h, m, Tuple.Create(m.Properties, m.Fields, m.Keys, m.FieldGroups, m.Code)); }
-            case "page": { var h = Numbered(P.NumberedHeaderReduction2.Instance); var m = Body(); return Reduce<AlObject>(P.PageReduction.Instance, h, m, Tuple.Create(m.Properties, m.Section((n, p) => new PageLayout(FSharpList<PageControl>.Empty, p), "layout"), m.Section((n, p) => new PageActions(FSharpList<PageAction>.Empty, p), "actions"), m.Section((n, p) => new PageViews(FSharpList<PageView>.Empty, p), "views"), m.Code)); }
-            case "pageextension": { var h = NumberedExtension(P.NumberedExtensionHeaderReduction2.Instance); var m = Body(); return Reduce<AlObject>(P.PageExtensionReduction.Instance, h, m, Tuple.Create(m.Properties, m.ExtensionLayout, m.ExtensionActions, m.ExtensionViews, m.Code)); }
+            case "page": { var h = Numbered(P.NumberedHeaderReduction2.Instance); var m = Body(); return Reduce<AlObject>(P.PageReduction.Instance, h, m, Tuple.Create(m.Properties, m.Layout, m.Actions, m.Views, m.Code)); }
+            case "pageextension": { var h = NumberedExtension(P.NumberedExtensionHeaderReduction2.Instance); var m = Body(true); return Reduce<AlObject>(P.PageExtensionReduction.Instance, h, m, Tuple.Create(m.Properties, m.ExtensionLayout, m.ExtensionActions, m.ExtensionViews, m.Code)); }
             case "codeunit": { var h = Header(P.NumberedImplementingHeaderReduction.Instance, S(Take()), IntSym(), NameSym(), Implements()); var m = Body(); return Reduce<AlObject>(P.CodeunitReduction.Instance, h, m, Tuple.Create(m.Properties, m.Code)); }
             case "interface":
             {
@@ -157,28 +157,28 @@ internal sealed partial class SyntaxParser
             case "pagecustomization":
             {
                 var (name, reference, start) = (Tuple<Identifier, Reference, Position>)UnnumberedExtension(P.UnnumberedExtensionHeaderReduction1.Instance, "customizes").Value;
-                var m = Body();
+                var m = Body(true);
                 return AlObject.NewPageCustomization(name.Name, new ObjectReference(ObjectType.Page, reference), Tuple.Create(m.Properties, m.ExtensionLayout, m.ExtensionActions, m.ExtensionViews), AlPositions.Of(start, Abs(m.Close)));
             }
             case "report":
             {
                 var (id, name, start) = (Tuple<int, Identifier, Position>)Numbered(P.NumberedHeaderReduction3.Instance).Value; var m = Body();
-                return AlObject.NewReport(id, name.Name, Tuple.Create(m.Properties, FSharpList<ReportDataItemElement>.Empty, m.RequestPage, FSharpList<ReportLabel>.Empty, FSharpList<ReportLayout>.Empty, m.Code), AlPositions.Of(start, Abs(m.Close)));
+                return AlObject.NewReport(id, name.Name, Tuple.Create(m.Properties, m.Dataset, m.RequestPage, m.Labels, m.Rendering, m.Code), AlPositions.Of(start, Abs(m.Close)));
             }
             case "reportextension":
             {
-                var (id, name, reference, start) = (Tuple<int, Identifier, Reference, Position>)NumberedExtension(P.NumberedExtensionHeaderReduction3.Instance).Value; var m = Body();
-                return AlObject.NewReportExtension(id, name.Name, new ObjectReference(ObjectType.Report, reference), Tuple.Create(m.Properties, FSharpList<ReportDataItemChange>.Empty, m.RequestPage, FSharpList<ReportLabel>.Empty, FSharpList<ReportLayout>.Empty, m.Code), AlPositions.Of(start, Abs(m.Close)));
+                var (id, name, reference, start) = (Tuple<int, Identifier, Reference, Position>)NumberedExtension(P.NumberedExtensionHeaderReduction3.Instance).Value; var m = Body(true);
+                return AlObject.NewReportExtension(id, name.Name, new ObjectReference(ObjectType.Report, reference), Tuple.Create(m.Properties, m.DatasetChanges, m.RequestPage, m.Labels, m.Rendering, m.Code), AlPositions.Of(start, Abs(m.Close)));
             }
             case "xmlport":
             {
                 var (id, name, start) = (Tuple<int, Identifier, Position>)Numbered(P.NumberedHeaderReduction4.Instance).Value; var m = Body();
-                return AlObject.NewXmlPort(id, name.Name, Tuple.Create(m.Properties, FSharpList<XmlPortNode>.Empty, m.RequestPage, m.Code), AlPositions.Of(start, Abs(m.Close)));
+                return AlObject.NewXmlPort(id, name.Name, Tuple.Create(m.Properties, m.Schema, m.RequestPage, m.Code), AlPositions.Of(start, Abs(m.Close)));
             }
             case "query":
             {
                 var (id, name, start) = (Tuple<int, Identifier, Position>)Numbered(P.NumberedHeaderReduction5.Instance).Value; var m = Body();
-                return AlObject.NewQuery(id, name.Name, Tuple.Create(m.Properties, FSharpList<QueryElement>.Empty, m.Code), AlPositions.Of(start, Abs(m.Close)));
+                return AlObject.NewQuery(id, name.Name, Tuple.Create(m.Properties, m.Elements, m.Code), AlPositions.Of(start, Abs(m.Close)));
             }
             case "enum":
             {
@@ -229,9 +229,10 @@ internal sealed partial class SyntaxParser
         }
     }
 
-    // What an object body holds; the parts an object kind does not have are left unused.
+    // What an object body holds; the parts an object kind does not have are left unused. An extension's sections hold changes.
     sealed class Members
     {
+        public bool Extension;
         public Token Open, Close;
         public ImmutableArray<Position> Positions;
         public readonly List<Property> PropertyList = new();
@@ -240,28 +241,32 @@ internal sealed partial class SyntaxParser
         public readonly List<EventDeclaration> EventList = new();
         public readonly List<EnumValue> Values = new();
         public readonly List<DotNetAssembly> Assemblies = new();
-        public readonly Dictionary<string, (Identifier Keyword, ImmutableArray<Position> Positions)> Sections = new(StringComparer.OrdinalIgnoreCase);
         public Fields Fields = new(FSharpList<Field>.Empty, ImmutableArray<Position>.Empty);
         public Keys Keys = new(FSharpList<Key>.Empty, ImmutableArray<Position>.Empty);
         public FSharpOption<FieldGroups> FieldGroups = FSharpOption<FieldGroups>.None;
+        public FSharpOption<PageLayout> Layout = FSharpOption<PageLayout>.None;
+        public FSharpOption<PageActions> Actions = FSharpOption<PageActions>.None;
+        public FSharpOption<PageViews> Views = FSharpOption<PageViews>.None;
+        public FSharpOption<PageExtensionLayout> ExtensionLayout = FSharpOption<PageExtensionLayout>.None;
+        public FSharpOption<PageExtensionActions> ExtensionActions = FSharpOption<PageExtensionActions>.None;
+        public FSharpOption<PageExtensionViews> ExtensionViews = FSharpOption<PageExtensionViews>.None;
+        public FSharpOption<RequestPage> RequestPage = FSharpOption<RequestPage>.None;
+        public FSharpList<ReportDataItemElement> Dataset = FSharpList<ReportDataItemElement>.Empty;
+        public FSharpList<ReportDataItemChange> DatasetChanges = FSharpList<ReportDataItemChange>.Empty;
+        public FSharpList<ReportLabel> Labels = FSharpList<ReportLabel>.Empty;
+        public FSharpList<ReportLayout> Rendering = FSharpList<ReportLayout>.Empty;
+        public FSharpList<XmlPortNode> Schema = FSharpList<XmlPortNode>.Empty;
+        public FSharpList<QueryElement> Elements = FSharpList<QueryElement>.Empty;
 
         public Property Properties => Vallavan.Syntax.Property.NewProperties(L(PropertyList));
         public ProcedureDeclaration Procedures => ProcedureDeclaration.NewDeclarations(L(ProcedureList));
         public EventDeclaration Events => EventDeclaration.NewDeclarations(L(EventList));
         public Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>> Code => Tuple.Create(L(Variables), Procedures, Events, Positions);
-        // A nested section kept as its positions (its content is parsed by the next parser issue).
-        public FSharpOption<T> Section<T>(Func<Identifier, ImmutableArray<Position>, T> make, string keyword) =>
-            Sections.TryGetValue(keyword, out var s) ? FSharpOption<T>.Some(make(s.Keyword, s.Positions)) : FSharpOption<T>.None;
-        public FSharpOption<PageExtensionLayout> ExtensionLayout => Section((n, p) => new PageExtensionLayout(FSharpList<PageControlChange>.Empty, p), "layout");
-        public FSharpOption<PageExtensionActions> ExtensionActions => Section((n, p) => new PageExtensionActions(FSharpList<PageActionChange>.Empty, p), "actions");
-        public FSharpOption<PageExtensionViews> ExtensionViews => Section((n, p) => new PageExtensionViews(FSharpList<PageViewChange>.Empty, p), "views");
-        public FSharpOption<RequestPage> RequestPage => Section((n, p) => new RequestPage(n, Vallavan.Syntax.Property.NewProperties(FSharpList<Property>.Empty), FSharpOption<PageLayout>.None,
-            FSharpOption<PageActions>.None, ProcedureDeclaration.NewDeclarations(FSharpList<ProcedureDeclaration>.Empty), p), "requestpage");
     }
 
-    Members Body()
+    Members Body(bool extension = false)
     {
-        var m = new Members { Open = ExpectSym("{") };
+        var m = new Members { Extension = extension, Open = ExpectSym("{") };
         while (!Cur.IsSymbol("}")) Member(m);
         m.Close = Take();
         m.Positions = Span(m.Open, m.Close);
@@ -283,7 +288,7 @@ internal sealed partial class SyntaxParser
         else if (t.Is("fieldgroups") && Ahead(1).IsSymbol("{")) m.FieldGroups = FSharpOption<FieldGroups>.Some(new FieldGroups(Items(FieldGroup, out var p), p));
         else if (t.Is("value") && Ahead(1).IsSymbol("(")) m.Values.Add(EnumValue());
         else if (t.Is("assembly") && Ahead(1).IsSymbol("(")) m.Assemblies.Add(Assembly());
-        else if (t.Kind == TokenKind.Identifier && Sections.Contains(t.Text) && Ahead(1).IsSymbol("{")) m.Sections[t.Text] = SkipSection();
+        else if (t.Kind == TokenKind.Identifier && Sections.Contains(t.Text) && Ahead(1).IsSymbol("{")) Section(m);
         else if (t.IsName && Ahead(1).IsSymbol("=")) m.PropertyList.Add(Property());
         else throw Fail(t.Kind == TokenKind.End ? "'}' expected" : "property, section, variable or procedure expected");
     }
@@ -291,31 +296,16 @@ internal sealed partial class SyntaxParser
     // keyword { item … }: the items and the positions of the keyword and the closing brace.
     FSharpList<T> Items<T>(Func<T> item, out ImmutableArray<Position> positions)
     {
-        var first = Take(); ExpectSym("{");
-        var items = new List<T>();
-        while (!AcceptSym("}")) items.Add(item());
+        var first = Take(); var items = Braced(item);
         positions = Span(first, Prev);
-        return L(items);
-    }
-
-    (Identifier, ImmutableArray<Position>) SkipSection()
-    {
-        var first = Cur; var keyword = Name(); ExpectSym("{");
-        for (int depth = 1; depth > 0; i++)
-            if (Cur.Kind == TokenKind.End) throw Fail("'}' expected");
-            else if (Cur.IsSymbol("{")) depth++;
-            else if (Cur.IsSymbol("}")) depth--;
-        return (keyword, Span(first, Prev));
+        return items;
     }
 
     // { properties and triggers } of a field, key, field group or enum value (optional).
     (Property, ProcedureDeclaration) ElementBody()
     {
-        var properties = new List<Property>(); var triggers = new List<ProcedureDeclaration>();
-        if (AcceptSym("{"))
-            while (!AcceptSym("}"))
-                if (Cur.Is("trigger")) triggers.Add(Procedure()); else properties.Add(Property());
-        return (Vallavan.Syntax.Property.NewProperties(L(properties)), ProcedureDeclaration.NewDeclarations(L(triggers)));
+        var (properties, triggers, _) = Element<object>(null);
+        return (properties, triggers);
     }
 
     Field Field()
@@ -452,7 +442,7 @@ internal sealed partial class SyntaxParser
         AcceptSym(";");
         var locals = new List<VariableDeclarations>();
         while (Cur.Is("var")) locals.Add(VarSection());
-        var body = Cur.Is("begin") ? CodeBody() : Statement.NewBlock(FSharpList<Statement>.Empty, ImmutableArray<Position>.Empty);
+        var body = Cur.Is("begin") ? CodeBody() : Empty;
         return trigger ? ProcedureDeclaration.NewTrigger(name, parameters, L(locals), body, Span(first, Prev))
             : ProcedureDeclaration.NewProcedure(attributes, scope, name, parameters, returns, L(locals), body, Span(first, Prev));
     }
@@ -479,18 +469,5 @@ internal sealed partial class SyntaxParser
             } while (AcceptSym(";"));
         ExpectSym(")");
         return L(parameters);
-    }
-
-    // begin … end: kept as an empty block with the positions of its begin and end (statements are parsed by the next parser issue).
-    Statement CodeBody()
-    {
-        var begin = Take();
-        for (int depth = 1; depth > 0; i++)
-            if (Cur.Kind == TokenKind.End) throw Fail("'end' expected");
-            else if (Cur.Is("begin") || Cur.Is("case")) depth++;
-            else if (Cur.Is("end")) depth--;
-        var end = Prev;
-        AcceptSym(";");
-        return Statement.NewBlock(FSharpList<Statement>.Empty, Span(begin, end));
     }
 }
