@@ -113,7 +113,7 @@ namespace Vallavan.Workspace
             }
             
             PackageCacheProcessingStatus.PackageProcessing processing = (PackageCacheProcessingStatus.PackageProcessing)status;
-            return processing.item.Descriptor;
+            return DescribeStatus(processing.item);
         }
 
         [CompilationArgumentCounts(new int[] { 1, 0 })]

@@ -1,3 +1,4 @@
+using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.FileSystem;
@@ -15,4 +16,68 @@ public static partial class IFileProviderExtensions2
 {
   /// The provider's folder at <paramref name="path"/> as a provider of its own.
   public static IFileProvider om(IFileProvider provider, FilePath path) => new DownFileProvider(provider, path);
+}
+
+/// Helpers over <see cref="IFileProvider"/> that the package cache uses.
+public static partial class IFileProviderExtensions
+{
+  /// The paths of the files under <paramref name="path"/>, down to <paramref name="depth"/>, that match the pattern.
+  public static IEnumerable<FilePath> FindFiles(IFileProvider provider, FilePath path, PathRecursionDepth depth, FilePathPattern pattern) =>
+    provider.List(path, depth).Where(n => n.IsFile && n.Matches(pattern)).Select(n => n.Path);
+
+  /// The paths of the files under <paramref name="path"/>, down to <paramref name="depth"/>, that match the pattern.
+  public static IEnumerable<FilePath> EnumerateFiles2(IFileProvider provider, FilePath path, PathRecursionDepth depth, FilePathPattern pattern) => FindFiles(provider, path, depth, pattern);
+
+  /// The paths of the folders under <paramref name="path"/>, down to <paramref name="depth"/>.
+  public static IEnumerable<FilePath> EnumerateDirectories2(IFileProvider provider, FilePath path, PathRecursionDepth depth) =>
+    provider.List(path, depth).Where(n => n.IsDirectory).Select(n => n.Path);
+
+  /// The text of the file at <paramref name="path"/>.
+  public static FSharpAsync<string> ReadToEndAsync(IFileProvider provider, FilePath path) =>
+    FSharpAsync.AwaitTask(Task.Run(async () => { using var reader = new System.IO.StreamReader(provider.OpenRead(FileName.NewFile(path))); return await reader.ReadToEndAsync(); }));
+
+  /// The file opened for writing, its folder created first when missing.
+  public static System.IO.Stream __n7d26ffa4ff560e32f177ed44(IFileProvider provider, FileName fileName)
+  {
+    var parent = fileName.Path.Parent;
+    if (!parent.IsEmpty && !provider.Exists(FileName.NewDirectory(parent))) provider.Create(FileName.NewDirectory(parent));
+    return provider.OpenWrite(fileName);
+  }
+
+  /// The file opened for writing LZ4-compressed (at the given level), its folder created first when missing.
+  public static System.IO.Stream OpenWriteLz4(this IFileProvider provider, FileName fileName, FSharpOption<K4os.Compression.LZ4.LZ4Level> level) =>
+    K4os.Compression.LZ4.Streams.LZ4Stream.Encode(__n7d26ffa4ff560e32f177ed44(provider, fileName), level is null ? K4os.Compression.LZ4.LZ4Level.L00_FAST : level.Value);
+}
+
+public static partial class IFileProviderExtensions2
+{
+  /// The provider's folder at <paramref name="path"/> as a provider of its own.
+  public static IFileProvider ForDirectory(IFileProvider provider, FilePath path) => om(provider, path);
+
+  /// The provider's files seen as the content of the folder <paramref name="path"/>.
+  public static IFileProvider SubdirectoryAsync(IFileProvider provider, FilePath path) => UpFileProvider.New(provider, path);
+}
+
+/// A read stream that ends at the first NUL byte of the stream it wraps (a symbol file padded with NULs).
+public sealed class NulTerminatedStream(System.IO.Stream inner) : System.IO.Stream
+{
+  bool ended;
+  public override bool CanRead => true;
+  public override bool CanSeek => false;
+  public override bool CanWrite => false;
+  public override long Length => throw new NotSupportedException();
+  public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+  public override void Flush() { }
+  public override int Read(byte[] buffer, int offset, int count)
+  {
+    if (ended) return 0;
+    var read = inner.Read(buffer, offset, count);
+    var nul = Array.IndexOf(buffer, (byte)0, offset, read);
+    if (nul >= 0) { ended = true; return nul - offset; }
+    return read;
+  }
+  public override long Seek(long offset, System.IO.SeekOrigin origin) => throw new NotSupportedException();
+  public override void SetLength(long value) => throw new NotSupportedException();
+  public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+  protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
 }

@@ -77,6 +77,7 @@ public sealed record PackageSignature(string item) : IComparable
 {
     public int CompareTo(object obj) => obj is PackageSignature o ? string.CompareOrdinal(item, o.item) : 1;
     public int CompareTo(object obj, IComparer comp) => CompareTo(obj);
+    public int GetHashCode(IEqualityComparer comp) => GetHashCode();
 }
 
 // The kinds of file the workspace recorder keeps.

@@ -186,7 +186,7 @@ namespace Vallavan.Workspace
 
 namespace Support
 {
-    internal static class AppJsonIndexes
+    internal static partial class AppJsonIndexes
     {
         internal static readonly JsonIndex<AppProperty> AppPropertyIndexStore;
 

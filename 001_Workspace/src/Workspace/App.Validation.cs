@@ -11,7 +11,7 @@ using Support;
 
 namespace Vallavan.Workspace
 {
-    public static class AppJsonPropertyValueModule
+    public static partial class AppJsonPropertyValueModule
     {
         public static FSharpValueOption<string> tryString(ImmutableDictionary<string, AppExpression> env, AppPropertyValue<JsonElement> value)
         {
@@ -105,16 +105,16 @@ namespace Vallavan.Workspace
 
         public static FSharpOption<AppExpression> evaluateExpression(AppExpression expr, ImmutableDictionary<string, AppExpression> env)
         {
-            if (Block.forall(FuncConvert.FromFunc<AppExpressionSegment, bool>(segment => segment.IsBound), expr.segments))
+            if (Block.forall(FuncConvert.FromFunc<AppExpressionSegment, bool>(segment => segment.IsBound), expr.Segments))
             {
                 return FSharpOption<AppExpression>.None;
             }
 
-            var rented = ArrayPool<AppExpressionSegment>.Shared.Rent(expr.segments.Length);
+            var rented = ArrayPool<AppExpressionSegment>.Shared.Rent(expr.Segments.Length);
             try
             {
-                var segments = rented.AsSpan(0, expr.segments.Length);
-                expr.segments.AsSpan().CopyTo(segments);
+                var segments = rented.AsSpan(0, expr.Segments.Length);
+                expr.Segments.AsSpan().CopyTo(segments);
 
                 var changed = false;
                 for (var i = 0; i < segments.Length; i++)
@@ -156,7 +156,7 @@ namespace Vallavan.Workspace
 
                 if (changed)
                 {
-                    return FSharpOption<AppExpression>.Some(new AppExpression(expr.literalText, segments.ToImmutableArray()));
+                    return FSharpOption<AppExpression>.Some(new AppExpression(expr.Literal, segments.ToImmutableArray()));
                 }
 
                 return FSharpOption<AppExpression>.None;
@@ -305,7 +305,7 @@ namespace Vallavan.Workspace
 
 namespace Support
 {
-    internal static class DirectoryParserCache
+    internal static partial class DirectoryParserCache
     {
         internal static readonly ImmutableArray<AppProperty> AllProperties =
             ImmutableArray.CreateRange(Reflection.getAllUnionCases<AppProperty>());

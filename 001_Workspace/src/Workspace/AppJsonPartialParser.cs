@@ -13,7 +13,7 @@ using Json = Vallavan.Basis.Json.JsonExtensions;
 
 [RequireQualifiedAccess]
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class AppJsonPartialParser
+public static partial class AppJsonPartialParser
 {
     public static IdRange parseIdRange(ImmutableDictionary<string, AppExpression> env, JsonElement elem)
     {

@@ -3,7 +3,7 @@ using System.Collections.Immutable;
 namespace Vallavan.Workspace;
 
 public static class AppProperties {
-    internal static ImmutableArray<AppProperty> allAppProperties => Deferred.DirectoryParserCache.AllProperties;
+    internal static ImmutableArray<AppProperty> allAppProperties => Support.DirectoryParserCache.AllProperties;
 
     public static ImmutableDictionary<AppProperty, AppPropertyValue<System.Text.Json.JsonElement>> mergeDirectoryAppProps(ImmutableDictionary<AppProperty, AppPropertyValue<System.Text.Json.JsonElement>> env, ImmutableDictionary<AppProperty, AppPropertyValue<System.Text.Json.JsonElement>> directoryAppProps) {
         var result = env;

@@ -54,7 +54,7 @@ public static partial class ArtificialModuleAugmentation
                         byte[] bytes = AppJsonSerializer.toByteArray(artificialModule.contents) ;
                         logger.logAt(LogEventLevel.Debug, Fun<ILogCommitter, Unit>(writer => {
                             string serialized = AppJsonSerializer.toString(artificialModule.contents);
-                            writer.write("Injected Prism-artificial app.json file:");
+                            writer.Text("Injected Prism-artificial app.json file:");
                             writer.Indent();
                             writer.Write(new LogInstr[] { LogInstr.NewText(serialized) });
                             return null;
@@ -95,7 +95,7 @@ public static partial class ArtificialModuleAugmentation
 
     internal static FSharpAsync<Unit> ApplicationMagicCheck(FSharpRef<bool> containsApplicationMagic, Module md)
     {
-        if (md.projectNode != null)
+        if (md.property0 != null)
         {
             containsApplicationMagic.contents = true;
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

@@ -13,7 +13,7 @@ using Microsoft.FSharp.Collections;
 namespace Vallavan.Workspace;
 
 public static partial class DirectoryAppPropsJsonParser {
-    internal static Vallavan.Basis.ATrace trace => Deferred.DirectoryParserCache.Tracer;
+    internal static Vallavan.Basis.ATrace trace => Support.DirectoryParserCache.Tracer;
 
     public static AppPropertyValue<JsonElement> parseAppExpressionProperty(JsonProperty property) {
         switch (property.Value.ValueKind) {

@@ -156,10 +156,10 @@ namespace Vallavan.Workspace
     }
 
     [Serializable]
-    public sealed class FileParserCache<T> : IDisposable
+    public sealed partial class FileParserCache<T> : IDisposable
     {
         internal FSharpFunc<string, FSharpAsync<T>> parser;
-        internal Cleanup.AtomicUsageState<FileParserCache<T>> usage;
+        internal Vallavan.Basis.Cleanup.AtomicUsageState<FileParserCache<T>> usage;
         internal ConcurrentDictionary<string, FileParserCacheEntry<T>> cache;
 
         public FSharpAsync<CacheResult<T>> GetOrAddToCacheAsync(string path)

@@ -5,7 +5,7 @@ namespace Vallavan.Basis
   using System.Diagnostics;
   using System.Linq;
 
-  public static class OpenTelemetryExtensions {
+  public static partial class OpenTelemetryExtensions {
     public static Activity StartActivityWithLink(this ActivitySource source, string name, ActivityLink link) =>
       source.StartActivity(ActivityKind.Internal,
                            new ActivityContext(),

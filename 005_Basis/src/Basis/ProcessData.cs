@@ -123,6 +123,15 @@ namespace Vallavan.Basis
   {
     public static void LogError(Serilog.ILogger logger, Exception ex, string messageTemplate, object[] args) =>
       logger.Error(ex, messageTemplate, args);
+    public static void Error(Serilog.ILogger logger, Exception ex, string messageTemplate, object[] args) => logger.Error(ex, messageTemplate, args);
+
+    /// Writes, when the level is enabled, what the body writes as one log event.
+    public static void logAt(this Serilog.ILogger logger, Serilog.Events.LogEventLevel level, FSharpFunc<ILogCommitter, Unit> body)
+    {
+      if (!logger.IsEnabled(level)) return;
+      using var committer = new LogEventCommitter(logger, level);
+      body.Invoke(committer);
+    }
   }
 
   /// Bridges .NET async streams to AsyncSeq, whose served version lacks ofAsyncEnum.

@@ -54,6 +54,7 @@ public sealed partial class PhysicalFileProvider
         accessToken.Ensure(AccessControl.Write, fileName.Name);
         if (!accepts(fileName))
             throw new UnauthorizedAccessException("File not accepted " + fileName);
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(resolve(fileName.Path.item)));
         return System.IO.File.Create(resolve(fileName.Path.item));
     }
 

@@ -137,7 +137,7 @@ namespace Vallavan.Workspace {
         return true;
       } else {
         var value = ((global::Vallavan.Workspace.AppPropertyValue<T>.Expression)this);
-        return global::Vallavan.Basis.Block.forall<global::Vallavan.Workspace.AppExpressionSegment>((global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.AppExpressionSegment, bool>)global::Support.DirectoryParserCache.IsBoundSegmentPredicate.Instance, value.item.segments);
+        return global::Vallavan.Basis.Block.forall<global::Vallavan.Workspace.AppExpressionSegment>((global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.AppExpressionSegment, bool>)global::Support.DirectoryParserCache.IsBoundSegmentPredicate.Instance, value.item.Segments);
       }
     } }
     public bool Equals(global::Vallavan.Workspace.AppPropertyValue<T> obj) {

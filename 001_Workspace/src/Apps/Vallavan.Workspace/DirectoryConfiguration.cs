@@ -7,7 +7,7 @@ using System.Text.Json;
 namespace Vallavan.Workspace;
 
 [System.Serializable]
-public readonly struct DirectoryAppPropsProperty : IEquatable<DirectoryAppPropsProperty>, IStructuralEquatable, IComparable<DirectoryAppPropsProperty>, IComparable, IStructuralComparable
+public readonly partial struct DirectoryAppPropsProperty : IEquatable<DirectoryAppPropsProperty>, IStructuralEquatable, IComparable<DirectoryAppPropsProperty>, IComparable, IStructuralComparable
 {
     internal readonly int _tag;
 
@@ -78,7 +78,7 @@ public readonly struct DirectoryAppPropsProperty : IEquatable<DirectoryAppPropsP
 }
 
 [System.Serializable]
-public sealed class JsonIndex<T>
+public sealed partial class JsonIndex<T>
 {
     internal System.Collections.Frozen.FrozenDictionary<string, T> index;
     public Microsoft.FSharp.Core.FSharpOption<T> Item(string name)
@@ -180,7 +180,7 @@ public readonly struct AppValueProvenance : IEquatable<AppValueProvenance>, IStr
 }
 
 [System.Serializable]
-public readonly struct AppVariable : IEquatable<AppVariable>, IStructuralEquatable, IComparable<AppVariable>, IComparable, IStructuralComparable
+public readonly partial struct AppVariable : IEquatable<AppVariable>, IStructuralEquatable, IComparable<AppVariable>, IComparable, IStructuralComparable
 {
     private const int HashSeed = -1640531527;
 

@@ -80,7 +80,7 @@ public abstract record class AppExpressionSegment : IComparable<AppExpressionSeg
 /// <summary>
 /// Expression made of literal and variable segments; unresolved variables are written as <c>$(NAME)</c>.
 /// </summary>
-public sealed record class AppExpression
+public sealed partial record class AppExpression
     (string Literal,
      ImmutableArray<AppExpressionSegment> Segments)
     : IComparable<AppExpression>

@@ -35,6 +35,9 @@ public static class Block
 {
   public static FSharpOption<T> tryHead<T>(ImmutableArray<T> block) => block.IsDefaultOrEmpty ? null : FSharpOption<T>.Some(block[0]);
   public static FSharpOption<T> tryLast<T>(ImmutableArray<T> block) => block.IsDefaultOrEmpty ? null : FSharpOption<T>.Some(block[^1]);
+  public static bool forall<T>(FSharpFunc<T, bool> predicate, ImmutableArray<T> block) => block.IsDefaultOrEmpty || block.All(predicate.Invoke);
+  public static ImmutableArray<U> choose<T, U>(FSharpFunc<T, FSharpOption<U>> chooser, ImmutableArray<T> block) =>
+    block.IsDefaultOrEmpty ? [] : [.. block.Select(chooser.Invoke).Where(o => o is not null).Select(o => o.Value)];
 }
 
 // Attributes on a trace span that may not be recording.

@@ -145,7 +145,7 @@ public static class JsonEnvTypeExtensions
 }
 
 [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static class AppPropertyHelpers
+public static partial class AppPropertyHelpers
 {
   public static AppPropertyValue<JsonElement> toAppPropertyValue(JsonElement element)
   {

@@ -16,7 +16,7 @@ using Microsoft.FSharp.Quotations;
 
 [Microsoft.FSharp.Core.RequireQualifiedAccessAttribute]
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static class NavxManifestXmlParser {
+public static partial class NavxManifestXmlParser {
     [Microsoft.FSharp.Core.LiteralAttribute]
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal  const string namespaceName = "http://schemas.microsoft.com/navx/2015/manifest";
@@ -275,7 +275,7 @@ public static class NavxManifestXmlParser {
     }
 
     [System.Serializable]
-    internal sealed class ActivityBodyFunc : FSharpFunc<System.Diagnostics.Activity, Microsoft.FSharp.Control.FSharpAsync<Module>> {
+    internal sealed partial class ActivityBodyFunc : FSharpFunc<System.Diagnostics.Activity, Microsoft.FSharp.Control.FSharpAsync<Module>> {
         public System.String moduleXml;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]

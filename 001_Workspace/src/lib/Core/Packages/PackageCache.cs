@@ -29,7 +29,7 @@ public static partial class PackageCache
 			else
 			{
 				Module item = result.ResultValue.Item1;
-				map.Add(item.identifier, new global::System.Tuple<FilePath, Module>(packagePath, item));
+				map.Add(item.id, new global::System.Tuple<FilePath, Module>(packagePath, item));
 				addStep = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
 			FSharpAsync<Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ProgressCounterReporter(progress, progressCounter, packagePath));

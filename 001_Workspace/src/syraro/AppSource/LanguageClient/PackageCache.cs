@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+using Vallavan.Basis;
 using Vallavan.FileSystem;
 
 namespace Vallavan.Workspace
@@ -13,6 +14,7 @@ namespace Vallavan.Workspace
 
     public static partial class PackageCache
     {
+#if REPEATED_IN_VALLAVAN_CS
         public static FSharpAsync<Unit> extractPackageStreamAsync(
             Stream packageStream,
             IFileProvider targetFileProvider,
@@ -74,6 +76,7 @@ namespace Vallavan.Workspace
                     }));
                 }))));
         }
+#endif
 
         private static bool IsEntryNameWithinTarget(string entryName)
         {

@@ -7,10 +7,10 @@ using Microsoft.FSharp.Collections;
 using Vallavan.Basis;
 using Vallavan.Syntax;
 using Vallavan.SymbolReference;
-using Version = Vallavan.Basis.Version;
+using Version = System.Version;
 namespace Vallavan.Workspace {
 [RequireQualifiedAccess]
-public static class AppJsonParser {
+public static partial class AppJsonParser {
   internal static ATrace trace {
     get {
       return Support.TraceLoggers.JsonParserTrace;
