@@ -39,14 +39,13 @@ public class FileSystemPathTests
     Assert.Equal("pkg/sub", path.Parent.item);
     Assert.True(P("app.json").Parent.IsEmpty);
     Assert.Equal("/", P("/app.json").Parent.item);
-    Assert.Equal("app.xlf", path.Name);
     Assert.Equal("app.xlf", path.LastNameAsPath.item);
     Assert.Equal("pkg/sub/app.xlf.lz4", path.ChangeExtension(".xlf.lz4").item);
     Assert.True(path.ChangeExtension(".xlf.lz4").HasExtension(".xlf.lz4", PathComparison.CaseSensitive));
     Assert.True(P("a/SymbolReference.json").HasExtension("json", PathComparison.CaseSensitive));
     Assert.False(P("a/notjson").HasExtension("json", PathComparison.CaseSensitive));
     Assert.True(P("pkg/sub/").IsDirectory);
-    Assert.Equal("sub", P("pkg/sub/").Name);
+    Assert.Equal("sub", P("pkg/sub/").LastNameAsPath.item);
     Assert.False(path.IsDirectory);
   }
 

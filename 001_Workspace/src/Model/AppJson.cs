@@ -124,7 +124,7 @@ namespace Vallavan.Workspace
             var dir = directoryAppProps is { Value.Props.IsOk: true } f ? f.Value.Props.ResultValue : null;
             var env = dir?.Variables ?? ImmutableDictionary<string, AppExpression>.Empty.WithComparers(AppExpressionEvaluator.variableNameComparer);
             var own = DirectoryAppPropsJsonParser.parseAppPropertyMap(root).Map.ToImmutableDictionary();
-            var props = new AppPropertyMap<JsonElement>((dir is null ? own : dir.Properties.Map.Where(p => !own.ContainsKey(p.Key)).Aggregate(own, (m, p) => m.SetItem(p.Key, p.Value))).ToFrozenDictionary());
+            var props = new AppPropertyMap<JsonElement>((dir is null ? own : AppProperties.mergeDirectoryAppProps(own, dir.Properties.Map.ToImmutableDictionary())).ToFrozenDictionary());
             string str(AppProperty p) => props.TryFind(p) is { } v && AppJsonPropertyValueModule.tryString(env, v.Value) is { IsSome: true } s ? s.Item : null;
             FSharpOption<string> opt(string s) => s is null ? null : FSharpOption<string>.Some(s);
             FSharpSet<string> set(FSharpSet<string> s) => s ?? SetModule.Empty<string>();

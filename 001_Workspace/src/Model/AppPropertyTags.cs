@@ -1,28 +1,28 @@
 namespace Vallavan.Workspace;
 
-// Tag constants of the app.json property union (the two name tables spell some cases differently: Eula/EULA, Screenshots/ScreenShots, IdRange/Brand).
+// Tag constants of the app.json property union.
 public readonly partial struct AppProperty
 {
     public static class Tags
     {
-        public const int Id = 0, Name = 1, Publisher = 2, Brief = 3, Description = 4, Version = 5, Eula = 6, EULA = 6, PrivacyStatement = 7, Help = 8, Url = 9,
-            Logo = 10, Dependencies = 11, Screenshots = 12, ScreenShots = 12, Platform = 13, IdRange = 14, Brand = 14, IdRanges = 15, ShowMyCode = 16,
+        public const int Id = 0, Name = 1, Publisher = 2, Brief = 3, Description = 4, Version = 5, Eula = 6, PrivacyStatement = 7, Help = 8, Url = 9,
+            Logo = 10, Dependencies = 11, Screenshots = 12, Platform = 13, IdRange = 14, IdRanges = 15, ShowMyCode = 16,
             ResourceExposurePolicy = 17, Target = 18, ContextSensitiveHelpUrl = 19, HelpBaseUrl = 20, SupportedLocales = 21, Runtime = 22, Features = 23,
             InternalsVisibleTo = 24, CompatibilityId = 25, Application = 26, PropagateDependencies = 27, PreprocessorSymbols = 28, ApplicationInsightsKey = 29,
             ApplicationInsightsConnectionString = 30, KeyVaultUrls = 31, SuppressWarnings = 32, Test = 33, Source = 34, Build = 35, AlternateIds = 36, ResourceFolders = 37;
     }
 }
 
-// Tag constants of a dependency's properties (AppId is the name NavxManifest gives Id).
+// Tag constants of a dependency's properties.
 public readonly partial struct DependencyAppProperty
 {
-    public static class Tags { public const int Id = 0, AppId = 0, Name = 1, Publisher = 2, Version = 3, MinVersion = 4, CompatibilityId = 5; }
+    public static class Tags { public const int Id = 0, Name = 1, Publisher = 2, Version = 3, MinVersion = 4, CompatibilityId = 5; }
 }
 
-// Tag constants of an id range's properties (MaxObjectId is the name NavxManifest gives To).
+// Tag constants of an id range's properties.
 public readonly partial struct IdRangeAppProperty
 {
-    public static class Tags { public const int From = 0, To = 1, MaxObjectId = 1; }
+    public static class Tags { public const int From = 0, To = 1; }
 }
 
 // Tag constants of the resource exposure policy's properties.
@@ -34,7 +34,7 @@ public readonly partial struct ResourceExposurePolicyAppProperty
 // Tag constants of an internalsVisibleTo entry's properties.
 public readonly partial struct InternalsVisibleToAppProperty
 {
-    public static class Tags { public const int Id = 0, AppId = 0, Name = 1, Publisher = 2; }
+    public static class Tags { public const int Id = 0, Name = 1, Publisher = 2; }
 }
 
 // Tag constants of the source property's members.

@@ -92,7 +92,7 @@ namespace Vallavan.Workspace
         {
             switch (a.Tag)
             {
-                case DependencyAppProperty.Tags.AppId:
+                case DependencyAppProperty.Tags.Id:
                 default:
                     return AppJsonPropertyNames.GetPropertyName(AppProperty.Id);
                 case DependencyAppProperty.Tags.Name:
@@ -108,7 +108,7 @@ namespace Vallavan.Workspace
             }
         }
 
-        public static string GetDependencyAppIdName(DependencyAppProperty a) => a.Tag == DependencyAppProperty.Tags.AppId ? "appId" : (string)null;
+        public static string GetDependencyAppIdName(DependencyAppProperty a) => a.Tag == DependencyAppProperty.Tags.Id ? "appId" : (string)null;
 
         public static string GetResourceExposurePolicyName(
           ResourceExposurePolicyAppProperty a)
@@ -131,7 +131,7 @@ namespace Vallavan.Workspace
         {
             switch (a.Tag)
             {
-                case InternalsVisibleToAppProperty.Tags.AppId:
+                case InternalsVisibleToAppProperty.Tags.Id:
                 default:
                     return AppJsonPropertyNames.GetPropertyName(AppProperty.Id);
                 case InternalsVisibleToAppProperty.Tags.Name:
@@ -141,7 +141,7 @@ namespace Vallavan.Workspace
             }
         }
 
-        public static string GetInternalsVisibleToAppIdName(InternalsVisibleToAppProperty a) => a.Tag == InternalsVisibleToAppProperty.Tags.AppId ? "appId" : (string)null;
+        public static string GetInternalsVisibleToAppIdName(InternalsVisibleToAppProperty a) => a.Tag == InternalsVisibleToAppProperty.Tags.Id ? "appId" : (string)null;
 
         public static string GetSourceName(SourceAppProperty a)
         {

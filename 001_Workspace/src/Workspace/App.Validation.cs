@@ -203,15 +203,15 @@ namespace Vallavan.Workspace
             AppProperty.Tags.Brief => "Brief",
             AppProperty.Tags.Description => "Description",
             AppProperty.Tags.Version => "Version",
-            AppProperty.Tags.EULA => "EULA",
+            AppProperty.Tags.Eula => "EULA",
             AppProperty.Tags.PrivacyStatement => "PrivacyStatement",
             AppProperty.Tags.Help => "Help",
             AppProperty.Tags.Url => "Url",
             AppProperty.Tags.Logo => "Logo",
             AppProperty.Tags.Dependencies => "Dependencies",
-            AppProperty.Tags.ScreenShots => "ScreenShots",
+            AppProperty.Tags.Screenshots => "ScreenShots",
             AppProperty.Tags.Platform => "Platform",
-            AppProperty.Tags.Brand => null,
+            AppProperty.Tags.IdRange => null,
             AppProperty.Tags.IdRanges => "IdRanges",
             AppProperty.Tags.ShowMyCode => "ShowMyCode",
             AppProperty.Tags.ResourceExposurePolicy => "ResourceExposurePolicy",
@@ -241,7 +241,7 @@ namespace Vallavan.Workspace
         public static string? GetPropertyCollectionItemName(AppProperty property) => property.Tag switch
         {
             AppProperty.Tags.Dependencies => "Dependency",
-            AppProperty.Tags.ScreenShots => "ScreenShot",
+            AppProperty.Tags.Screenshots => "ScreenShot",
             AppProperty.Tags.IdRanges => "IdRange",
             AppProperty.Tags.SupportedLocales => "SupportedLocale",
             AppProperty.Tags.Features => "Feature",
@@ -274,7 +274,7 @@ namespace Vallavan.Workspace
         };
 
         public static string GetIdRangeBoundName(IdRangeAppProperty property) =>
-            property.Tag == IdRangeAppProperty.Tags.MaxObjectId ? "MaxObjectId" : "MinObjectId";
+            property.Tag == IdRangeAppProperty.Tags.To ? "MaxObjectId" : "MinObjectId";
 
         public static string? GetInternalsVisibleToName(InternalsVisibleToAppProperty property) => property.Tag switch
         {

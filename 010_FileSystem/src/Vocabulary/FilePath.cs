@@ -36,10 +36,13 @@ public readonly struct FilePath : IEquatable<FilePath>, IStructuralEquatable, IC
       : FSharpOption<FilePath>.Some(Combine(relative));
   }
 
-  /// The last segment.
-  public string Name => item.TrimEnd('/')[(item.TrimEnd('/').LastIndexOf('/') + 1)..];
+  /// The path as text, as its callers log and open it.
+  public string Name => item;
 
-  public FilePath LastNameAsPath => new(Name);
+  /// The last segment.
+  public FilePath LastNameAsPath => new(LastName);
+
+  string LastName => item.TrimEnd('/')[(item.TrimEnd('/').LastIndexOf('/') + 1)..];
 
   public FilePath Parent
   {
@@ -63,12 +66,12 @@ public readonly struct FilePath : IEquatable<FilePath>, IStructuralEquatable, IC
   /// Whether the last segment ends with <paramref name="extension"/> (".xlf", ".xlf.lz4" or "json").
   public bool HasExtension(ReadOnlySpan<char> extension, PathComparison comparison)
   {
-    var name = Name.AsSpan();
+    var name = LastName.AsSpan();
     return name.EndsWith(extension, comparison.StringComparison)
       && (extension.StartsWith(".") || name.Length > extension.Length && name[name.Length - extension.Length - 1] == '.');
   }
 
-  public bool HasLastName(ReadOnlySpan<char> name, PathComparison comparison) => Name.AsSpan().Equals(name, comparison.StringComparison);
+  public bool HasLastName(ReadOnlySpan<char> name, PathComparison comparison) => LastName.AsSpan().Equals(name, comparison.StringComparison);
 
   static string normalise(string path)
   {

@@ -155,7 +155,7 @@ namespace Closures
                     await using (var source = provider.OpenRead(fileName))
                         await source.CopyToAsync(bytes);
                     var lastWriteTime = provider.TryGet(fileName) is { Value: FileSystemInfo.File file } ? file.item.lastWriteTime : DateTimeOffset.Now;
-                    directory(root, fileName.Path.Parent).Add(new MemoryFile(fileName.Path.Name, bytes.ToArray(), lastWriteTime), true);
+                    directory(root, fileName.Path.Parent).Add(new MemoryFile(fileName.Path.LastNameAsPath.item, bytes.ToArray(), lastWriteTime), true);
                 }
                 return new MemoryFileProvider(root, provider.Comparison);
             }
