@@ -68,8 +68,11 @@ public class PackageAndAppJsonTests : IDisposable
     Assert.True(module.resourceExposurePolicy.Value.allowDebugging.Value);
     Assert.Contains("\"Sales Premium\"", AppJsonSerializer.toString(module));
 
-    var file = Run(ModuleParser.parseAsync(Source("app.json", AppJson)));
-    Assert.Equal("Sales $(edition)", file.moduleResult.ResultValue.Name);
+    File.WriteAllText(IOPath.Combine(folder, ModuleParser.DirectoryAppPropsFileName), """{ "variables": { "edition": "Premium" } }""");
+    var onDisk = FSharpOption<FilePath>.Some(FilePath.New(IOPath.Combine(folder, "app.json")));
+    var file = Run(ModuleParser.parseAsync(new SourceFileInfo(new FileStamp(FilePath.New("app.json"), DateTimeOffset.UnixEpoch, onDisk), Guid.Empty,
+      new SourceFileContent(() => AppJson))));
+    Assert.Equal("Sales Premium", file.moduleResult.ResultValue.Name);
   }
 
   [Fact]
