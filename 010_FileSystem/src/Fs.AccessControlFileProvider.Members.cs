@@ -22,15 +22,7 @@ public sealed partial class AccessControlFileProvider
   /// The inner provider's alias, under the same token.
   FSharpOption<IFileProvider> IFileProvider.TryAlias(FileName fileName)
   {
-    if (!this
-        .accessToken
-        .CanAccess(
-          AccessControl.Read,
-          fileName.Name))
-    {
-      throw new UnauthorizedAccessException(
-        $"Read access denied for \"{fileName.Name}\".");
-    }
+    accessToken.Ensure(AccessControl.Read, fileName.Name);
     return impl.TryAlias(fileName) is { } alias
       ? FSharpOption<IFileProvider>.Some(new AccessControlFileProvider(alias.Value, accessToken))
       : null;
