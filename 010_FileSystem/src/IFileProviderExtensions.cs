@@ -9,6 +9,14 @@ public static partial class IFileProviderExtensions
   /// The length of the file at <paramref name="path"/>, or None when there is no such file.
   public static FSharpOption<long> TryLength(this IFileProvider provider, FilePath path) =>
     provider.TryGet(FileName.NewFile(path)) is { Value: FileSystemInfo.File file } ? FSharpOption<long>.Some(file.item.length) : null;
+
+  /// Deletes the directory at <paramref name="relativePath"/> under <paramref name="path"/> ("." is the directory itself) with all it holds, if it is there.
+  public static void CleanDirectory(this IFileProvider provider, FilePath path, string relativePath)
+  {
+    var directory = FileName.NewDirectory(relativePath == "." ? path : path.Combine(relativePath));
+    if (provider.Exists(directory))
+      provider.Delete(directory, PathRecursionDepth.Bottom);
+  }
 }
 
 /// More helpers over <see cref="IFileProvider"/>.

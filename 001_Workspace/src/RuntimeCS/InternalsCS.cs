@@ -45,7 +45,7 @@ namespace Support
 
             public override FSharpAsync<Unit> Invoke(Unit _)
             {
-                @this.packageAgentsByFilePath = @this.packageAgentsByFilePath.Add(result.PackageId.LastNameAsPath, newInstance);
+                @this.packageAgentsByFilePath = @this.packageAgentsByFilePath.Add(result.PackageDirectory.LastNameAsPath, newInstance);
                 FSharpAsync<Unit> triggerFound = @this.onEvent.TriggerAsync(PackageCacheAgentEvent.NewFoundPackage(newInstance), null);
                 FSharpFunc<Unit, FSharpAsync<Unit>> next = AsyncUnitFactory.SharedInstance;
                 return AsyncPrimitives.MakeAsync<Unit>(new BindUnitStep(triggerFound, next));
@@ -88,12 +88,12 @@ namespace Support
                 packageCount.contents = packageCount.contents + 1;
                 InitialPackageCacheModuleState initialState = InitialPackageCacheModuleState.NewDirectory(
                     new InitialPackageDirectoryOptions(
-                        @this.options.CacheDirectory,
-                        result.PackageId,
+                        @this.options.FileProvider,
+                        result.PackageDirectory,
                         result.PackageDirectory,
                         @this.options.Logger,
-                        @this.options.Tracing));
-                IPackageCacheModuleAgent moduleAgent = @this.options.CreateModuleAgent.Invoke(initialState);
+                        @this.options.Reactor));
+                IPackageCacheModuleAgent moduleAgent = @this.options.ModuleConstructor.Invoke(initialState);
                 step = ((IProcessAgent<PackageCommit>)moduleAgent).StartAsync();
                 FSharpFunc<Unit, FSharpAsync<Unit>> register = new RegisterFoundPackage(@this, result, moduleAgent);
                 return AsyncPrimitives.MakeAsync<Unit>(new BindAgentStart(step, register));
@@ -151,7 +151,7 @@ namespace Support
             public override FSharpAsync<Unit> Invoke(Unit _)
             {
                 @this.options.Logger.Information<string>("{agent:l} scanning for packages", @this.agentDescriptor);
-                FSharp.Control.IAsyncEnumerable<PackageCacheScanResult> scanResults = PackageCache.scanPackageCacheAsync(@this.options.CacheDirectory, @this.options.Logger);
+                FSharp.Control.IAsyncEnumerable<PackageCacheScanResult> scanResults = PackageCache.scanPackageCacheAsync(@this.options.FileProvider, @this.options.Logger);
                 FSharpRef<int> packageCount = new FSharpRef<int>(0);
                 FSharpAsync<Unit> scanAll = AsyncSeq.iterAsync<PackageCacheScanResult>(new ScanResultEntry(@this, packageCount), scanResults);
                 FSharpFunc<Unit, FSharpAsync<Unit>> reply = new MarkStartedAndReply(@this, replyChannel, packageCount);

@@ -251,7 +251,7 @@ public sealed class EventCollectorOptions<TEvent, TAcc, TSnapshot>
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 [Serializable]
 [Sealed]
-public sealed class EventCollector<TEvent, TAcc, TSnapshot> : IEventAccumulator<TSnapshot>
+public sealed partial class EventCollector<TEvent, TAcc, TSnapshot> : IEventAccumulator<TSnapshot>
 {
     public FSharpAsync<Unit> StartAsync() => this.agent.PostAndAsyncReply(EventCollectorImpl.StartMessageFactory<TEvent, TSnapshot>.Instance, FSharpOption<int>.Some(100000));
 

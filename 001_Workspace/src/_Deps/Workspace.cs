@@ -96,7 +96,7 @@ namespace Vallavan.Workspace
   [CompilationMapping(SourceConstructFlags.ObjectType)]
   [Serializable]
   [Sealed]
-  public sealed class EventAgent<T> : IEventAgent<T>, System.IObservable<T>, System.IAsyncDisposable
+  public sealed partial class EventAgent<T> : IEventAgent<T>, System.IObservable<T>, System.IAsyncDisposable
   {
      internal EventAgentOptions options;
 

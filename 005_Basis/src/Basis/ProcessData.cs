@@ -119,7 +119,7 @@ namespace Vallavan.Basis
     }
   }
 
-  public static class ILoggerExtensions
+  public static partial class ILoggerExtensions
   {
     public static void LogError(Serilog.ILogger logger, Exception ex, string messageTemplate, object[] args) =>
       logger.Error(ex, messageTemplate, args);

@@ -39,7 +39,7 @@ internal static partial class AsyncClosures
     }
   }
   [Serializable]
-  internal sealed class WipedCleanNotifier : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class WipedCleanNotifier : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public PackageCacheAgent @this;
@@ -90,7 +90,7 @@ internal static partial class AsyncClosures
     }
   }
   [Serializable]
-  internal sealed class ReplyWithErrors : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class ReplyWithErrors : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public PackageCacheAgent @this;
@@ -166,7 +166,7 @@ internal static partial class AsyncClosures
     }
   }
   [Serializable]
-  internal sealed class WipeCleanSpanHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
+  internal sealed partial class WipeCleanSpanHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public PackageCacheAgent @this;
@@ -185,7 +185,7 @@ internal static partial class AsyncClosures
     }
   }
   [Serializable]
-  internal sealed class HandleMessageAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class HandleMessageAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public PackageCacheAgent @this;
@@ -294,7 +294,7 @@ internal static partial class AsyncClosures
     }
   }
   [Serializable]
-  internal sealed class MessageLoopStep : FSharpFunc<PackageCacheAgentMessage, FSharpAsync<Unit>>
+  internal sealed partial class MessageLoopStep : FSharpFunc<PackageCacheAgentMessage, FSharpAsync<Unit>>
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public PackageCacheAgent @this;
@@ -305,9 +305,9 @@ internal static partial class AsyncClosures
 
     public override FSharpAsync<Unit> Invoke(PackageCacheAgentMessage msg)
     {
-      OpenTelemetryExtensions.AddBeginSpanEventDetails(Activity.Current, "MessageLoop");
+      OpenTelemetryExtensions.__n698f070a215d092f4fa47553(Activity.Current, "MessageLoop");
       bool flag = @this.state.CanProcess(msg);
-      msg.Descriptor.LogTo(@this.cpu.cps, @this.agentDescriptor, flag);
+      msg.Descriptor.LogTo(@this.options.Logger, @this.agentDescriptor, flag);
       FSharpAsync<Unit> val;
       if (flag)
       {

@@ -58,7 +58,7 @@ namespace Support
                 PackageCacheModuleAgentState initial = PackageCacheModuleAgentState.Initial;
                 if (current.Equals(initial, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    FSharpAsync<Unit> request = MailboxProcessorExtensions.PostAndReplyResultAsync<PackageCacheModuleAgentMessage, Unit>(Agent.agent, StartMessageFactory.Instance, null);
+                    FSharpAsync<Unit> request = MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<PackageCacheModuleAgentMessage, Unit>(Agent.agent, StartMessageFactory.Instance, null);
                     FSharpFunc<Unit, FSharpAsync<Unit>> next = UnitAsyncThunk.Instance;
                     return AsyncPrimitives.MakeAsync<Unit>(new BindAsyncReturn(request, next));
                 }
@@ -253,7 +253,7 @@ namespace Support
                 bool alreadyStopping = tag == 3 || tag == 4;
                 if (!alreadyStopping)
                 {
-                    FSharpAsync<Unit> request = MailboxProcessorExtensions.PostAndReplyResultAsync<PackageCacheModuleAgentMessage, Unit>(Agent.agent, StopMessageFactory.Instance, null);
+                    FSharpAsync<Unit> request = MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<PackageCacheModuleAgentMessage, Unit>(Agent.agent, StopMessageFactory.Instance, null);
                     FSharpFunc<Unit, FSharpAsync<Unit>> next = new NotifyStoppedThunk(Agent);
                     return AsyncPrimitives.MakeAsync<Unit>(new BindPostStopAsync(request, next));
                 }
@@ -280,7 +280,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class CompleteWithCommitThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class CompleteWithCommitThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheModuleAgent @this;
@@ -315,7 +315,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class FailCompletionThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class FailCompletionThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheModuleAgent @this;
@@ -352,7 +352,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class CancelCompletionThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class CancelCompletionThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheModuleAgent @this;

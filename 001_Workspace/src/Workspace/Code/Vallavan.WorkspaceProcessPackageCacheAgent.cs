@@ -21,10 +21,10 @@ namespace Support
                 }
                 else
                 {
-                    @this.environment.logger.Debug<string>("Path to package directory to add: {path}.", pathToPackageDirectory.Name);
+                    @this.options.Logger.Debug<string>("Path to package directory to add: {path}.", pathToPackageDirectory.Name);
                     var tempDirectory = pathToPackageDirectory.Combine((new string[] { "temp" }));
-                    @this.environment.fileProvider.CleanDirectory(tempDirectory, ".");
-                    var desc = new PathRestrictedFileProvider(@this.environment.fileProvider, pathToPackageDirectory);
+                    @this.options.FileProvider.CleanDirectory(tempDirectory, ".");
+                    var desc = new PathRestrictedFileProvider(@this.options.FileProvider, pathToPackageDirectory);
                     var moduleDefinitionRef = new FSharpRef<FSharpOption<global::Vallavan.Workspace.Module>>(moduleDefinitionOpt);
                     var initializeModuleDefinition = moduleDefinitionRef.contents == null ? ExtraTopLevelOperators.DefaultAsyncBuilder.Using(packageAccessor.OpenRead(), 
                     ((FSharpFunc<System.IO.Stream, FSharpAsync<Unit>>)(new AsyncClosures.ManifestStreamStep(moduleDefinitionRef)))) : 
@@ -73,7 +73,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class HandleAddPackageError : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+        internal sealed partial class HandleAddPackageError : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FSharpAsyncReplyChannel<FSharpResult<global::Vallavan.Workspace.IPackageCacheModuleAgent, Exception>> replyChannel;
@@ -86,7 +86,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class TryAddPackage : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed partial class TryAddPackage : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FSharpAsyncReplyChannel<FSharpResult<global::Vallavan.Workspace.IPackageCacheModuleAgent, Exception>> replyChannel;
@@ -101,7 +101,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class AddPackageBody : FSharpFunc<Activity, FSharpAsync<Unit>>
+        internal sealed partial class AddPackageBody : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FSharpRef<global::Vallavan.Workspace.PackageCacheAgent> self;
@@ -167,14 +167,14 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class WipeCleanPackageStep : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class WipeCleanPackageStep : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FilePath packagePath;
             public FilePath key;
             public override FSharpAsync<Unit> Invoke(Unit _arg42)
             {
-                @this.environment.logger.Information<string, string>("{agent:l} wiped clean package {path}.", @this.agentDescriptor, key.Name);
+                @this.options.Logger.Information<string, string>("{agent:l} wiped clean package {path}.", @this.agentDescriptor, key.Name);
                 var notify = @this.onEvent.TriggerAsync(PackageCacheAgentEvent.NewWipedCleanPackage(packagePath), null);
                 return AsyncPrimitives.MakeAsync(new BindThenContinue(notify, CompletedUnitStep.Instance));
             }
@@ -201,7 +201,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class RemovePackageAgentStep : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class RemovePackageAgentStep : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FilePath packagePath;
@@ -290,7 +290,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class WipePackagePath : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class WipePackagePath : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> replyChannel;
@@ -311,7 +311,7 @@ namespace Support
                 }
                 else
                 {
-                    @this.environment.logger.Warning<string, string>("{agent:l} could not wipe path for agent not part of cache agent index: {path}.", @this.agentDescriptor, packagePath.Name);
+                    @this.options.Logger.Warning<string, string>("{agent:l} could not wipe path for agent not part of cache agent index: {path}.", @this.agentDescriptor, packagePath.Name);
                     init = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 var emptyRequest = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(((FSharpFunc<Unit, FSharpAsync<Unit>>)(new ReplyWipeOk(replyChannel))));

@@ -88,7 +88,7 @@ public sealed class ExceptionHandler<ctx>
 [global::System.Serializable]
 [global::Microsoft.FSharp.Core.SealedAttribute()]
 [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class SafeTaskCompletionSource<T>
+public sealed partial class SafeTaskCompletionSource<T>
 {
   internal ILogger logger;
 

@@ -48,7 +48,7 @@ public sealed partial class PackageCacheAgent: IPackageCacheAgent, IAsyncDisposa
     internal PackageCacheAgentOptions options;
     internal static Trace<PackageCacheAgent> trace;
     internal string agentDescriptor;
-    internal Cleanup.AtomicUsageState<PackageCacheAgent> usage;
+    internal Vallavan.Basis.Cleanup.AtomicUsageState<PackageCacheAgent> usage;
     internal EventAgent<PackageCacheAgentEvent> onEvent;
     internal PackageCacheAgentState state;
     internal ImmutableDictionary<FilePath, IPackageCacheModuleAgent> packageAgentsByFilePath;

@@ -137,7 +137,7 @@ internal static partial class PackageCacheAgentSteps {
         }
     }
 
-    internal sealed class PackageProcessingStep : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class PackageProcessingStep : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public PackageCacheModuleAgent @this;
 
@@ -159,7 +159,7 @@ internal static partial class PackageCacheAgentSteps {
         }
     }
 
-    internal sealed class PackageProcessingHandler : FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>>
+    internal sealed partial class PackageProcessingHandler : FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>>
     {
         public PackageCacheModuleAgent @this;
 
@@ -215,7 +215,7 @@ internal static partial class PackageCacheAgentSteps {
         }
     }
 
-    internal sealed class CacheStatusHandler : FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>>
+    internal sealed partial class CacheStatusHandler : FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>>
     {
         public PackageCacheModuleAgent @this;
 
@@ -225,7 +225,7 @@ internal static partial class PackageCacheAgentSteps {
         }
     }
 
-    internal sealed class CacheStatusForwarder : FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>>
+    internal sealed partial class CacheStatusForwarder : FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>>
     {
         public PackageCacheModuleAgent @this;
 
@@ -331,7 +331,7 @@ internal static partial class PackageCacheAgentSteps {
         }
     }
 
-    internal sealed class PackageCommitHandler : FSharpFunc<bool, FSharpAsync<Unit>>
+    internal sealed partial class PackageCommitHandler : FSharpFunc<bool, FSharpAsync<Unit>>
     {
         public PackageCacheModuleAgent @this;
 
