@@ -16,7 +16,7 @@ namespace Vallavan.Workspace
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static void LogAgentState(IWorkspaceDiscoveryAgent @this, ILogger logger)
         {
-            SerilogExtensions.__n098182417a49f9015eba9af5(logger, LogEventLevel.Verbose, new AgentWriter(@this));
+            ILoggerExtensions.logAt(logger, LogEventLevel.Verbose, new AgentWriter(@this));
         }
 
         [Serializable]
@@ -54,7 +54,7 @@ namespace Vallavan.Workspace
 
             public override bool Invoke(KeyValuePair<ModuleRef, RequiredModuleStatus> s)
             {
-                return s.Value.cnw.Tag == 0;
+                return s.Value.resolution.Tag == 0;
             }
 
             internal static readonly ResolvedModuleFilter Instance = new ResolvedModuleFilter();
@@ -71,7 +71,7 @@ namespace Vallavan.Workspace
 
             public override bool Invoke(KeyValuePair<ModuleRef, RequiredModuleStatus> s)
             {
-                return s.Value.cnw.Tag == 1;
+                return s.Value.resolution.Tag == 1;
             }
 
             internal static readonly UnresolvedModuleFilter Instance = new UnresolvedModuleFilter();
@@ -94,7 +94,7 @@ namespace Vallavan.Workspace
 
             public override Unit Invoke(Unit unitVar0)
             {
-                Entry.Value.cnv.Write(writer);
+                Entry.Value.constraints.Write(writer);
                 return null;
             }
         }
@@ -163,9 +163,9 @@ namespace Vallavan.Workspace
 
             public override Unit Invoke(Unit unitVar0)
             {
-                ResolvableVersionConstraints constraints = Entry.Value.cnv;
+                ResolvableVersionConstraints constraints = Entry.Value.constraints;
                 constraints.Write(writer);
-                ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, new LogInstr[] { LogVar.Eq("path", Module.cob.Name) });
+                ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, new LogInstr[] { LogVar.Eq("path", Module.path.Name) });
                 return null;
             }
         }
@@ -192,8 +192,8 @@ namespace Vallavan.Workspace
                 while (tail != null)
                 {
                     KeyValuePair<ModuleRef, RequiredModuleStatus> entry = remaining.HeadOrDefault;
-                    ResolvedModule resolvedModule = entry.Value.cnw.Value;
-                    Module module = resolvedModule.cod;
+                    ResolvedModule resolvedModule = entry.Value.resolution.Value;
+                    Module module = resolvedModule.module;
                     writer.Var("modulePublisher:l", module.publisher);
                     writer.Text(" / ");
                     writer.Var("moduleName:l", module.name);

@@ -10,6 +10,14 @@ public static partial class IFileProviderExtensions
   public static FSharpOption<long> TryLength(this IFileProvider provider, FilePath path) =>
     provider.TryGet(FileName.NewFile(path)) is { Value: FileSystemInfo.File file } ? FSharpOption<long>.Some(file.item.length) : null;
 
+  /// The entry's physical path, where the provider keeps it on disk.
+  public static FSharpOption<FileName> TryGetPhysicalPath(IFileProvider provider, FileName fileName) => provider.TryGet(fileName)?.Value switch
+  {
+    FileSystemInfo.File { item.fullName: { } fullName } => FSharpOption<FileName>.Some(FileName.NewFile(fullName.Value)),
+    FileSystemInfo.Directory { item.fullName: { } fullName } => FSharpOption<FileName>.Some(FileName.NewDirectory(fullName.Value)),
+    _ => null
+  };
+
   /// Deletes the directory at <paramref name="relativePath"/> under <paramref name="path"/> ("." is the directory itself) with all it holds, if it is there.
   public static void CleanDirectory(this IFileProvider provider, FilePath path, string relativePath)
   {

@@ -39,7 +39,7 @@ public class WorkspaceAgentTests : IDisposable
   static string Manifest(Guid id, string name, string version, params (Guid id, string name, string version)[] dependencies) => $"""
     <?xml version="1.0" encoding="utf-8"?>
     <Package xmlns="http://schemas.microsoft.com/navx/2015/manifest">
-      <App Id="{id}" Name="{name}" Publisher="Contoso" Brief="" Description="" Version="{version}" Platform="24.0.0.0" Application="24.0.0.0" Runtime="13.0" ShowMyCode="True" Target="Cloud" />
+      <App Id="{id}" Name="{name}" Publisher="Contoso" Brief="" Description="" Version="{version}" Runtime="13.0" ShowMyCode="True" Target="Cloud" />
       <Dependencies>{string.Concat(dependencies.Select(d => $"<Dependency Id=\"{d.id}\" Name=\"{d.name}\" Publisher=\"Contoso\" MinVersion=\"{d.version}\" />"))}</Dependencies>
     </Package>
     """;
@@ -161,4 +161,73 @@ public class WorkspaceAgentTests : IDisposable
   }
 
   static Module ModuleOf(string manifest) => Run(NavxManifestXmlParser.parseAsync(manifest.Trim()));
+
+  static readonly Guid AId = new("aaaaaaaa-0000-0000-0000-000000000001"), BId = new("bbbbbbbb-0000-0000-0000-000000000002"), CId = new("cccccccc-0000-0000-0000-000000000003");
+
+  void WriteAppJson(string sub, Guid id, string name, string version, params (Guid id, string name, string version)[] dependencies)
+  {
+    System.IO.Directory.CreateDirectory(IOPath.Combine(folder, "ws", sub));
+    File.WriteAllText(IOPath.Combine(folder, "ws", sub, "app.json"), $$"""
+      { "id": "{{id}}", "name": "{{name}}", "publisher": "Contoso", "version": "{{version}}",
+        "dependencies": [ {{string.Join(", ", dependencies.Select(d => $$"""{ "id": "{{d.id}}", "name": "{{d.name}}", "publisher": "Contoso", "version": "{{d.version}}" }"""))}} ] }
+      """);
+  }
+
+  /// A workspace of two modules, A depending on B, B on C, whose package (and an older one) is in the workspace's package folder.
+  void WriteWorkspace()
+  {
+    WriteAppJson("A", AId, "A", "1.0.0.0", (BId, "B", "1.0.0.0"));
+    WriteAppJson("B", BId, "B", "1.2.0.0", (CId, "C", "2.0.0.0"));
+    WritePackage(IOPath.Combine("ws", ".alpackages"), CId, "C", "2.1.0.0");
+  }
+
+  IWorkspaceDiscoveryAgent Discover(Serilog.ILogger log)
+  {
+    var packageFolder = FSharpList<PackagePathSettingResolution>.Cons(new PackagePathSettingResolution(FilePath.New(".alpackages")), FSharpList<PackagePathSettingResolution>.Empty);
+    var discovery = WorkspaceDiscoveryAgent.New(new WorkspaceDiscoveryAgentContext(Physical("ws"), null, FilePath.Empty,
+      FuncConvert.FromFunc<FilePath, FSharpList<PackagePathSettingResolution>>(_ => packageFolder), log));
+    Run(discovery.StartAsync());
+    Await(discovery.Completion);
+    return discovery;
+  }
+
+  static ResolvedModule Resolution(IWorkspaceDiscoveryAgent discovery, Guid id) => discovery.Modules[ModuleRef.NewModuleId(id)].resolution.Item;
+
+  [Fact]
+  public void DiscoveryFindsTheWorkspaceModulesAndThePackageTheyDependOnAndResolvesEachDependency()
+  {
+    WriteWorkspace();
+    var discovery = Discover(logger);
+
+    Assert.Equal(3, discovery.Discoveries.Length);
+    Assert.Equal(3, discovery.Modules.Count);
+    Assert.Equal(("A", "1.0.0.0", ModuleSource.Workspace, "A/app.json"), (Resolution(discovery, AId).module.Name, Resolution(discovery, AId).version.ToString(), Resolution(discovery, AId).source, Resolution(discovery, AId).path.Name));
+    Assert.Equal(("B", "1.2.0.0", ModuleSource.Workspace), (Resolution(discovery, BId).module.Name, Resolution(discovery, BId).version.ToString(), Resolution(discovery, BId).source));
+    Assert.Equal(("C", "2.1.0.0", ModuleSource.Package), (Resolution(discovery, CId).module.Name, Resolution(discovery, CId).version.ToString(), Resolution(discovery, CId).source));
+    Assert.Equal([ModuleRef.NewModuleId(BId)], Resolution(discovery, CId).dependencyTrail);
+    Run(discovery.StopAsync());
+  }
+
+  [Fact]
+  public void DiscoveryReportsAnUnsatisfiedDependencyAndAMalformedAppJsonAndResolvesTheRest()
+  {
+    WriteWorkspace();
+    var missing = Guid.NewGuid();
+    WriteAppJson("A", AId, "A", "1.0.0.0", (BId, "B", "1.0.0.0"), (missing, "Missing", "1.0.0.0"));
+    WriteAppJson("B", BId, "B", "1.2.0.0", (CId, "C", "3.0.0.0"));
+    System.IO.Directory.CreateDirectory(IOPath.Combine(folder, "ws", "D"));
+    File.WriteAllText(IOPath.Combine(folder, "ws", "D", "app.json"), "{ \"id\": ");
+    var capture = new LogCapture();
+    var discovery = Discover(capture.Logger);
+
+    var malformed = Assert.Single(discovery.Discoveries, d => d.IsWorkspaceModule && ((WorkspaceDiscovery.WorkspaceModule)d).Item5.IsError);
+    Assert.Equal("D/app.json", malformed.Path.Value.Name);
+    Assert.Equal(["A", "B"], new[] { AId, BId }.Select(id => Resolution(discovery, id).module.Name));
+    Assert.True(discovery.Modules[ModuleRef.NewModuleId(missing)].resolution.IsNone);
+    Assert.True(discovery.Modules[ModuleRef.NewModuleId(CId)].resolution.IsNone);
+    var errors = capture.Events.Where(e => e.Level == Serilog.Events.LogEventLevel.Error).Select(e => e.RenderMessage()).ToList();
+    Assert.Contains(errors, e => e.Contains("resolution error") && e.Contains(missing.ToString()));
+    Assert.Contains(errors, e => e.Contains("resolution error") && e.Contains(CId.ToString()) && e.Contains(">= 3.0.0.0"));
+    Run(discovery.StopAsync());
+  }
 }

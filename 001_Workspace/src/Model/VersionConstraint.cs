@@ -115,6 +115,8 @@ public sealed class ResolvableVersionConstraints(FSharpList<TraceableVersionCons
         }
     }
 
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) => obj is ResolvableVersionConstraints other && constraints.Equals(other.Constraints, comp);
+
     /// Writes every constraint, one block each.
     public void Write(ILogWriter writer)
     {

@@ -23,7 +23,7 @@ namespace Support
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity exceptionHandlerSpan)
             {
-                global::Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(this0.cpn.cpj, Error, "{agent:l} resolution error.", new object[] { this0.agentDescriptor });
+                global::Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(this0.Context.Logger, Error, "{agent:l} resolution error.", new object[] { this0.agentDescriptor });
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> errorStep;
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> delayed = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new CausalChainDelay(createCausalChain, determineUsedDiscoveries, this0));
                 errorStep = AsyncUtil.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new ResolutionErrorAsync(this0, exceptionHandlerSpan, delayed));
@@ -269,7 +269,7 @@ namespace Support
             {
                 Vallavan.Basis.OpenTelemetryExtensions.__n698f070a215d092f4fa47553(global::System.Diagnostics.Activity.Current, "MessageLoop");
                 bool canProcess = this.@this.state.CanProcess(msg);
-                msg.Descriptor.LogTo(this.@this.cpn.cpj, this.@this.agentDescriptor, canProcess);
+                msg.Descriptor.LogTo(this.@this.Context.Logger, this.@this.agentDescriptor, canProcess);
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> preamble = canProcess ? Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero() : Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> handleStep = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new HandleMessageStep(this.@this, cts, cancelCts, keyComparer, inbox, discoveryMap, processModuleBlock, processPackageBlock, msg));
                 global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> continuation = new ConstantStep(handleStep);

@@ -68,8 +68,8 @@ internal static partial class AgentOperations
     {
         WorkspaceDiscoveryAgent @this3 = @this;
         HandlePackageException(@this, cancelCts, inbox, ex);
-        ILoggerExtensions.ErrorWithException(
-            @this3.runtime.logger,
+        ILoggerExtensions.__n53029882100f748671efe218(
+            @this3.Context.Logger,
             ex,
             "{agent:l} failed processing package file: {path}.",
             new object[] { @this3.agentDescriptor, path.Name });
@@ -110,17 +110,17 @@ internal static partial class AgentOperations
         {
             tupledArg = @this2.state;
             @this2.state = newState;
-            OpenTelemetryExtensions.StartSpanWithTags(
+            OpenTelemetryExtensions.AddEventWithTags(
                 Activity.Current,
                 "UpdateState",
                 ListModule.OfArray(new[]
                     { new Tuple<string, WorkspaceDiscoveryAgentState>("state.old", tupledArg) }));
-            OpenTelemetryExtensions.StartSpanWithTags(
+            OpenTelemetryExtensions.AddEventWithTags(
                 Activity.Current,
                 "UpdateState",
                 ListModule.OfArray(new[]
                     { new Tuple<string, WorkspaceDiscoveryAgentState>("state.new", newState) }));
-            @this2.runtime.logger.Verbose<string, string, string>(
+            @this2.Context.Logger.Verbose<string, string, string>(
                 "{agent:l} changed state from {oldState:l} to {newState:l}",
                 @this2.agentDescriptor,
                 tupledArg.IsStartedDiscovery
@@ -147,8 +147,8 @@ internal static partial class AgentOperations
     {
         WorkspaceDiscoveryAgent @this3 = @this;
         OpenTelemetryExtensions.RecordException(handleStartSpan, ex);
-        ILoggerExtensions.ErrorWithException(
-            @this3.runtime.logger,
+        ILoggerExtensions.__n53029882100f748671efe218(
+            @this3.Context.Logger,
             ex,
             "{agent:l} completion with exception.",
             new object[] { @this3.agentDescriptor });
@@ -220,8 +220,8 @@ internal static partial class AgentOperations
     {
         WorkspaceDiscoveryAgent @this2 = @this;
         OpenTelemetryExtensions.RecordException(exceptionHandlerSpan, ex);
-        ILoggerExtensions.ErrorWithException(
-            @this2.runtime.logger,
+        ILoggerExtensions.__n53029882100f748671efe218(
+            @this2.Context.Logger,
             ex,
             "Internal error during discovery error handling.",
             Array.Empty<object>());
@@ -333,7 +333,7 @@ internal static partial class AgentOperations
         public override Unit Invoke(Unit unitVar)
         {
             this.CancellationSource.Cancel();
-            this.@this.runtime.logger.Debug<string>(
+            this.@this.Context.Logger.Debug<string>(
                 "{agent:l} cancelled discovery dataflow.",
                 this.@this.agentDescriptor);
             this.CancellationSource.Dispose();

@@ -16,7 +16,7 @@ namespace Vallavan.Workspace;
 [RequireQualifiedAccess]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
 [CompilationMapping(SourceConstructFlags.SumType)]
-public abstract class TraceableVersionConstraint : IEquatable<TraceableVersionConstraint>, IStructuralEquatable {
+public abstract partial class TraceableVersionConstraint : IEquatable<TraceableVersionConstraint>, IStructuralEquatable {
   public static TraceableVersionConstraint FromIntrinsic(FilePath path, Module moduleDefinition) {
     return NewIntrinsic(path, moduleDefinition, VersionConstraint.NewExact(moduleDefinition.GetVersion()));
   }

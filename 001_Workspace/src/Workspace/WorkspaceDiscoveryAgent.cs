@@ -117,7 +117,7 @@ namespace Support
         }
 
         [Serializable]
-        internal sealed class FetchSourceFile : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class FetchSourceFile : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public FSharpMailboxProcessor<WorkspaceDiscoveryAgentMessage> inbox;
 
@@ -273,13 +273,13 @@ namespace Support
                 long tmp;
                 try
                 {
-                    FSharpOption<long> fSharpOption = this0.Context.FileProvider.TryGetFileLength(path);
+                    FSharpOption<long> fSharpOption = this0.Context.FileProvider.TryLength(path);
                     tmp = fSharpOption?.Value ?? (-1L);
                 }
                 catch (Exception ex)
                 {
                     Exception ex2 = ex;
-                    this0.Context.Logger.LogException(ex2, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
+                    this0.Context.Logger.__n53029882100f748671efe218(ex2, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
                     {
                         this0.agentDescriptor,
                         path.Name
@@ -287,7 +287,7 @@ namespace Support
                     tmp = -2L;
                 }
                 long num = tmp;
-                span.SetAttribute("file.length", num);
+                span.setAttribute("file.length", num);
                 if (discoveryMap.ContainsKey(path))
                 {
                     WorkspaceDiscovery workspaceDiscovery = discoveryMap[path];
@@ -399,7 +399,7 @@ namespace Support
                 }
                 Exception exception = manifestResult.ErrorValue;
                 AgentOperations.ReportCriticalError(this.@this, cancelCts, inbox, exception);
-                this0.Context.Logger.LogException(exception, "{agent:l} package manifest extraction failed from package file: {path}.", new object[]
+                this0.Context.Logger.__n53029882100f748671efe218(exception, "{agent:l} package manifest extraction failed from package file: {path}.", new object[]
                 {
                     this0.agentDescriptor,
                     path.Name

@@ -57,6 +57,13 @@ public static class AsyncReply
   }
 }
 
+// Log-writer instructions that show a named value.
+public static class LogVar
+{
+  public static LogInstr Of(string name, object value) => LogInstr.NewText($"{name}={value}");
+  public static LogInstr Eq(string name, object value) => LogInstr.NewText($"{name} = {value}");
+}
+
 public static partial class ILoggerExtensions
 {
   /// Logs an error with its exception.
