@@ -90,6 +90,8 @@ public static class BcServiceInfo
 		return "";
 	}
 
+	internal static string TrimSuffix(string text, string suffix) => text.EndsWith(suffix) ? text[..^suffix.Length] : text;
+
 	internal static FSharpOption<string> TryQueryParameter(Uri uri, string name)
 	{
 		var query = uri.Query.TrimStart('?');
@@ -1994,11 +1996,11 @@ public static class BcServiceInfo
 				string container;
 				if (SegmentAt(segments, 1).EndsWith("rest"))
 				{
-					container = SegmentAt(segments, 1).TrimEnd("rest");
+					container = TrimSuffix(SegmentAt(segments, 1), "rest");
 				}
 				else
 				{
-					container = SegmentAt(segments, 1).TrimEnd("dev");
+					container = TrimSuffix(SegmentAt(segments, 1), "dev");
 				}
 				var defaults = new CosmoAlpacaServiceInfo("", "", "default",
 					CredentialIdentifier.NewBasic(""));

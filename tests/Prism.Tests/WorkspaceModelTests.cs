@@ -2,6 +2,7 @@ using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
+using Vallavan.Prism.BcService;
 using Vallavan.Workspace;
 
 namespace Prism.Tests;
@@ -88,7 +89,7 @@ public class WorkspaceModelTests
         Assert.False(comparer.Equals(directory, WorkspaceSourceRef.NewSinglePackage(path)));
         Assert.False(comparer.Equals(directory, WorkspaceSourceRef.NewDirectory(FilePath.New("other"))));
         Assert.Equal(WorkspaceSourceType.SingleCompilationUnit, WorkspaceSourceRef.NewSingleCompilationUnit(path).Type);
-        Assert.Equal(WorkspaceSourceType.Service, WorkspaceSourceRef.NewService(path, new WorkspaceSourceRef.ServiceInfo(new Uri("http://bc/"))).Type);
+        Assert.Equal(WorkspaceSourceType.Service, WorkspaceSourceRef.NewService(path, BcServiceInfo.ServiceInfo.NewOnPrem(BcServiceInfo.OnPremServiceInfo.Default)).Type);
         Assert.NotEqual(comparer.GetHashCode(directory), comparer.GetHashCode(WorkspaceSourceRef.NewWorkspaceFile(path)));
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
+using Vallavan.Prism.BcService;
 
 namespace Vallavan.Workspace;
 
@@ -18,7 +19,7 @@ public abstract class WorkspaceSourceRef
     public static WorkspaceSourceRef NewWorkspaceFile(FilePath item1) => new WorkspaceFile(item1);
     public static WorkspaceSourceRef NewSinglePackage(FilePath item) => new SinglePackage(item);
     public static WorkspaceSourceRef NewSingleCompilationUnit(FilePath modulePath) => new SingleCompilationUnit(modulePath);
-    public static WorkspaceSourceRef NewService(FilePath item1, ServiceInfo serviceInfo) => new Service(item1, serviceInfo);
+    public static WorkspaceSourceRef NewService(FilePath item1, BcServiceInfo.ServiceInfo serviceInfo) => new Service(item1, serviceInfo);
     public static WorkspaceSourceRef NewFileProvider(IFileProvider item1, FSharpOption<FilePath> item2) => new FileProvider(item1, item2);
     public int Tag => (int)Type;
 
@@ -44,11 +45,8 @@ public abstract class WorkspaceSourceRef
     [Serializable] public sealed class WorkspaceFile(FilePath item1) : WorkspaceSourceRef { internal readonly FilePath item1 = item1; }
     [Serializable] public sealed class SinglePackage(FilePath item) : WorkspaceSourceRef { internal readonly FilePath item = item; }
     [Serializable] public sealed class SingleCompilationUnit(FilePath modulePath) : WorkspaceSourceRef { internal readonly FilePath _modulePath = modulePath; }
-    [Serializable] public sealed class Service(FilePath item1, ServiceInfo serviceInfo) : WorkspaceSourceRef { internal readonly FilePath item1 = item1; internal readonly ServiceInfo _serviceInfo = serviceInfo; }
+    [Serializable] public sealed class Service(FilePath item1, BcServiceInfo.ServiceInfo serviceInfo) : WorkspaceSourceRef { internal readonly FilePath item1 = item1; internal readonly BcServiceInfo.ServiceInfo _serviceInfo = serviceInfo; }
     [Serializable] public sealed class FileProvider(IFileProvider item1, FSharpOption<FilePath> item2) : WorkspaceSourceRef { internal readonly IFileProvider item1 = item1; internal readonly FSharpOption<FilePath> item2 = item2; }
-
-    // Stands in for 013's BcServiceInfo.ServiceInfo (not in the build yet): the one member 001 reads.
-    [Serializable] public sealed record ServiceInfo(Uri ApplicationUrl);
 }
 
 // A package cache path that an al.packageCachePath setting resolved to (F# record).

@@ -65,6 +65,14 @@ public static partial class BcServiceClient
 
         public BcServiceInfo.Credentials credentials;
 
+        [DebuggerNonUserCode]
+        internal dg(Context @this, BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
+        {
+            this.@this = @this;
+            this.serviceInfo = serviceInfo;
+            this.credentials = credentials;
+        }
+
         public override FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> Invoke(FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> result)
         {
             FSharpAsync<Unit> computation;
@@ -159,6 +167,14 @@ public static partial class BcServiceClient
         public BcServiceInfo.ServiceInfo serviceInfo;
 
         public BcServiceInfo.Credentials credentials;
+
+        [DebuggerNonUserCode]
+        internal di(Context @this, BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
+        {
+            this.@this = @this;
+            this.serviceInfo = serviceInfo;
+            this.credentials = credentials;
+        }
 
         public override FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> Invoke(Unit unitVar)
         {
