@@ -5,6 +5,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.FileSystem;
 
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public sealed class FileLayoutSettings
   : IEquatable<FileLayoutSettings>, IStructuralEquatable, IComparable<FileLayoutSettings>, IComparable, IStructuralComparable
 {
@@ -25,14 +26,19 @@ public sealed class FileLayoutSettings
     this.header = header;
   }
 
+  [CompilationMapping(SourceConstructFlags.Field, 0)]
   public FilePath Path => path;
 
+  [CompilationMapping(SourceConstructFlags.Field, 1)]
   public PathRecursionDepth RecursionDepth => recursionDepth;
 
+  [CompilationMapping(SourceConstructFlags.Field, 2)]
   public bool IncludeMetadata => includeMetadata;
 
+  [CompilationMapping(SourceConstructFlags.Field, 3)]
   public bool Sorted => sorted;
 
+  [CompilationMapping(SourceConstructFlags.Field, 4)]
   public string Header => header;
 
   public static FileLayoutSettings Full =>

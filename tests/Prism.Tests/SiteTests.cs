@@ -52,6 +52,7 @@ public class SiteTests : IClassFixture<SiteStandInFixture>
       LicenseServiceClient.checkLicenseAsync("hash-of-a-licence", "4.1.0", new LogCapture().Logger), null, null);
     Assert.True(result.IsOk, result.IsError ? result.ErrorValue : "");
     Assert.True(result.ResultValue.IsBlacklisted);
+    Assert.Equal("Blacklisted (ValueSome \"refused by the site stand-in\")", result.ResultValue.ToString());
 
     Assert.True(LicenseServiceClient.parseResponse("<html>no json</html>").IsError);
     Assert.True(LicenseServiceClient.parseResponse("{\"success\":false,\"errorMessage\":\"down\"}").IsError);

@@ -249,6 +249,7 @@ public static partial class PackageCache
         AsyncSeqExtensions.asyncSeq.Delay(new ScanPackageCacheSeq(cacheProvider, logger));
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class CommitOptions
     {
         internal Version prismVersion;
@@ -262,24 +263,34 @@ public static partial class PackageCache
         internal FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>> progressHandler;
         internal ILogger logger2;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public Version PrismVersion => prismVersion;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public IFileProvider TargetFileProvider => targetProvider;
 
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public FilePath TargetDirectory => targetDir;
 
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public long PackageFileLength => fileLength;
 
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         public DateTimeOffset PackageFileLastWrite => fileLastWrite;
 
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
         public PackageSignature PackageFileSignature => fileSignature;
 
+        [CompilationMapping(SourceConstructFlags.Field, 6)]
         public int EntryCount => entries;
 
+        [CompilationMapping(SourceConstructFlags.Field, 7)]
         public Module Manifest => manifestModule;
 
+        [CompilationMapping(SourceConstructFlags.Field, 8)]
         public FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>> Progress => progressHandler;
 
+        [CompilationMapping(SourceConstructFlags.Field, 9)]
         public ILogger Logger => logger2;
 
         public CommitOptions(

@@ -10,6 +10,7 @@ namespace Vallavan.Workspace
     /// Discriminated union representing workspace discovery events.
     /// </summary>
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.SumType)]
     public class WorkspaceDiscovery : IEquatable<WorkspaceDiscovery>, IStructuralEquatable
     {
         internal readonly int _tag;
@@ -23,6 +24,7 @@ namespace Vallavan.Workspace
             _tag = tag;
         }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
         public static WorkspaceDiscovery NewWorkspaceModule(FilePath item1, long item2, DateTimeOffset item3, FSharpList<PackagePathSettingResolution> item4, FSharpResult<Module, Exception> item5)
         {
             return new WorkspaceModule(item1, item2, item3, item4, item5);
@@ -33,6 +35,7 @@ namespace Vallavan.Workspace
             get { return Tag == 0; }
         }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static WorkspaceDiscovery NewPackageModule(FilePath item1, long item2, DateTimeOffset item3, FSharpOption<NavxManifestSource> item4, FSharpOption<PackageSignature> item5, PackagePathSettingResolution item6, FSharpResult<Module, Exception> item7)
         {
             return new PackageModule(item1, item2, item3, item4, item5, item6, item7);
@@ -45,6 +48,7 @@ namespace Vallavan.Workspace
 
         public static WorkspaceDiscovery ModuleDiscoveryCompleted
         {
+            [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
             get { return _unique_ModuleDiscoveryCompleted; }
         }
 
@@ -55,6 +59,7 @@ namespace Vallavan.Workspace
 
         public static WorkspaceDiscovery ModuleResolutionCompleted
         {
+            [CompilationMapping(SourceConstructFlags.UnionCase, 3)]
             get { return _unique_ModuleResolutionCompleted; }
         }
 
@@ -65,6 +70,7 @@ namespace Vallavan.Workspace
 
         public static WorkspaceDiscovery Stopped
         {
+            [CompilationMapping(SourceConstructFlags.UnionCase, 4)]
             get { return _unique_Stopped; }
         }
 
@@ -252,26 +258,31 @@ namespace Vallavan.Workspace
                 this.item5 = item5;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
             public FilePath Item1
             {
                 get { return item1; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 1)]
             public long Item2
             {
                 get { return item2; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 2)]
             public DateTimeOffset Item3
             {
                 get { return item3; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 3)]
             public FSharpList<PackagePathSettingResolution> Item4
             {
                 get { return item4; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 4)]
             public FSharpResult<Module, Exception> Item5
             {
                 get { return item5; }
@@ -301,36 +312,43 @@ namespace Vallavan.Workspace
                 this.item7 = item7;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             public FilePath Item1
             {
                 get { return item1; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 1)]
             public long Item2
             {
                 get { return item2; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 2)]
             public DateTimeOffset Item3
             {
                 get { return item3; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 3)]
             public FSharpOption<NavxManifestSource> Item4
             {
                 get { return item4; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 4)]
             public FSharpOption<PackageSignature> Item5
             {
                 get { return item5; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 5)]
             public PackagePathSettingResolution Item6
             {
                 get { return item6; }
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 6)]
             public FSharpResult<Module, Exception> Item7
             {
                 get { return item7; }

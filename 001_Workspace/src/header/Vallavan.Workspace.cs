@@ -8,13 +8,15 @@ namespace Vallavan.Workspace
 {
   [Serializable]
   [DebuggerDisplay("{DebuggerDisplay}")]
+  [CompilationMapping(SourceConstructFlags.SumType)]
   public abstract class WorkspaceFileType : IEquatable<WorkspaceFileType>, IStructuralEquatable, IComparable<WorkspaceFileType>, IComparable, IStructuralComparable
   {
     internal WorkspaceFileType() { }
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal static readonly WorkspaceFileType _unique_Module = new WorkspaceFileType._Module();
-    public static WorkspaceFileType Module => _unique_Module;
+    public static WorkspaceFileType Module { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get => _unique_Module; }
     public bool IsModule => this is WorkspaceFileType._Module;
+    [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
     public static WorkspaceFileType NewCompilationUnit(CompilationUnitType item) => new CompilationUnit(item);
     public bool IsCompilationUnit => this is WorkspaceFileType.CompilationUnit;
     public int Tag => this is WorkspaceFileType.CompilationUnit ? 1 : 0;
@@ -155,6 +157,7 @@ namespace Vallavan.Workspace
       {
         this.item = item;
       }
+      [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
       public CompilationUnitType Item => item;
     }
 
@@ -182,6 +185,7 @@ namespace Vallavan.Workspace
 
   [Serializable]
   [DebuggerDisplay("{Filestamp}")]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class ModuleFile : IEquatable<ModuleFile>, IStructuralEquatable
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -201,7 +205,9 @@ namespace Vallavan.Workspace
         new PrintfFormat<FSharpFunc<ModuleFile, string>, Unit, string, string, ModuleFile>("%+A")).Invoke(this);
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public FileStamp Filestamp => fileStamp;
+    [CompilationMapping(SourceConstructFlags.Field, 1)]
     public Microsoft.FSharp.Core.FSharpResult<Vallavan.Workspace.Module, System.Exception> Module => moduleResult;
 
     public int GetHashCode(IEqualityComparer comp)

@@ -234,6 +234,7 @@ namespace Vallavan.Basis
         }
 
         [Serializable]
+        [CompilationMapping(SourceConstructFlags.RecordType)]
         public sealed class StartCommandProgressOptions : IEquatable<StartCommandProgressOptions>, IStructuralEquatable
         {
             public StartCommandProgressOptions(
@@ -256,13 +257,21 @@ namespace Vallavan.Basis
                 AutoDisposables = autoDisposables;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0)]
             public Command Command { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 1)]
             public IProgress<ProcessDataLine> Progress { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 2)]
             public FSharpOption<ProcessStartupDetector> StartupDetector { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 3)]
             public CancellationTokenSource CancellationTokenSource { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 4)]
             public LogEventLevel DefaultLogLevel { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 5)]
             public Serilog.ILogger Logger { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 6)]
             public string Descriptor { get; }
+            [CompilationMapping(SourceConstructFlags.Field, 7)]
             public FSharpList<IDisposable> AutoDisposables { get; }
 
             public ProcessStartupDetector StartupDetectorOrDefault =>

@@ -124,12 +124,14 @@ public partial class TypeDefinition
 }
 [Serializable]
 [System.Diagnostics.DebuggerDisplay("{Identifier}: {Type}")]
+[Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public readonly struct TypedIdentifier
 {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly Vallavan.Syntax.Identifier identifier;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly Vallavan.Syntax.TypeDefinition type;
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
     public Vallavan.Syntax.Identifier Identifier
     {
         [DebuggerNonUserCode]
@@ -138,6 +140,7 @@ public readonly struct TypedIdentifier
             return this.identifier;
         }
     }
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
     public Vallavan.Syntax.TypeDefinition Type
     {
         [DebuggerNonUserCode]
@@ -159,12 +162,14 @@ public readonly struct TypedIdentifier
 }
 [Serializable]
 [System.Diagnostics.DebuggerDisplay("{Identifier}: {Type}")]
+[Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public readonly struct OptionallyTypedIdentifier
 {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly Vallavan.Syntax.Identifier identifier;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Syntax.TypeDefinition> type;
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
     public Vallavan.Syntax.Identifier Identifier
     {
         [DebuggerNonUserCode]
@@ -173,6 +178,7 @@ public readonly struct OptionallyTypedIdentifier
             return this.identifier;
         }
     }
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
     public Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Syntax.TypeDefinition> Type
     {
         [DebuggerNonUserCode]
@@ -194,6 +200,7 @@ public readonly struct OptionallyTypedIdentifier
 }
 [Serializable]
 [System.Diagnostics.DebuggerDisplay("{Identifier}")]
+[Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public readonly struct Annotation
 {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -202,6 +209,7 @@ public readonly struct Annotation
     internal readonly Vallavan.Syntax.Expression arguments;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly ImmutableArray<Position> positions;
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
     public Vallavan.Syntax.Identifier Identifier
     {
         [DebuggerNonUserCode]
@@ -210,6 +218,7 @@ public readonly struct Annotation
             return this.identifier;
         }
     }
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
     public Vallavan.Syntax.Expression Arguments
     {
         [DebuggerNonUserCode]
@@ -218,6 +227,7 @@ public readonly struct Annotation
             return this.arguments;
         }
     }
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
     public ImmutableArray<Position> Positions
     {
         [DebuggerNonUserCode]
@@ -241,6 +251,7 @@ public readonly struct Annotation
 [Serializable]
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 1)]
 [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
+[Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public readonly struct VariableAccessModifier
 {
     [System.Diagnostics.CodeAnalysis.DynamicDependencyAttribute(System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(Vallavan.Syntax.VariableAccessModifier))]
@@ -250,6 +261,7 @@ public readonly struct VariableAccessModifier
     [DebuggerNonUserCode]
     public static Vallavan.Syntax.VariableAccessModifier Protected
     {
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)]
         [DebuggerNonUserCode]
         get
         {

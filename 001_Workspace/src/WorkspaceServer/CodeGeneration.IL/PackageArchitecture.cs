@@ -9,6 +9,7 @@ namespace Vallavan.Workspace
   using Support;
 
   [Serializable]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class ReadyToRunManifest : IEquatable<ReadyToRunManifest>, IStructuralEquatable, IComparable<ReadyToRunManifest>, IComparable, IStructuralComparable
   {
     internal Guid AppGuid;
@@ -17,10 +18,15 @@ namespace Vallavan.Workspace
     internal string AppVersion;
     internal string AppFileName;
 
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public Guid EmbeddedAppId => AppGuid;
+    [CompilationMapping(SourceConstructFlags.Field, 1)]
     public string EmbeddedAppName => AppName;
+    [CompilationMapping(SourceConstructFlags.Field, 2)]
     public string EmbeddedAppPublisher => AppPublisher;
+    [CompilationMapping(SourceConstructFlags.Field, 3)]
     public string EmbeddedAppVersion => AppVersion;
+    [CompilationMapping(SourceConstructFlags.Field, 4)]
     public string EmbeddedAppFileName => AppFileName;
 
     public ReadyToRunManifest(Guid embeddedAppId, string embeddedAppName, string embeddedAppPublisher, string embeddedAppVersion, string embeddedAppFileName)
@@ -126,6 +132,7 @@ namespace Vallavan.Workspace
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   [RequireQualifiedAccess]
   [DebuggerDisplay("{__DebugDisplay(),nq}")]
+  [CompilationMapping(SourceConstructFlags.SumType)]
   public sealed class AgentMessageAccess : IEquatable<AgentMessageAccess>, IStructuralEquatable, IComparable<AgentMessageAccess>, IComparable, IStructuralComparable
   {
     internal readonly int _tag;
@@ -137,9 +144,9 @@ namespace Vallavan.Workspace
       _tag = tag;
     }
 
-    public static AgentMessageAccess Internal => _unique_Internal;
+    public static AgentMessageAccess Internal { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get => _unique_Internal; }
     public bool IsInternal => Tag == 0;
-    public static AgentMessageAccess External => _unique_External;
+    public static AgentMessageAccess External { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get => _unique_External; }
     public bool IsExternal => Tag == 1;
     public int Tag => _tag;
 
@@ -229,6 +236,7 @@ namespace Vallavan.Workspace
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   [RequireQualifiedAccess]
   [DebuggerDisplay("{__DebugDisplay(),nq}")]
+  [CompilationMapping(SourceConstructFlags.SumType)]
   public sealed class AgentMessageType : IEquatable<AgentMessageType>, IStructuralEquatable, IComparable<AgentMessageType>, IComparable, IStructuralComparable
   {
     internal readonly int _tag;
@@ -241,11 +249,11 @@ namespace Vallavan.Workspace
       _tag = tag;
     }
 
-    public static AgentMessageType Command => _unique_Command;
+    public static AgentMessageType Command { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get => _unique_Command; }
     public bool IsCommand => Tag == 0;
-    public static AgentMessageType Query => _unique_Query;
+    public static AgentMessageType Query { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get => _unique_Query; }
     public bool IsQuery => Tag == 1;
-    public static AgentMessageType Event => _unique_Event;
+    public static AgentMessageType Event { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get => _unique_Event; }
     public bool IsEvent => Tag == 2;
     public int Tag => _tag;
 

@@ -8,6 +8,7 @@ namespace Vallavan.Workspace;
 /// The kind of a module dependency.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.SumType)]
 public sealed class DependencyMagic : IEquatable<DependencyMagic>, IStructuralEquatable, IComparable<DependencyMagic>, IComparable, IStructuralComparable
 {
     internal readonly int _tag;
@@ -23,15 +24,15 @@ public sealed class DependencyMagic : IEquatable<DependencyMagic>, IStructuralEq
         _tag = tag;
     }
 
-    public static DependencyMagic System => SystemCase;
+    public static DependencyMagic System { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get => SystemCase; }
 
     public bool IsSystem => Tag == 0;
 
-    public static DependencyMagic Application => ApplicationCase;
+    public static DependencyMagic Application { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get => ApplicationCase; }
 
     public bool IsApplication => Tag == 1;
 
-    public static DependencyMagic Propagated => PropagatedCase;
+    public static DependencyMagic Propagated { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get => PropagatedCase; }
 
     public bool IsPropagated => Tag == 2;
 

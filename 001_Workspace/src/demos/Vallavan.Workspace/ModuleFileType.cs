@@ -8,6 +8,7 @@ namespace Vallavan.Workspace;
 /// The kind of manifest file a module was read from.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.SumType)]
 public sealed class ModuleFileType : IEquatable<ModuleFileType>, IStructuralEquatable, IComparable<ModuleFileType>, IComparable, IStructuralComparable
 {
     internal readonly int _tag;
@@ -21,11 +22,11 @@ public sealed class ModuleFileType : IEquatable<ModuleFileType>, IStructuralEqua
         _tag = tag;
     }
 
-    public static ModuleFileType AppJson => AppJsonCase;
+    public static ModuleFileType AppJson { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get => AppJsonCase; }
 
     public bool IsAppJson => Tag == 0;
 
-    public static ModuleFileType NavxManifestXml => NavxManifestXmlCase;
+    public static ModuleFileType NavxManifestXml { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get => NavxManifestXmlCase; }
 
     public bool IsNavxManifestXml => Tag == 1;
 

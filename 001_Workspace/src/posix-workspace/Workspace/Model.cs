@@ -13,13 +13,16 @@ namespace Vallavan.Workspace;
 /// </summary>
 [RequireQualifiedAccess]
 [System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "F# sum type cases require proper casing")]
+[CompilationMapping(SourceConstructFlags.SumType)]
 public abstract record class AppExpressionSegment : IComparable<AppExpressionSegment>
 {
-    public record class Literal(string Item) : AppExpressionSegment;
-    public record class Var(AppVariable Item) : AppExpressionSegment;
+    public record class Literal([property: CompilationMapping(SourceConstructFlags.Field, 0, 0)] string Item) : AppExpressionSegment;
+    public record class Var([property: CompilationMapping(SourceConstructFlags.Field, 1, 0)] AppVariable Item) : AppExpressionSegment;
 
+    [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
     public static AppExpressionSegment NewLiteral(string item) => new Literal(item);
 
+    [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
     public static AppExpressionSegment NewVar(AppVariable item) => new Var(item);
 
     /// <summary>
@@ -80,9 +83,10 @@ public abstract record class AppExpressionSegment : IComparable<AppExpressionSeg
 /// <summary>
 /// Expression made of literal and variable segments; unresolved variables are written as <c>$(NAME)</c>.
 /// </summary>
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public sealed partial record class AppExpression
-    (string Literal,
-     ImmutableArray<AppExpressionSegment> Segments)
+    ([property: CompilationMapping(SourceConstructFlags.Field, 0)] string Literal,
+     [property: CompilationMapping(SourceConstructFlags.Field, 1)] ImmutableArray<AppExpressionSegment> Segments)
     : IComparable<AppExpression>
 {
     public override string ToString() =>

@@ -7,12 +7,14 @@ namespace Vallavan.Prism.Site.License
 {
     [Serializable]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
+    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract class LicenseCheckStatus : IEquatable<LicenseCheckStatus>, IStructuralEquatable, IComparable<LicenseCheckStatus>, IComparable, IStructuralComparable
     {
         internal LicenseCheckStatus()
         {
         }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
         public static LicenseCheckStatus NewOk(FSharpValueOption<string> item)
         {
             return new Ok(item);
@@ -24,6 +26,7 @@ namespace Vallavan.Prism.Site.License
             get { return this is Ok; }
         }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static LicenseCheckStatus NewSuspicious(FSharpValueOption<string> item)
         {
             return new Suspicious(item);
@@ -35,6 +38,7 @@ namespace Vallavan.Prism.Site.License
             get { return this is Suspicious; }
         }
 
+        [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
         public static LicenseCheckStatus NewBlacklisted(FSharpValueOption<string> item)
         {
             return new Blacklisted(item);
@@ -211,6 +215,7 @@ namespace Vallavan.Prism.Site.License
                 this.item = item;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
             public FSharpValueOption<string> Item
             {
                 get { return item; }
@@ -231,6 +236,7 @@ namespace Vallavan.Prism.Site.License
                 this.item = item;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             public FSharpValueOption<string> Item
             {
                 get { return item; }
@@ -251,6 +257,7 @@ namespace Vallavan.Prism.Site.License
                 this.item = item;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 2, 0)]
             public FSharpValueOption<string> Item
             {
                 get { return item; }

@@ -18,6 +18,7 @@ namespace Vallavan.FileSystem
     [System.Serializable]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [RequireQualifiedAccess]
+    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract partial class MemoryEntry : IEquatable<MemoryEntry>, IStructuralEquatable
     {
         /// <summary>
@@ -33,8 +34,10 @@ namespace Vallavan.FileSystem
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal readonly MemoryDirectory _dir;
             internal Directory(MemoryDirectory _dir) { this._dir = _dir; }
+            [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
             public MemoryDirectory dir { get => _dir; }
         }
+        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
         public static MemoryEntry NewDirectory(MemoryDirectory _dir) => new Directory(_dir);
         public bool IsDirectory => this is Directory;
 
@@ -45,8 +48,10 @@ namespace Vallavan.FileSystem
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal readonly MemoryFile _file;
             internal File(MemoryFile _file) { this._file = _file; }
+            [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             public MemoryFile file { get => _file; }
         }
+        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static MemoryEntry NewFile(MemoryFile _file) => new File(_file);
         public bool IsFile => this is File;
 

@@ -165,6 +165,7 @@ public static class TrialLicenseClient
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class Request
         : IEquatable<Request>
         , IStructuralEquatable
@@ -174,46 +175,55 @@ public static class TrialLicenseClient
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string nameValue;
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         [JsonPropertyName("Name")]
         public string Name => nameValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string emailValue;
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         [JsonPropertyName("Email")]
         public string Email => emailValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string companyValue;
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         [JsonPropertyName("Company")]
         public string Company => companyValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string phoneValue;
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         [JsonPropertyName("Phone")]
         public string Phone => phoneValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string howDidYouLearnValue;
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         [JsonPropertyName("HowDidYouLearn")]
         public string HowDidYouLearn => howDidYouLearnValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal int productTypeValue;
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
         [JsonPropertyName("ProductType")]
         public int ProductType => productTypeValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string versionValue;
+        [CompilationMapping(SourceConstructFlags.Field, 6)]
         [JsonPropertyName("Version")]
         public string Version => versionValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string machineCodeValue;
+        [CompilationMapping(SourceConstructFlags.Field, 7)]
         [JsonPropertyName("MachineCode")]
         public string MachineCode => machineCodeValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal string machineCode2Value;
+        [CompilationMapping(SourceConstructFlags.Field, 8)]
         [JsonPropertyName("MachineCode2")]
         public string MachineCode2 => machineCode2Value;
 
