@@ -11,8 +11,25 @@ namespace Vallavan.Graph.Procedural;
 [Serializable]
 [RequireQualifiedAccess]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
+[CompilationMapping(SourceConstructFlags.SumType)]
 public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEquatable
 {
+    public static class Tags
+    {
+        public const int ModuleId = 0;
+        public const int ObjectSymbol = 1;
+        public const int Parent = 2;
+        public const int Child = 3;
+        public const int FlowIn = 4;
+        public const int FlowOut = 5;
+        public const int Position = 6;
+        public const int Name = 7;
+        public const int MethodKind = 8;
+        public const int Rimd = 9;
+        public const int Label = 10;
+        public const int Completed = 11;
+    }
+
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal readonly int _tag;
 
@@ -277,7 +294,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 0, 1)]
         public Guid Item2 => item2;
     }
 
@@ -298,7 +317,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 1, 1)]
         public int Item2 => item2;
     }
 
@@ -319,7 +340,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 2, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 2, 1)]
         public int Item2 => item2;
     }
 
@@ -340,7 +363,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 3, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 3, 1)]
         public int Item2 => item2;
     }
 
@@ -361,7 +386,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 4, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 4, 1)]
         public int Item2 => item2;
     }
 
@@ -382,7 +409,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 5, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 5, 1)]
         public int Item2 => item2;
     }
 
@@ -403,7 +432,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 6, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 6, 1)]
         public int Item2 => item2;
     }
 
@@ -424,7 +455,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 7, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 7, 1)]
         public string Item2 => item2;
     }
 
@@ -445,7 +478,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 8, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 8, 1)]
         public global::Vallavan.Graph.Procedural.MethodKind Item2 => item2;
     }
 
@@ -465,7 +500,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 9, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 9, 1)]
         public global::Vallavan.Graph.Procedural.Rimd Item2 => item2;
     }
 
@@ -486,7 +523,9 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item2 = item2;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 10, 0)]
         public int Item1 => item1;
+        [CompilationMapping(SourceConstructFlags.Field, 10, 1)]
         public ProceduralNodeLabel Item2 => item2;
     }
 
@@ -503,6 +542,7 @@ public abstract class ProceduralAtom : IEquatable<ProceduralAtom>, IStructuralEq
             this.item = item;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 11, 0)]
         public FSharpAsyncReplyChannel<ProceduralModel> Item => item;
     }
 

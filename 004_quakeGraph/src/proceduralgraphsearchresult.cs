@@ -7,10 +7,16 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Graph {
     [Serializable]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
+    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract class ProceduralGraphSearchResult : IEquatable<ProceduralGraphSearchResult>, IStructuralEquatable,
                                                         IComparable<ProceduralGraphSearchResult>, IComparable,
                                                         IStructuralComparable {
         internal ProceduralGraphSearchResult() {
+        }
+
+        public static class Tags {
+            public const int Explored = 0;
+            public const int Unexplored = 1;
         }
 
         public static ProceduralGraphSearchResult NewExplored(int _sourceNode, int _targetNode, int _depth) {
@@ -248,8 +254,11 @@ namespace Vallavan.Graph {
                 this._depth = _depth;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
             public int sourceNode => _sourceNode;
+            [CompilationMapping(SourceConstructFlags.Field, 0, 1)]
             public int targetNode => _targetNode;
+            [CompilationMapping(SourceConstructFlags.Field, 0, 2)]
             public int depth => _depth;
         }
 
@@ -268,7 +277,9 @@ namespace Vallavan.Graph {
                 this._count = _count;
             }
 
+            [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             public int node => _node;
+            [CompilationMapping(SourceConstructFlags.Field, 1, 1)]
             public int count => _count;
         }
 

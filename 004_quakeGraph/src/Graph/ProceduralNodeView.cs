@@ -8,7 +8,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<ModuleView> AsModule(NodeView view)
     {
-        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.azx[view.nodeId]);
+        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.labelArray[view.nodeId]);
 
         if (kind.IsSome)
         {
@@ -25,7 +25,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<AlObjectView> AsAlObject(NodeView view)
     {
-        if (view.modelRef.azp.ContainsKey(view.nodeId))
+        if (view.modelRef.objectSymbolMap.ContainsKey(view.nodeId))
         {
             return FSharpValueOption<AlObjectView>.NewValueSome(new AlObjectView(view));
         }
@@ -36,7 +36,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<ProcedureView> AsProcedure(NodeView view)
     {
-        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.azx[view.nodeId]);
+        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.labelArray[view.nodeId]);
 
         if (kind.IsSome)
         {
@@ -53,7 +53,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<TriggerView> AsTrigger(NodeView view)
     {
-        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.azx[view.nodeId]);
+        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.labelArray[view.nodeId]);
 
         if (kind.IsSome)
         {
@@ -70,7 +70,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<RimdView> AsRimd(NodeView view)
     {
-        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.azx[view.nodeId]);
+        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.labelArray[view.nodeId]);
 
         if (kind.IsSome)
         {
@@ -87,7 +87,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<UserActionView> AsUserAction(NodeView view)
     {
-        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.azx[view.nodeId]);
+        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.labelArray[view.nodeId]);
 
         if (kind.IsSome)
         {
@@ -105,7 +105,7 @@ public static class ProceduralNodeViewActivePatterns
     [return: Struct]
     public static FSharpValueOption<DeclarationView> AsDeclaration(NodeView view)
     {
-        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.azx[view.nodeId]);
+        var kind = ProceduralNodeKindExtensions.ToNodeKind(view.modelRef.labelArray[view.nodeId]);
 
         if (kind.IsSome)
         {
@@ -127,6 +127,6 @@ public static partial class ProceduralNodeKindExtensions
 {
     public static FSharpValueOption<ProceduralNodeKind> GetNodeKind(NodeView view)
     {
-        return ToNodeKind(view.modelRef.azx[view.nodeId]);
+        return ToNodeKind(view.modelRef.labelArray[view.nodeId]);
     }
 }

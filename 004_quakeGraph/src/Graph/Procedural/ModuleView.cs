@@ -11,6 +11,7 @@ using Microsoft.FSharp.Core;
 /// Thin wrapper around `NodeView` specialized for `ProceduralNodeLabel.Module`.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public readonly struct ModuleView : IEquatable<ModuleView>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -27,6 +28,7 @@ public readonly struct ModuleView : IEquatable<ModuleView>, IStructuralEquatable
     /// <summary>
     /// Gets the underlying node view.
     /// </summary>
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public NodeView View { [DebuggerNonUserCode] get => moduleNode; }
     /// <summary>
     /// Gets the node identifier.
@@ -62,6 +64,7 @@ public readonly struct ModuleView : IEquatable<ModuleView>, IStructuralEquatable
 /// Thin wrapper around `NodeView` specialized for `ProceduralNodeLabel.AlObject`.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public readonly struct AlObjectView : IEquatable<AlObjectView>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -78,6 +81,7 @@ public readonly struct AlObjectView : IEquatable<AlObjectView>, IStructuralEquat
     /// <summary>
     /// Gets the underlying node view.
     /// </summary>
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public NodeView View { [DebuggerNonUserCode] get => objectNode; }
     /// <summary>
     /// Gets the node identifier.
@@ -116,6 +120,7 @@ public readonly struct AlObjectView : IEquatable<AlObjectView>, IStructuralEquat
 /// Thin wrapper around `NodeView` specialized for all declaration-like labels.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public readonly struct DeclarationView : IEquatable<DeclarationView>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -132,6 +137,7 @@ public readonly struct DeclarationView : IEquatable<DeclarationView>, IStructura
     /// <summary>
     /// Gets the underlying node view.
     /// </summary>
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public NodeView View { [DebuggerNonUserCode] get => declarationNode; }
     /// <summary>
     /// Gets the node identifier.
@@ -188,6 +194,7 @@ public readonly struct DeclarationView : IEquatable<DeclarationView>, IStructura
 /// `ProceduralNodeLabel.Procedure`.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public readonly struct ProcedureView : IEquatable<ProcedureView>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -204,6 +211,7 @@ public readonly struct ProcedureView : IEquatable<ProcedureView>, IStructuralEqu
     /// <summary>
     /// Gets the underlying node view.
     /// </summary>
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public NodeView View { [DebuggerNonUserCode] get => procedureNode; }
     /// <summary>
     /// Gets the node identifier.
@@ -260,6 +268,7 @@ public readonly struct ProcedureView : IEquatable<ProcedureView>, IStructuralEqu
 /// `ProceduralNodeLabel.Trigger`.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public readonly struct TriggerView : IEquatable<TriggerView>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -276,6 +285,7 @@ public readonly struct TriggerView : IEquatable<TriggerView>, IStructuralEquatab
     /// <summary>
     /// Gets the underlying node view.
     /// </summary>
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public NodeView View { [DebuggerNonUserCode] get => triggerNode; }
     /// <summary>
     /// Gets the node identifier.
@@ -332,6 +342,7 @@ public readonly struct TriggerView : IEquatable<TriggerView>, IStructuralEquatab
 /// `ProceduralNodeLabel.UserAction`.
 /// </summary>
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public readonly struct UserActionView : IEquatable<UserActionView>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -348,6 +359,7 @@ public readonly struct UserActionView : IEquatable<UserActionView>, IStructuralE
     /// <summary>
     /// Gets the underlying node view.
     /// </summary>
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public NodeView View { [DebuggerNonUserCode] get => actionNode; }
     /// <summary>
     /// Gets the node identifier.

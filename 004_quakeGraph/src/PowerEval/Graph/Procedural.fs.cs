@@ -137,7 +137,7 @@ namespace Vallavan.Graph.Procedural
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     [Sealed]
-    public sealed class ProceduralModelBuilder
+    public sealed partial class ProceduralModelBuilder
     {
         internal ProceduralModelBuilderOptions options;
 

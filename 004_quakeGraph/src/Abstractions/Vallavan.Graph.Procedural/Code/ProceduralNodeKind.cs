@@ -17,6 +17,19 @@ namespace Vallavan.Graph.Procedural
   [CompilationMapping(SourceConstructFlags.SumType)]
   public readonly struct ProceduralNodeKind: IEquatable<ProceduralNodeKind>, IStructuralEquatable, IComparable<ProceduralNodeKind>, IComparable, IStructuralComparable
   {
+    public static class Tags
+    {
+      public const int Module = 0;
+      public const int AlObject = 1;
+      public const int Procedure = 2;
+      public const int Trigger = 3;
+      public const int Declaration = 4;
+      public const int BuiltInFunction = 5;
+      public const int Rimd = 6;
+      public const int UserAction = 7;
+      public const int Dispatch = 8;
+    }
+
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal readonly int _tag;
 

@@ -88,7 +88,7 @@ namespace Vallavan.Graph.Procedural
       get
       {
         ref readonly NodeView local = ref this.nodeView;
-        return local.modelRef.labels[local.nodeId];
+        return local.modelRef.labelArray[local.nodeId];
       }
     }
 
@@ -98,7 +98,7 @@ namespace Vallavan.Graph.Procedural
       {
         ref readonly NodeView local = ref this.nodeView;
         FrozenSet<int> set = null;
-        if (local.modelRef.flowIn.TryGetValue(local.nodeId, out set)) {
+        if (local.modelRef.flowInMap.TryGetValue(local.nodeId, out set)) {
           return set;
         }
         return FrozenSet<int>.Empty;
@@ -111,7 +111,7 @@ namespace Vallavan.Graph.Procedural
       {
         ref readonly NodeView local = ref this.nodeView;
         FrozenSet<int> set = null;
-        if (local.modelRef.flowOut.TryGetValue(local.nodeId, out set)) {
+        if (local.modelRef.flowOutMap.TryGetValue(local.nodeId, out set)) {
           return set;
         }
         return FrozenSet<int>.Empty;
@@ -123,7 +123,7 @@ namespace Vallavan.Graph.Procedural
       get
       {
         ref readonly NodeView local = ref this.nodeView;
-        switch (local.modelRef.labels[local.nodeId]) {
+        switch (local.modelRef.labelArray[local.nodeId]) {
           case ProceduralNodeLabel.Rimd_Read:
             return FSharpValueOption<Rimd>.NewValueSome(Rimd.Read);
           case ProceduralNodeLabel.Rimd_InsertTrue:

@@ -16,6 +16,13 @@ using Microsoft.FSharp.Core;
 [RequireQualifiedAccess]
 public readonly struct Certainty : IEquatable<Certainty>, IStructuralEquatable, IComparable<Certainty>, IComparable, IStructuralComparable
 {
+    public static class Tags
+    {
+        public const int False = 0;
+        public const int Maybe = 1;
+        public const int True = 2;
+    }
+
     [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(global::Vallavan.Graph.Certainty))]
     [DebuggerNonUserCode]
     internal Certainty(int _tag) : this()

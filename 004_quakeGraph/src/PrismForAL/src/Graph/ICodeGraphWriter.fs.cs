@@ -22,6 +22,12 @@ public sealed class NodeIdGenerator
 {
     internal int nextId;
 
+    /// A generator whose first id is one more than start (default 0).
+    public NodeIdGenerator(FSharpOption<int> start)
+    {
+        this.nextId = start is null ? 0 : start.Value;
+    }
+
     /// <summary>
     /// Gets the last returned node ID or 0 if <see cref="M:Next"/> has
     /// not been called yet.
@@ -75,6 +81,11 @@ public sealed partial class RdfNamespace
 [RequireQualifiedAccess]
 public sealed class SuperEdgeMaterialization : IEquatable<SuperEdgeMaterialization>, IStructuralEquatable, IComparable<SuperEdgeMaterialization>, IComparable, IStructuralComparable
 {
+    public static class Tags
+    {
+        public const int GraphAsserted = 0;
+    }
+
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal static readonly SuperEdgeMaterialization _unique_GraphAsserted = new global::Vallavan.Graph.SuperEdgeMaterialization();
     [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties | DynamicallyAccessedMemberTypes.PublicNestedTypes | DynamicallyAccessedMemberTypes.NonPublicNestedTypes, typeof(global::Vallavan.Graph.SuperEdgeMaterialization))]
