@@ -63,6 +63,42 @@ public class BuiltInCatalogTests
     }
 
     [Fact]
+    public void Global_functions_resolve_unqualified_to_their_types()
+    {
+        Assert.Equal(TypeId.Dialog, Assert.Single(Index.UnqualifiedStaticMethods(Id("message"))).TypeId);
+        Assert.Equal(TypeId.Dialog, Assert.Single(Index.UnqualifiedStaticMethods(Id("Error"))).TypeId);
+        var strLen = Assert.Single(Index.UnqualifiedStaticMethods(Id("StrLen")));
+        Assert.Equal((TypeId.Text, "Text.StrLen"), (strLen.TypeId, strLen.Id));
+        Assert.True(strLen.ReturnType.Value.IsTypeInteger);
+        Assert.True(Assert.Single(Index.UnqualifiedStaticMethods(Id("Format"))).ReturnType.Value.IsTypeText);
+        Assert.Empty(Index.UnqualifiedStaticMethods(Id("NoSuchFunction")));
+    }
+
+    [Fact]
+    public void Methods_of_text_json_and_list_variables_resolve_as_instance_methods()
+    {
+        Assert.True(Assert.Single(Index.InstanceMethods(TypeId.Text, Id("Contains"))).ReturnType.Value.IsTypeBoolean);
+        Assert.Empty(Index.InstanceMethods(TypeId.Text, Id("StrLen")));
+        Assert.Equal(TypeId.JsonObject, Assert.Single(Index.InstanceMethods(TypeId.JsonObject, Id("get"))).TypeId);
+        Assert.True(Assert.Single(Index.InstanceMethods(TypeId.JsonToken, Id("AsValue"))).ReturnType.Value.IsTypeJsonValue);
+        Assert.True(Assert.Single(Index.InstanceMethods(TypeId.List, Id("Get"))).ReturnType.Value.IsTypeGeneric);
+        Assert.Equal("Record.Insert", Assert.Single(Index.InstanceMethods(TypeId.TemporaryRecord, Id("Insert"))).Id);
+        Assert.Empty(Index.InstanceMethods(TypeId.JsonObject, Id("NoSuchMethod")));
+    }
+
+    [Fact]
+    public void Members_of_option_types_are_found_by_type_and_name()
+    {
+        var action = Index.TryDataType(Id("Action")).Value;
+        Assert.Equal("OK", Index.TryDataTypeMember(action, "ok").Value.Name);
+        Assert.Equal("Error", Index.TryDataTypeMember(Index.TryDataType(TypeId.Verbosity).Value, "Error").Value.Name);
+        Assert.True(Index.HasMembers(TypeId.Action));
+        Assert.Null(Index.TryDataTypeMember(action, "Maybe"));
+        Assert.False(Index.HasMembers(TypeId.Record));
+        Assert.Null(Index.TryDataTypeMember(Index.TryDataType(TypeId.Record).Value, "OK"));
+    }
+
+    [Fact]
     public void Field_argument_functions_are_record_methods()
     {
         Assert.Equal(21, BuiltInFunction.FieldArgumentFunctions.Count);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.IO;
 using System.Linq;
 using Microsoft.FSharp.Core;
 
@@ -42,14 +43,15 @@ public sealed class DataTypeMember
     public override string ToString() => name;
 }
 
-// A built-in data type as the catalog lists it: its methods as "Name:ReturnType" words (no return type: returns nothing).
+// A built-in data type as the catalog lists it: its methods as "Name:ReturnType" words (no return type: returns nothing)
+// and the members of an option type.
 public sealed class ALDataType
 {
-    internal readonly string name, instanceMethods, staticMethods;
+    internal readonly string name, instanceMethods, staticMethods, members;
     internal readonly TypeId typeId;
     public string Name => name;
     public TypeId TypeId => typeId;
-    public ALDataType(string name, TypeId typeId, string instanceMethods, string staticMethods) { this.name = name; this.typeId = typeId; this.instanceMethods = instanceMethods; this.staticMethods = staticMethods; }
+    public ALDataType(string name, TypeId typeId, string instanceMethods, string staticMethods, string members) { this.name = name; this.typeId = typeId; this.instanceMethods = instanceMethods; this.staticMethods = staticMethods; this.members = members; }
     public override string ToString() => name;
 }
 
@@ -60,39 +62,48 @@ public enum FieldArgumentTableFunction
     GETRANGEMIN, MODIFYALL, RELATION, SETASCENDING, SETAUTOCALCFIELDS, SETCURRENTKEY, SETFILTER, SETRANGE, TESTFIELD, VALIDATE,
 }
 
-// The built-in catalog: every AL type, with the methods the analyser names and classifies, and type names resolved to type definitions.
+// The built-in catalog: every AL type with its methods and members, read from BuiltIns.txt, and type names resolved to type definitions.
 public static class BuiltInFunction
 {
     // Filled by BuiltInRegistry when the index is first used.
     public static readonly Dictionary<string, FieldArgumentTableFunction> FieldArgumentFunctions = new(StringComparer.OrdinalIgnoreCase);
 
-    const string RecordOperations = "Insert:Boolean Modify:Boolean Delete:Boolean DeleteAll Truncate Rename:Boolean Init Count:Integer CountApprox:Integer Find:Boolean FindFirst:Boolean FindLast:Boolean FindSet:Boolean Get:Boolean";
-    const string FieldArgumentMethods = "CalcFields:Boolean CalcSums:Boolean CopyFilter FieldActive:Boolean FieldCaption:Text FieldError FieldName:Text FieldNo:Integer GetAscending:Boolean GetFilter:Text GetRangeMax:Any GetRangeMin:Any ModifyAll Relation:Integer SetAscending SetAutoCalcFields:Boolean SetCurrentKey:Boolean SetFilter SetRange TestField Validate";
-    const string ReportOutput = "Run RunModal RunRequestPage:Text Execute Print SaveAs:Boolean SaveAsExcel:Boolean SaveAsHtml:Boolean SaveAsPdf:Boolean SaveAsWord:Boolean SaveAsXml:Boolean";
-    const string QuerySave = "SaveAsCsv:Boolean SaveAsXml:Boolean SaveAsJson:Boolean";
+    // The lines of BuiltIns.txt by type: "Type: instance methods | static methods" and "Type:: members".
+    static readonly Dictionary<TypeId, (string instance, string @static, string members)> Catalog = ReadCatalog();
 
-    static readonly Dictionary<TypeId, (string instance, string @static)> Methods = new()
+    static Dictionary<TypeId, (string instance, string @static, string members)> ReadCatalog()
     {
-        [TypeId.Record] = (RecordOperations + " " + FieldArgumentMethods, ""),
-        [TypeId.RecordRef] = (RecordOperations, ""),
-        [TypeId.Database] = ("", "Commit"),
-        [TypeId.Session] = ("", "StartSession:Boolean"),
-        [TypeId.Codeunit] = ("Run:Boolean", "Run:Boolean"),
-        [TypeId.Page] = ("Run RunModal:Action Close SetRecord EnqueueBackgroundTask:Boolean", "Run RunModal:Action"),
-        [TypeId.Report] = (ReportOutput, ReportOutput),
-        [TypeId.Query] = ("Open:Boolean Read:Boolean Close " + QuerySave, QuerySave),
-        [TypeId.XMLport] = ("Run Import:Boolean Export:Boolean", "Run Import:Boolean Export:Boolean"),
-    };
+        var catalog = new Dictionary<TypeId, (string instance, string @static, string members)>();
+        using var reader = new StreamReader(typeof(BuiltInFunction).Assembly.GetManifestResourceStream("Vallavan.Syntax.BuiltIns.txt"));
+        for (var line = reader.ReadLine(); line != null; line = reader.ReadLine())
+        {
+            if (line.Length == 0 || line[0] == '#') continue;
+            var colon = line.IndexOf(':');
+            var typeId = Enum.Parse<TypeId>(line[..colon], true);
+            var entry = catalog.GetValueOrDefault(typeId);
+            if (line[colon + 1] == ':') entry.members = line[(colon + 2)..].Trim();
+            else
+            {
+                var methods = line[(colon + 1)..].Split('|');
+                (entry.instance, entry.@static) = (methods[0].Trim(), methods.Length > 1 ? methods[1].Trim() : "");
+            }
+            catalog[typeId] = entry;
+        }
+        return catalog;
+    }
 
-    // One entry per type id; TemporaryRecord shares the name Record.
+    // One entry per type id; TemporaryRecord shares the name and the methods of Record.
     internal static readonly ImmutableArray<ALDataType> DataTypes = Enum.GetValues<TypeId>()
-        .Select(t => new ALDataType(TypeIdModule.typeName(t), t, Methods.GetValueOrDefault(t).instance ?? "", Methods.GetValueOrDefault(t).@static ?? ""))
+        .Select(t => (t, entry: Catalog.GetValueOrDefault(Enum.Parse<TypeId>(TypeIdModule.typeName(t), true))))
+        .Select(x => new ALDataType(TypeIdModule.typeName(x.t), x.t, x.entry.instance ?? "", x.entry.@static ?? "", x.entry.members ?? ""))
         .ToImmutableArray();
 
     public static TypeDefinition ResolveTypeDefinition(string typeName)
     {
         if (!Enum.TryParse(typeName, true, out TypeId t)) throw new ArgumentException($"Not a built-in type: {typeName}", nameof(typeName));
         if (t == TypeId.Text) return TypeDefinition.NewTypeText(null, ImmutableArray<Position>.Empty);
+        if (t == TypeId.SecretText) return TypeDefinition.NewTypeSecretText(null, ImmutableArray<Position>.Empty);
+        if (t == TypeId.Generic) return TypeDefinition.NewTypeGeneric(new Identifier("T", default));
         var td = Extensions.ToTypeDefinition(t);
         return td.IsSome ? td.Value : throw new ArgumentException($"Type {typeName} needs arguments", nameof(typeName));
     }

@@ -132,7 +132,7 @@ namespace BuiltInTables
         {
             internal static FrozenDictionary<string, DataTypeMember> Invoke(KeyValuePair<string, Dictionary<string, DataTypeMember>> kv)
             {
-                return FrozenDictionary.ToFrozenDictionary<string, DataTypeMember>(kv.Value, null);
+                return FrozenDictionary.ToFrozenDictionary<string, DataTypeMember>(kv.Value, StringComparer.OrdinalIgnoreCase);
             }
         }
 

@@ -34,6 +34,7 @@ namespace BuiltInTables
                     byTypeId.Add(al.TypeId, dt);
                     foreach (var f in Definitions(al, al.instanceMethods, alByName)) AddInstanceMethod(instanceMethods, genericReturn, al.TypeId, f);
                     foreach (var f in Definitions(al, al.staticMethods, alByName)) AddDataTypeStaticMethod(staticMethods, unqualified, dt, f);
+                    foreach (var member in al.members.Split(' ', StringSplitOptions.RemoveEmptyEntries)) AddDataTypeMember(dataTypeMembers, dt, new DataTypeMember(member));
                 }
                 var index = new DataTypeIndex
                 {
