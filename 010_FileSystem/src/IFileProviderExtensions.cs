@@ -18,6 +18,20 @@ public static partial class IFileProviderExtensions
     _ => null
   };
 
+  /// The stamp of the file: its path, last write and, when it has one, its path on disk.
+  public static Vallavan.Workspace.FileStamp GetFile(IFileProvider provider, FilePath path) =>
+    provider.TryGet(FileName.NewFile(path)) is { Value: FileSystemInfo.File file }
+      ? new(path, file.item.lastWriteTime, file.item.fullName)
+      : new(path, DateTimeOffset.MinValue, null);
+
+  /// Logs the provider's tree, one entry a line, under the title.
+  public static void LogTree(IFileProvider provider, Serilog.ILogger logger, Serilog.Events.LogEventLevel level, FSharpOption<string> title)
+  {
+    if (!logger.IsEnabled(level)) return;
+    logger.Write(level, "{title:l} {provider:l}:{entries}", title?.Value ?? "", provider.Info.Name,
+      string.Concat(provider.List(FilePath.Empty, PathRecursionDepth.Bottom).Select(entry => "\n  " + entry.Format)));
+  }
+
   /// Deletes the directory at <paramref name="relativePath"/> under <paramref name="path"/> ("." is the directory itself) with all it holds, if it is there.
   public static void CleanDirectory(this IFileProvider provider, FilePath path, string relativePath)
   {
@@ -67,6 +81,10 @@ public static partial class IFileProviderExtensions
 
 public static partial class IFileProviderExtensions2
 {
+  /// The LZ4-compressed file opened for reading, decompressed.
+  public static System.IO.Stream OpenReadLz4(IFileProvider provider, FileName fileName) =>
+    K4os.Compression.LZ4.Streams.LZ4Stream.Decode(provider.OpenRead(fileName));
+
   /// The provider's folder at <paramref name="path"/> as a provider of its own.
   public static IFileProvider ForDirectory(IFileProvider provider, FilePath path) => om(provider, path);
 

@@ -5,6 +5,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
+using Vallavan.Syntax;
 using Vallavan.Workspace;
 using IOPath = System.IO.Path;
 using File = System.IO.File;
@@ -52,7 +53,7 @@ public class WorkspaceAgentTests : IDisposable
     {
       using var archive = new ZipArchive(zip, ZipArchiveMode.Create, true);
       foreach (var (entry, text) in new[] { ("NavxManifest.xml", Manifest(id, name, version, dependencies)),
-                 ("SymbolReference.json", $$"""{ "Codeunits": [ { "Id": 50200, "Name": "{{name}} Box" } ] }""") })
+                 ("SymbolReference.json", $$"""{ "Codeunits": [ { "Id": 50200, "Name": "{{name}} Box" } ] }"""), ($"Translations/{name}.de-DE.xlf", Xliff("de-DE", name)) })
         using (var writer = new StreamWriter(archive.CreateEntry(entry).Open())) writer.Write(text);
     }
     else
@@ -94,6 +95,13 @@ public class WorkspaceAgentTests : IDisposable
     Run(events.Cycle);
     Assert.Equal([1, 2, 3], Run(collector.Value).ToArray());
     await ((IAsyncDisposable)events).DisposeAsync();
+  }
+
+  [Fact]
+  public void TheAgentsOptionsAndStatesPrintAsFSharpPrintsThem()
+  {
+    Assert.Equal("{ Name = \"numbers\"\n  Logger = Serilog.Core.Pipeline.SilentLogger }", new EventAgentOptions("numbers", Serilog.Core.Logger.None).ToString(), ignoreLineEndingDifferences: true);
+    Assert.Equal("Stopped", WorkspaceAgentState.Stopped.ToString());
   }
 
   [Fact]
@@ -229,5 +237,64 @@ public class WorkspaceAgentTests : IDisposable
     Assert.Contains(errors, e => e.Contains("resolution error") && e.Contains(missing.ToString()));
     Assert.Contains(errors, e => e.Contains("resolution error") && e.Contains(CId.ToString()) && e.Contains(">= 3.0.0.0"));
     Run(discovery.StopAsync());
+  }
+
+  static string Xliff(string target, string original) => $"""
+    <?xml version="1.0" encoding="utf-8"?>
+    <xliff version="1.2" xmlns="urn:oasis:names:tc:xliff:document:1.2">
+      <file datatype="xml" source-language="en-US" target-language="{target}" original="{original}">
+        <body><group id="body"><trans-unit id="Table 1 - Property 2879900210"><source>Box</source><target>Boite</target></trans-unit></group></body>
+      </file>
+    </xliff>
+    """;
+
+  void WriteSource(string path, string text)
+  {
+    var full = IOPath.Combine(folder, "ws", path);
+    System.IO.Directory.CreateDirectory(IOPath.GetDirectoryName(full));
+    File.WriteAllText(full, text);
+  }
+
+  static QualifiedObjectReference Object(Guid module, ObjectType type, int id) => new(module, new ObjectReference(type, Reference.NewId(id)));
+
+  [Fact]
+  public async Task TheWorkspaceAgentLoadsASourceModuleAndAPackageWithTheirObjectsAndTranslationsAndParsesAChangedFileAgain()
+  {
+    WriteAppJson("A", AId, "A", "1.0.0.0", (CId, "C", "2.0.0.0"));
+    WriteSource("A/Box.Table.al", "table 50100 Box { fields { field(1; \"No.\"; Code[20]) { } } }");
+    WriteSource("A/Broken.Codeunit.al", "codeunit 50101 Broken { trigger OnRun() begin x := ; end; }");
+    WriteSource("A/Translations/A.fr-FR.xlf", Xliff("fr-FR", "A"));
+    WriteSource("A/Translations/Bad.xlf", "<xliff><file");
+    WritePackage(IOPath.Combine("ws", ".alpackages"), CId, "C", "2.1.0.0");
+    var packageFolder = FSharpList<PackagePathSettingResolution>.Cons(new PackagePathSettingResolution(FilePath.New(".alpackages")), FSharpList<PackagePathSettingResolution>.Empty);
+    var discovery = WorkspaceDiscoveryAgent.New(new WorkspaceDiscoveryAgentContext(Physical("ws"), null, FilePath.Empty,
+      FuncConvert.FromFunc<FilePath, FSharpList<PackagePathSettingResolution>>(_ => packageFolder), logger));
+    var parser = FuncConvert.FromFunc<Tuple<SourceFileInfo, FSharpSet<PreprocessorSymbol>, FSharpList<CompilerDirective>>, CompilationUnitFile>(
+      request => Vallavan.ALParser.AlSourceParser.parse(request.Item1, request.Item2, request.Item3));
+    var workspace = WorkspaceAgent.New(new WorkspaceAgentOptions(discovery, FSharpOption<IPackageCacheAgent>.Some(StartCache()), Physical("ws"), parser, true, logger, NoReactor));
+    Run(workspace.StartAsync());
+    Await(workspace.Completion);
+
+    var units = workspace.Files.Select(WorkspaceFileExtensions.TryGetCompilationUnitInfo).Where(i => i is not null).Select(i => i.Value).ToList();
+    Assert.Equal(5, workspace.Files.Length);
+    Assert.Equal(3, units.Count);
+    var boxUnit = units.Single(u => u.source.Id.Path.Name == "A/Box.Table.al");
+    Assert.Equal((0, Object(AId, ObjectType.Table, 50100).ObjectReference), (boxUnit.errors.Length, Assert.Single(boxUnit.objects).idReference));
+    Assert.Single(units.Single(u => u.source.Id.Path.Name == "A/Broken.Codeunit.al").errors);
+    Assert.True(workspace.TryGetCompilationUnit(Object(CId, ObjectType.Codeunit, 50200)) is not null);
+    var box = Run(IWorkspaceAgentExtensions.GetObject(workspace, Object(AId, ObjectType.Table, 50100), ObjectLookupAction.FromFile));
+    Assert.Equal((AId, "Box"), (box.ModuleId, box.Item.NameReference.Reference.ToString()));
+
+    var translations = workspace.Modules.ToDictionary(m => m.Id, m => m.TranslationFileMetadata.OrderBy(t => t.FilePath.Name).ToList());
+    Assert.Equal(["A/Translations/A.fr-FR.xlf", "A/Translations/Bad.xlf"], translations[AId].Select(t => t.FilePath.Name));
+    Assert.Equal("fr-FR", translations[AId][0].Document.ResultValue.TargetLanguage.Value);
+    Assert.IsType<System.Xml.XmlException>(translations[AId][1].Document.ErrorValue);
+    Assert.Equal("de-DE", Assert.Single(translations[CId]).Document.ResultValue.TargetLanguage.Value);
+
+    WriteSource("A/Box.Table.al", "table 50102 Crate { fields { field(1; \"No.\"; Code[20]) { } } }");
+    for (var waited = 0; workspace.TryGetCompilationUnit(Object(AId, ObjectType.Table, 50102)) is null && waited < 300; waited++)
+      await Task.Delay(100);
+    Assert.Equal("A/Box.Table.al", workspace.TryGetCompilationUnit(Object(AId, ObjectType.Table, 50102)).Value.Filestamp.Path.Name);
+    Run(workspace.StopAsync());
   }
 }

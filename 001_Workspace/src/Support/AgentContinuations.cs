@@ -18,7 +18,7 @@ namespace Support
   internal static partial class AgentContinuations
   {
     [Serializable]
-    internal sealed class ModuleCompletionWithHandler : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class ModuleCompletionWithHandler : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
@@ -32,7 +32,7 @@ namespace Support
     }
 
     [Serializable]
-    internal sealed class ModuleCompletionHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class ModuleCompletionHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
@@ -43,7 +43,7 @@ namespace Support
     }
 
     [Serializable]
-    internal sealed class FileTallyCompletedHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class FileTallyCompletedHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
@@ -75,7 +75,7 @@ namespace Support
     }
 
     [Serializable]
-    internal sealed class CompilationUnitObjectRegistrar : FSharpFunc<AlObjectInfo, FSharpAsync<Unit>>
+    internal sealed partial class CompilationUnitObjectRegistrar : FSharpFunc<AlObjectInfo, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
@@ -89,7 +89,7 @@ namespace Support
     }
 
     [Serializable]
-    internal sealed class FileUpdatedNotifier : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class FileUpdatedNotifier : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
@@ -134,7 +134,7 @@ namespace Support
     }
 
     [Serializable]
-    internal sealed class FileUpdatedHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class FileUpdatedHandler : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
@@ -186,7 +186,7 @@ namespace Support
     }
 
     [Serializable]
-    internal sealed class MessageDispatchBody : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class MessageDispatchBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;

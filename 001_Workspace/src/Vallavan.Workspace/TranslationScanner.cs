@@ -68,8 +68,8 @@ public static partial class WorkspaceTranslationScanner
             : DefaultScanDepth;
 
           FSharpList<FilePath> recursiveXlfEntries = locationKind.IsRemote
-            ? SeqModule.ToList(IFileProviderExtensions.AllFilesIn(fileProvider, translationsPath, depth, WorkspaceFilePatterns.LZ4XlfFilePathPattern))
-            : SeqModule.ToList(IFileProviderExtensions.AllFilesIn(fileProvider, translationsPath, depth, WorkspaceFilePatterns.XlfFilePathPattern));
+            ? SeqModule.ToList(IFileProviderExtensions.FindFiles(fileProvider, translationsPath, depth, WorkspaceFilePatterns.LZ4XlfFilePathPattern))
+            : SeqModule.ToList(IFileProviderExtensions.FindFiles(fileProvider, translationsPath, depth, WorkspaceFilePatterns.XlfFilePathPattern));
 
           @enum = ((System.Collections.Generic.IEnumerable<FilePath>)recursiveXlfEntries).GetEnumerator();
           stateCode = 2;

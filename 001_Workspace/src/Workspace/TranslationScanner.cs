@@ -68,7 +68,7 @@ namespace Vallavan.Workspace
             }
         }
 
-        internal sealed class SingleMetadataSequence : FSharpFunc<TranslationFileMetadata, IAsyncEnumerable<TranslationFileMetadata>>
+        internal sealed class SingleMetadataSequence : FSharpFunc<TranslationFileMetadata, global::FSharp.Control.IAsyncEnumerable<TranslationFileMetadata>>
         {
             internal static readonly SingleMetadataSequence Instance = new SingleMetadataSequence();
 
@@ -76,7 +76,7 @@ namespace Vallavan.Workspace
             {
             }
 
-            public override IAsyncEnumerable<TranslationFileMetadata> Invoke(TranslationFileMetadata result)
+            public override global::FSharp.Control.IAsyncEnumerable<TranslationFileMetadata> Invoke(TranslationFileMetadata result)
             {
                 return AsyncSeq.singleton<TranslationFileMetadata>(result);
             }
@@ -144,7 +144,7 @@ namespace Vallavan.Workspace
             }
         }
 
-        internal sealed class ScanTranslationFilesSpanBody : FSharpFunc<Activity, IAsyncEnumerable<TranslationFileMetadata>>
+        internal sealed class ScanTranslationFilesSpanBody : FSharpFunc<Activity, global::FSharp.Control.IAsyncEnumerable<TranslationFileMetadata>>
         {
             public Guid moduleId;
             public IFileProvider fileProvider;
@@ -171,7 +171,7 @@ namespace Vallavan.Workspace
                 this.logger = logger;
             }
 
-            public override IAsyncEnumerable<TranslationFileMetadata> Invoke(Activity span)
+            public override global::FSharp.Control.IAsyncEnumerable<TranslationFileMetadata> Invoke(Activity span)
             {
                 OpenTelemetryExtensions.SetTagValue(span, "module.id", moduleId);
                 OpenTelemetryExtensions.SetTagValue(span, "path.name", translationsPath.Name);
@@ -192,7 +192,7 @@ namespace Vallavan.Workspace
             }
         }
 
-        internal sealed class ScanTranslationFilesWorkflow : FSharpFunc<Unit, IAsyncEnumerable<TranslationFileMetadata>>
+        internal sealed class ScanTranslationFilesWorkflow : FSharpFunc<Unit, global::FSharp.Control.IAsyncEnumerable<TranslationFileMetadata>>
         {
             public Guid moduleId;
             public IFileProvider fileProvider;
@@ -219,7 +219,7 @@ namespace Vallavan.Workspace
                 this.logger = logger;
             }
 
-            public override IAsyncEnumerable<TranslationFileMetadata> Invoke(Unit unitVar)
+            public override global::FSharp.Control.IAsyncEnumerable<TranslationFileMetadata> Invoke(Unit unitVar)
             {
                 AsyncSeq.AsyncSeqBuilder builder = AsyncSeqExtensions.asyncSeq;
                 ATrace tracer = trace;

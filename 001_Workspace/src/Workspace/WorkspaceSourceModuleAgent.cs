@@ -60,7 +60,7 @@ internal static class AgentErrorHandlers
 							Operation<PrismEvent>.NewStarted(PrismEvent.WorkspaceSourceModuleAgent)),
 						published =>
 							@this.state.Equals(WorkspaceSourceModuleAgentState.Initial)
-								? MailboxProcessorExtensions.PostAndAwaitResult<WorkspaceSourceModuleAgentMessage, Unit>(
+								? MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<WorkspaceSourceModuleAgentMessage, Unit>(
 									@this.agent,
 									FuncConvert.FromFunc<ReplyChannel, WorkspaceSourceModuleAgentMessage>(
 										WorkspaceSourceModuleAgentMessage.NewStart),
@@ -84,7 +84,7 @@ internal static class AgentErrorHandlers
 					stopSpan =>
 					{
 						var stopping = IsActive(@this)
-							? MailboxProcessorExtensions.PostAndAwaitResult<WorkspaceSourceModuleAgentMessage, Unit>(
+							? MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<WorkspaceSourceModuleAgentMessage, Unit>(
 								@this.agent,
 								FuncConvert.FromFunc<ReplyChannel, WorkspaceSourceModuleAgentMessage>(
 									WorkspaceSourceModuleAgentMessage.NewStop),
@@ -125,7 +125,7 @@ internal static class AgentErrorHandlers
 	{
 		OpenTelemetryExtensions.SetTagValue(mailboxProcessorSpan, "scope.path", @this.context.searchPath.Name);
 
-		var resolved = @this.context.moduleSource.resolved;
+		var resolved = @this.context.moduleSource.resolution;
 		if (resolved.IsValueSome)
 		{
 			var module = resolved.Item;
@@ -204,7 +204,7 @@ internal static class AgentErrorHandlers
 		ResolvedModule resolution,
 		WorkspaceSourceModuleAgentMessage msg)
 	{
-		OpenTelemetryExtensions.AddEvent(Activity.Current, "MessageLoop");
+		OpenTelemetryExtensions.__n698f070a215d092f4fa47553(Activity.Current, "MessageLoop");
 
 		var canProcessMessage = @this.state.CanProcess(msg);
 		msg.Descriptor.LogTo(@this.context.logger, @this.agentDescriptor, canProcessMessage);
@@ -261,7 +261,7 @@ internal static class AgentErrorHandlers
 	{
 		replyChannel.Reply(AgentResult.NewOk(null));
 
-		var path = @this.context.moduleSource.resolved.Value.path;
+		var path = @this.context.moduleSource.resolution.Value.path;
 		if (!@this.context.fileProvider.Exists(FileName.NewFile(path)))
 			@this.context.logger.Error("Unexpected missing module; expected to find {path}", path.Name);
 
@@ -368,7 +368,7 @@ internal static class AgentErrorHandlers
 			@this.context.fileProvider,
 			compilationUnitPath,
 			@this.moduleId,
-			resolution.module.symbols,
+			resolution.module.property28,
 			FuncConvert.FromAction<CompilationUnitFile>(agent.CompilationUnitParseResult));
 
 		@this.context.parser.Parse(request);

@@ -1,3 +1,5 @@
+using WorkspacePackageCacheModuleAgentState = Vallavan.Workspace.WorkspaceSourceModuleAgentState;
+using WorkspacePackageCacheModuleAgentMessage = Vallavan.Workspace.WorkspaceSourceModuleAgentMessage;
 namespace Vallavan.Workspace;
 
 [System.Serializable]

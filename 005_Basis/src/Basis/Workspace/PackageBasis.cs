@@ -20,6 +20,14 @@ namespace Vallavan.Basis
     public FSharpValueOption<uint> Total => total;
     public uint TotalOrZero => total.IsSome ? total.Item : 0u;
     public ProgressIndex Increment => new(index + 1, total);
+    /// The progress of all: the indexes added up, and the totals when every one is known.
+    public static ProgressIndex Sum(IEnumerable<ProgressIndex> progresses)
+    {
+      uint index = 0, total = 0;
+      var known = true;
+      foreach (var p in progresses) { index += p.index; known &= p.total.IsSome; total += p.TotalOrZero; }
+      return new(index, known ? FSharpValueOption<uint>.NewValueSome(total) : FSharpValueOption<uint>.ValueNone);
+    }
     public ProgressIndex Completed => new(total.IsSome ? total.Item : index, FSharpValueOption<uint>.NewValueSome(total.IsSome ? total.Item : index));
     public bool HasCompleted => total.IsSome && index >= total.Item;
     public string PercentageString => total.IsSome && total.Item > 0 ? ((double)index / total.Item * 100d).ToString("n0") + "%" : "?%";
