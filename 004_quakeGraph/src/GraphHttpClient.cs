@@ -11,6 +11,8 @@ using Vallavan.Basis;
 using Vallavan.License;
 using DispatchSupport;
 
+using HttpWorkflows = DispatchSupport.AsyncClosures;
+
 namespace Vallavan.Graph.Server;
 
 public sealed partial class GraphHttpClient : IDisposable
@@ -18,6 +20,7 @@ public sealed partial class GraphHttpClient : IDisposable
     internal readonly GraphServerInfo serverInfo;
     internal readonly HttpClient httpClient;
 
+#if STATIC_INITIALISER_OF_CLASS // the static fields are initialised by AsyncClosures (quake.Graph/ho.cs)
     static GraphHttpClient()
     {
         trace = new Basis.Trace<GraphHttpClient>();
@@ -30,11 +33,12 @@ public sealed partial class GraphHttpClient : IDisposable
             }
         };
     }
+#endif
 
-    internal static readonly Basis.Trace<GraphHttpClient> trace;
+    internal static Basis.Trace<GraphHttpClient> trace;
     internal readonly Serilog.ILogger Logger;
 
-    internal static readonly System.Text.Json.JsonSerializerOptions jsonSerializerOptions;
+    internal static System.Text.Json.JsonSerializerOptions jsonSerializerOptions;
 
     public FSharpAsync<GraphNodePath> GetNodePathAsync(int nodeId, FSharpFunc<int, bool> isFlowNode) =>
         ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<GraphNodePath>(

@@ -14,7 +14,7 @@ using static Microsoft.FSharp.Core.FSharpOption<System.Uri>;
 
 namespace Vallavan.Graph.Server;
 
-public sealed class GraphServerCodeGraphService
+public sealed partial class GraphServerCodeGraphService
     : ISpecializedCodeGraphService, ICodeGraphService
 {
     internal readonly ProcessToken serverToken;

@@ -4,7 +4,7 @@ using Vallavan.Basis;
 
 namespace Vallavan.Graph.Server;
 
-public sealed class GraphServerConfiguration
+public sealed partial class GraphServerConfiguration
 {
     internal readonly string triplesPath;
     internal readonly Ulid serviceId;

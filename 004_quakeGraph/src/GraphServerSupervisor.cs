@@ -20,7 +20,7 @@ public sealed partial class GraphServerSupervisor
 
     FSharpList<ICodeGraphService> ICodeGraphServiceSupervisor.Services => services;
 
-    event FSharpHandler<CodeGraphServiceChangeKind> ICodeGraphServiceSupervisor.ServicesChanged {
+    event FSharpHandler<CodeGraphServiceChangeKind> ICodeGraphServiceSupervisor.OnCodeGraphServiceChange {
         add => servicesChanged.Publish.AddHandler(value);
         remove => servicesChanged.Publish.RemoveHandler(value);
     }

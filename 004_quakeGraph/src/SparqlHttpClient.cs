@@ -9,6 +9,8 @@ using Vallavan.Basis;
 using Vallavan.Workspace;
 using DispatchSupport;
 
+using HttpWorkflows = DispatchSupport.AsyncClosures;
+
 namespace Vallavan.Graph.Server;
 
 public sealed partial class SparqlHttpClient : IDisposable
@@ -16,12 +18,14 @@ public sealed partial class SparqlHttpClient : IDisposable
     internal readonly Uri serverQueryUri;
     internal readonly HttpClient http;
 
+#if STATIC_INITIALISER_OF_CLASS // the static fields are initialised by AsyncClosures (quake.Graph/ho.cs)
     static SparqlHttpClient()
     {
         trace = new Basis.Trace<SparqlHttpClient>("Graph.Server");
     }
+#endif
 
-    internal static readonly Basis.Trace<SparqlHttpClient> trace;
+    internal static Basis.Trace<SparqlHttpClient> trace;
 
     public FSharpAsync<SparqlResultsStream> ExecuteQueryAsync(string query, FSharpSet<SparqlResultsFormat> accepts) =>
         ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<SparqlResultsStream>(

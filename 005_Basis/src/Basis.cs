@@ -8,7 +8,7 @@ using Microsoft.FSharp.Collections;
 
 namespace Vallavan.Basis
 {
-  public static class JsonActivePatterns
+  public static partial class JsonActivePatterns
   {
     public static string AsString(System.Text.Json.JsonElement element)
     {

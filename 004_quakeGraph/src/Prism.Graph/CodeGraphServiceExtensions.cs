@@ -8,8 +8,10 @@ using DispatchSupport;
 using Vallavan.Basis;
 using Vallavan.Graph.Sparql;
 using Vallavan.License;
+#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
 using Vallavan.Semantics;
 using Vallavan.Index;
+#endif
 using System.Runtime.ExceptionServices;
 using System.Diagnostics;
 
@@ -20,6 +22,7 @@ public static partial class CodeGraphServiceExtensions
     internal static JsonSerializerOptions DefaultJsonSerializerOptions =>
         SerializerDefaults.Options;
 
+#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
     public static FSharpOption<Exception> FindSymbolError(this ICodeGraphService @this, int symbol)
     {
         var index = @this.Configuration._InternalSymbolTableIndex;
@@ -47,8 +50,9 @@ public static partial class CodeGraphServiceExtensions
             return null;
         }
     }
+#endif
 
-    public static IAsyncEnumerable<TResult> QueryStream<TResult>(
+    public static FSharp.Control.IAsyncEnumerable<TResult> QueryStream<TResult>(
         this ICodeGraphService @this,
         string query,
         FSharpOption<JsonSerializerOptions> serializerSettings = default)
@@ -75,10 +79,11 @@ public static partial class CodeGraphServiceExtensions
                                         ct);
                                 }
 
-                                return AsyncSeq.ofAsyncEnum(enumerable);
+                                return AsyncSeqInterop.ofAsyncEnum(enumerable);
                             }))))))));
     }
 
+#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
     public static FSharpValueOption<int> FindNavigationSymbol(
         this ICodeGraphService @this,
         NavigationKey key,
@@ -97,6 +102,7 @@ public static partial class CodeGraphServiceExtensions
             return FSharpValueOption<int>.ValueNone;
         }
     }
+#endif
 
     [Serializable]
     public sealed class ContextFreeGraphNode : IEquatable<ContextFreeGraphNode>, IComparable<ContextFreeGraphNode>, IComparable
@@ -164,7 +170,7 @@ public static partial class CodeGraphServiceExtensions
         }
     }
 
-    public static IAsyncEnumerable<ContextFreeGraphNode> FindContextFreeFlowsAsync(
+    public static FSharp.Control.IAsyncEnumerable<ContextFreeGraphNode> FindContextFreeFlowsAsync(
         this ICodeGraphService @this,
         int originNodeId,
         FlowDirection direction,
@@ -216,7 +222,7 @@ public static partial class CodeGraphServiceExtensions
 
                                     var query = SparqlQueries.getFlowsSparql(originNodeId, direction, limit, flowDetailQueried);
 
-                                    IAsyncEnumerable<ContextFreeGraphNode> ChooseResult(JsonShapes.Flow tempResult)
+                                    FSharp.Control.IAsyncEnumerable<ContextFreeGraphNode> ChooseResult(JsonShapes.Flow tempResult)
                                     {
                                         string key = tempResult.key;
                                         string value = tempResult.value;
@@ -249,7 +255,8 @@ public static partial class CodeGraphServiceExtensions
         }));
     }
 
-    public static IAsyncEnumerable<CommitAnalysisResult> FindProceduralCommitsAsync(this ICodeGraphService @this)
+#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
+    public static FSharp.Control.IAsyncEnumerable<CommitAnalysisResult> FindProceduralCommitsAsync(this ICodeGraphService @this)
     {
         return AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc((Unit _) =>
         {
@@ -331,7 +338,7 @@ public static partial class CodeGraphServiceExtensions
                                             }),
                                             @this.QueryStream<JsonShapes.Commit>(query, FSharpOption<JsonSerializerOptions>.Some(DefaultJsonSerializerOptions)));
                                     })),
-                                    FuncConvert.FromFunc<Exception, IAsyncEnumerable<CommitAnalysisResult>>(ex =>
+                                    FuncConvert.FromFunc<Exception, FSharp.Control.IAsyncEnumerable<CommitAnalysisResult>>(ex =>
                                     {
                                         span.TagException(ex);
 
@@ -342,8 +349,9 @@ public static partial class CodeGraphServiceExtensions
                             }))))));
         }));
     }
+#endif
 
-    public static IAsyncEnumerable<int> FindProceduralCommitsOutAsync(this ICodeGraphService @this, int originNodeId)
+    public static FSharp.Control.IAsyncEnumerable<int> FindProceduralCommitsOutAsync(this ICodeGraphService @this, int originNodeId)
     {
         return AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc((Unit _) =>
         {
@@ -378,7 +386,7 @@ public static partial class CodeGraphServiceExtensions
                                 }),
                                 @this.QueryStream<JsonShapes.Node>(query, FSharpOption<JsonSerializerOptions>.Some(DefaultJsonSerializerOptions)));
                         })),
-                        FuncConvert.FromFunc<Exception, IAsyncEnumerable<int>>(ex =>
+                        FuncConvert.FromFunc<Exception, FSharp.Control.IAsyncEnumerable<int>>(ex =>
                         {
                             span.TagException(ex);
 
@@ -390,7 +398,8 @@ public static partial class CodeGraphServiceExtensions
         }));
     }
 
-    public static IAsyncEnumerable<RimdAnalysisResult> FindProceduralRimdAsync(this ICodeGraphService @this, int baseObjectSymbol)
+#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
+    public static FSharp.Control.IAsyncEnumerable<RimdAnalysisResult> FindProceduralRimdAsync(this ICodeGraphService @this, int baseObjectSymbol)
     {
         return AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc((Unit _) =>
         {
@@ -454,7 +463,7 @@ public static partial class CodeGraphServiceExtensions
                                 }),
                                 @this.QueryStream<JsonShapes.Rimd>(query, FSharpOption<JsonSerializerOptions>.Some(DefaultJsonSerializerOptions)));
                         })),
-                        FuncConvert.FromFunc<Exception, IAsyncEnumerable<RimdAnalysisResult>>(ex =>
+                        FuncConvert.FromFunc<Exception, FSharp.Control.IAsyncEnumerable<RimdAnalysisResult>>(ex =>
                         {
                             span.TagException(ex);
 
@@ -465,8 +474,9 @@ public static partial class CodeGraphServiceExtensions
                 }));
         }));
     }
+#endif
 
-    public static IAsyncEnumerable<RimdingAnalysisResult> FindProceduralRimdingAsync(this ICodeGraphService @this, int originNodeId, int tableId)
+    public static FSharp.Control.IAsyncEnumerable<RimdingAnalysisResult> FindProceduralRimdingAsync(this ICodeGraphService @this, int originNodeId, int tableId)
     {
         return AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc((Unit _) =>
         {
@@ -506,7 +516,7 @@ public static partial class CodeGraphServiceExtensions
                                     }),
                                 @this.QueryStream<JsonShapes.Rimding>(query, FSharpOption<JsonSerializerOptions>.Some(DefaultJsonSerializerOptions)));
                         })),
-                        FuncConvert.FromFunc<Exception, IAsyncEnumerable<RimdingAnalysisResult>>(ex =>
+                        FuncConvert.FromFunc<Exception, FSharp.Control.IAsyncEnumerable<RimdingAnalysisResult>>(ex =>
                         {
                             span.TagException(ex);
 

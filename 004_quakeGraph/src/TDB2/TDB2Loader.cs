@@ -311,7 +311,7 @@ public static partial class TDB2Loader
             FSharpRef<bool> hasCompletedSuccessfully = new FSharpRef<bool>(false);
             FSharpAsync<Unit> computation = AsyncSeq.iter<CommandEvent>(
                 new CommandEventHandler(options, span, processOutputBuffer, progressIndex, hasCompletedSuccessfully),
-                AsyncSeq.ofAsyncEnum<CommandEvent>(EventStreamCommandExtensions.ListenAsync(cmd, cancellationToken)));
+                AsyncSeqInterop.ofAsyncEnum<CommandEvent>(EventStreamCommandExtensions.ListenAsync(cmd, cancellationToken)));
             FSharpFunc<Unit, FSharpAsync<Unit>> binder = new FinalizeCommandOutput(processOutputBuffer, hasCompletedSuccessfully);
             return AsyncPrimitives.MakeAsync<Unit>(new BindCommandStep(computation, binder));
         }

@@ -20,7 +20,7 @@ namespace DispatchSupport;
 internal static partial class AsyncClosures
 {
     [global::System.Serializable]
-    internal sealed class HttpGetStream : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<global::System.IO.Stream>>
+    internal sealed partial class HttpGetStream : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<global::System.IO.Stream>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public global::Vallavan.Graph.Server.GraphHttpClient @this;

@@ -18,7 +18,7 @@ namespace DispatchSupport;
 internal static partial class AsyncClosures
 {
     [global::System.Serializable]
-    internal sealed class HttpPostAsyncBody : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::System.IO.Stream>>
+    internal sealed partial class HttpPostAsyncBody : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::System.IO.Stream>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public global::Vallavan.Graph.Server.GraphHttpClient @this;

@@ -10,7 +10,7 @@ namespace Vallavan.Basis
 {
   /// One event of a started process: its start, a line of output or diagnostics, its exit.
   [Serializable]
-  public abstract class ProcessDataLine
+  public abstract partial class ProcessDataLine
   {
     public static class Tags
     {

@@ -194,7 +194,7 @@ internal static partial class AsyncWorkflows
   }
 
   [Serializable]
-  internal sealed class ContextualizeNodesWorkflow : FSharpFunc<Unit, FSharpAsync<Forest<int, GraphNode>>>
+  internal sealed partial class ContextualizeNodesWorkflow : FSharpFunc<Unit, FSharpAsync<Forest<int, GraphNode>>>
   {
     public GraphServerCodeGraphService @this;
     public IEnumerable<int> nodes;
@@ -249,7 +249,7 @@ internal static partial class AsyncWorkflows
   }
 
   [Serializable]
-  internal sealed class FindContextFreeShortestPathWorkflow : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<int>>
+  internal sealed partial class FindContextFreeShortestPathWorkflow : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<int>>
   {
     public GraphServerCodeGraphService @this;
     public int fromNode;
@@ -280,7 +280,7 @@ internal static partial class AsyncWorkflows
     public override FSharp.Control.IAsyncEnumerable<GraphNodePath>
     Invoke (Unit unitVar)
     {
-      progress.Report (new ProgressInfo ("Contextualized shortest path", ProgressIndex.New (2u, FSharpOption<uint>.Some (2u))));
+      progress.Report (new ProgressInfo ("Contextualized shortest path", new ProgressIndex(2u, FSharpValueOption<uint>.NewValueSome(2u))));
       return AsyncSeq.empty<GraphNodePath> ();
     }
   }
@@ -295,7 +295,7 @@ internal static partial class AsyncWorkflows
     Invoke (FSharpList<int> shortestPathNodeIds)
     {
       ImmutableArray<int> nodeIds = ImmutableArray.CreateRange<int> (shortestPathNodeIds);
-      progress.Report (new ProgressInfo ("Contextualizing shortest path", ProgressIndex.New (1u, FSharpOption<uint>.Some (2u))));
+      progress.Report (new ProgressInfo ("Contextualizing shortest path", new ProgressIndex(1u, FSharpValueOption<uint>.NewValueSome(2u))));
       return AsyncSeqExtensions.asyncSeq.Combine<GraphNodePath> (this.@this.graphClient.GetNodePathsAsync (nodeIds), AsyncSeqExtensions.asyncSeq.Delay<GraphNodePath> (new ReportContextualizedPath (progress)));
     }
   }
@@ -319,13 +319,13 @@ internal static partial class AsyncWorkflows
       FlowDetail usedFlowDetail = this.@this.config.MaxFlowDetail.Limit (flowDetail);
       OpenTelemetryExtensions.SetTag (span, "using_flow_detail", usedFlowDetail);
       this.@this.Logger.Debug<string, int, int> ("{Descriptor:l} finding shortest path from {FromNode} => {ToNode}", this.@this.Descriptor, fromNode, toNode);
-      progress.Report (new ProgressInfo ("Finding shortest path to declaration", ProgressIndex.New (0u, FSharpOption<uint>.Some (2u))));
+      progress.Report (new ProgressInfo ("Finding shortest path to declaration", new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome(2u))));
       return AsyncSeqExtensions.asyncSeq.Bind<FSharpList<int>, GraphNodePath> (AsyncSeq.toListAsync<int> (this.@this.graphClient.GetShortestPathAsync (fromNode, toNode, usedFlowDetail)), new ContextualizeShortestPath (this.@this, progress));
     }
   }
 
   [Serializable]
-  internal sealed class FindShortestPathWorkflow : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
+  internal sealed partial class FindShortestPathWorkflow : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
   {
     public GraphServerCodeGraphService @this;
     public int fromNode;
@@ -345,7 +345,7 @@ internal static partial class AsyncWorkflows
   }
 
   [Serializable]
-  internal sealed class LogProceduralCancelled : FSharpFunc<Unit, Unit>
+  internal sealed partial class LogProceduralCancelled : FSharpFunc<Unit, Unit>
   {
     public GraphServerCodeGraphService @this;
 
@@ -389,7 +389,7 @@ internal static partial class AsyncWorkflows
   }
 
   [Serializable]
-  internal sealed class UsingProceduralResults : FSharpFunc<IDisposable, FSharp.Control.IAsyncEnumerable<ProceduralGraphSearchResult>>
+  internal sealed partial class UsingProceduralResults : FSharpFunc<IDisposable, FSharp.Control.IAsyncEnumerable<ProceduralGraphSearchResult>>
   {
     public GraphServerCodeGraphService @this;
     public int originNode;

@@ -41,7 +41,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class ToFindFlowsResultSetTraced : FSharpFunc<Unit, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class ToFindFlowsResultSetTraced : FSharpFunc<Unit, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public ImmutableArray<int> flowNodeIds;
@@ -55,7 +55,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class LogFindFlowsCancelled : FSharpFunc<Unit, Unit>
+    internal sealed partial class LogFindFlowsCancelled : FSharpFunc<Unit, Unit>
     {
         public GraphServerCodeGraphService @this;
 
@@ -110,7 +110,7 @@ internal static partial class AsyncWorkflows
 
         public override FSharpAsync<FindFlowsResultSet> Invoke(Forest<int, GraphNode> forest)
         {
-            options.Progress.Report(new ProgressInfo("Contextualized flows", ProgressIndex.New(3u, FSharpOption<uint>.Some(2u))));
+            options.Progress.Report(new ProgressInfo("Contextualized flows", new ProgressIndex(3u, FSharpValueOption<uint>.NewValueSome(2u))));
             var resultSet = new FindFlowsResultSet(forest, flowNodeIds, unlimitedTotal);
             return AsyncPrimitives.MakeAsync<FindFlowsResultSet>(new ReturnResult(resultSet));
         }
@@ -133,7 +133,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class ContextualizeFlowNodes : FSharpFunc<Unit, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class ContextualizeFlowNodes : FSharpFunc<Unit, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public FindFlowsOptions options;
@@ -146,7 +146,7 @@ internal static partial class AsyncWorkflows
             ImmutableArray<int> keptIds = isLimited
                 ? ImmutableArray.CreateRange<int>(SeqModule.Take<int>(options.Limit.Value, flowNodeIds))
                 : flowNodeIds;
-            options.Progress.Report(new ProgressInfo("Contextualizing flows", ProgressIndex.New(2u, FSharpOption<uint>.Some(2u))));
+            options.Progress.Report(new ProgressInfo("Contextualizing flows", new ProgressIndex(2u, FSharpValueOption<uint>.NewValueSome(2u))));
             FSharpAsync<Forest<int, GraphNode>> contextualized = ((ISpecializedCodeGraphService)@this).ContextualizeNodesAsync(keptIds);
             var toResultSet = new CreateResultSetFromForest(options, unlimitedTotal, keptIds);
             return AsyncPrimitives.MakeAsync<FindFlowsResultSet>(new BindForest(contextualized, toResultSet));
@@ -185,7 +185,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class MapFlowNodeInfos : FSharpFunc<FSharpList<ContextFreeGraphNode>, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class MapFlowNodeInfos : FSharpFunc<FSharpList<ContextFreeGraphNode>, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public FindFlowsOptions options;
@@ -229,7 +229,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class FindInboundFlowsBody : FSharpFunc<IDisposable, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class FindInboundFlowsBody : FSharpFunc<IDisposable, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public FindFlowsOptions options;
@@ -237,7 +237,7 @@ internal static partial class AsyncWorkflows
         public override FSharpAsync<FindFlowsResultSet> Invoke(IDisposable cancellationScope)
         {
             @this.Logger.Information("{Descriptor:l} find inbound flow to declaration {NodeId}", @this.Descriptor, options.NodeId);
-            options.Progress.Report(new ProgressInfo("Finding inbound flow to declaration", ProgressIndex.New(1u, FSharpOption<uint>.Some(2u))));
+            options.Progress.Report(new ProgressInfo("Finding inbound flow to declaration", new ProgressIndex(1u, FSharpValueOption<uint>.NewValueSome(2u))));
             FSharpAsync<FSharpList<ContextFreeGraphNode>> flowNodeInfos = AsyncSeq.toListAsync<ContextFreeGraphNode>(
                 CodeGraphServiceExtensions.FindContextFreeFlowsAsync(@this, options.NodeId, options.Direction, null, null, FSharpOption<ILogger>.Some(@this.Logger)));
             var mapper = new MapFlowNodeInfos(@this, options);
@@ -245,7 +245,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class FindInboundFlowsScope : FSharpFunc<IDisposable, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class FindInboundFlowsScope : FSharpFunc<IDisposable, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public FindFlowsOptions options;
@@ -274,7 +274,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class FindFlowsTraced : FSharpFunc<Activity, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class FindFlowsTraced : FSharpFunc<Activity, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public FindFlowsOptions options;
@@ -289,7 +289,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class FindFlowsAsyncEntry : FSharpFunc<Unit, FSharpAsync<FindFlowsResultSet>>
+    internal sealed partial class FindFlowsAsyncEntry : FSharpFunc<Unit, FSharpAsync<FindFlowsResultSet>>
     {
         public GraphServerCodeGraphService @this;
         public FindFlowsOptions options;
@@ -302,7 +302,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class ContextualizeCancellation : FSharpFunc<Unit, Unit>
+    internal sealed partial class ContextualizeCancellation : FSharpFunc<Unit, Unit>
     {
         public GraphServerCodeGraphService @this;
 
@@ -313,7 +313,7 @@ internal static partial class AsyncWorkflows
         }
     }
 
-    internal sealed class CollectNodePath : FSharpFunc<GraphNodePath, Unit>
+    internal sealed partial class CollectNodePath : FSharpFunc<GraphNodePath, Unit>
     {
         public GraphServerCodeGraphService @this;
         public List<GraphNodePath> nodePaths;

@@ -8,7 +8,7 @@ namespace Vallavan.Graph.Server;
 /// Provides information on how to invoke the Graph Server.
 /// </summary>
 [RequireQualifiedAccess]
-public static class GraphServerEnv
+public static partial class GraphServerEnv
 {
     public static string GraphServerPath => DispatchSupport.ServerPaths.ServerRoot;
 

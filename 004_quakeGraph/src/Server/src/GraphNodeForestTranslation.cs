@@ -6,13 +6,13 @@ using Vallavan.Basis.TreeTrace;
 namespace Vallavan.Graph;
 
 [RequireQualifiedAccess]
-public static class GraphNodeForestTranslation
+public static partial class GraphNodeForestTranslation
 {
     internal static void printTree(TopologyTreeTracer<GraphNode, int> tracer, Forest<int, GraphNode> source, FSharpRef<FSharpOption<GraphNode>> parentStep, GraphNode step)
     {
         switch (Forest.tryFindParent<GraphNode, int>(step, source))
         {
-            case { IsNone: false, Value: var parent }:
+            case { Value: var parent }:
                 printTree(tracer, source, parentStep, parent);
                 break;
         }

@@ -39,7 +39,7 @@ public enum ConnectionKind
   Online = 2,
 }
 
-public static class Network
+public static partial class Network
 {
   public static FSharpAsync<ConnectionKind> checkConnectionAsync(FSharpList<InternetRequest> requests) =>
     FSharpAsync.AwaitTask(CheckAsync(requests));

@@ -13,7 +13,7 @@ using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 namespace DispatchSupport {
 internal static partial class AsyncWorkflows {
 [Serializable]
-internal sealed partial class SearchTelemetryBinder : FSharpFunc<Activity, IAsyncEnumerable<ProceduralGraphSearchResult>> {
+internal sealed partial class SearchTelemetryBinder : FSharpFunc<Activity, FSharp.Control.IAsyncEnumerable<ProceduralGraphSearchResult>> {
 public GraphServerCodeGraphService @this;
 
 public int originNode;
@@ -22,7 +22,7 @@ public FlowDirection direction;
 
 public FSharpOption<int> limit;
 
-public override IAsyncEnumerable<ProceduralGraphSearchResult> Invoke(Activity span) {
+public override FSharp.Control.IAsyncEnumerable<ProceduralGraphSearchResult> Invoke(Activity span) {
    OpenTelemetryExtensions.SetTagSafe(span, "service.id", ((ICodeGraphService)@this).Configuration.Descriptor);
    OpenTelemetryExtensions.SetTagSafe(span, "origin.id", originNode);
    OpenTelemetryExtensions.SetTagSafe(span, "direction", direction);
@@ -31,7 +31,7 @@ public override IAsyncEnumerable<ProceduralGraphSearchResult> Invoke(Activity sp
 }
 }
 [Serializable]
-internal sealed partial class SearchUsingSpanBinder : FSharpFunc<Microsoft.FSharp.Core.Unit, IAsyncEnumerable<ProceduralGraphSearchResult>> {
+internal sealed partial class SearchUsingSpanBinder : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ProceduralGraphSearchResult>> {
 public GraphServerCodeGraphService @this;
 
 public int originNode;
@@ -40,7 +40,7 @@ public FlowDirection direction;
 
 public FSharpOption<int> limit;
 
-public override IAsyncEnumerable<ProceduralGraphSearchResult> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
+public override FSharp.Control.IAsyncEnumerable<ProceduralGraphSearchResult> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
    return AsyncSeqExtensions.asyncSeq.Using<Activity, ProceduralGraphSearchResult>(GraphServerCodeGraphService.trace.Info("FindProceduralGraphAsync"), new SearchTelemetryBinder(@this, originNode, direction, limit));
 }
 }
