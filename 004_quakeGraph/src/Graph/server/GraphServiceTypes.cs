@@ -99,18 +99,14 @@ namespace Vallavan.Graph
             $"  aln:{nodeId} :Flow* ?ObjectTerm .\n" +
             "  ?ObjectTerm :PossiblyCommittingProceduralFlow ?committed .\n}";
 
-        /// The objects whose code, reached from a node, reads or changes records of a table.
+        /// The record reads and changes of the code reached from a node that refer to a table.
         public static string getProceduralRimdingSparql(int nodeId, int tableId) =>
             RdfNamespaces.SparqlPrologue +
             "SELECT DISTINCT ?RimdingObject ?RimdingLabel WHERE {\n" +
-            $"  aln:{nodeId} :Flow* ?rimd .\n" +
-            $"  aln:{tableId} :Contains* ?rimd .\n" +
-            "  ?rimd rdf:type ?rimdLabel .\n" +
-            "  FILTER(STRSTARTS(STR(?rimdLabel), STR(:Rimd_)))\n" +
-            "  ?RimdingObject :Contains+ ?caller .\n" +
-            "  ?caller :Flow ?rimd .\n" +
-            "  ?RimdingObject rdf:type ?RimdingLabel .\n" +
-            "  FILTER NOT EXISTS { ?module :Contains ?RimdingObject . ?module rdf:type :module . FILTER(false) }\n}";
+            $"  aln:{nodeId} :Flow* ?code .\n" +
+            "  ?code :Contains ?RimdingObject .\n" +
+            $"  ?RimdingObject rdf:type ?RimdingLabel ; ?refersTo aln:{tableId} .\n" +
+            "  FILTER(STRSTARTS(STR(?RimdingLabel), STR(:Rimd_)))\n}";
     }
 
     /// The rows of the analyses' queries, by the names of their variables.
