@@ -93,6 +93,8 @@ public class GraphServiceTests
             Assert.IsType<GraphNode.Module>(flows.Forest.Nodes[1]);
 
             Assert.Equal(new[] { 6, 3, 4, 7 }, All(service.FindContextFreeShortestPathToDeclarationAsync(6, 7, FlowDetail.Procedural)));
+            Assert.Equal(new[] { 4 }, All(service.FindProceduralCommitsOutAsync(6)));
+
             var shortest = All(service.FindShortestPathToDeclarationAsync(6, 7, FlowDetail.Procedural, progress));
             Assert.Equal(new[] { "6 5 1", "3 2 1", "4 2", "7 4" }, shortest.Select(p => string.Join(" ", p.Item.Select(n => n.Id))));
 

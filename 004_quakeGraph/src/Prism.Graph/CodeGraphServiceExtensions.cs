@@ -105,13 +105,16 @@ public static partial class CodeGraphServiceExtensions
 #endif
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class ContextFreeGraphNode : IEquatable<ContextFreeGraphNode>, IComparable<ContextFreeGraphNode>, IComparable
     {
         internal int nodeId;
         internal FSharpValueOption<NodeLabel> nodeLabel;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public int Id => nodeId;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FSharpValueOption<NodeLabel> Label => nodeLabel;
 
         public ContextFreeGraphNode(int id, FSharpValueOption<NodeLabel> label)
