@@ -63,12 +63,6 @@ public static partial class ILoggerExtensions
   public static void __n53029882100f748671efe218(this ILogger logger, Exception ex, string messageTemplate, params object[] args) => logger.Error(ex, messageTemplate, args);
 }
 
-public static partial class OpenTelemetryExtensions
-{
-  /// Adds a named event to the span, if there is one.
-  public static void __n698f070a215d092f4fa47553(System.Diagnostics.Activity span, string name) => span?.AddEvent(new System.Diagnostics.ActivityEvent(name));
-}
-
 public sealed partial class SafeTaskCompletionSource<T>
 {
   /// A completion source whose continuations run apart from the agent that completes it; the prefix names it in verbose logs.
