@@ -78,6 +78,7 @@ public class AlParserTests
         Assert.Equal("OnValidate", Assert.IsType<ProcedureDeclaration.Trigger>(Assert.Single(((ProcedureDeclaration.Declarations)definitions[4].Item3).Item)).Item1.Name);
         Assert.Equal(new[] { "PK", "Name" }, keys.Items.Select(k => k.Name.Name));
         Assert.Equal(new[] { "Name", "Type" }, keys.Items[1].Fields.Select(f => f.Name));
+        Assert.Equal(new[] { true, false }, keys.Items.Select(k => k.Enabled));
         Assert.Equal(new[] { "No.", "Name" }, Assert.IsType<FieldGroup.Definition>(Assert.Single(fieldGroups.Value.Items)).Item3.Select(f => f.Name));
     }
 

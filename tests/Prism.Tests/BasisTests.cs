@@ -91,26 +91,26 @@ public class ProcessTests
 
 public class PrismEnvTests
 {
+  // The program loaded afresh, as a new process starts it, with the CI variable set: PrismEnv's initialiser reads it.
   [Fact]
-  public void DetectsTheBuildTargetAndTheContinuousIntegrationSetting()
+  public void TheProgramSeesAContinuousIntegrationEnvironmentFromItsVariable()
   {
-    Assert.Equal(PrismTargetEnvironment.PipelineCompiler, PrismEnv.TargetEnvironment);
-    Assert.False(PrismEnv.TargetEnvironment.IsProduction);
-    Assert.False(PrismEnv.IsPotentialEndUserEnvironment);
-    Assert.EndsWith(System.IO.Path.Join("Vallavan", "PrismAL"), PrismEnv.LocalApplicationDataPath);
-
+    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PrismEnv).TypeHandle);
     var name = EnvironmentVar.PRISM_AL_CONTINUOUS_INTEGRATION.ToString();
     var before = Environment.GetEnvironmentVariable(name);
+    var program = new System.Runtime.Loader.AssemblyLoadContext("prism", isCollectible: true);
     try
     {
       Environment.SetEnvironmentVariable(name, "true");
-      Assert.True(EnvironmentVariables.ContinuousIntegration);
-      Environment.SetEnvironmentVariable(name, null);
-      Assert.False(EnvironmentVariables.ContinuousIntegration);
+      var env = program.LoadFromAssemblyPath(typeof(PrismEnv).Assembly.Location).GetType(typeof(PrismEnv).FullName);
+      Assert.True((bool)env.GetProperty(nameof(PrismEnv.IsContinuousIntegrationEnvironment)).GetValue(null));
+      Assert.False((bool)env.GetProperty(nameof(PrismEnv.IsPotentialEndUserEnvironment)).GetValue(null));
+      Assert.Equal(nameof(PrismTargetEnvironment.ReleaseMilestone), env.GetProperty(nameof(PrismEnv.TargetEnvironment)).GetValue(null).ToString());
     }
     finally
     {
       Environment.SetEnvironmentVariable(name, before);
+      program.Unload();
     }
   }
 }

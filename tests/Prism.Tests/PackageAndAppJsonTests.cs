@@ -48,6 +48,8 @@ public class PackageAndAppJsonTests : IDisposable
       "dependencies": [ { "id": "437dbf0e-84ff-417a-965d-ed2bb9650972", "name": "Base Application", "publisher": "Microsoft", "version": "24.0.0.0" } ],
       "idRanges": [ { "from": 50100, "to": 50149 }, { "from": 60000, "to": 60010 } ],
       "preprocessorSymbols": ["CLEAN24"], "resourceExposurePolicy": { "allowDebugging": true, "includeSourceInSymbolFile": false },
+      "internalsVisibleTo": [ { "id": "66666666-7777-8888-9999-000000000000", "name": "Sales Tests", "publisher": "Contoso" } ],
+      "propagateDependencies": true, "source": { "repositoryUrl": "https://example.org/sales", "commit": "abc123" },
     }
     """;
 
@@ -66,7 +68,9 @@ public class PackageAndAppJsonTests : IDisposable
     Assert.Equal(("24.0.0.0", "13.0", "CLEAN24"), (module.applicationVersion.Value, module.property22.Value, module.property28.Single().Item));
     Assert.Equal(["TranslationFile"], module.property23);
     Assert.True(module.resourceExposurePolicy.Value.allowDebugging.Value);
-    Assert.Contains("\"Sales Premium\"", AppJsonSerializer.toString(module));
+    Assert.Equal("Sales Tests", Assert.Single(module.property24).name);
+    using (var written = JsonDocument.Parse(AppJsonSerializer.toByteArray(module)))
+      Assert.Equal(module, AppJsonParser.parse(written.RootElement, null));
 
     File.WriteAllText(IOPath.Combine(folder, ModuleParser.DirectoryAppPropsFileName), """{ "variables": { "edition": "Premium" } }""");
     var onDisk = FSharpOption<FilePath>.Some(FilePath.New(IOPath.Combine(folder, "app.json")));

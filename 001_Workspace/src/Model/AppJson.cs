@@ -164,34 +164,81 @@ namespace Vallavan.Workspace
             using (var json = new Utf8JsonWriter(buffer, new JsonWriterOptions { Indented = true }))
             {
                 var w = new FSharpRef<Utf8JsonWriter>(json);
-                void str(AppProperty p, string v) { if (v is not null) json.WriteString(AppJsonPropertyNames.GetPropertyName(p), v); }
+                FSharpFunc<string, FSharpFunc<IEnumerable<string>, Unit>> writeStringArrayProperty = new StringArrayWriteClosure(m, w);
+                string name(AppProperty p) => AppJsonPropertyNames.GetPropertyName(p);
+                void str(AppProperty p, string v) { if (v is not null) json.WriteString(name(p), v); }
                 void uri(AppProperty p, FSharpOption<Uri> v) => str(p, v?.Value.ToString());
+                void flag(string n, FSharpOption<bool> v) { if (v is not null) json.WriteBoolean(n, v.Value); }
+                void optUri(string n, FSharpOption<Uri> v) { if (v is not null) json.WriteString(n, v.Value.ToString()); }
+                void optStr(string n, FSharpOption<string> v) { if (v is not null) json.WriteString(n, v.Value); }
                 json.WriteStartObject();
                 json.WriteString("id", m.id);
                 str(AppProperty.Name, m.name); str(AppProperty.Publisher, m.publisher); str(AppProperty.Version, m.version);
                 str(AppProperty.Brief, m.property4); str(AppProperty.Description, m.property5?.Value);
                 uri(AppProperty.Eula, m.property7); uri(AppProperty.PrivacyStatement, m.property8); uri(AppProperty.Help, m.property9); uri(AppProperty.Url, m.property10);
                 str(AppProperty.Logo, m.property11?.Value);
-                json.WriteStartArray("dependencies");
+                json.WriteStartArray(name(AppProperty.Dependencies));
                 foreach (var d in m.dependencies)
                 {
                     json.WriteStartObject();
                     json.WriteString("id", d.moduleId); json.WriteString("name", d.moduleName); json.WriteString("publisher", d.publisherName);
                     json.WriteString("version", d.versionNumber ?? d.minimumVersion ?? "0.0.0.0");
+                    if (d.compatibilityKey is not null) json.WriteString(name(AppProperty.CompatibilityId), d.compatibilityKey);
                     json.WriteEndObject();
                 }
                 json.WriteEndArray();
-                dqa(m, w, "screenshots", m.property13);
+                new StringSetWriterFactory(writeStringArrayProperty).Invoke(name(AppProperty.Screenshots)).Invoke(m.property13);
                 str(AppProperty.Platform, m.applicationVersion?.Value); str(AppProperty.Application, m.minimumVersion?.Value); str(AppProperty.Runtime, m.property22?.Value);
-                json.WriteStartArray("idRanges");
+                json.WriteStartArray(name(AppProperty.IdRanges));
                 foreach (var r in m.property15) { json.WriteStartObject(); json.WriteNumber("from", r.from); json.WriteNumber("to", r.to); json.WriteEndObject(); }
                 json.WriteEndArray();
-                if (m.showMyCode is { } smc) json.WriteBoolean("showMyCode", smc.Value);
-                if (m.target is { } t) json.WriteString("target", t.Value is ModuleTarget._Other o ? o.item : t.Value.ToString());
+                flag(name(AppProperty.ShowMyCode), m.showMyCode);
+                if (m.resourceExposurePolicy is { Value: var policy })
+                {
+                    json.WriteStartObject(name(AppProperty.ResourceExposurePolicy));
+                    flag(AppJsonPropertyNames.GetResourceExposurePolicyName(ResourceExposurePolicyAppProperty.AllowDebugging), policy.allowDebugging);
+                    flag(AppJsonPropertyNames.GetResourceExposurePolicyName(ResourceExposurePolicyAppProperty.AllowDownloadingSource), policy.allowDownloadingSource);
+                    flag(AppJsonPropertyNames.GetResourceExposurePolicyName(ResourceExposurePolicyAppProperty.IncludeSourceInSymbolFile), policy.includeSourceInSymbolFile);
+                    json.WriteEndObject();
+                }
+                if (m.target is { } t) json.WriteString(name(AppProperty.Target), t.Value is ModuleTarget._Other o ? o.item : t.Value.ToString());
                 uri(AppProperty.ContextSensitiveHelpUrl, m.property19); uri(AppProperty.HelpBaseUrl, m.property20);
-                dqa(m, w, "supportedLocales", m.property21); dqa(m, w, "features", m.property23);
-                dqa(m, w, "preprocessorSymbols", m.property28.Select(PreprocessorSymbolItemSelector.Instance.Invoke));
-                dqa(m, w, "keyVaultUrls", m.property31); dqa(m, w, "suppressWarnings", m.property32);
+                new StringSetWriterBuilder(writeStringArrayProperty).Invoke(name(AppProperty.SupportedLocales)).Invoke(m.property21);
+                new StringListWriterFactory(writeStringArrayProperty).Invoke(name(AppProperty.Features)).Invoke(m.property23);
+                if (!m.property24.IsEmpty)
+                {
+                    json.WriteStartArray(name(AppProperty.InternalsVisibleTo));
+                    foreach (var v in m.property24)
+                    {
+                        json.WriteStartObject();
+                        json.WriteString(AppJsonPropertyNames.GetInternalsVisibleToName(InternalsVisibleToAppProperty.Id), v.id);
+                        if (v.name is not null) json.WriteString(AppJsonPropertyNames.GetInternalsVisibleToName(InternalsVisibleToAppProperty.Name), v.name);
+                        if (v.publisher is not null) json.WriteString(AppJsonPropertyNames.GetInternalsVisibleToName(InternalsVisibleToAppProperty.Publisher), v.publisher);
+                        json.WriteEndObject();
+                    }
+                    json.WriteEndArray();
+                }
+                str(AppProperty.CompatibilityId, m.property25?.Value);
+                flag(name(AppProperty.PropagateDependencies), m.propagateDependencies);
+                new StringSetWriterResolver(writeStringArrayProperty).Invoke(name(AppProperty.PreprocessorSymbols)).Invoke(SetModule.Map(PreprocessorSymbolItemSelector.Instance, m.property28));
+                str(AppProperty.ApplicationInsightsKey, m.property29?.Value); str(AppProperty.ApplicationInsightsConnectionString, m.property30?.Value);
+                new StringSetWriterProvider(writeStringArrayProperty).Invoke(name(AppProperty.KeyVaultUrls)).Invoke(m.property31);
+                new StringSetWriterCreator(writeStringArrayProperty).Invoke(name(AppProperty.SuppressWarnings)).Invoke(m.property32);
+                str(AppProperty.Test, m.property33?.Value);
+                if (m.property34 is { Value: var source })
+                {
+                    json.WriteStartObject(name(AppProperty.Source));
+                    optUri(AppJsonPropertyNames.GetSourceName(SourceAppProperty.RepositoryUrl), source.repositoryUrl);
+                    optStr(AppJsonPropertyNames.GetSourceName(SourceAppProperty.Commit), source.commit);
+                    json.WriteEndObject();
+                }
+                if (m.property35 is { Value: var build })
+                {
+                    json.WriteStartObject(name(AppProperty.Build));
+                    optStr(AppJsonPropertyNames.GetBuildName(BuildAppProperty.By), build.by);
+                    optUri(AppJsonPropertyNames.GetBuildName(BuildAppProperty.Url), build.url);
+                    json.WriteEndObject();
+                }
                 json.WriteEndObject();
             }
             return buffer.WrittenSpan.ToArray();

@@ -237,7 +237,7 @@ namespace Vallavan.Workspace
         [Serializable]
         internal sealed class ScanPackageCacheSeq(IFileProvider cacheProvider, ILogger logger) : FSharpFunc<Unit, global::FSharp.Control.IAsyncEnumerable<PackageCacheScanResult>>
         {
-            public override global::FSharp.Control.IAsyncEnumerable<PackageCacheScanResult> Invoke(Unit _) => AsyncSeqInterop.ofAsyncEnum(ScanAsync());
+            public override global::FSharp.Control.IAsyncEnumerable<PackageCacheScanResult> Invoke(Unit _) => global::FSharp.Control.AsyncSeqInterop.ofAsyncEnum(ScanAsync());
 
             async IAsyncEnumerable<PackageCacheScanResult> ScanAsync()
             {

@@ -9,6 +9,8 @@ public static class Program
 {
   public static async Task<int> Main(string[] args)
   {
+    // As an F# program does, run the file initialisers at the start: PrismEnv reads its target and environment.
+    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Vallavan.Basis.PrismEnv).TypeHandle);
     Log.Logger = new LoggerConfiguration()
       .MinimumLevel.Warning()
       .WriteTo.Console(standardErrorFromLevel: LogEventLevel.Verbose)

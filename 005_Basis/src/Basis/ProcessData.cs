@@ -133,25 +133,4 @@ namespace Vallavan.Basis
       body.Invoke(committer);
     }
   }
-
-  /// Bridges .NET async streams to AsyncSeq, whose served version lacks ofAsyncEnum.
-  public static class AsyncSeqInterop
-  {
-    public static FSharp.Control.IAsyncEnumerable<T> ofAsyncEnum<T>(System.Collections.Generic.IAsyncEnumerable<T> source) =>
-      FSharp.Control.AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<T>>(_ =>
-      {
-        var enumerator = source.GetAsyncEnumerator();
-        return FSharp.Control.AsyncSeq.unfoldAsync(
-          FuncConvert.FromFunc<Unit, FSharpAsync<FSharpOption<Tuple<T, Unit>>>>(state => FSharpAsync.AwaitTask(MoveNextAsync(enumerator))),
-          (Unit)null);
-      }));
-
-    static async Task<FSharpOption<Tuple<T, Unit>>> MoveNextAsync<T>(System.Collections.Generic.IAsyncEnumerator<T> enumerator)
-    {
-      if (await enumerator.MoveNextAsync())
-        return FSharpOption<Tuple<T, Unit>>.Some(Tuple.Create(enumerator.Current, (Unit)null));
-      await enumerator.DisposeAsync();
-      return null;
-    }
-  }
 }

@@ -319,8 +319,13 @@ internal sealed partial class SyntaxParser
         }
         Expect("field"); ExpectSym("("); int no = IntValue(); ExpectSym(";"); var fieldName = Name(); ExpectSym(";"); var type = Type(); ExpectSym(")");
         var (properties, triggers) = ElementBody();
-        return Vallavan.Syntax.Field.NewDefinition(Tuple.Create(no, true, fieldName, type), properties, triggers, Span(first, Prev));
+        return Vallavan.Syntax.Field.NewDefinition(Tuple.Create(no, Enabled(properties), fieldName, type), properties, triggers, Span(first, Prev));
     }
+
+    // A field or key is enabled unless its properties say Enabled = false;.
+    static bool Enabled(Property properties) =>
+        !(properties is Vallavan.Syntax.Property.Properties list && list.Item.Any(p => p is Vallavan.Syntax.Property.ClientSideBooleanExpressionProperty
+            { Item.Item2: Expression.BooleanLiteral { Item1: false } } enabled && string.Equals(enabled.Item.Item1.Name, "Enabled", StringComparison.OrdinalIgnoreCase)));
 
     FSharpList<Identifier> Names(string separator)
     {
@@ -333,7 +338,7 @@ internal sealed partial class SyntaxParser
     {
         var first = Expect("key"); ExpectSym("("); var name = Name(); ExpectSym(";"); var fields = Names(","); ExpectSym(")");
         var (properties, _) = ElementBody();
-        return new Key(true, name, fields, properties, Span(first, Prev));
+        return new Key(Enabled(properties), name, fields, properties, Span(first, Prev));
     }
 
     FieldGroup FieldGroup()

@@ -41,6 +41,9 @@ public abstract partial class PrismEnv
 {
   internal static int initializationStage;
 
+  // PrismEnv's F# file initialiser (target, trace, product version, CI setting) runs when PrismEnv is first used.
+  static PrismEnv() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PrismEnvInitializer).TypeHandle);
+
   /// A fingerprint of this machine, from the Windows device id steps.
   public static string WindowsProductDeviceId
   {

@@ -41,7 +41,7 @@ table 50100 "Contoso Customer"
     keys
     {
         key(PK; "No.") { Clustered = true; }
-        key(Name; Name, Type) { }
+        key(Name; Name, Type) { Enabled = false; }
     }
 
     fieldgroups

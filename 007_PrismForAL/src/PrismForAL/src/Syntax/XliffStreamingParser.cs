@@ -85,7 +85,7 @@ public static class XliffStreamingParser
         FSharpAsync.AwaitTask(LoadDocumentAsync(stream));
 
     public static global::FSharp.Control.IAsyncEnumerable<XliffTranslationUnitParseResult> parseTranslationUnitsAsync(Stream stream, TranslationSearchOptions options) =>
-        new AsyncSeqOf<XliffTranslationUnitParseResult>(() => ReadUnitsAsync(stream));
+        global::FSharp.Control.AsyncSeqInterop.ofAsyncEnum(ReadUnitsAsync(stream));
 
     static async Task<XliffDocument> LoadDocumentAsync(Stream stream)
     {
@@ -154,16 +154,4 @@ public static class XliffStreamingParser
     }
 
     static FSharpValueOption<string> Opt(string s) => string.IsNullOrEmpty(s) ? FSharpValueOption<string>.ValueNone : FSharpValueOption<string>.NewValueSome(s);
-
-    // An AsyncSeq over a .NET async stream.
-    sealed class AsyncSeqOf<T>(Func<IAsyncEnumerable<T>> source) : global::FSharp.Control.IAsyncEnumerable<T>
-    {
-        public global::FSharp.Control.IAsyncEnumerator<T> GetEnumerator() => new Enumerator(source().GetAsyncEnumerator());
-        sealed class Enumerator(IAsyncEnumerator<T> e) : global::FSharp.Control.IAsyncEnumerator<T>
-        {
-            public FSharpAsync<FSharpOption<T>> MoveNext() => FSharpAsync.AwaitTask(NextAsync());
-            async Task<FSharpOption<T>> NextAsync() => await e.MoveNextAsync() ? FSharpOption<T>.Some(e.Current) : null;
-            public void Dispose() => e.DisposeAsync().AsTask().GetAwaiter().GetResult();
-        }
-    }
 }
