@@ -4,10 +4,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Basis;
 
 /// A path rewritten as an alias and the rest of the path below the aliased folder.
-public sealed record PathAliasAnalysis(string OriginalPath, string Alias, string AliasedFolder, string RelativePath)
-{
-  public string AliasedPath => RelativePath.Length == 0 ? $"%{Alias}%" : $"%{Alias}%{System.IO.Path.DirectorySeparatorChar}{RelativePath}";
-}
+public sealed record PathAliasAnalysis(string OriginalPath, string Alias, string AliasedFolder, string RelativePath);
 
 public static partial class PathAliasing
 {

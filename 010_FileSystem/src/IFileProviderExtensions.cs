@@ -3,7 +3,7 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.FileSystem;
 
-/// Helpers over <see cref="IFileProvider"/>.
+/// Helpers over <see cref="IFileProvider"/> (the package cache uses the file finders and writers).
 public static partial class IFileProviderExtensions
 {
   /// The length of the file at <paramref name="path"/>, or None when there is no such file.
@@ -17,18 +17,7 @@ public static partial class IFileProviderExtensions
     if (provider.Exists(directory))
       provider.Delete(directory, PathRecursionDepth.Bottom);
   }
-}
 
-/// More helpers over <see cref="IFileProvider"/>.
-public static partial class IFileProviderExtensions2
-{
-  /// The provider's folder at <paramref name="path"/> as a provider of its own.
-  public static IFileProvider om(IFileProvider provider, FilePath path) => new DownFileProvider(provider, path);
-}
-
-/// Helpers over <see cref="IFileProvider"/> that the package cache uses.
-public static partial class IFileProviderExtensions
-{
   /// The paths of the files under <paramref name="path"/>, down to <paramref name="depth"/>, that match the pattern.
   public static IEnumerable<FilePath> FindFiles(IFileProvider provider, FilePath path, PathRecursionDepth depth, FilePathPattern pattern) =>
     provider.List(path, depth).Where(n => n.IsFile && n.Matches(pattern)).Select(n => n.Path);
@@ -57,8 +46,12 @@ public static partial class IFileProviderExtensions
     K4os.Compression.LZ4.Streams.LZ4Stream.Encode(__n7d26ffa4ff560e32f177ed44(provider, fileName), level is null ? K4os.Compression.LZ4.LZ4Level.L00_FAST : level.Value);
 }
 
+/// More helpers over <see cref="IFileProvider"/>.
 public static partial class IFileProviderExtensions2
 {
+  /// The provider's folder at <paramref name="path"/> as a provider of its own.
+  public static IFileProvider om(IFileProvider provider, FilePath path) => new DownFileProvider(provider, path);
+
   /// The provider's folder at <paramref name="path"/> as a provider of its own.
   public static IFileProvider ForDirectory(IFileProvider provider, FilePath path) => om(provider, path);
 

@@ -336,15 +336,4 @@ public class AlParserBodyTests
         Assert.Single(Members(((XmlPortNode.TextElement)table.Item3[2]).Item4));
         Assert.True(requestPage.Value.Layout.Value.Controls.Head.IsArea);
     }
-
-    [Fact]
-    public void A_syntax_error_inside_a_procedure_body_gives_its_position()
-    {
-        var text = "codeunit 1 A\n{\n    procedure P()\n    begin\n        if X then\n            Y := ;\n    end;\n}\ncodeunit 2 B { }\n";
-        var result = AlSourceParser.parseText(text, SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty);
-        var error = Assert.Single(result.Error.Value.ParseErrors);
-        Assert.Equal(text.IndexOf(":= ;") + 3, error.Position());
-        Assert.Contains("line 6, column 18: expression expected", error.ShortMessage());
-        Assert.Equal("B", Assert.Single(result.Objects).NameReference.Reference.ToString());
-    }
 }

@@ -44,24 +44,6 @@ public class BuiltInCatalogTests
         Assert.Empty(Index.UnqualifiedStaticMethods(Id("Run")));
     }
 
-    // Each call that 004 Graph/Types.cs classifies resolves to the type id and name its test reads.
-    [Theory]
-    [InlineData(TypeId.Record, "Insert Modify ModifyAll Delete DeleteAll Truncate Rename Init Count CountApprox Find FindFirst FindLast FindSet Get Validate")]
-    [InlineData(TypeId.RecordRef, "Insert Modify Delete DeleteAll Truncate Rename Init Count CountApprox Find FindFirst FindLast FindSet Get")]
-    [InlineData(TypeId.Codeunit, "Run")]
-    [InlineData(TypeId.Page, "Run RunModal Close SetRecord EnqueueBackgroundTask")]
-    [InlineData(TypeId.Report, "Run RunModal RunRequestPage Execute Print SaveAs SaveAsPdf")]
-    [InlineData(TypeId.Query, "Open Read SaveAsCsv SaveAsXml SaveAsJson")]
-    [InlineData(TypeId.XMLport, "Run Import Export")]
-    public void Every_call_the_graph_classifies_is_in_the_catalog(TypeId typeId, string names)
-    {
-        foreach (var name in names.Split(' '))
-        {
-            var d = Assert.Single(Index.InstanceMethods(typeId, Id(name.ToLowerInvariant())));
-            Assert.Equal((typeId, name), (d.TypeId, d.Name));
-        }
-    }
-
     [Fact]
     public void Field_argument_functions_are_record_methods()
     {

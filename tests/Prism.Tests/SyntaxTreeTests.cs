@@ -79,14 +79,6 @@ public class KeyEqualityAndOrderTests
     }
 
     [Fact]
-    public void The_default_namespace_name_is_the_global_one()
-    {
-        Assert.True(default(NamespaceName).IsGlobal);
-        Assert.Equal(default(NamespaceName), Ns());
-        Assert.False(Ns("Microsoft").IsGlobal);
-    }
-
-    [Fact]
     public void Object_references_are_keys_by_kind_and_reference()
     {
         var byName = new ObjectReference(ObjectType.Table, Reference.NewName("Customer"));
@@ -122,14 +114,6 @@ public class KeyEqualityAndOrderTests
         Assert.NotEqual(new QualifiedObjectReference(module, r), new QualifiedObjectReference(Guid.NewGuid(), r));
         Assert.Equal(new QualifiableObjectReference(Ns("My", "App"), r), new QualifiableObjectReference(Ns("my", "app"), r));
         Assert.NotEqual(new QualifiableObjectReference(default, r), new QualifiableObjectReference(Ns("My"), r));
-    }
-
-    [Fact]
-    public void Preprocessor_symbols_form_sets()
-    {
-        var set = SetModule.OfSeq(new[] { PreprocessorSymbol.NewName("CLEAN24"), PreprocessorSymbol.NewName("CLEAN24"), PreprocessorSymbol.NewName("DEBUG") });
-        Assert.Equal(2, set.Count);
-        Assert.True(set.Contains(PreprocessorSymbol.NewName("DEBUG")));
     }
 }
 

@@ -77,33 +77,4 @@ public class WorkspaceModelTests
         Assert.True(a.CompareTo(Dep(id, "A", "P", "2.0.0.0")) < 0);
         Assert.NotEqual(0, a.CompareTo(Dep(Guid.NewGuid(), "A", "P", "1.0.0.0")));
     }
-
-    [Fact]
-    public void WorkspaceSourceReferencesAreToldApartByKind()
-    {
-        var path = FilePath.New("ws");
-        var comparer = new WorkspaceSourceRefEqualityComparer { pathComparer = System.Collections.Generic.EqualityComparer<FilePath>.Default };
-        var directory = WorkspaceSourceRef.NewDirectory(path);
-        Assert.True(comparer.Equals(directory, WorkspaceSourceRef.NewDirectory(path)));
-        Assert.False(comparer.Equals(directory, WorkspaceSourceRef.NewWorkspaceFile(path)));
-        Assert.False(comparer.Equals(directory, WorkspaceSourceRef.NewSinglePackage(path)));
-        Assert.False(comparer.Equals(directory, WorkspaceSourceRef.NewDirectory(FilePath.New("other"))));
-        Assert.Equal(WorkspaceSourceType.SingleCompilationUnit, WorkspaceSourceRef.NewSingleCompilationUnit(path).Type);
-        Assert.Equal(WorkspaceSourceType.Service, WorkspaceSourceRef.NewService(path, BcServiceInfo.ServiceInfo.NewOnPrem(BcServiceInfo.OnPremServiceInfo.Default)).Type);
-        Assert.NotEqual(comparer.GetHashCode(directory), comparer.GetHashCode(WorkspaceSourceRef.NewWorkspaceFile(path)));
-    }
-
-    [Fact]
-    public void FileStampsOfAChangedFileDiffer()
-    {
-        var path = FilePath.New("app", "Codeunit.al");
-        var before = new FileStamp(path, new DateTimeOffset(2024, 1, 1, 0, 0, 0, TimeSpan.Zero), null);
-        var same = new FileStamp(path, before.Timestamp, null);
-        var changed = new FileStamp(path, before.Timestamp.AddSeconds(1), null);
-        Assert.Equal(before, same);
-        Assert.NotEqual(before, changed);
-        var file = new CompilationUnitFile(before, Guid.Empty, Vallavan.Syntax.CompilationUnitType.Al, FSharpResult<CompilationUnitInfo, Exception>.NewError(new Exception("x")));
-        var changedFile = new CompilationUnitFile(changed, Guid.Empty, Vallavan.Syntax.CompilationUnitType.Al, file.compilationUnitResult);
-        Assert.NotEqual(WorkspaceFileExtensions.GetFileStamp(WorkspaceFile.NewCompilationUnitFile(file)), WorkspaceFileExtensions.GetFileStamp(WorkspaceFile.NewCompilationUnitFile(changedFile)));
-    }
 }

@@ -51,12 +51,44 @@ public sealed class Module : IEquatable<Module>, IStructuralEquatable
         FSharpSet<string> property32, FSharpOption<string> property33, FSharpOption<ModuleCommit> property34, FSharpOption<ModuleBuild> property35,
         object property36, object property37)
     {
-        (this.property0, this.id, this.name, this.publisher, this.property4, this.property5, this.version) = (property0, id, name, publisher, property4, property5, version);
-        (this.property7, this.property8, this.property9, this.property10, this.property11, this.dependencies) = (property7, property8, property9, property10, property11, dependencies);
-        (this.property13, this.applicationVersion, this.property15, this.showMyCode, this.resourceExposurePolicy, this.target) = (property13, applicationVersion, property15, showMyCode, resourceExposurePolicy, target);
-        (this.property19, this.property20, this.property21, this.property22, this.property23, this.property24) = (property19, property20, property21, property22, property23, property24);
-        (this.property25, this.minimumVersion, this.propagateDependencies, this.property28, this.property29, this.property30) = (property25, minimumVersion, propagateDependencies, property28, property29, property30);
-        (this.property31, this.property32, this.property33, this.property34, this.property35, this.property36, this.property37) = (property31, property32, property33, property34, property35, property36, property37);
+        this.property0 = property0;
+        this.id = id;
+        this.name = name;
+        this.publisher = publisher;
+        this.property4 = property4;
+        this.property5 = property5;
+        this.version = version;
+        this.property7 = property7;
+        this.property8 = property8;
+        this.property9 = property9;
+        this.property10 = property10;
+        this.property11 = property11;
+        this.dependencies = dependencies;
+        this.property13 = property13;
+        this.applicationVersion = applicationVersion;
+        this.property15 = property15;
+        this.showMyCode = showMyCode;
+        this.resourceExposurePolicy = resourceExposurePolicy;
+        this.target = target;
+        this.property19 = property19;
+        this.property20 = property20;
+        this.property21 = property21;
+        this.property22 = property22;
+        this.property23 = property23;
+        this.property24 = property24;
+        this.property25 = property25;
+        this.minimumVersion = minimumVersion;
+        this.propagateDependencies = propagateDependencies;
+        this.property28 = property28;
+        this.property29 = property29;
+        this.property30 = property30;
+        this.property31 = property31;
+        this.property32 = property32;
+        this.property33 = property33;
+        this.property34 = property34;
+        this.property35 = property35;
+        this.property36 = property36;
+        this.property37 = property37;
     }
 
     public Guid Id => id;
@@ -138,8 +170,6 @@ public class ModuleTarget : IEquatable<ModuleTarget>
     public static ModuleTarget NewOther(string item) => new _Other(item);
     public int Tag => _tag;
     public bool IsCloud => _tag == Tags.Cloud;
-    public bool IsOnPremise => _tag == Tags.OnPremise;
-    public bool IsOther => _tag == Tags.Other;
     public bool Equals(ModuleTarget obj) => obj is not null && _tag == obj._tag && (this is not _Other o || o.item == ((_Other)obj).item);
     public override bool Equals(object obj) => Equals(obj as ModuleTarget);
     public override int GetHashCode() => this is _Other o ? HashCode.Combine(_tag, o.item) : _tag;

@@ -273,8 +273,6 @@ namespace Vallavan.SymbolReference
         public abstract int Tag { get; }
         public static SymbolStructure NewObject(SymbolReferenceObject item) => new Object(item);
         public static SymbolStructure NewNamespace(string item) => new Namespace(item);
-        public bool IsObject => Tag == Tags.Object;
-        public bool IsNamespace => Tag == Tags.Namespace;
         [Serializable] public sealed class Object(SymbolReferenceObject item) : SymbolStructure { public SymbolReferenceObject Item => item; public override int Tag => Tags.Object; }
         [Serializable] public sealed class Namespace(string item) : SymbolStructure { public string Item => item; public override int Tag => Tags.Namespace; }
     }

@@ -15,12 +15,6 @@ public abstract class WorkspaceSourceRef
 {
     public static class Tags { public const int Directory = 0, WorkspaceFile = 1, SinglePackage = 2, SingleCompilationUnit = 3, Service = 4, FileProvider = 5; }
     internal WorkspaceSourceRef() { }
-    public static WorkspaceSourceRef NewDirectory(FilePath item) => new Directory(item);
-    public static WorkspaceSourceRef NewWorkspaceFile(FilePath item1) => new WorkspaceFile(item1);
-    public static WorkspaceSourceRef NewSinglePackage(FilePath item) => new SinglePackage(item);
-    public static WorkspaceSourceRef NewSingleCompilationUnit(FilePath modulePath) => new SingleCompilationUnit(modulePath);
-    public static WorkspaceSourceRef NewService(FilePath item1, BcServiceInfo.ServiceInfo serviceInfo) => new Service(item1, serviceInfo);
-    public static WorkspaceSourceRef NewFileProvider(IFileProvider item1, FSharpOption<FilePath> item2) => new FileProvider(item1, item2);
     public int Tag => (int)Type;
 
     public WorkspaceSourceType Type => this switch

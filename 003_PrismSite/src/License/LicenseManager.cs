@@ -32,7 +32,6 @@ public sealed class Edition
   public int Tag => tag;
   public bool IsCommunityEdition => tag == 0;
   public bool IsStandardEdition => tag == 1;
-  public bool IsDeveloperEdition => tag == 2;
 
   public override string ToString() => tag switch { 0 => "CommunityEdition", 1 => "StandardEdition", _ => "DeveloperEdition" };
 }

@@ -15,7 +15,6 @@ namespace Vallavan.Basis
 
     public int Tag { get; }
 
-    public bool IsText => Tag == Tags.Text;
 
     public static LogInstr NewText(string item) => new Text(item);
 

@@ -24,10 +24,6 @@ namespace Vallavan.Basis
 
     public int Tag { get; }
 
-    public bool IsEnter => Tag == Tags.Enter;
-    public bool IsStandardOutput => Tag == Tags.StandardOutput;
-    public bool IsStandardError => Tag == Tags.StandardError;
-    public bool IsExit => Tag == Tags.Exit;
 
     public static ProcessDataLine NewEnter(int processId) => new Enter(processId);
     public static ProcessDataLine NewStandardOutput(string item) => new StandardOutput(item);

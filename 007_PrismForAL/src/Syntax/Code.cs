@@ -11,7 +11,23 @@ namespace Vallavan.Syntax;
 [Serializable]
 public partial class Expression
 {
-    public static class Tags { public const int Identifier = 0; public const int IntegerLiteral = 1; public const int DecimalLiteral = 2; public const int StringLiteral = 3; public const int BooleanLiteral = 4; public const int DateLiteral = 5; public const int TimeLiteral = 6; public const int DateTimeLiteral = 7; public const int ListLiteral = 8; public const int Call = 9; public const int Index = 10; public const int BinaryOp = 11; public const int UnaryOp = 12; public const int ExpressionEmpty = 13; }
+    public static class Tags
+    {
+        public const int Identifier = 0;
+        public const int IntegerLiteral = 1;
+        public const int DecimalLiteral = 2;
+        public const int StringLiteral = 3;
+        public const int BooleanLiteral = 4;
+        public const int DateLiteral = 5;
+        public const int TimeLiteral = 6;
+        public const int DateTimeLiteral = 7;
+        public const int ListLiteral = 8;
+        public const int Call = 9;
+        public const int Index = 10;
+        public const int BinaryOp = 11;
+        public const int UnaryOp = 12;
+        public const int ExpressionEmpty = 13;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal Expression(int tag) { _tag = tag; }
@@ -19,7 +35,6 @@ public partial class Expression
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(Expression o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsIdentifier => Tag == 0;
     public static Expression NewIdentifier(global::Vallavan.Syntax.Identifier item) => new Identifier(item);
     [Serializable] public class Identifier : Expression
     {
@@ -29,7 +44,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is Identifier x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsIntegerLiteral => Tag == 1;
     public static Expression NewIntegerLiteral(int item1, ImmutableArray<Position> item2) => new IntegerLiteral(item1, item2);
     [Serializable] public class IntegerLiteral : Expression
     {
@@ -39,7 +53,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is IntegerLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsDecimalLiteral => Tag == 2;
     public static Expression NewDecimalLiteral(decimal item1, ImmutableArray<Position> item2) => new DecimalLiteral(item1, item2);
     [Serializable] public class DecimalLiteral : Expression
     {
@@ -49,7 +62,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is DecimalLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsStringLiteral => Tag == 3;
     public static Expression NewStringLiteral(string item1, ImmutableArray<Position> item2) => new StringLiteral(item1, item2);
     [Serializable] public class StringLiteral : Expression
     {
@@ -59,7 +71,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is StringLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsBooleanLiteral => Tag == 4;
     public static Expression NewBooleanLiteral(bool item1, ImmutableArray<Position> item2) => new BooleanLiteral(item1, item2);
     [Serializable] public class BooleanLiteral : Expression
     {
@@ -69,7 +80,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is BooleanLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsDateLiteral => Tag == 5;
     public static Expression NewDateLiteral(string item1, ImmutableArray<Position> item2) => new DateLiteral(item1, item2);
     [Serializable] public class DateLiteral : Expression
     {
@@ -79,7 +89,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is DateLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTimeLiteral => Tag == 6;
     public static Expression NewTimeLiteral(string item1, ImmutableArray<Position> item2) => new TimeLiteral(item1, item2);
     [Serializable] public class TimeLiteral : Expression
     {
@@ -89,7 +98,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is TimeLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsDateTimeLiteral => Tag == 7;
     public static Expression NewDateTimeLiteral(string item1, ImmutableArray<Position> item2) => new DateTimeLiteral(item1, item2);
     [Serializable] public class DateTimeLiteral : Expression
     {
@@ -99,7 +107,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is DateTimeLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsListLiteral => Tag == 8;
     public static Expression NewListLiteral(FSharpList<Expression> item1, ImmutableArray<Position> item2) => new ListLiteral(item1, item2);
     [Serializable] public class ListLiteral : Expression
     {
@@ -109,7 +116,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is ListLiteral x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsCall => Tag == 9;
     public static Expression NewCall(Expression item1, FSharpList<Expression> item2, ImmutableArray<Position> item3) => new Call(item1, item2, item3);
     [Serializable] public class Call : Expression
     {
@@ -129,7 +135,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is Index x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsBinaryOp => Tag == 11;
     public static Expression NewBinaryOp(ValueTuple<Expression, BinaryOperator, Expression, ImmutableArray<Position>> item) => new BinaryOp(item);
     [Serializable] public class BinaryOp : Expression
     {
@@ -139,7 +144,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is BinaryOp x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsUnaryOp => Tag == 12;
     public static Expression NewUnaryOp(ValueTuple<UnaryOperator, Expression, ImmutableArray<Position>> item) => new UnaryOp(item);
     [Serializable] public class UnaryOp : Expression
     {
@@ -149,7 +153,6 @@ public partial class Expression
         internal override bool FieldsEqual(Expression o) => o is UnaryOp x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsExpressionEmpty => Tag == 13;
     public static Expression ExpressionEmpty { get; } = new Expression(13);
 }
 
@@ -157,7 +160,30 @@ public partial class Expression
 [Serializable]
 public partial class BinaryOperator
 {
-    public static class Tags { public const int Namespace = 0; public const int Member = 1; public const int Add = 2; public const int Subtract = 3; public const int Multiply = 4; public const int Divide = 5; public const int IntegerDivide = 6; public const int Modulo = 7; public const int Equal = 8; public const int NotEqual = 9; public const int Less = 10; public const int LessOrEqual = 11; public const int Greater = 12; public const int GreaterOrEqual = 13; public const int And = 14; public const int Or = 15; public const int Xor = 16; public const int In = 17; public const int Range = 18; public const int Is = 19; public const int As = 20; }
+    public static class Tags
+    {
+        public const int Namespace = 0;
+        public const int Member = 1;
+        public const int Add = 2;
+        public const int Subtract = 3;
+        public const int Multiply = 4;
+        public const int Divide = 5;
+        public const int IntegerDivide = 6;
+        public const int Modulo = 7;
+        public const int Equal = 8;
+        public const int NotEqual = 9;
+        public const int Less = 10;
+        public const int LessOrEqual = 11;
+        public const int Greater = 12;
+        public const int GreaterOrEqual = 13;
+        public const int And = 14;
+        public const int Or = 15;
+        public const int Xor = 16;
+        public const int In = 17;
+        public const int Range = 18;
+        public const int Is = 19;
+        public const int As = 20;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal BinaryOperator(int tag) { _tag = tag; }
@@ -165,47 +191,26 @@ public partial class BinaryOperator
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(BinaryOperator o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsNamespace => Tag == 0;
     public static BinaryOperator Namespace { get; } = new BinaryOperator(0);
-    public bool IsMember => Tag == 1;
     public static BinaryOperator Member { get; } = new BinaryOperator(1);
-    public bool IsAdd => Tag == 2;
     public static BinaryOperator Add { get; } = new BinaryOperator(2);
-    public bool IsSubtract => Tag == 3;
     public static BinaryOperator Subtract { get; } = new BinaryOperator(3);
-    public bool IsMultiply => Tag == 4;
     public static BinaryOperator Multiply { get; } = new BinaryOperator(4);
-    public bool IsDivide => Tag == 5;
     public static BinaryOperator Divide { get; } = new BinaryOperator(5);
-    public bool IsIntegerDivide => Tag == 6;
     public static BinaryOperator IntegerDivide { get; } = new BinaryOperator(6);
-    public bool IsModulo => Tag == 7;
     public static BinaryOperator Modulo { get; } = new BinaryOperator(7);
-    public bool IsEqual => Tag == 8;
     public static BinaryOperator Equal { get; } = new BinaryOperator(8);
-    public bool IsNotEqual => Tag == 9;
     public static BinaryOperator NotEqual { get; } = new BinaryOperator(9);
-    public bool IsLess => Tag == 10;
     public static BinaryOperator Less { get; } = new BinaryOperator(10);
-    public bool IsLessOrEqual => Tag == 11;
     public static BinaryOperator LessOrEqual { get; } = new BinaryOperator(11);
-    public bool IsGreater => Tag == 12;
     public static BinaryOperator Greater { get; } = new BinaryOperator(12);
-    public bool IsGreaterOrEqual => Tag == 13;
     public static BinaryOperator GreaterOrEqual { get; } = new BinaryOperator(13);
-    public bool IsAnd => Tag == 14;
     public static BinaryOperator And { get; } = new BinaryOperator(14);
-    public bool IsOr => Tag == 15;
     public static BinaryOperator Or { get; } = new BinaryOperator(15);
-    public bool IsXor => Tag == 16;
     public static BinaryOperator Xor { get; } = new BinaryOperator(16);
-    public bool IsIn => Tag == 17;
     public static BinaryOperator In { get; } = new BinaryOperator(17);
-    public bool IsRange => Tag == 18;
     public static BinaryOperator Range { get; } = new BinaryOperator(18);
-    public bool IsIs => Tag == 19;
     public static BinaryOperator Is { get; } = new BinaryOperator(19);
-    public bool IsAs => Tag == 20;
     public static BinaryOperator As { get; } = new BinaryOperator(20);
 }
 
@@ -221,11 +226,8 @@ public partial class UnaryOperator
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(UnaryOperator o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsNegative => Tag == 0;
     public static UnaryOperator Negative { get; } = new UnaryOperator(0);
-    public bool IsPositive => Tag == 1;
     public static UnaryOperator Positive { get; } = new UnaryOperator(1);
-    public bool IsNot => Tag == 2;
     public static UnaryOperator Not { get; } = new UnaryOperator(2);
 }
 
@@ -233,7 +235,21 @@ public partial class UnaryOperator
 [Serializable]
 public partial class Statement
 {
-    public static class Tags { public const int Assignment = 0; public const int CompoundAssignment = 1; public const int If = 2; public const int Case = 3; public const int While = 4; public const int Repeat = 5; public const int For = 6; public const int Foreach = 7; public const int With = 8; public const int Exit = 9; public const int Call = 10; public const int Block = 11; }
+    public static class Tags
+    {
+        public const int Assignment = 0;
+        public const int CompoundAssignment = 1;
+        public const int If = 2;
+        public const int Case = 3;
+        public const int While = 4;
+        public const int Repeat = 5;
+        public const int For = 6;
+        public const int Foreach = 7;
+        public const int With = 8;
+        public const int Exit = 9;
+        public const int Call = 10;
+        public const int Block = 11;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal Statement(int tag) { _tag = tag; }
@@ -241,7 +257,6 @@ public partial class Statement
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(Statement o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsAssignment => Tag == 0;
     public static Statement NewAssignment(Expression item1, Expression item2, ImmutableArray<Position> item3) => new Assignment(item1, item2, item3);
     [Serializable] public class Assignment : Statement
     {
@@ -251,7 +266,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is Assignment x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsCompoundAssignment => Tag == 1;
     public static Statement NewCompoundAssignment(Expression item1, BinaryOperator item2, Expression item3, ImmutableArray<Position> item4) => new CompoundAssignment(item1, item2, item3, item4);
     [Serializable] public class CompoundAssignment : Statement
     {
@@ -261,7 +275,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is CompoundAssignment x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsIf => Tag == 2;
     public static Statement NewIf(Expression item1, Statement item2, FSharpOption<Statement> item3, ImmutableArray<Position> item4) => new If(item1, item2, item3, item4);
     [Serializable] public class If : Statement
     {
@@ -271,7 +284,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is If x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsCase => Tag == 3;
     public static Statement NewCase(Expression item1, FSharpList<CaseBranch> item2, FSharpOption<Statement> item3, ImmutableArray<Position> item4) => new Case(item1, item2, item3, item4);
     [Serializable] public class Case : Statement
     {
@@ -281,7 +293,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is Case x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsWhile => Tag == 4;
     public static Statement NewWhile(Expression item1, Statement item2, ImmutableArray<Position> item3) => new While(item1, item2, item3);
     [Serializable] public class While : Statement
     {
@@ -291,7 +302,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is While x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsRepeat => Tag == 5;
     public static Statement NewRepeat(FSharpList<Statement> item1, Expression item2, ImmutableArray<Position> item3) => new Repeat(item1, item2, item3);
     [Serializable] public class Repeat : Statement
     {
@@ -301,7 +311,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is Repeat x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsFor => Tag == 6;
     public static Statement NewFor(Identifier item1, Expression item2, bool item3, Expression item4, Statement item5, ImmutableArray<Position> item6) => new For(item1, item2, item3, item4, item5, item6);
     [Serializable] public class For : Statement
     {
@@ -311,7 +320,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is For x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5) && SyntaxEquality.Eq(item6, x.item6);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); h.Add(SyntaxEquality.H(item6)); return h.ToHashCode(); }
     }
-    public bool IsForeach => Tag == 7;
     public static Statement NewForeach(Identifier item1, Expression item2, Statement item3, ImmutableArray<Position> item4) => new Foreach(item1, item2, item3, item4);
     [Serializable] public class Foreach : Statement
     {
@@ -321,7 +329,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is Foreach x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsWith => Tag == 8;
     public static Statement NewWith(Expression item1, Statement item2, ImmutableArray<Position> item3) => new With(item1, item2, item3);
     [Serializable] public class With : Statement
     {
@@ -331,7 +338,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is With x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsExit => Tag == 9;
     public static Statement NewExit(FSharpOption<Expression> item1, ImmutableArray<Position> item2) => new Exit(item1, item2);
     [Serializable] public class Exit : Statement
     {
@@ -341,7 +347,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is Exit x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsCall => Tag == 10;
     public static Statement NewCall(Expression item1, ImmutableArray<Position> item2) => new Call(item1, item2);
     [Serializable] public class Call : Statement
     {
@@ -351,7 +356,6 @@ public partial class Statement
         internal override bool FieldsEqual(Statement o) => o is Call x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsBlock => Tag == 11;
     public static Statement NewBlock(FSharpList<Statement> item1, ImmutableArray<Position> item2) => new Block(item1, item2);
     [Serializable] public class Block : Statement
     {
@@ -399,7 +403,6 @@ public partial class ConditionExpression
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(ConditionExpression o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsCONST => Tag == 0;
     public static ConditionExpression NewCONST(Expression item) => new CONST(item);
     [Serializable] public class CONST : ConditionExpression
     {
@@ -409,7 +412,6 @@ public partial class ConditionExpression
         internal override bool FieldsEqual(ConditionExpression o) => o is CONST x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsFILTER => Tag == 1;
     public static ConditionExpression NewFILTER(FilterExpression item) => new FILTER(item);
     [Serializable] public class FILTER : ConditionExpression
     {
@@ -419,7 +421,6 @@ public partial class ConditionExpression
         internal override bool FieldsEqual(ConditionExpression o) => o is FILTER x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsFIELD => Tag == 2;
     public static ConditionExpression NewFIELD(Identifier item1, FSharpOption<FieldFilterExpressionExtra> item2) => new FIELD(item1, item2);
     [Serializable] public class FIELD : ConditionExpression
     {
@@ -429,7 +430,6 @@ public partial class ConditionExpression
         internal override bool FieldsEqual(ConditionExpression o) => o is FIELD x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsDataItemField => Tag == 3;
     public static ConditionExpression NewDataItemField(Identifier item1, Identifier item2) => new DataItemField(item1, item2);
     [Serializable] public class DataItemField : ConditionExpression
     {
@@ -453,7 +453,6 @@ public partial class FilterExpression
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(FilterExpression o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsUnaryFilterExpression => Tag == 0;
     public static FilterExpression NewUnaryFilterExpression(string item1, Expression item2) => new UnaryFilterExpression(item1, item2);
     [Serializable] public class UnaryFilterExpression : FilterExpression
     {
@@ -463,7 +462,6 @@ public partial class FilterExpression
         internal override bool FieldsEqual(FilterExpression o) => o is UnaryFilterExpression x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsCompositeBinaryFilterExpression => Tag == 1;
     public static FilterExpression NewCompositeBinaryFilterExpression(FilterExpression item1, string item2, FilterExpression item3) => new CompositeBinaryFilterExpression(item1, item2, item3);
     [Serializable] public class CompositeBinaryFilterExpression : FilterExpression
     {
@@ -473,7 +471,6 @@ public partial class FilterExpression
         internal override bool FieldsEqual(FilterExpression o) => o is CompositeBinaryFilterExpression x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsSimpleBinaryFilterExpression => Tag == 2;
     public static FilterExpression NewSimpleBinaryFilterExpression(Expression item1, string item2, Expression item3) => new SimpleBinaryFilterExpression(item1, item2, item3);
     [Serializable] public class SimpleBinaryFilterExpression : FilterExpression
     {
@@ -483,7 +480,6 @@ public partial class FilterExpression
         internal override bool FieldsEqual(FilterExpression o) => o is SimpleBinaryFilterExpression x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsRangeFromFilterExpression => Tag == 3;
     public static FilterExpression NewRangeFromFilterExpression(Expression item) => new RangeFromFilterExpression(item);
     [Serializable] public class RangeFromFilterExpression : FilterExpression
     {
@@ -493,7 +489,6 @@ public partial class FilterExpression
         internal override bool FieldsEqual(FilterExpression o) => o is RangeFromFilterExpression x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsAtomicFilterExpression => Tag == 4;
     public static FilterExpression NewAtomicFilterExpression(Expression item) => new AtomicFilterExpression(item);
     [Serializable] public class AtomicFilterExpression : FilterExpression
     {
@@ -503,7 +498,6 @@ public partial class FilterExpression
         internal override bool FieldsEqual(FilterExpression o) => o is AtomicFilterExpression x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsParenthesizedFilterExpression => Tag == 5;
     public static FilterExpression NewParenthesizedFilterExpression(FilterExpression item) => new ParenthesizedFilterExpression(item);
     [Serializable] public class ParenthesizedFilterExpression : FilterExpression
     {

@@ -11,7 +11,29 @@ namespace Vallavan.Syntax;
 [Serializable]
 public partial class AlObject
 {
-    public static class Tags { public const int Table = 0; public const int TableExtension = 1; public const int Page = 2; public const int PageExtension = 3; public const int Report = 4; public const int ReportExtension = 5; public const int Codeunit = 6; public const int XmlPort = 7; public const int Query = 8; public const int ControlAddIn = 9; public const int Enum = 10; public const int EnumExtension = 11; public const int PageCustomization = 12; public const int Profile = 13; public const int ProfileExtension = 14; public const int PermissionSet = 15; public const int PermissionSetExtension = 16; public const int Entitlement = 17; public const int DotNet = 18; public const int Interface = 19; }
+    public static class Tags
+    {
+        public const int Table = 0;
+        public const int TableExtension = 1;
+        public const int Page = 2;
+        public const int PageExtension = 3;
+        public const int Report = 4;
+        public const int ReportExtension = 5;
+        public const int Codeunit = 6;
+        public const int XmlPort = 7;
+        public const int Query = 8;
+        public const int ControlAddIn = 9;
+        public const int Enum = 10;
+        public const int EnumExtension = 11;
+        public const int PageCustomization = 12;
+        public const int Profile = 13;
+        public const int ProfileExtension = 14;
+        public const int PermissionSet = 15;
+        public const int PermissionSetExtension = 16;
+        public const int Entitlement = 17;
+        public const int DotNet = 18;
+        public const int Interface = 19;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal AlObject(int tag) { _tag = tag; }
@@ -19,7 +41,6 @@ public partial class AlObject
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(AlObject o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsTable => Tag == 0;
     public static AlObject NewTable(int item1, string item2, Tuple<Property, Fields, Keys, FSharpOption<FieldGroups>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item3, ImmutableArray<Position> item4) => new Table(item1, item2, item3, item4);
     [Serializable] public class Table : AlObject
     {
@@ -29,7 +50,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Table x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsTableExtension => Tag == 1;
     public static AlObject NewTableExtension(int item1, string item2, ObjectReference item3, Tuple<Property, Fields, Keys, FSharpOption<FieldGroups>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item4, ImmutableArray<Position> item5) => new TableExtension(item1, item2, item3, item4, item5);
     [Serializable] public class TableExtension : AlObject
     {
@@ -39,7 +59,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is TableExtension x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsPage => Tag == 2;
     public static AlObject NewPage(int item1, string item2, Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, FSharpOption<PageViews>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item3, ImmutableArray<Position> item4) => new Page(item1, item2, item3, item4);
     [Serializable] public class Page : AlObject
     {
@@ -49,7 +68,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Page x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsPageExtension => Tag == 3;
     public static AlObject NewPageExtension(int item1, string item2, ObjectReference item3, Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, FSharpOption<PageExtensionViews>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item4, ImmutableArray<Position> item5) => new PageExtension(item1, item2, item3, item4, item5);
     [Serializable] public class PageExtension : AlObject
     {
@@ -59,7 +77,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is PageExtension x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsReport => Tag == 4;
     public static AlObject NewReport(int item1, string item2, Tuple<Property, FSharpList<ReportDataItemElement>, FSharpOption<RequestPage>, FSharpList<ReportLabel>, FSharpList<ReportLayout>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item3, ImmutableArray<Position> item4) => new Report(item1, item2, item3, item4);
     [Serializable] public class Report : AlObject
     {
@@ -69,7 +86,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Report x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsReportExtension => Tag == 5;
     public static AlObject NewReportExtension(int item1, string item2, ObjectReference item3, Tuple<Property, FSharpList<ReportDataItemChange>, FSharpOption<RequestPage>, FSharpList<ReportLabel>, FSharpList<ReportLayout>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item4, ImmutableArray<Position> item5) => new ReportExtension(item1, item2, item3, item4, item5);
     [Serializable] public class ReportExtension : AlObject
     {
@@ -79,7 +95,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is ReportExtension x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsCodeunit => Tag == 6;
     public static AlObject NewCodeunit(int item1, string item2, FSharpList<ObjectReference> item3, Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item4, ImmutableArray<Position> item5) => new Codeunit(item1, item2, item3, item4, item5);
     [Serializable] public class Codeunit : AlObject
     {
@@ -89,7 +104,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Codeunit x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsXmlPort => Tag == 7;
     public static AlObject NewXmlPort(int item1, string item2, Tuple<Property, FSharpList<XmlPortNode>, FSharpOption<RequestPage>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item3, ImmutableArray<Position> item4) => new XmlPort(item1, item2, item3, item4);
     [Serializable] public class XmlPort : AlObject
     {
@@ -99,7 +113,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is XmlPort x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsQuery => Tag == 8;
     public static AlObject NewQuery(int item1, string item2, Tuple<Property, FSharpList<QueryElement>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>> item3, ImmutableArray<Position> item4) => new Query(item1, item2, item3, item4);
     [Serializable] public class Query : AlObject
     {
@@ -109,7 +122,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Query x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsControlAddIn => Tag == 9;
     public static AlObject NewControlAddIn(string item1, Tuple<Property, EventDeclaration, ProcedureDeclaration> item2, ImmutableArray<Position> item3) => new ControlAddIn(item1, item2, item3);
     [Serializable] public class ControlAddIn : AlObject
     {
@@ -119,7 +131,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is ControlAddIn x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsEnum => Tag == 10;
     public static AlObject NewEnum(int item1, string item2, FSharpList<ObjectReference> item3, Tuple<Property, FSharpList<EnumValue>> item4, ImmutableArray<Position> item5) => new Enum(item1, item2, item3, item4, item5);
     [Serializable] public class Enum : AlObject
     {
@@ -129,7 +140,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Enum x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsEnumExtension => Tag == 11;
     public static AlObject NewEnumExtension(int item1, string item2, ObjectReference item3, Tuple<Property, FSharpList<EnumValue>> item4, ImmutableArray<Position> item5) => new EnumExtension(item1, item2, item3, item4, item5);
     [Serializable] public class EnumExtension : AlObject
     {
@@ -139,7 +149,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is EnumExtension x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsPageCustomization => Tag == 12;
     public static AlObject NewPageCustomization(string item1, ObjectReference item2, Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, FSharpOption<PageExtensionViews>> item3, ImmutableArray<Position> item4) => new PageCustomization(item1, item2, item3, item4);
     [Serializable] public class PageCustomization : AlObject
     {
@@ -149,7 +158,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is PageCustomization x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsProfile => Tag == 13;
     public static AlObject NewProfile(string item1, Property item2, ImmutableArray<Position> item3) => new Profile(item1, item2, item3);
     [Serializable] public class Profile : AlObject
     {
@@ -159,7 +167,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Profile x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsProfileExtension => Tag == 14;
     public static AlObject NewProfileExtension(string item1, ObjectReference item2, Property item3, ImmutableArray<Position> item4) => new ProfileExtension(item1, item2, item3, item4);
     [Serializable] public class ProfileExtension : AlObject
     {
@@ -169,7 +176,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is ProfileExtension x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsPermissionSet => Tag == 15;
     public static AlObject NewPermissionSet(int item1, string item2, Property item3, ImmutableArray<Position> item4) => new PermissionSet(item1, item2, item3, item4);
     [Serializable] public class PermissionSet : AlObject
     {
@@ -179,7 +185,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is PermissionSet x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsPermissionSetExtension => Tag == 16;
     public static AlObject NewPermissionSetExtension(int item1, string item2, ObjectReference item3, Property item4, ImmutableArray<Position> item5) => new PermissionSetExtension(item1, item2, item3, item4, item5);
     [Serializable] public class PermissionSetExtension : AlObject
     {
@@ -189,7 +194,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is PermissionSetExtension x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsEntitlement => Tag == 17;
     public static AlObject NewEntitlement(string item1, Property item2, ImmutableArray<Position> item3) => new Entitlement(item1, item2, item3);
     [Serializable] public class Entitlement : AlObject
     {
@@ -199,7 +203,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is Entitlement x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsDotNet => Tag == 18;
     public static AlObject NewDotNet(FSharpList<DotNetAssembly> item1, ImmutableArray<Position> item2) => new DotNet(item1, item2);
     [Serializable] public class DotNet : AlObject
     {
@@ -209,7 +212,6 @@ public partial class AlObject
         internal override bool FieldsEqual(AlObject o) => o is DotNet x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsInterface => Tag == 19;
     public static AlObject NewInterface(string item1, FSharpList<ObjectReference> item2, Tuple<Property, ProcedureDeclaration> item3, ImmutableArray<Position> item4) => new Interface(item1, item2, item3, item4);
     [Serializable] public class Interface : AlObject
     {
@@ -229,7 +231,45 @@ public partial class AlObject
 [Serializable]
 public partial class Property
 {
-    public static class Tags { public const int BooleanProperty = 0; public const int StringLiteralProperty = 1; public const int EnumLiteralProperty = 2; public const int IntegerProperty = 3; public const int DecimalPlacesProperty = 4; public const int LabelProperty = 5; public const int MultiLanguageProperty = 6; public const int ReferenceProperty = 7; public const int ObjectReferenceProperty = 8; public const int CommaSeparatedReferencesProperty = 9; public const int CommaSeparatedFieldsProperty = 10; public const int CommaSeparatedEnumLiteralsProperty = 11; public const int CommaSeparatedStringsProperty = 12; public const int CommaSeparatedIdentifierOrLiteralProperty = 13; public const int IdentifierEqualsStringListProperty = 14; public const int LiteralProperty = 15; public const int LiteralOrEnumLiteralProperty = 16; public const int LabelOrEnumLiteralProperty = 17; public const int ClientSideBooleanExpressionProperty = 18; public const int IntegerExpressionProperty = 19; public const int StyleExpressionProperty = 20; public const int TextExpressionProperty = 21; public const int MemberReferenceProperty = 22; public const int PageFieldReferenceProperty = 23; public const int ImageProperty = 24; public const int OptionValuesProperty = 25; public const int TableRelationProperty = 26; public const int CalcFormulaProperty = 27; public const int DataItemLinkProperty = 28; public const int FiltersProperty = 29; public const int TableFilterProperty = 30; public const int TableViewProperty = 31; public const int OrderByProperty = 32; public const int PermissionProperty = 33; public const int InterfaceImplementationsProperty = 34; public const int Properties = 35; }
+    public static class Tags
+    {
+        public const int BooleanProperty = 0;
+        public const int StringLiteralProperty = 1;
+        public const int EnumLiteralProperty = 2;
+        public const int IntegerProperty = 3;
+        public const int DecimalPlacesProperty = 4;
+        public const int LabelProperty = 5;
+        public const int MultiLanguageProperty = 6;
+        public const int ReferenceProperty = 7;
+        public const int ObjectReferenceProperty = 8;
+        public const int CommaSeparatedReferencesProperty = 9;
+        public const int CommaSeparatedFieldsProperty = 10;
+        public const int CommaSeparatedEnumLiteralsProperty = 11;
+        public const int CommaSeparatedStringsProperty = 12;
+        public const int CommaSeparatedIdentifierOrLiteralProperty = 13;
+        public const int IdentifierEqualsStringListProperty = 14;
+        public const int LiteralProperty = 15;
+        public const int LiteralOrEnumLiteralProperty = 16;
+        public const int LabelOrEnumLiteralProperty = 17;
+        public const int ClientSideBooleanExpressionProperty = 18;
+        public const int IntegerExpressionProperty = 19;
+        public const int StyleExpressionProperty = 20;
+        public const int TextExpressionProperty = 21;
+        public const int MemberReferenceProperty = 22;
+        public const int PageFieldReferenceProperty = 23;
+        public const int ImageProperty = 24;
+        public const int OptionValuesProperty = 25;
+        public const int TableRelationProperty = 26;
+        public const int CalcFormulaProperty = 27;
+        public const int DataItemLinkProperty = 28;
+        public const int FiltersProperty = 29;
+        public const int TableFilterProperty = 30;
+        public const int TableViewProperty = 31;
+        public const int OrderByProperty = 32;
+        public const int PermissionProperty = 33;
+        public const int InterfaceImplementationsProperty = 34;
+        public const int Properties = 35;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal Property(int tag) { _tag = tag; }
@@ -237,7 +277,6 @@ public partial class Property
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(Property o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsBooleanProperty => Tag == 0;
     public static Property NewBooleanProperty(Tuple<Identifier, bool> item) => new BooleanProperty(item);
     [Serializable] public class BooleanProperty : Property
     {
@@ -247,7 +286,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is BooleanProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsStringLiteralProperty => Tag == 1;
     public static Property NewStringLiteralProperty(Tuple<Identifier, string> item) => new StringLiteralProperty(item);
     [Serializable] public class StringLiteralProperty : Property
     {
@@ -257,7 +295,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is StringLiteralProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsEnumLiteralProperty => Tag == 2;
     public static Property NewEnumLiteralProperty(Tuple<Identifier, Identifier> item) => new EnumLiteralProperty(item);
     [Serializable] public class EnumLiteralProperty : Property
     {
@@ -267,7 +304,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is EnumLiteralProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsIntegerProperty => Tag == 3;
     public static Property NewIntegerProperty(Tuple<Identifier, int> item) => new IntegerProperty(item);
     [Serializable] public class IntegerProperty : Property
     {
@@ -277,7 +313,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is IntegerProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsDecimalPlacesProperty => Tag == 4;
     public static Property NewDecimalPlacesProperty(Tuple<Identifier, Tuple<int, int>> item) => new DecimalPlacesProperty(item);
     [Serializable] public class DecimalPlacesProperty : Property
     {
@@ -287,7 +322,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is DecimalPlacesProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsLabelProperty => Tag == 5;
     public static Property NewLabelProperty(Tuple<Identifier, Tuple<string, FSharpOption<LabelAttributes>>> item) => new LabelProperty(item);
     [Serializable] public class LabelProperty : Property
     {
@@ -297,7 +331,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is LabelProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsMultiLanguageProperty => Tag == 6;
     public static Property NewMultiLanguageProperty(Tuple<Identifier, FSharpList<IdentifierEqualsString>> item) => new MultiLanguageProperty(item);
     [Serializable] public class MultiLanguageProperty : Property
     {
@@ -307,7 +340,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is MultiLanguageProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsReferenceProperty => Tag == 7;
     public static Property NewReferenceProperty(Tuple<Identifier, Reference> item) => new ReferenceProperty(item);
     [Serializable] public class ReferenceProperty : Property
     {
@@ -317,7 +349,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is ReferenceProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsObjectReferenceProperty => Tag == 8;
     public static Property NewObjectReferenceProperty(Tuple<Identifier, ObjectReference> item) => new ObjectReferenceProperty(item);
     [Serializable] public class ObjectReferenceProperty : Property
     {
@@ -327,7 +358,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is ObjectReferenceProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsCommaSeparatedReferencesProperty => Tag == 9;
     public static Property NewCommaSeparatedReferencesProperty(Tuple<Identifier, FSharpList<Reference>> item) => new CommaSeparatedReferencesProperty(item);
     [Serializable] public class CommaSeparatedReferencesProperty : Property
     {
@@ -337,7 +367,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is CommaSeparatedReferencesProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsCommaSeparatedFieldsProperty => Tag == 10;
     public static Property NewCommaSeparatedFieldsProperty(Tuple<Identifier, FSharpList<Identifier>> item) => new CommaSeparatedFieldsProperty(item);
     [Serializable] public class CommaSeparatedFieldsProperty : Property
     {
@@ -347,7 +376,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is CommaSeparatedFieldsProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsCommaSeparatedEnumLiteralsProperty => Tag == 11;
     public static Property NewCommaSeparatedEnumLiteralsProperty(Tuple<Identifier, FSharpList<Identifier>> item) => new CommaSeparatedEnumLiteralsProperty(item);
     [Serializable] public class CommaSeparatedEnumLiteralsProperty : Property
     {
@@ -357,7 +385,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is CommaSeparatedEnumLiteralsProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsCommaSeparatedStringsProperty => Tag == 12;
     public static Property NewCommaSeparatedStringsProperty(Tuple<Identifier, FSharpList<string>> item) => new CommaSeparatedStringsProperty(item);
     [Serializable] public class CommaSeparatedStringsProperty : Property
     {
@@ -367,7 +394,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is CommaSeparatedStringsProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsCommaSeparatedIdentifierOrLiteralProperty => Tag == 13;
     public static Property NewCommaSeparatedIdentifierOrLiteralProperty(Tuple<Identifier, FSharpList<Expression>> item) => new CommaSeparatedIdentifierOrLiteralProperty(item);
     [Serializable] public class CommaSeparatedIdentifierOrLiteralProperty : Property
     {
@@ -377,7 +403,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is CommaSeparatedIdentifierOrLiteralProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsIdentifierEqualsStringListProperty => Tag == 14;
     public static Property NewIdentifierEqualsStringListProperty(Tuple<Identifier, FSharpList<IdentifierEqualsString>> item) => new IdentifierEqualsStringListProperty(item);
     [Serializable] public class IdentifierEqualsStringListProperty : Property
     {
@@ -387,7 +412,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is IdentifierEqualsStringListProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsLiteralProperty => Tag == 15;
     public static Property NewLiteralProperty(Tuple<Identifier, Expression> item) => new LiteralProperty(item);
     [Serializable] public class LiteralProperty : Property
     {
@@ -397,7 +421,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is LiteralProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsLiteralOrEnumLiteralProperty => Tag == 16;
     public static Property NewLiteralOrEnumLiteralProperty(Tuple<Identifier, Expression> item) => new LiteralOrEnumLiteralProperty(item);
     [Serializable] public class LiteralOrEnumLiteralProperty : Property
     {
@@ -407,7 +430,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is LiteralOrEnumLiteralProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsLabelOrEnumLiteralProperty => Tag == 17;
     public static Property NewLabelOrEnumLiteralProperty(Tuple<Identifier, Expression> item) => new LabelOrEnumLiteralProperty(item);
     [Serializable] public class LabelOrEnumLiteralProperty : Property
     {
@@ -417,7 +439,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is LabelOrEnumLiteralProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsClientSideBooleanExpressionProperty => Tag == 18;
     public static Property NewClientSideBooleanExpressionProperty(Tuple<Identifier, Expression> item) => new ClientSideBooleanExpressionProperty(item);
     [Serializable] public class ClientSideBooleanExpressionProperty : Property
     {
@@ -427,7 +448,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is ClientSideBooleanExpressionProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsIntegerExpressionProperty => Tag == 19;
     public static Property NewIntegerExpressionProperty(Tuple<Identifier, Expression> item) => new IntegerExpressionProperty(item);
     [Serializable] public class IntegerExpressionProperty : Property
     {
@@ -437,7 +457,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is IntegerExpressionProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsStyleExpressionProperty => Tag == 20;
     public static Property NewStyleExpressionProperty(Tuple<Identifier, Expression> item) => new StyleExpressionProperty(item);
     [Serializable] public class StyleExpressionProperty : Property
     {
@@ -447,7 +466,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is StyleExpressionProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTextExpressionProperty => Tag == 21;
     public static Property NewTextExpressionProperty(Tuple<Identifier, Expression> item) => new TextExpressionProperty(item);
     [Serializable] public class TextExpressionProperty : Property
     {
@@ -457,7 +475,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is TextExpressionProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsMemberReferenceProperty => Tag == 22;
     public static Property NewMemberReferenceProperty(Tuple<Identifier, Expression> item) => new MemberReferenceProperty(item);
     [Serializable] public class MemberReferenceProperty : Property
     {
@@ -467,7 +484,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is MemberReferenceProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsPageFieldReferenceProperty => Tag == 23;
     public static Property NewPageFieldReferenceProperty(Tuple<Identifier, Expression> item) => new PageFieldReferenceProperty(item);
     [Serializable] public class PageFieldReferenceProperty : Property
     {
@@ -477,7 +493,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is PageFieldReferenceProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsImageProperty => Tag == 24;
     public static Property NewImageProperty(Tuple<Identifier, Identifier> item) => new ImageProperty(item);
     [Serializable] public class ImageProperty : Property
     {
@@ -487,7 +502,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is ImageProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsOptionValuesProperty => Tag == 25;
     public static Property NewOptionValuesProperty(Tuple<Identifier, FSharpList<FSharpOption<Identifier>>> item) => new OptionValuesProperty(item);
     [Serializable] public class OptionValuesProperty : Property
     {
@@ -497,7 +511,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is OptionValuesProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTableRelationProperty => Tag == 26;
     public static Property NewTableRelationProperty(Tuple<Identifier, FSharpList<TableRelation>> item) => new TableRelationProperty(item);
     [Serializable] public class TableRelationProperty : Property
     {
@@ -507,7 +520,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is TableRelationProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsCalcFormulaProperty => Tag == 27;
     public static Property NewCalcFormulaProperty(Tuple<Identifier, Tuple<Identifier, QualifiedName, FSharpList<Condition>>> item) => new CalcFormulaProperty(item);
     [Serializable] public class CalcFormulaProperty : Property
     {
@@ -517,7 +529,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is CalcFormulaProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsDataItemLinkProperty => Tag == 28;
     public static Property NewDataItemLinkProperty(Tuple<Identifier, FSharpList<Condition>> item) => new DataItemLinkProperty(item);
     [Serializable] public class DataItemLinkProperty : Property
     {
@@ -527,7 +538,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is DataItemLinkProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsFiltersProperty => Tag == 29;
     public static Property NewFiltersProperty(Tuple<Identifier, FSharpList<Condition>> item) => new FiltersProperty(item);
     [Serializable] public class FiltersProperty : Property
     {
@@ -537,7 +547,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is FiltersProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTableFilterProperty => Tag == 30;
     public static Property NewTableFilterProperty(Tuple<Identifier, FSharpList<Condition>> item) => new TableFilterProperty(item);
     [Serializable] public class TableFilterProperty : Property
     {
@@ -547,7 +556,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is TableFilterProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTableViewProperty => Tag == 31;
     public static Property NewTableViewProperty(Tuple<Identifier, Tuple<FSharpList<Identifier>, FSharpOption<SortDirection>, FSharpList<Condition>>> item) => new TableViewProperty(item);
     [Serializable] public class TableViewProperty : Property
     {
@@ -557,7 +565,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is TableViewProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsOrderByProperty => Tag == 32;
     public static Property NewOrderByProperty(Tuple<Identifier, FSharpList<Tuple<Identifier, SortDirection>>> item) => new OrderByProperty(item);
     [Serializable] public class OrderByProperty : Property
     {
@@ -567,7 +574,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is OrderByProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsPermissionProperty => Tag == 33;
     public static Property NewPermissionProperty(Tuple<Identifier, FSharpList<Tuple<ObjectReference, string>>> item) => new PermissionProperty(item);
     [Serializable] public class PermissionProperty : Property
     {
@@ -577,7 +583,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is PermissionProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsInterfaceImplementationsProperty => Tag == 34;
     public static Property NewInterfaceImplementationsProperty(Tuple<Identifier, FSharpList<Tuple<ObjectReference, ObjectReference>>> item) => new InterfaceImplementationsProperty(item);
     [Serializable] public class InterfaceImplementationsProperty : Property
     {
@@ -587,7 +592,6 @@ public partial class Property
         internal override bool FieldsEqual(Property o) => o is InterfaceImplementationsProperty x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsProperties => Tag == 35;
     public static Property NewProperties(FSharpList<Property> item) => new Properties(item);
     [Serializable] public class Properties : Property
     {
@@ -623,7 +627,6 @@ public partial class Field
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(Field o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsDefinition => Tag == 0;
     public static Field NewDefinition(Tuple<int, bool, Identifier, TypeDefinition> item1, Property item2, ProcedureDeclaration item3, ImmutableArray<Position> item4) => new Definition(item1, item2, item3, item4);
     [Serializable] public class Definition : Field
     {
@@ -633,7 +636,6 @@ public partial class Field
         internal override bool FieldsEqual(Field o) => o is Definition x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsModification => Tag == 1;
     public static Field NewModification(Identifier item1, Property item2, ProcedureDeclaration item3, ImmutableArray<Position> item4) => new Modification(item1, item2, item3, item4);
     [Serializable] public class Modification : Field
     {
@@ -693,7 +695,6 @@ public partial class FieldGroup
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(FieldGroup o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsDefinition => Tag == 0;
     public static FieldGroup NewDefinition(FSharpOption<int> item1, Identifier item2, FSharpList<Identifier> item3, Property item4, ImmutableArray<Position> item5) => new Definition(item1, item2, item3, item4, item5);
     [Serializable] public class Definition : FieldGroup
     {
@@ -703,7 +704,6 @@ public partial class FieldGroup
         internal override bool FieldsEqual(FieldGroup o) => o is Definition x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsModification => Tag == 1;
     public static FieldGroup NewModification(Identifier item1, FSharpList<Identifier> item2, Property item3, ImmutableArray<Position> item4) => new Modification(item1, item2, item3, item4);
     [Serializable] public class Modification : FieldGroup
     {
@@ -795,7 +795,6 @@ public partial class ProcedureDeclaration
         internal override bool FieldsEqual(ProcedureDeclaration o) => o is Trigger x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsDeclarations => Tag == 2;
     public static ProcedureDeclaration NewDeclarations(FSharpList<ProcedureDeclaration> item) => new Declarations(item);
     [Serializable] public class Declarations : ProcedureDeclaration
     {
@@ -829,7 +828,6 @@ public partial class EventDeclaration
         internal override bool FieldsEqual(EventDeclaration o) => o is Event x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsDeclarations => Tag == 1;
     public static EventDeclaration NewDeclarations(FSharpList<EventDeclaration> item) => new Declarations(item);
     [Serializable] public class Declarations : EventDeclaration
     {
@@ -878,7 +876,6 @@ public partial class VariableScope
     public bool IsLocal => Tag == 0;
     public static VariableScope Local { get; } = new VariableScope(0);
     public bool IsGlobal => Tag == 1;
-    public static VariableScope NewGlobal(FSharpOption<VariableAccessModifier> item) => new Global(item);
     [Serializable] public class Global : VariableScope
     {
         internal readonly FSharpOption<VariableAccessModifier> item;
@@ -901,9 +898,7 @@ public partial class ParameterEvaluation
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(ParameterEvaluation o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsByValue => Tag == 0;
     public static ParameterEvaluation ByValue { get; } = new ParameterEvaluation(0);
-    public bool IsByReference => Tag == 1;
     public static ParameterEvaluation ByReference { get; } = new ParameterEvaluation(1);
 }
 
@@ -919,9 +914,7 @@ public partial class SortDirection
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(SortDirection o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsAscending => Tag == 0;
     public static SortDirection Ascending { get; } = new SortDirection(0);
-    public bool IsDescending => Tag == 1;
     public static SortDirection Descending { get; } = new SortDirection(1);
 }
 
@@ -1023,7 +1016,17 @@ public sealed class PageLayout : IEquatable<PageLayout>
 [Serializable]
 public partial class PageControl
 {
-    public static class Tags { public const int Area = 0; public const int Group = 1; public const int Field = 2; public const int Label = 3; public const int Part = 4; public const int ChartPart = 5; public const int SystemPart = 6; public const int UserControl = 7; }
+    public static class Tags
+    {
+        public const int Area = 0;
+        public const int Group = 1;
+        public const int Field = 2;
+        public const int Label = 3;
+        public const int Part = 4;
+        public const int ChartPart = 5;
+        public const int SystemPart = 6;
+        public const int UserControl = 7;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal PageControl(int tag) { _tag = tag; }
@@ -1061,7 +1064,6 @@ public partial class PageControl
         internal override bool FieldsEqual(PageControl o) => o is Field x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsLabel => Tag == 3;
     public static PageControl NewLabel(Identifier item1, Property item2, ImmutableArray<Position> item3) => new Label(item1, item2, item3);
     [Serializable] public class Label : PageControl
     {
@@ -1071,7 +1073,6 @@ public partial class PageControl
         internal override bool FieldsEqual(PageControl o) => o is Label x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsPart => Tag == 4;
     public static PageControl NewPart(Identifier item1, ObjectReference item2, Property item3, ImmutableArray<Position> item4) => new Part(item1, item2, item3, item4);
     [Serializable] public class Part : PageControl
     {
@@ -1081,7 +1082,6 @@ public partial class PageControl
         internal override bool FieldsEqual(PageControl o) => o is Part x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsChartPart => Tag == 5;
     public static PageControl NewChartPart(Identifier item1, Identifier item2, Property item3, ImmutableArray<Position> item4) => new ChartPart(item1, item2, item3, item4);
     [Serializable] public class ChartPart : PageControl
     {
@@ -1091,7 +1091,6 @@ public partial class PageControl
         internal override bool FieldsEqual(PageControl o) => o is ChartPart x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsSystemPart => Tag == 6;
     public static PageControl NewSystemPart(Identifier item1, Identifier item2, Property item3, ImmutableArray<Position> item4) => new SystemPart(item1, item2, item3, item4);
     [Serializable] public class SystemPart : PageControl
     {
@@ -1101,7 +1100,6 @@ public partial class PageControl
         internal override bool FieldsEqual(PageControl o) => o is SystemPart x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsUserControl => Tag == 7;
     public static PageControl NewUserControl(Identifier item1, ObjectReference item2, Property item3, ProcedureDeclaration item4, ImmutableArray<Position> item5) => new UserControl(item1, item2, item3, item4, item5);
     [Serializable] public class UserControl : PageControl
     {
@@ -1129,7 +1127,17 @@ public sealed class PageActions : IEquatable<PageActions>
 [Serializable]
 public partial class PageAction
 {
-    public static class Tags { public const int Area = 0; public const int Group = 1; public const int Action = 2; public const int ActionRef = 3; public const int CustomAction = 4; public const int SystemAction = 5; public const int FileUploadAction = 6; public const int Separator = 7; }
+    public static class Tags
+    {
+        public const int Area = 0;
+        public const int Group = 1;
+        public const int Action = 2;
+        public const int ActionRef = 3;
+        public const int CustomAction = 4;
+        public const int SystemAction = 5;
+        public const int FileUploadAction = 6;
+        public const int Separator = 7;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal PageAction(int tag) { _tag = tag; }
@@ -1157,7 +1165,6 @@ public partial class PageAction
         internal override bool FieldsEqual(PageAction o) => o is Group x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsAction => Tag == 2;
     public static PageAction NewAction(Identifier item1, Property item2, ProcedureDeclaration item3, ImmutableArray<Position> item4) => new Action(item1, item2, item3, item4);
     [Serializable] public class Action : PageAction
     {
@@ -1167,7 +1174,6 @@ public partial class PageAction
         internal override bool FieldsEqual(PageAction o) => o is Action x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsActionRef => Tag == 3;
     public static PageAction NewActionRef(Identifier item1, Identifier item2, Property item3, ImmutableArray<Position> item4) => new ActionRef(item1, item2, item3, item4);
     [Serializable] public class ActionRef : PageAction
     {
@@ -1177,7 +1183,6 @@ public partial class PageAction
         internal override bool FieldsEqual(PageAction o) => o is ActionRef x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsCustomAction => Tag == 4;
     public static PageAction NewCustomAction(Identifier item1, Property item2, ImmutableArray<Position> item3) => new CustomAction(item1, item2, item3);
     [Serializable] public class CustomAction : PageAction
     {
@@ -1187,7 +1192,6 @@ public partial class PageAction
         internal override bool FieldsEqual(PageAction o) => o is CustomAction x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsSystemAction => Tag == 5;
     public static PageAction NewSystemAction(Identifier item1, Identifier item2, Property item3, ImmutableArray<Position> item4) => new SystemAction(item1, item2, item3, item4);
     [Serializable] public class SystemAction : PageAction
     {
@@ -1197,7 +1201,6 @@ public partial class PageAction
         internal override bool FieldsEqual(PageAction o) => o is SystemAction x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsFileUploadAction => Tag == 6;
     public static PageAction NewFileUploadAction(Identifier item1, Property item2, ProcedureDeclaration item3, ImmutableArray<Position> item4) => new FileUploadAction(item1, item2, item3, item4);
     [Serializable] public class FileUploadAction : PageAction
     {
@@ -1207,7 +1210,6 @@ public partial class PageAction
         internal override bool FieldsEqual(PageAction o) => o is FileUploadAction x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsSeparator => Tag == 7;
     public static PageAction NewSeparator(Identifier item1, Property item2, ImmutableArray<Position> item3) => new Separator(item1, item2, item3);
     [Serializable] public class Separator : PageAction
     {
@@ -1423,7 +1425,6 @@ public partial class ReportDataItemElement
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(ReportDataItemElement o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsDataItem => Tag == 0;
     public static ReportDataItemElement NewDataItem(Identifier item1, ObjectReference item2, FSharpList<ReportDataItemElement> item3, Property item4, ProcedureDeclaration item5, ImmutableArray<Position> item6) => new DataItem(item1, item2, item3, item4, item5, item6);
     [Serializable] public class DataItem : ReportDataItemElement
     {
@@ -1433,7 +1434,6 @@ public partial class ReportDataItemElement
         internal override bool FieldsEqual(ReportDataItemElement o) => o is DataItem x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5) && SyntaxEquality.Eq(item6, x.item6);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); h.Add(SyntaxEquality.H(item6)); return h.ToHashCode(); }
     }
-    public bool IsColumn => Tag == 1;
     public static ReportDataItemElement NewColumn(Identifier item1, Expression item2, Property item3, ImmutableArray<Position> item4) => new Column(item1, item2, item3, item4);
     [Serializable] public class Column : ReportDataItemElement
     {
@@ -1457,7 +1457,6 @@ public partial class ReportDataItemChange
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(ReportDataItemChange o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsAddColumns => Tag == 0;
     public static ReportDataItemChange NewAddColumns(Identifier item1, FSharpList<ReportDataItemElement> item2, ImmutableArray<Position> item3) => new AddColumns(item1, item2, item3);
     [Serializable] public class AddColumns : ReportDataItemChange
     {
@@ -1467,7 +1466,6 @@ public partial class ReportDataItemChange
         internal override bool FieldsEqual(ReportDataItemChange o) => o is AddColumns x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsAddDataItems => Tag == 1;
     public static ReportDataItemChange NewAddDataItems(Positioning item1, Identifier item2, FSharpList<ReportDataItemElement> item3, ImmutableArray<Position> item4) => new AddDataItems(item1, item2, item3, item4);
     [Serializable] public class AddDataItems : ReportDataItemChange
     {
@@ -1477,7 +1475,6 @@ public partial class ReportDataItemChange
         internal override bool FieldsEqual(ReportDataItemChange o) => o is AddDataItems x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsModifyDataItem => Tag == 2;
     public static ReportDataItemChange NewModifyDataItem(Identifier item1, Property item2, ProcedureDeclaration item3, ImmutableArray<Position> item4) => new ModifyDataItem(item1, item2, item3, item4);
     [Serializable] public class ModifyDataItem : ReportDataItemChange
     {
@@ -1537,7 +1534,6 @@ public partial class QueryElement
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(QueryElement o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsDataItem => Tag == 0;
     public static QueryElement NewDataItem(Identifier item1, ObjectReference item2, FSharpList<QueryElement> item3, Property item4, ImmutableArray<Position> item5) => new DataItem(item1, item2, item3, item4, item5);
     [Serializable] public class DataItem : QueryElement
     {
@@ -1547,7 +1543,6 @@ public partial class QueryElement
         internal override bool FieldsEqual(QueryElement o) => o is DataItem x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsColumn => Tag == 1;
     public static QueryElement NewColumn(Identifier item1, Identifier item2, Property item3, ImmutableArray<Position> item4) => new Column(item1, item2, item3, item4);
     [Serializable] public class Column : QueryElement
     {
@@ -1557,7 +1552,6 @@ public partial class QueryElement
         internal override bool FieldsEqual(QueryElement o) => o is Column x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsFilter => Tag == 2;
     public static QueryElement NewFilter(Identifier item1, Identifier item2, Property item3, ImmutableArray<Position> item4) => new Filter(item1, item2, item3, item4);
     [Serializable] public class Filter : QueryElement
     {
@@ -1581,7 +1575,6 @@ public partial class XmlPortNode
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(XmlPortNode o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsTableElement => Tag == 0;
     public static XmlPortNode NewTableElement(Identifier item1, ObjectReference item2, FSharpList<XmlPortNode> item3, Property item4, ProcedureDeclaration item5, ImmutableArray<Position> item6) => new TableElement(item1, item2, item3, item4, item5, item6);
     [Serializable] public class TableElement : XmlPortNode
     {
@@ -1591,7 +1584,6 @@ public partial class XmlPortNode
         internal override bool FieldsEqual(XmlPortNode o) => o is TableElement x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5) && SyntaxEquality.Eq(item6, x.item6);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); h.Add(SyntaxEquality.H(item6)); return h.ToHashCode(); }
     }
-    public bool IsTextElement => Tag == 1;
     public static XmlPortNode NewTextElement(Identifier item1, FSharpList<XmlPortNode> item2, Property item3, ProcedureDeclaration item4, ImmutableArray<Position> item5) => new TextElement(item1, item2, item3, item4, item5);
     [Serializable] public class TextElement : XmlPortNode
     {
@@ -1601,7 +1593,6 @@ public partial class XmlPortNode
         internal override bool FieldsEqual(XmlPortNode o) => o is TextElement x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsFieldElement => Tag == 2;
     public static XmlPortNode NewFieldElement(Identifier item1, Expression item2, Property item3, ProcedureDeclaration item4, ImmutableArray<Position> item5) => new FieldElement(item1, item2, item3, item4, item5);
     [Serializable] public class FieldElement : XmlPortNode
     {
@@ -1611,7 +1602,6 @@ public partial class XmlPortNode
         internal override bool FieldsEqual(XmlPortNode o) => o is FieldElement x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4) && SyntaxEquality.Eq(item5, x.item5);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); h.Add(SyntaxEquality.H(item5)); return h.ToHashCode(); }
     }
-    public bool IsTextAttribute => Tag == 3;
     public static XmlPortNode NewTextAttribute(Identifier item1, Property item2, ProcedureDeclaration item3, ImmutableArray<Position> item4) => new TextAttribute(item1, item2, item3, item4);
     [Serializable] public class TextAttribute : XmlPortNode
     {
@@ -1621,7 +1611,6 @@ public partial class XmlPortNode
         internal override bool FieldsEqual(XmlPortNode o) => o is TextAttribute x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3) && SyntaxEquality.Eq(item4, x.item4);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); h.Add(SyntaxEquality.H(item4)); return h.ToHashCode(); }
     }
-    public bool IsFieldAttribute => Tag == 4;
     public static XmlPortNode NewFieldAttribute(Identifier item1, Expression item2, Property item3, ProcedureDeclaration item4, ImmutableArray<Position> item5) => new FieldAttribute(item1, item2, item3, item4, item5);
     [Serializable] public class FieldAttribute : XmlPortNode
     {

@@ -132,9 +132,6 @@ public sealed class CompilationUnitType : IEquatable<CompilationUnitType>, IComp
     public static CompilationUnitType Al { get; } = new(0);
     public static CompilationUnitType SymbolReference { get; } = new(1);
     public static CompilationUnitType SymbolReferenceObject { get; } = new(2);
-    public bool IsAl => _tag == 0;
-    public bool IsSymbolReference => _tag == 1;
-    public bool IsSymbolReferenceObject => _tag == 2;
     public bool Equals(CompilationUnitType o) => o is not null && o._tag == _tag;
     public override bool Equals(object obj) => obj is CompilationUnitType c && Equals(c);
     public override int GetHashCode() => _tag;

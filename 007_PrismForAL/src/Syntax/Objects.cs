@@ -43,7 +43,6 @@ public class Reference : IEquatable<Reference>, IComparable<Reference>, ICompara
     internal readonly int _tag;
     public int Tag => _tag;
     internal Reference(int tag) { _tag = tag; }
-    public bool IsId => _tag == 0;
     public bool IsName => _tag == 1;
     public static Reference NewId(int item) => new Id(item);
     public static Reference NewName(string item) => new Name(item);

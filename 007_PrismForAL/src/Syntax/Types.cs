@@ -12,7 +12,128 @@ namespace Vallavan.Syntax;
 [Serializable]
 public partial class TypeDefinition
 {
-    public static class Tags { public const int TypeAction = 0; public const int TypeBlob = 1; public const int TypeDate = 2; public const int TypeTime = 3; public const int TypeInteger = 4; public const int TypeBoolean = 5; public const int TypeDateTime = 6; public const int TypeDecimal = 7; public const int TypeByte = 8; public const int TypeRecordRef = 9; public const int TypeGUID = 10; public const int TypeDialog = 11; public const int TypeExecutionMode = 12; public const int TypeDateFormula = 13; public const int TypeOption = 14; public const int TypeTableFilter = 15; public const int TypeTransactionModel = 16; public const int TypeTransactionType = 17; public const int TypeClientType = 18; public const int TypeVariant = 19; public const int TypeInStream = 20; public const int TypeOutStream = 21; public const int TypeFieldRef = 22; public const int TypeKeyRef = 23; public const int TypeFile = 24; public const int TypeRecordID = 25; public const int TypeBigInteger = 26; public const int TypeDuration = 27; public const int TypeBigText = 28; public const int TypeFilterPageBuilder = 29; public const int TypeTextEncoding = 30; public const int TypeTableConnectionType = 31; public const int TypeReportFormat = 32; public const int TypeCode = 33; public const int TypeText = 34; public const int TypeSecretText = 35; public const int TypeRecord = 36; public const int TypeTemporaryRecord = 37; public const int TypeCodeunit = 38; public const int TypeInterface = 39; public const int TypeControlAddIn = 40; public const int TypePage = 41; public const int TypeTestPage = 42; public const int TypeTestRequestPage = 43; public const int TypeTestPermissions = 44; public const int TypeNotification = 45; public const int TypeNotificationScope = 46; public const int TypeMedia = 47; public const int TypeMediaSet = 48; public const int TypeSessionSettings = 49; public const int TypeDataClassification = 50; public const int TypeVerbosity = 51; public const int TypeReport = 52; public const int TypeXmlPort = 53; public const int TypeQuery = 54; public const int TypeDotNet = 55; public const int TypeArray = 56; public const int TypeEnum = 57; public const int TypeTextConst = 58; public const int TypeDictionary = 59; public const int TypeList = 60; public const int TypeLabel = 61; public const int TypeXmlAttribute = 62; public const int TypeXmlAttributeCollection = 63; public const int TypeXmlCData = 64; public const int TypeXmlComment = 65; public const int TypeXmlDeclaration = 66; public const int TypeXmlDocument = 67; public const int TypeXmlDocumentType = 68; public const int TypeXmlElement = 69; public const int TypeXmlNamespaceManager = 70; public const int TypeXmlNameTable = 71; public const int TypeXmlNode = 72; public const int TypeXmlNodeList = 73; public const int TypeXmlProcessingInstruction = 74; public const int TypeXmlReadOptions = 75; public const int TypeXmlText = 76; public const int TypeXmlWriteOptions = 77; public const int TypeJsonArray = 78; public const int TypeJsonObject = 79; public const int TypeJsonToken = 80; public const int TypeJsonValue = 81; public const int TypeHttpHeaders = 82; public const int TypeHttpRequestMessage = 83; public const int TypeHttpResponseMessage = 84; public const int TypeHttpClient = 85; public const int TypeHttpContent = 86; public const int TypeModuleDependencyInfo = 87; public const int TypeModuleInfo = 88; public const int TypeTextBuilder = 89; public const int TypeVersion = 90; public const int TypeWebServiceActionContext = 91; public const int TypeWebServiceActionResultCode = 92; public const int TypeObjectType = 93; public const int TypeDefaultLayout = 94; public const int TypeSecurityFilter = 95; public const int TypeAny = 96; public const int TypeGeneric = 97; public const int TypeDataScope = 98; public const int TypeErrorInfo = 99; public const int TypeErrorType = 100; public const int TypeExecutionContext = 101; public const int TypeFieldClass = 102; public const int TypeFieldType = 103; public const int TypePageBackgroundTaskErrorLevel = 104; public const int TypeTelemetryScope = 105; public const int TypeDataTransfer = 106; public const int TypeHttpRequestType = 107; public const int TypeIsolationLevel = 112; public const int TypePromptMode = 113; public const int TypeFileUpload = 114; public const int TypeCookie = 115; public const int TypePageStyle = 116; public const int TypeReportLayoutType = 117; public const int TypeTestAction = 118; public const int TypeTestField = 119; public const int TypeTestFilter = 120; public const int TypeTestPart = 121; public const int TypeRequestPage = 122; }
+    public static class Tags
+    {
+        public const int TypeAction = 0;
+        public const int TypeBlob = 1;
+        public const int TypeDate = 2;
+        public const int TypeTime = 3;
+        public const int TypeInteger = 4;
+        public const int TypeBoolean = 5;
+        public const int TypeDateTime = 6;
+        public const int TypeDecimal = 7;
+        public const int TypeByte = 8;
+        public const int TypeRecordRef = 9;
+        public const int TypeGUID = 10;
+        public const int TypeDialog = 11;
+        public const int TypeExecutionMode = 12;
+        public const int TypeDateFormula = 13;
+        public const int TypeOption = 14;
+        public const int TypeTableFilter = 15;
+        public const int TypeTransactionModel = 16;
+        public const int TypeTransactionType = 17;
+        public const int TypeClientType = 18;
+        public const int TypeVariant = 19;
+        public const int TypeInStream = 20;
+        public const int TypeOutStream = 21;
+        public const int TypeFieldRef = 22;
+        public const int TypeKeyRef = 23;
+        public const int TypeFile = 24;
+        public const int TypeRecordID = 25;
+        public const int TypeBigInteger = 26;
+        public const int TypeDuration = 27;
+        public const int TypeBigText = 28;
+        public const int TypeFilterPageBuilder = 29;
+        public const int TypeTextEncoding = 30;
+        public const int TypeTableConnectionType = 31;
+        public const int TypeReportFormat = 32;
+        public const int TypeCode = 33;
+        public const int TypeText = 34;
+        public const int TypeSecretText = 35;
+        public const int TypeRecord = 36;
+        public const int TypeTemporaryRecord = 37;
+        public const int TypeCodeunit = 38;
+        public const int TypeInterface = 39;
+        public const int TypeControlAddIn = 40;
+        public const int TypePage = 41;
+        public const int TypeTestPage = 42;
+        public const int TypeTestRequestPage = 43;
+        public const int TypeTestPermissions = 44;
+        public const int TypeNotification = 45;
+        public const int TypeNotificationScope = 46;
+        public const int TypeMedia = 47;
+        public const int TypeMediaSet = 48;
+        public const int TypeSessionSettings = 49;
+        public const int TypeDataClassification = 50;
+        public const int TypeVerbosity = 51;
+        public const int TypeReport = 52;
+        public const int TypeXmlPort = 53;
+        public const int TypeQuery = 54;
+        public const int TypeDotNet = 55;
+        public const int TypeArray = 56;
+        public const int TypeEnum = 57;
+        public const int TypeTextConst = 58;
+        public const int TypeDictionary = 59;
+        public const int TypeList = 60;
+        public const int TypeLabel = 61;
+        public const int TypeXmlAttribute = 62;
+        public const int TypeXmlAttributeCollection = 63;
+        public const int TypeXmlCData = 64;
+        public const int TypeXmlComment = 65;
+        public const int TypeXmlDeclaration = 66;
+        public const int TypeXmlDocument = 67;
+        public const int TypeXmlDocumentType = 68;
+        public const int TypeXmlElement = 69;
+        public const int TypeXmlNamespaceManager = 70;
+        public const int TypeXmlNameTable = 71;
+        public const int TypeXmlNode = 72;
+        public const int TypeXmlNodeList = 73;
+        public const int TypeXmlProcessingInstruction = 74;
+        public const int TypeXmlReadOptions = 75;
+        public const int TypeXmlText = 76;
+        public const int TypeXmlWriteOptions = 77;
+        public const int TypeJsonArray = 78;
+        public const int TypeJsonObject = 79;
+        public const int TypeJsonToken = 80;
+        public const int TypeJsonValue = 81;
+        public const int TypeHttpHeaders = 82;
+        public const int TypeHttpRequestMessage = 83;
+        public const int TypeHttpResponseMessage = 84;
+        public const int TypeHttpClient = 85;
+        public const int TypeHttpContent = 86;
+        public const int TypeModuleDependencyInfo = 87;
+        public const int TypeModuleInfo = 88;
+        public const int TypeTextBuilder = 89;
+        public const int TypeVersion = 90;
+        public const int TypeWebServiceActionContext = 91;
+        public const int TypeWebServiceActionResultCode = 92;
+        public const int TypeObjectType = 93;
+        public const int TypeDefaultLayout = 94;
+        public const int TypeSecurityFilter = 95;
+        public const int TypeAny = 96;
+        public const int TypeGeneric = 97;
+        public const int TypeDataScope = 98;
+        public const int TypeErrorInfo = 99;
+        public const int TypeErrorType = 100;
+        public const int TypeExecutionContext = 101;
+        public const int TypeFieldClass = 102;
+        public const int TypeFieldType = 103;
+        public const int TypePageBackgroundTaskErrorLevel = 104;
+        public const int TypeTelemetryScope = 105;
+        public const int TypeDataTransfer = 106;
+        public const int TypeHttpRequestType = 107;
+        public const int TypeIsolationLevel = 112;
+        public const int TypePromptMode = 113;
+        public const int TypeFileUpload = 114;
+        public const int TypeCookie = 115;
+        public const int TypePageStyle = 116;
+        public const int TypeReportLayoutType = 117;
+        public const int TypeTestAction = 118;
+        public const int TypeTestField = 119;
+        public const int TypeTestFilter = 120;
+        public const int TypeTestPart = 121;
+        public const int TypeRequestPage = 122;
+    }
     internal readonly int _tag;
     public int Tag => _tag;
     internal TypeDefinition(int tag) { _tag = tag; }
@@ -20,7 +141,6 @@ public partial class TypeDefinition
     public override int GetHashCode() => HashCode.Combine(_tag, FieldsHash());
     internal virtual bool FieldsEqual(TypeDefinition o) => true;
     internal virtual int FieldsHash() => 0;
-    public bool IsTypeAction => Tag == 0;
     public static TypeDefinition NewTypeAction(ImmutableArray<Position> item) => new TypeAction(item);
     [Serializable] [DebuggerTypeProxy(typeof(ActionDebugView))] public class TypeAction : TypeDefinition
     {
@@ -30,7 +150,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeAction x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeBlob => Tag == 1;
     public static TypeDefinition NewTypeBlob(ImmutableArray<Position> item) => new TypeBlob(item);
     [Serializable] [DebuggerTypeProxy(typeof(BlobDebugView))] public class TypeBlob : TypeDefinition
     {
@@ -40,7 +159,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeBlob x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDate => Tag == 2;
     public static TypeDefinition NewTypeDate(ImmutableArray<Position> item) => new TypeDate(item);
     [Serializable] [DebuggerTypeProxy(typeof(DateDebugView))] public class TypeDate : TypeDefinition
     {
@@ -50,7 +168,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDate x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTime => Tag == 3;
     public static TypeDefinition NewTypeTime(ImmutableArray<Position> item) => new TypeTime(item);
     [Serializable] [DebuggerTypeProxy(typeof(TimeDebugView))] public class TypeTime : TypeDefinition
     {
@@ -80,7 +197,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeBoolean x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDateTime => Tag == 6;
     public static TypeDefinition NewTypeDateTime(ImmutableArray<Position> item) => new TypeDateTime(item);
     [Serializable] [DebuggerTypeProxy(typeof(DateTimeDebugView))] public class TypeDateTime : TypeDefinition
     {
@@ -100,7 +216,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDecimal x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeByte => Tag == 8;
     public static TypeDefinition NewTypeByte(ImmutableArray<Position> item) => new TypeByte(item);
     [Serializable] [DebuggerTypeProxy(typeof(ByteDebugView))] public class TypeByte : TypeDefinition
     {
@@ -110,7 +225,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeByte x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeRecordRef => Tag == 9;
     public static TypeDefinition NewTypeRecordRef(ImmutableArray<Position> item) => new TypeRecordRef(item);
     [Serializable] [DebuggerTypeProxy(typeof(RecordRefDebugView))] public class TypeRecordRef : TypeDefinition
     {
@@ -120,7 +234,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeRecordRef x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeGUID => Tag == 10;
     public static TypeDefinition NewTypeGUID(ImmutableArray<Position> item) => new TypeGUID(item);
     [Serializable] public class TypeGUID : TypeDefinition
     {
@@ -130,7 +243,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeGUID x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDialog => Tag == 11;
     public static TypeDefinition NewTypeDialog(ImmutableArray<Position> item) => new TypeDialog(item);
     [Serializable] public class TypeDialog : TypeDefinition
     {
@@ -140,7 +252,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDialog x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeExecutionMode => Tag == 12;
     public static TypeDefinition NewTypeExecutionMode(ImmutableArray<Position> item) => new TypeExecutionMode(item);
     [Serializable] public class TypeExecutionMode : TypeDefinition
     {
@@ -150,7 +261,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeExecutionMode x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDateFormula => Tag == 13;
     public static TypeDefinition NewTypeDateFormula(ImmutableArray<Position> item) => new TypeDateFormula(item);
     [Serializable] public class TypeDateFormula : TypeDefinition
     {
@@ -160,7 +270,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDateFormula x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeOption => Tag == 14;
     public static TypeDefinition NewTypeOption(FSharpList<FSharpOption<Identifier>> item1, ImmutableArray<Position> item2) => new TypeOption(item1, item2);
     [Serializable] public class TypeOption : TypeDefinition
     {
@@ -170,7 +279,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeOption x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeTableFilter => Tag == 15;
     public static TypeDefinition NewTypeTableFilter(ImmutableArray<Position> item) => new TypeTableFilter(item);
     [Serializable] public class TypeTableFilter : TypeDefinition
     {
@@ -180,7 +288,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTableFilter x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTransactionModel => Tag == 16;
     public static TypeDefinition NewTypeTransactionModel(ImmutableArray<Position> item) => new TypeTransactionModel(item);
     [Serializable] public class TypeTransactionModel : TypeDefinition
     {
@@ -190,7 +297,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTransactionModel x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTransactionType => Tag == 17;
     public static TypeDefinition NewTypeTransactionType(ImmutableArray<Position> item) => new TypeTransactionType(item);
     [Serializable] public class TypeTransactionType : TypeDefinition
     {
@@ -200,7 +306,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTransactionType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeClientType => Tag == 18;
     public static TypeDefinition NewTypeClientType(ImmutableArray<Position> item) => new TypeClientType(item);
     [Serializable] public class TypeClientType : TypeDefinition
     {
@@ -210,7 +315,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeClientType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeVariant => Tag == 19;
     public static TypeDefinition NewTypeVariant(ImmutableArray<Position> item) => new TypeVariant(item);
     [Serializable] public class TypeVariant : TypeDefinition
     {
@@ -220,7 +324,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeVariant x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeInStream => Tag == 20;
     public static TypeDefinition NewTypeInStream(ImmutableArray<Position> item) => new TypeInStream(item);
     [Serializable] public class TypeInStream : TypeDefinition
     {
@@ -230,7 +333,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeInStream x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeOutStream => Tag == 21;
     public static TypeDefinition NewTypeOutStream(ImmutableArray<Position> item) => new TypeOutStream(item);
     [Serializable] public class TypeOutStream : TypeDefinition
     {
@@ -240,7 +342,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeOutStream x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeFieldRef => Tag == 22;
     public static TypeDefinition NewTypeFieldRef(ImmutableArray<Position> item) => new TypeFieldRef(item);
     [Serializable] public class TypeFieldRef : TypeDefinition
     {
@@ -250,7 +351,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeFieldRef x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeKeyRef => Tag == 23;
     public static TypeDefinition NewTypeKeyRef(ImmutableArray<Position> item) => new TypeKeyRef(item);
     [Serializable] public class TypeKeyRef : TypeDefinition
     {
@@ -260,7 +360,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeKeyRef x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeFile => Tag == 24;
     public static TypeDefinition NewTypeFile(ImmutableArray<Position> item) => new TypeFile(item);
     [Serializable] public class TypeFile : TypeDefinition
     {
@@ -270,7 +369,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeFile x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeRecordID => Tag == 25;
     public static TypeDefinition NewTypeRecordID(ImmutableArray<Position> item) => new TypeRecordID(item);
     [Serializable] public class TypeRecordID : TypeDefinition
     {
@@ -280,7 +378,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeRecordID x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeBigInteger => Tag == 26;
     public static TypeDefinition NewTypeBigInteger(ImmutableArray<Position> item) => new TypeBigInteger(item);
     [Serializable] public class TypeBigInteger : TypeDefinition
     {
@@ -290,7 +387,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeBigInteger x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDuration => Tag == 27;
     public static TypeDefinition NewTypeDuration(ImmutableArray<Position> item) => new TypeDuration(item);
     [Serializable] public class TypeDuration : TypeDefinition
     {
@@ -300,7 +396,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDuration x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeBigText => Tag == 28;
     public static TypeDefinition NewTypeBigText(ImmutableArray<Position> item) => new TypeBigText(item);
     [Serializable] public class TypeBigText : TypeDefinition
     {
@@ -310,7 +405,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeBigText x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeFilterPageBuilder => Tag == 29;
     public static TypeDefinition NewTypeFilterPageBuilder(ImmutableArray<Position> item) => new TypeFilterPageBuilder(item);
     [Serializable] public class TypeFilterPageBuilder : TypeDefinition
     {
@@ -320,7 +414,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeFilterPageBuilder x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTextEncoding => Tag == 30;
     public static TypeDefinition NewTypeTextEncoding(ImmutableArray<Position> item) => new TypeTextEncoding(item);
     [Serializable] public class TypeTextEncoding : TypeDefinition
     {
@@ -330,7 +423,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTextEncoding x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTableConnectionType => Tag == 31;
     public static TypeDefinition NewTypeTableConnectionType(ImmutableArray<Position> item) => new TypeTableConnectionType(item);
     [Serializable] public class TypeTableConnectionType : TypeDefinition
     {
@@ -340,7 +432,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTableConnectionType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeReportFormat => Tag == 32;
     public static TypeDefinition NewTypeReportFormat(ImmutableArray<Position> item) => new TypeReportFormat(item);
     [Serializable] public class TypeReportFormat : TypeDefinition
     {
@@ -350,7 +441,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeReportFormat x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeCode => Tag == 33;
     public static TypeDefinition NewTypeCode(int item1, ImmutableArray<Position> item2) => new TypeCode(item1, item2);
     [Serializable] public class TypeCode : TypeDefinition
     {
@@ -370,7 +460,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeText x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeSecretText => Tag == 35;
     public static TypeDefinition NewTypeSecretText(FSharpOption<int> item1, ImmutableArray<Position> item2) => new TypeSecretText(item1, item2);
     [Serializable] public class TypeSecretText : TypeDefinition
     {
@@ -380,7 +469,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeSecretText x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeRecord => Tag == 36;
     public static TypeDefinition NewTypeRecord(ObjectReference item1, ImmutableArray<Position> item2) => new TypeRecord(item1, item2);
     [Serializable] public class TypeRecord : TypeDefinition
     {
@@ -400,7 +488,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTemporaryRecord x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeCodeunit => Tag == 38;
     public static TypeDefinition NewTypeCodeunit(ObjectReference item1, ImmutableArray<Position> item2) => new TypeCodeunit(item1, item2);
     [Serializable] public class TypeCodeunit : TypeDefinition
     {
@@ -410,7 +497,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeCodeunit x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeInterface => Tag == 39;
     public static TypeDefinition NewTypeInterface(ObjectReference item1, ImmutableArray<Position> item2) => new TypeInterface(item1, item2);
     [Serializable] public class TypeInterface : TypeDefinition
     {
@@ -420,7 +506,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeInterface x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeControlAddIn => Tag == 40;
     public static TypeDefinition NewTypeControlAddIn(ObjectReference item1, ImmutableArray<Position> item2) => new TypeControlAddIn(item1, item2);
     [Serializable] public class TypeControlAddIn : TypeDefinition
     {
@@ -430,7 +515,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeControlAddIn x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypePage => Tag == 41;
     public static TypeDefinition NewTypePage(ObjectReference item1, ImmutableArray<Position> item2) => new TypePage(item1, item2);
     [Serializable] public class TypePage : TypeDefinition
     {
@@ -440,7 +524,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypePage x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeTestPage => Tag == 42;
     public static TypeDefinition NewTypeTestPage(ObjectReference item1, ImmutableArray<Position> item2) => new TypeTestPage(item1, item2);
     [Serializable] public class TypeTestPage : TypeDefinition
     {
@@ -450,7 +533,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTestPage x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeTestRequestPage => Tag == 43;
     public static TypeDefinition NewTypeTestRequestPage(ObjectReference item1, ImmutableArray<Position> item2) => new TypeTestRequestPage(item1, item2);
     [Serializable] public class TypeTestRequestPage : TypeDefinition
     {
@@ -460,7 +542,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTestRequestPage x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeTestPermissions => Tag == 44;
     public static TypeDefinition NewTypeTestPermissions(ImmutableArray<Position> item) => new TypeTestPermissions(item);
     [Serializable] public class TypeTestPermissions : TypeDefinition
     {
@@ -470,7 +551,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTestPermissions x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeNotification => Tag == 45;
     public static TypeDefinition NewTypeNotification(ImmutableArray<Position> item) => new TypeNotification(item);
     [Serializable] public class TypeNotification : TypeDefinition
     {
@@ -480,7 +560,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeNotification x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeNotificationScope => Tag == 46;
     public static TypeDefinition NewTypeNotificationScope(ImmutableArray<Position> item) => new TypeNotificationScope(item);
     [Serializable] public class TypeNotificationScope : TypeDefinition
     {
@@ -490,7 +569,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeNotificationScope x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeMedia => Tag == 47;
     public static TypeDefinition NewTypeMedia(ImmutableArray<Position> item) => new TypeMedia(item);
     [Serializable] public class TypeMedia : TypeDefinition
     {
@@ -500,7 +578,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeMedia x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeMediaSet => Tag == 48;
     public static TypeDefinition NewTypeMediaSet(ImmutableArray<Position> item) => new TypeMediaSet(item);
     [Serializable] public class TypeMediaSet : TypeDefinition
     {
@@ -510,7 +587,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeMediaSet x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeSessionSettings => Tag == 49;
     public static TypeDefinition NewTypeSessionSettings(ImmutableArray<Position> item) => new TypeSessionSettings(item);
     [Serializable] public class TypeSessionSettings : TypeDefinition
     {
@@ -520,7 +596,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeSessionSettings x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDataClassification => Tag == 50;
     public static TypeDefinition NewTypeDataClassification(ImmutableArray<Position> item) => new TypeDataClassification(item);
     [Serializable] public class TypeDataClassification : TypeDefinition
     {
@@ -530,7 +605,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDataClassification x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeVerbosity => Tag == 51;
     public static TypeDefinition NewTypeVerbosity(ImmutableArray<Position> item) => new TypeVerbosity(item);
     [Serializable] public class TypeVerbosity : TypeDefinition
     {
@@ -540,7 +614,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeVerbosity x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeReport => Tag == 52;
     public static TypeDefinition NewTypeReport(ObjectReference item1, ImmutableArray<Position> item2) => new TypeReport(item1, item2);
     [Serializable] public class TypeReport : TypeDefinition
     {
@@ -550,7 +623,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeReport x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlPort => Tag == 53;
     public static TypeDefinition NewTypeXmlPort(ObjectReference item1, ImmutableArray<Position> item2) => new TypeXmlPort(item1, item2);
     [Serializable] public class TypeXmlPort : TypeDefinition
     {
@@ -560,7 +632,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlPort x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeQuery => Tag == 54;
     public static TypeDefinition NewTypeQuery(ObjectReference item1, ImmutableArray<Position> item2) => new TypeQuery(item1, item2);
     [Serializable] public class TypeQuery : TypeDefinition
     {
@@ -570,7 +641,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeQuery x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeDotNet => Tag == 55;
     public static TypeDefinition NewTypeDotNet(Identifier item1, ImmutableArray<Position> item2) => new TypeDotNet(item1, item2);
     [Serializable] public class TypeDotNet : TypeDefinition
     {
@@ -580,7 +650,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDotNet x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeArray => Tag == 56;
     public static TypeDefinition NewTypeArray(FSharpList<int> item1, TypeDefinition item2, ImmutableArray<Position> item3) => new TypeArray(item1, item2, item3);
     [Serializable] public class TypeArray : TypeDefinition
     {
@@ -590,7 +659,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeArray x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsTypeEnum => Tag == 57;
     public static TypeDefinition NewTypeEnum(ObjectReference item1, ImmutableArray<Position> item2) => new TypeEnum(item1, item2);
     [Serializable] public class TypeEnum : TypeDefinition
     {
@@ -600,7 +668,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeEnum x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeTextConst => Tag == 58;
     public static TypeDefinition NewTypeTextConst(FSharpList<IdentifierEqualsString> item1, ImmutableArray<Position> item2) => new TypeTextConst(item1, item2);
     [Serializable] public class TypeTextConst : TypeDefinition
     {
@@ -610,7 +677,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTextConst x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeDictionary => Tag == 59;
     public static TypeDefinition NewTypeDictionary(TypeDefinition item1, TypeDefinition item2, ImmutableArray<Position> item3) => new TypeDictionary(item1, item2, item3);
     [Serializable] public class TypeDictionary : TypeDefinition
     {
@@ -620,7 +686,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDictionary x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsTypeList => Tag == 60;
     public static TypeDefinition NewTypeList(TypeDefinition item1, ImmutableArray<Position> item2) => new TypeList(item1, item2);
     [Serializable] public class TypeList : TypeDefinition
     {
@@ -630,7 +695,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeList x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); return h.ToHashCode(); }
     }
-    public bool IsTypeLabel => Tag == 61;
     public static TypeDefinition NewTypeLabel(string item1, FSharpOption<LabelAttributes> item2, ImmutableArray<Position> item3) => new TypeLabel(item1, item2, item3);
     [Serializable] public class TypeLabel : TypeDefinition
     {
@@ -640,7 +704,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeLabel x && SyntaxEquality.Eq(item1, x.item1) && SyntaxEquality.Eq(item2, x.item2) && SyntaxEquality.Eq(item3, x.item3);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item1)); h.Add(SyntaxEquality.H(item2)); h.Add(SyntaxEquality.H(item3)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlAttribute => Tag == 62;
     public static TypeDefinition NewTypeXmlAttribute(ImmutableArray<Position> item) => new TypeXmlAttribute(item);
     [Serializable] public class TypeXmlAttribute : TypeDefinition
     {
@@ -650,7 +713,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlAttribute x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlAttributeCollection => Tag == 63;
     public static TypeDefinition NewTypeXmlAttributeCollection(ImmutableArray<Position> item) => new TypeXmlAttributeCollection(item);
     [Serializable] public class TypeXmlAttributeCollection : TypeDefinition
     {
@@ -660,7 +722,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlAttributeCollection x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlCData => Tag == 64;
     public static TypeDefinition NewTypeXmlCData(ImmutableArray<Position> item) => new TypeXmlCData(item);
     [Serializable] public class TypeXmlCData : TypeDefinition
     {
@@ -670,7 +731,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlCData x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlComment => Tag == 65;
     public static TypeDefinition NewTypeXmlComment(ImmutableArray<Position> item) => new TypeXmlComment(item);
     [Serializable] public class TypeXmlComment : TypeDefinition
     {
@@ -680,7 +740,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlComment x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlDeclaration => Tag == 66;
     public static TypeDefinition NewTypeXmlDeclaration(ImmutableArray<Position> item) => new TypeXmlDeclaration(item);
     [Serializable] public class TypeXmlDeclaration : TypeDefinition
     {
@@ -690,7 +749,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlDeclaration x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlDocument => Tag == 67;
     public static TypeDefinition NewTypeXmlDocument(ImmutableArray<Position> item) => new TypeXmlDocument(item);
     [Serializable] public class TypeXmlDocument : TypeDefinition
     {
@@ -700,7 +758,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlDocument x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlDocumentType => Tag == 68;
     public static TypeDefinition NewTypeXmlDocumentType(ImmutableArray<Position> item) => new TypeXmlDocumentType(item);
     [Serializable] public class TypeXmlDocumentType : TypeDefinition
     {
@@ -710,7 +767,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlDocumentType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlElement => Tag == 69;
     public static TypeDefinition NewTypeXmlElement(ImmutableArray<Position> item) => new TypeXmlElement(item);
     [Serializable] public class TypeXmlElement : TypeDefinition
     {
@@ -720,7 +776,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlElement x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlNamespaceManager => Tag == 70;
     public static TypeDefinition NewTypeXmlNamespaceManager(ImmutableArray<Position> item) => new TypeXmlNamespaceManager(item);
     [Serializable] public class TypeXmlNamespaceManager : TypeDefinition
     {
@@ -730,7 +785,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlNamespaceManager x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlNameTable => Tag == 71;
     public static TypeDefinition NewTypeXmlNameTable(ImmutableArray<Position> item) => new TypeXmlNameTable(item);
     [Serializable] public class TypeXmlNameTable : TypeDefinition
     {
@@ -740,7 +794,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlNameTable x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlNode => Tag == 72;
     public static TypeDefinition NewTypeXmlNode(ImmutableArray<Position> item) => new TypeXmlNode(item);
     [Serializable] public class TypeXmlNode : TypeDefinition
     {
@@ -750,7 +803,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlNode x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlNodeList => Tag == 73;
     public static TypeDefinition NewTypeXmlNodeList(ImmutableArray<Position> item) => new TypeXmlNodeList(item);
     [Serializable] public class TypeXmlNodeList : TypeDefinition
     {
@@ -760,7 +812,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlNodeList x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlProcessingInstruction => Tag == 74;
     public static TypeDefinition NewTypeXmlProcessingInstruction(ImmutableArray<Position> item) => new TypeXmlProcessingInstruction(item);
     [Serializable] public class TypeXmlProcessingInstruction : TypeDefinition
     {
@@ -770,7 +821,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlProcessingInstruction x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlReadOptions => Tag == 75;
     public static TypeDefinition NewTypeXmlReadOptions(ImmutableArray<Position> item) => new TypeXmlReadOptions(item);
     [Serializable] public class TypeXmlReadOptions : TypeDefinition
     {
@@ -780,7 +830,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlReadOptions x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlText => Tag == 76;
     public static TypeDefinition NewTypeXmlText(ImmutableArray<Position> item) => new TypeXmlText(item);
     [Serializable] public class TypeXmlText : TypeDefinition
     {
@@ -790,7 +839,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlText x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeXmlWriteOptions => Tag == 77;
     public static TypeDefinition NewTypeXmlWriteOptions(ImmutableArray<Position> item) => new TypeXmlWriteOptions(item);
     [Serializable] public class TypeXmlWriteOptions : TypeDefinition
     {
@@ -800,7 +848,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeXmlWriteOptions x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeJsonArray => Tag == 78;
     public static TypeDefinition NewTypeJsonArray(ImmutableArray<Position> item) => new TypeJsonArray(item);
     [Serializable] public class TypeJsonArray : TypeDefinition
     {
@@ -820,7 +867,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeJsonObject x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeJsonToken => Tag == 80;
     public static TypeDefinition NewTypeJsonToken(ImmutableArray<Position> item) => new TypeJsonToken(item);
     [Serializable] public class TypeJsonToken : TypeDefinition
     {
@@ -830,7 +876,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeJsonToken x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeJsonValue => Tag == 81;
     public static TypeDefinition NewTypeJsonValue(ImmutableArray<Position> item) => new TypeJsonValue(item);
     [Serializable] public class TypeJsonValue : TypeDefinition
     {
@@ -840,7 +885,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeJsonValue x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeHttpHeaders => Tag == 82;
     public static TypeDefinition NewTypeHttpHeaders(ImmutableArray<Position> item) => new TypeHttpHeaders(item);
     [Serializable] public class TypeHttpHeaders : TypeDefinition
     {
@@ -850,7 +894,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeHttpHeaders x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeHttpRequestMessage => Tag == 83;
     public static TypeDefinition NewTypeHttpRequestMessage(ImmutableArray<Position> item) => new TypeHttpRequestMessage(item);
     [Serializable] public class TypeHttpRequestMessage : TypeDefinition
     {
@@ -860,7 +903,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeHttpRequestMessage x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeHttpResponseMessage => Tag == 84;
     public static TypeDefinition NewTypeHttpResponseMessage(ImmutableArray<Position> item) => new TypeHttpResponseMessage(item);
     [Serializable] public class TypeHttpResponseMessage : TypeDefinition
     {
@@ -870,7 +912,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeHttpResponseMessage x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeHttpClient => Tag == 85;
     public static TypeDefinition NewTypeHttpClient(ImmutableArray<Position> item) => new TypeHttpClient(item);
     [Serializable] public class TypeHttpClient : TypeDefinition
     {
@@ -880,7 +921,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeHttpClient x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeHttpContent => Tag == 86;
     public static TypeDefinition NewTypeHttpContent(ImmutableArray<Position> item) => new TypeHttpContent(item);
     [Serializable] public class TypeHttpContent : TypeDefinition
     {
@@ -890,7 +930,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeHttpContent x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeModuleDependencyInfo => Tag == 87;
     public static TypeDefinition NewTypeModuleDependencyInfo(ImmutableArray<Position> item) => new TypeModuleDependencyInfo(item);
     [Serializable] public class TypeModuleDependencyInfo : TypeDefinition
     {
@@ -900,7 +939,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeModuleDependencyInfo x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeModuleInfo => Tag == 88;
     public static TypeDefinition NewTypeModuleInfo(ImmutableArray<Position> item) => new TypeModuleInfo(item);
     [Serializable] public class TypeModuleInfo : TypeDefinition
     {
@@ -910,7 +948,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeModuleInfo x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTextBuilder => Tag == 89;
     public static TypeDefinition NewTypeTextBuilder(ImmutableArray<Position> item) => new TypeTextBuilder(item);
     [Serializable] public class TypeTextBuilder : TypeDefinition
     {
@@ -920,7 +957,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTextBuilder x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeVersion => Tag == 90;
     public static TypeDefinition NewTypeVersion(ImmutableArray<Position> item) => new TypeVersion(item);
     [Serializable] public class TypeVersion : TypeDefinition
     {
@@ -930,7 +966,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeVersion x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeWebServiceActionContext => Tag == 91;
     public static TypeDefinition NewTypeWebServiceActionContext(ImmutableArray<Position> item) => new TypeWebServiceActionContext(item);
     [Serializable] public class TypeWebServiceActionContext : TypeDefinition
     {
@@ -940,7 +975,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeWebServiceActionContext x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeWebServiceActionResultCode => Tag == 92;
     public static TypeDefinition NewTypeWebServiceActionResultCode(ImmutableArray<Position> item) => new TypeWebServiceActionResultCode(item);
     [Serializable] public class TypeWebServiceActionResultCode : TypeDefinition
     {
@@ -950,7 +984,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeWebServiceActionResultCode x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeObjectType => Tag == 93;
     public static TypeDefinition NewTypeObjectType(ImmutableArray<Position> item) => new TypeObjectType(item);
     [Serializable] public class TypeObjectType : TypeDefinition
     {
@@ -960,7 +993,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeObjectType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDefaultLayout => Tag == 94;
     public static TypeDefinition NewTypeDefaultLayout(ImmutableArray<Position> item) => new TypeDefaultLayout(item);
     [Serializable] public class TypeDefaultLayout : TypeDefinition
     {
@@ -970,7 +1002,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDefaultLayout x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeSecurityFilter => Tag == 95;
     public static TypeDefinition NewTypeSecurityFilter(ImmutableArray<Position> item) => new TypeSecurityFilter(item);
     [Serializable] public class TypeSecurityFilter : TypeDefinition
     {
@@ -980,9 +1011,7 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeSecurityFilter x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeAny => Tag == 96;
     public static TypeDefinition TypeAny { get; } = new TypeDefinition(96);
-    public bool IsTypeGeneric => Tag == 97;
     public static TypeDefinition NewTypeGeneric(Identifier item) => new TypeGeneric(item);
     [Serializable] public class TypeGeneric : TypeDefinition
     {
@@ -992,7 +1021,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeGeneric x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDataScope => Tag == 98;
     public static TypeDefinition NewTypeDataScope(ImmutableArray<Position> item) => new TypeDataScope(item);
     [Serializable] public class TypeDataScope : TypeDefinition
     {
@@ -1002,7 +1030,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDataScope x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeErrorInfo => Tag == 99;
     public static TypeDefinition NewTypeErrorInfo(ImmutableArray<Position> item) => new TypeErrorInfo(item);
     [Serializable] public class TypeErrorInfo : TypeDefinition
     {
@@ -1012,7 +1039,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeErrorInfo x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeErrorType => Tag == 100;
     public static TypeDefinition NewTypeErrorType(ImmutableArray<Position> item) => new TypeErrorType(item);
     [Serializable] public class TypeErrorType : TypeDefinition
     {
@@ -1022,7 +1048,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeErrorType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeExecutionContext => Tag == 101;
     public static TypeDefinition NewTypeExecutionContext(ImmutableArray<Position> item) => new TypeExecutionContext(item);
     [Serializable] public class TypeExecutionContext : TypeDefinition
     {
@@ -1032,7 +1057,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeExecutionContext x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeFieldClass => Tag == 102;
     public static TypeDefinition NewTypeFieldClass(ImmutableArray<Position> item) => new TypeFieldClass(item);
     [Serializable] public class TypeFieldClass : TypeDefinition
     {
@@ -1042,7 +1066,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeFieldClass x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeFieldType => Tag == 103;
     public static TypeDefinition NewTypeFieldType(ImmutableArray<Position> item) => new TypeFieldType(item);
     [Serializable] public class TypeFieldType : TypeDefinition
     {
@@ -1052,7 +1075,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeFieldType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypePageBackgroundTaskErrorLevel => Tag == 104;
     public static TypeDefinition NewTypePageBackgroundTaskErrorLevel(ImmutableArray<Position> item) => new TypePageBackgroundTaskErrorLevel(item);
     [Serializable] public class TypePageBackgroundTaskErrorLevel : TypeDefinition
     {
@@ -1062,7 +1084,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypePageBackgroundTaskErrorLevel x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeTelemetryScope => Tag == 105;
     public static TypeDefinition NewTypeTelemetryScope(ImmutableArray<Position> item) => new TypeTelemetryScope(item);
     [Serializable] public class TypeTelemetryScope : TypeDefinition
     {
@@ -1072,7 +1093,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeTelemetryScope x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeDataTransfer => Tag == 106;
     public static TypeDefinition NewTypeDataTransfer(ImmutableArray<Position> item) => new TypeDataTransfer(item);
     [Serializable] public class TypeDataTransfer : TypeDefinition
     {
@@ -1082,7 +1102,6 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeDataTransfer x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeHttpRequestType => Tag == 107;
     public static TypeDefinition NewTypeHttpRequestType(ImmutableArray<Position> item) => new TypeHttpRequestType(item);
     [Serializable] public class TypeHttpRequestType : TypeDefinition
     {
@@ -1092,25 +1111,15 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeHttpRequestType x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
-    public bool IsTypeIsolationLevel => Tag == 112;
     public static TypeDefinition NewTypeIsolationLevel(ImmutableArray<Position> item) => new TypeIsolationLevel(item);
-    public bool IsTypePromptMode => Tag == 113;
     public static TypeDefinition NewTypePromptMode(ImmutableArray<Position> item) => new TypePromptMode(item);
-    public bool IsTypeFileUpload => Tag == 114;
     public static TypeDefinition NewTypeFileUpload(ImmutableArray<Position> item) => new TypeFileUpload(item);
-    public bool IsTypeCookie => Tag == 115;
     public static TypeDefinition NewTypeCookie(ImmutableArray<Position> item) => new TypeCookie(item);
-    public bool IsTypePageStyle => Tag == 116;
     public static TypeDefinition NewTypePageStyle(ImmutableArray<Position> item) => new TypePageStyle(item);
-    public bool IsTypeReportLayoutType => Tag == 117;
     public static TypeDefinition NewTypeReportLayoutType(ImmutableArray<Position> item) => new TypeReportLayoutType(item);
-    public bool IsTypeTestAction => Tag == 118;
     public static TypeDefinition NewTypeTestAction(ImmutableArray<Position> item) => new TypeTestAction(item);
-    public bool IsTypeTestField => Tag == 119;
     public static TypeDefinition NewTypeTestField(ImmutableArray<Position> item) => new TypeTestField(item);
-    public bool IsTypeTestFilter => Tag == 120;
     public static TypeDefinition NewTypeTestFilter(ImmutableArray<Position> item) => new TypeTestFilter(item);
-    public bool IsTypeTestPart => Tag == 121;
     public static TypeDefinition NewTypeTestPart(ImmutableArray<Position> item) => new TypeTestPart(item);
     public bool IsTypeRequestPage => Tag == 122;
     public static TypeDefinition NewTypeRequestPage(ImmutableArray<Position> item) => new TypeRequestPage(item);
@@ -1126,7 +1135,148 @@ public partial class TypeDefinition
 // The built-in AL data types, by name.
 public enum TypeId
 {
-    Action, Blob, Date, Time, Integer, Boolean, DateTime, Decimal, Byte, RecordRef, GUID, Dialog, ExecutionMode, Char, DateFormula, Option, TableFilter, TransactionModel, TransactionType, ClientType, Variant, InStream, OutStream, FieldRef, KeyRef, File, RecordID, BigInteger, Duration, BigText, FilterPageBuilder, TextEncoding, TableConnectionType, ReportFormat, Code, Text, SecretText, Record, TemporaryRecord, Codeunit, Interface, ControlAddIn, Page, TestPage, TestRequestPage, TestPermissions, Notification, NotificationScope, Media, MediaSet, SessionSettings, DataClassification, Verbosity, Report, XMLport, Query, DotNet, Array, Enum, TextConst, SimpleUnspecified, Dictionary, List, Label, XmlAttribute, XmlAttributeCollection, XmlCData, XmlComment, XmlDeclaration, XmlDocument, XmlDocumentType, XmlElement, XmlNamespaceManager, XmlNameTable, XmlNode, XmlNodeList, XmlProcessingInstruction, XmlReadOptions, XmlText, XmlWriteOptions, JsonArray, JsonObject, JsonToken, JsonValue, HttpHeaders, HttpRequestMessage, HttpResponseMessage, HttpClient, HttpContent, ModuleDependencyInfo, ModuleInfo, TextBuilder, Version, WebServiceActionContext, WebServiceActionResultCode, ObjectType, DefaultLayout, SecurityFilter, Any, Generic, DataScope, ErrorInfo, ErrorType, ErrorBehavior, PermissionObjectType, ExecutionContext, FieldClass, FieldType, PageBackgroundTaskErrorLevel, AuditCategory, CommitBehavior, CompanyProperty, ProductName, NumberSequence, NavApp, IsolatedStorage, Debugger, Database, None, SecurityOperationResult, Session, SessionInformation, System, TaskScheduler, TelemetryScope, TestFilterField, ReportLayoutType, InherentPermissionsScope, DataTransfer, IsolationLevel, PromptMode, FileUpload, Cookie, PageStyle, HttpRequestType, TestHttpRequestMessage, TestHttpResponseMessage, TestAction, TestField, TestFilter, TestPart, RequestPage,
+    Action,
+    Blob,
+    Date,
+    Time,
+    Integer,
+    Boolean,
+    DateTime,
+    Decimal,
+    Byte,
+    RecordRef,
+    GUID,
+    Dialog,
+    ExecutionMode,
+    Char,
+    DateFormula,
+    Option,
+    TableFilter,
+    TransactionModel,
+    TransactionType,
+    ClientType,
+    Variant,
+    InStream,
+    OutStream,
+    FieldRef,
+    KeyRef,
+    File,
+    RecordID,
+    BigInteger,
+    Duration,
+    BigText,
+    FilterPageBuilder,
+    TextEncoding,
+    TableConnectionType,
+    ReportFormat,
+    Code,
+    Text,
+    SecretText,
+    Record,
+    TemporaryRecord,
+    Codeunit,
+    Interface,
+    ControlAddIn,
+    Page,
+    TestPage,
+    TestRequestPage,
+    TestPermissions,
+    Notification,
+    NotificationScope,
+    Media,
+    MediaSet,
+    SessionSettings,
+    DataClassification,
+    Verbosity,
+    Report,
+    XMLport,
+    Query,
+    DotNet,
+    Array,
+    Enum,
+    TextConst,
+    SimpleUnspecified,
+    Dictionary,
+    List,
+    Label,
+    XmlAttribute,
+    XmlAttributeCollection,
+    XmlCData,
+    XmlComment,
+    XmlDeclaration,
+    XmlDocument,
+    XmlDocumentType,
+    XmlElement,
+    XmlNamespaceManager,
+    XmlNameTable,
+    XmlNode,
+    XmlNodeList,
+    XmlProcessingInstruction,
+    XmlReadOptions,
+    XmlText,
+    XmlWriteOptions,
+    JsonArray,
+    JsonObject,
+    JsonToken,
+    JsonValue,
+    HttpHeaders,
+    HttpRequestMessage,
+    HttpResponseMessage,
+    HttpClient,
+    HttpContent,
+    ModuleDependencyInfo,
+    ModuleInfo,
+    TextBuilder,
+    Version,
+    WebServiceActionContext,
+    WebServiceActionResultCode,
+    ObjectType,
+    DefaultLayout,
+    SecurityFilter,
+    Any,
+    Generic,
+    DataScope,
+    ErrorInfo,
+    ErrorType,
+    ErrorBehavior,
+    PermissionObjectType,
+    ExecutionContext,
+    FieldClass,
+    FieldType,
+    PageBackgroundTaskErrorLevel,
+    AuditCategory,
+    CommitBehavior,
+    CompanyProperty,
+    ProductName,
+    NumberSequence,
+    NavApp,
+    IsolatedStorage,
+    Debugger,
+    Database,
+    None,
+    SecurityOperationResult,
+    Session,
+    SessionInformation,
+    System,
+    TaskScheduler,
+    TelemetryScope,
+    TestFilterField,
+    ReportLayoutType,
+    InherentPermissionsScope,
+    DataTransfer,
+    IsolationLevel,
+    PromptMode,
+    FileUpload,
+    Cookie,
+    PageStyle,
+    HttpRequestType,
+    TestHttpRequestMessage,
+    TestHttpResponseMessage,
+    TestAction,
+    TestField,
+    TestFilter,
+    TestPart,
+    RequestPage,
 }
 
 // Names of built-in types as AL writes them.

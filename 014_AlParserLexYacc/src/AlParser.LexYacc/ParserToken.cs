@@ -9,7 +9,44 @@ public static partial class Parser
     [Serializable]
     public sealed class token
     {
-        public static class Tags { public const int T_PROPERTYTYPE_BOOLEAN = 0; public const int T_PROPERTYTYPE_STRINGLITERAL = 1; public const int T_PROPERTYTYPE_ENUMLITERAL = 2; public const int T_PROPERTYTYPE_INT32LITERAL = 3; public const int T_PROPERTYTYPE_DECIMALPLACES = 4; public const int T_PROPERTYTYPE_LABEL = 5; public const int T_PROPERTYTYPE_MULTILANGUAGE = 6; public const int T_PROPERTYTYPE_REFERENCE = 7; public const int T_PROPERTYTYPE_OBJECTREFERENCE = 8; public const int T_PROPERTYTYPE_COMMASEPARATEDREFERENCES = 9; public const int T_PROPERTYTYPE_COMMASEPARATEDFIELDS = 10; public const int T_PROPERTYTYPE_COMMASEPARATEDENUMLITERALS = 11; public const int T_PROPERTYTYPE_COMMASEPARATEDSTRINGS = 12; public const int T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIERORLITERAL = 13; public const int T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIEREQUALSSTRINGLIST = 14; public const int T_PROPERTYTYPE_LITERAL = 15; public const int T_PROPERTYTYPE_LITERALORENUMLITERAL = 16; public const int T_PROPERTYTYPE_LABELORENUMLITERAL = 17; public const int T_PROPERTYTYPE_CLIENTSIDEBOOLEANEXPRESSION = 18; public const int T_PROPERTYTYPE_INTEGEREXPRESSION = 19; public const int T_PROPERTYTYPE_STYLEEXPRESSION = 20; public const int T_PROPERTYTYPE_TEXTEXPRESSION = 21; public const int T_PROPERTYTYPE_MEMBERREFERENCE = 22; public const int T_PROPERTYTYPE_PAGEFIELDREFERENCE = 23; public const int T_PROPERTYTYPE_IMAGE = 24; public const int T_PROPERTYTYPE_OPTIONVALUES = 25; public const int T_PROPERTYTYPE_TABLERELATION = 26; public const int T_PROPERTYTYPE_CALCFORMULA = 27; public const int T_PROPERTYTYPE_DATAITEMLINK = 28; public const int T_PROPERTYTYPE_FILTERS = 29; public const int T_PROPERTYTYPE_TABLEFILTER = 30; public const int T_PROPERTYTYPE_TABLEVIEW = 31; public const int T_PROPERTYTYPE_ORDERBY = 32; public const int T_PROPERTYTYPE_PERMISSION = 33; public const int T_PROPERTYTYPE_INTERFACEIMPLEMENTATIONS = 34; }
+        public static class Tags
+        {
+            public const int T_PROPERTYTYPE_BOOLEAN = 0;
+            public const int T_PROPERTYTYPE_STRINGLITERAL = 1;
+            public const int T_PROPERTYTYPE_ENUMLITERAL = 2;
+            public const int T_PROPERTYTYPE_INT32LITERAL = 3;
+            public const int T_PROPERTYTYPE_DECIMALPLACES = 4;
+            public const int T_PROPERTYTYPE_LABEL = 5;
+            public const int T_PROPERTYTYPE_MULTILANGUAGE = 6;
+            public const int T_PROPERTYTYPE_REFERENCE = 7;
+            public const int T_PROPERTYTYPE_OBJECTREFERENCE = 8;
+            public const int T_PROPERTYTYPE_COMMASEPARATEDREFERENCES = 9;
+            public const int T_PROPERTYTYPE_COMMASEPARATEDFIELDS = 10;
+            public const int T_PROPERTYTYPE_COMMASEPARATEDENUMLITERALS = 11;
+            public const int T_PROPERTYTYPE_COMMASEPARATEDSTRINGS = 12;
+            public const int T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIERORLITERAL = 13;
+            public const int T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIEREQUALSSTRINGLIST = 14;
+            public const int T_PROPERTYTYPE_LITERAL = 15;
+            public const int T_PROPERTYTYPE_LITERALORENUMLITERAL = 16;
+            public const int T_PROPERTYTYPE_LABELORENUMLITERAL = 17;
+            public const int T_PROPERTYTYPE_CLIENTSIDEBOOLEANEXPRESSION = 18;
+            public const int T_PROPERTYTYPE_INTEGEREXPRESSION = 19;
+            public const int T_PROPERTYTYPE_STYLEEXPRESSION = 20;
+            public const int T_PROPERTYTYPE_TEXTEXPRESSION = 21;
+            public const int T_PROPERTYTYPE_MEMBERREFERENCE = 22;
+            public const int T_PROPERTYTYPE_PAGEFIELDREFERENCE = 23;
+            public const int T_PROPERTYTYPE_IMAGE = 24;
+            public const int T_PROPERTYTYPE_OPTIONVALUES = 25;
+            public const int T_PROPERTYTYPE_TABLERELATION = 26;
+            public const int T_PROPERTYTYPE_CALCFORMULA = 27;
+            public const int T_PROPERTYTYPE_DATAITEMLINK = 28;
+            public const int T_PROPERTYTYPE_FILTERS = 29;
+            public const int T_PROPERTYTYPE_TABLEFILTER = 30;
+            public const int T_PROPERTYTYPE_TABLEVIEW = 31;
+            public const int T_PROPERTYTYPE_ORDERBY = 32;
+            public const int T_PROPERTYTYPE_PERMISSION = 33;
+            public const int T_PROPERTYTYPE_INTERFACEIMPLEMENTATIONS = 34;
+        }
         internal readonly int _tag;
         internal readonly string item;
         public int Tag => _tag;
@@ -32,7 +69,6 @@ public static partial class Parser
         public static token NewT_PROPERTYTYPE_COMMASEPARATEDIDENTIFIEREQUALSSTRINGLIST(string item) => new(Tags.T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIEREQUALSSTRINGLIST, item);
         public static token NewT_PROPERTYTYPE_LITERAL(string item) => new(Tags.T_PROPERTYTYPE_LITERAL, item);
         public static token NewT_PROPERTYTYPE_LITERALORENUMLITERAL(string item) => new(Tags.T_PROPERTYTYPE_LITERALORENUMLITERAL, item);
-        public static token NewT_PROPERTYTYPE_LABELORENUMLITERAL(string item) => new(Tags.T_PROPERTYTYPE_LABELORENUMLITERAL, item);
         public static token NewT_PROPERTYTYPE_CLIENTSIDEBOOLEANEXPRESSION(string item) => new(Tags.T_PROPERTYTYPE_CLIENTSIDEBOOLEANEXPRESSION, item);
         public static token NewT_PROPERTYTYPE_INTEGEREXPRESSION(string item) => new(Tags.T_PROPERTYTYPE_INTEGEREXPRESSION, item);
         public static token NewT_PROPERTYTYPE_STYLEEXPRESSION(string item) => new(Tags.T_PROPERTYTYPE_STYLEEXPRESSION, item);

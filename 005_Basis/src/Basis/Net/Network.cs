@@ -15,9 +15,7 @@ public abstract class InternetRequest
 
   public static InternetRequest NewPing(Uri uri) => new Ping(uri);
 
-  public bool IsHttp => this is Http;
 
-  public bool IsPing => this is Ping;
 
   public sealed class Http(HttpMethod method, Uri uri) : InternetRequest
   {

@@ -49,7 +49,6 @@ public abstract class XliffTranslationUnitParseResult
     internal readonly int _tag;
     public int Tag => _tag;
     internal XliffTranslationUnitParseResult(int tag) { _tag = tag; }
-    public bool IsParsed => _tag == Tags.Parsed;
     public bool IsMalformed => _tag == Tags.Malformed;
     public static XliffTranslationUnitParseResult NewParsed(string id, string source, FSharpValueOption<string> target, ImmutableArray<XliffNote> notes) => new Parsed(id, source, target, notes);
     public static XliffTranslationUnitParseResult NewMalformed(FSharpValueOption<string> id, string message, int line) => new Malformed(id, message, line);
