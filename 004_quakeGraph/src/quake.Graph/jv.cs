@@ -35,7 +35,7 @@ internal static partial class AsyncClosures
             ProceduralSearchResultParser parser = new ProceduralSearchResultParser(this.span);
             if (Vallavan.Graph.Server.GraphHttpClient.InitializationFlag < 5) global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 
-            return global::FSharp.Control.AsyncSeq.collect<global::System.Text.Json.JsonElement, global::Vallavan.Graph.ProceduralGraphSearchResult>((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.JsonElement, global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.ProceduralGraphSearchResult>>)parser, global::Vallavan.Basis.AsyncSeqInterop.ofAsyncEnum<global::System.Text.Json.JsonElement>(global::System.Text.Json.JsonSerializer.DeserializeAsyncEnumerable<global::System.Text.Json.JsonElement>(responseStream, Vallavan.Graph.Server.GraphHttpClient.jsonSerializerOptions, this.cancellationToken)));
+            return global::FSharp.Control.AsyncSeq.collect<global::System.Text.Json.JsonElement, global::Vallavan.Graph.ProceduralGraphSearchResult>((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.JsonElement, global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.ProceduralGraphSearchResult>>)parser, global::FSharp.Control.AsyncSeqInterop.ofAsyncEnum<global::System.Text.Json.JsonElement>(global::System.Text.Json.JsonSerializer.DeserializeAsyncEnumerable<global::System.Text.Json.JsonElement>(responseStream, Vallavan.Graph.Server.GraphHttpClient.jsonSerializerOptions, this.cancellationToken)));
         }
     }
 }

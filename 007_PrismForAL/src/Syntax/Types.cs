@@ -876,6 +876,7 @@ public partial class TypeDefinition
         internal override bool FieldsEqual(TypeDefinition o) => o is TypeJsonToken x && SyntaxEquality.Eq(item, x.item);
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
+    public bool IsTypeJsonValue => Tag == 81;
     public static TypeDefinition NewTypeJsonValue(ImmutableArray<Position> item) => new TypeJsonValue(item);
     [Serializable] public class TypeJsonValue : TypeDefinition
     {
@@ -1012,6 +1013,7 @@ public partial class TypeDefinition
         internal override int FieldsHash() { var h = new HashCode(); h.Add(SyntaxEquality.H(item)); return h.ToHashCode(); }
     }
     public static TypeDefinition TypeAny { get; } = new TypeDefinition(96);
+    public bool IsTypeGeneric => Tag == 97;
     public static TypeDefinition NewTypeGeneric(Identifier item) => new TypeGeneric(item);
     [Serializable] public class TypeGeneric : TypeDefinition
     {
