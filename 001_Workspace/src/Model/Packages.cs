@@ -237,7 +237,7 @@ namespace Vallavan.Workspace
         [Serializable]
         internal sealed class ScanPackageCacheSeq(IFileProvider cacheProvider, ILogger logger) : FSharpFunc<Unit, global::FSharp.Control.IAsyncEnumerable<PackageCacheScanResult>>
         {
-            public override global::FSharp.Control.IAsyncEnumerable<PackageCacheScanResult> Invoke(Unit _) => AsyncSeqInterop.ofAsyncEnum(ScanAsync());
+            public override global::FSharp.Control.IAsyncEnumerable<PackageCacheScanResult> Invoke(Unit _) => global::FSharp.Control.AsyncSeqInterop.ofAsyncEnum(ScanAsync());
 
             async IAsyncEnumerable<PackageCacheScanResult> ScanAsync()
             {
@@ -273,8 +273,6 @@ namespace Vallavan.SymbolReference
         public abstract int Tag { get; }
         public static SymbolStructure NewObject(SymbolReferenceObject item) => new Object(item);
         public static SymbolStructure NewNamespace(string item) => new Namespace(item);
-        public bool IsObject => Tag == Tags.Object;
-        public bool IsNamespace => Tag == Tags.Namespace;
         [Serializable] public sealed class Object(SymbolReferenceObject item) : SymbolStructure { public SymbolReferenceObject Item => item; public override int Tag => Tags.Object; }
         [Serializable] public sealed class Namespace(string item) : SymbolStructure { public string Item => item; public override int Tag => Tags.Namespace; }
     }

@@ -24,10 +24,6 @@ namespace Vallavan.Basis
 
     public int Tag { get; }
 
-    public bool IsEnter => Tag == Tags.Enter;
-    public bool IsStandardOutput => Tag == Tags.StandardOutput;
-    public bool IsStandardError => Tag == Tags.StandardError;
-    public bool IsExit => Tag == Tags.Exit;
 
     public static ProcessDataLine NewEnter(int processId) => new Enter(processId);
     public static ProcessDataLine NewStandardOutput(string item) => new StandardOutput(item);
@@ -131,27 +127,6 @@ namespace Vallavan.Basis
       if (!logger.IsEnabled(level)) return;
       using var committer = new LogEventCommitter(logger, level);
       body.Invoke(committer);
-    }
-  }
-
-  /// Bridges .NET async streams to AsyncSeq, whose served version lacks ofAsyncEnum.
-  public static class AsyncSeqInterop
-  {
-    public static FSharp.Control.IAsyncEnumerable<T> ofAsyncEnum<T>(System.Collections.Generic.IAsyncEnumerable<T> source) =>
-      FSharp.Control.AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<T>>(_ =>
-      {
-        var enumerator = source.GetAsyncEnumerator();
-        return FSharp.Control.AsyncSeq.unfoldAsync(
-          FuncConvert.FromFunc<Unit, FSharpAsync<FSharpOption<Tuple<T, Unit>>>>(state => FSharpAsync.AwaitTask(MoveNextAsync(enumerator))),
-          (Unit)null);
-      }));
-
-    static async Task<FSharpOption<Tuple<T, Unit>>> MoveNextAsync<T>(System.Collections.Generic.IAsyncEnumerator<T> enumerator)
-    {
-      if (await enumerator.MoveNextAsync())
-        return FSharpOption<Tuple<T, Unit>>.Some(Tuple.Create(enumerator.Current, (Unit)null));
-      await enumerator.DisposeAsync();
-      return null;
     }
   }
 }
