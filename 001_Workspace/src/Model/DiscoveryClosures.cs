@@ -312,7 +312,7 @@ internal static partial class AgentOperations
     // The resolved modules, once discovery has completed, each once.
     internal sealed class ResolvedModulesSequence(WorkspaceDiscoveryAgent @this, WorkspaceDiscoveryAgent this0) : FSharpFunc<Unit, global::FSharp.Control.IAsyncEnumerable<ResolvedModule>>
     {
-        public override global::FSharp.Control.IAsyncEnumerable<ResolvedModule> Invoke(Unit _) => AsyncSeqInterop.ofAsyncEnum(Enumerate());
+        public override global::FSharp.Control.IAsyncEnumerable<ResolvedModule> Invoke(Unit _) => global::FSharp.Control.AsyncSeqInterop.ofAsyncEnum(Enumerate());
 
         async IAsyncEnumerable<ResolvedModule> Enumerate()
         {
