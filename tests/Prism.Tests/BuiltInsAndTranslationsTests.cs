@@ -259,7 +259,7 @@ public class XliffStreamingParserTests
         {
             using var stream = System.IO.File.OpenRead(path);
             var doc = FSharpAsync.RunSynchronously(XliffStreamingParser.loadDocumentMetadataFromStreamAsync(stream, AcceptedOriginals.All, AcceptedLanguages.All, AcceptedLanguages.All), null, null);
-            Assert.Equal(("My App", "en-US", "da-DK"), (doc.Original, doc.SourceLanguage.Value, doc.TargetLanguage.Value));
+            Assert.Equal(("My App", "en-US", "da-DK"), (doc.Original, doc.SourceLanguage.Name, doc.TargetLanguage.Name));
             Assert.True(stream.CanRead);
         }
         finally { System.IO.File.Delete(path); }

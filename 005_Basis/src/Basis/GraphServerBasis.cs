@@ -13,7 +13,7 @@ namespace Vallavan.Basis
   public sealed class ProgressInfo(string title, ProgressIndex progressIndex)
   {
     public string Title => title;
-    public ProgressIndex ProgressIndex => progressIndex;
+    public ProgressIndex Progress => progressIndex;
     public override string ToString() => $"{title} {progressIndex.Index}{(progressIndex.Total.IsSome ? "/" + progressIndex.Total.Item : "")}";
   }
 

@@ -16,7 +16,7 @@ namespace Vallavan.Basis
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static LanguageTag withDefault(LanguageTag defaultLanguageTag, LanguageTag languageTag)
         {
-            if (string.IsNullOrWhiteSpace(languageTag.Value))
+            if (string.IsNullOrWhiteSpace(languageTag.Name))
                 return defaultLanguageTag;
             return languageTag;
         }

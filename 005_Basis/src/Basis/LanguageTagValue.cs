@@ -6,15 +6,15 @@ namespace Vallavan.Basis;
 [Serializable]
 public readonly struct LanguageTag : IEquatable<LanguageTag>
 {
-  public LanguageTag(string value) => Value = value;
+  public LanguageTag(string name) => Name = name;
 
-  public string Value { get; }
+  public string Name { get; }
 
-  public bool Equals(LanguageTag other) => string.Equals(Value, other.Value, StringComparison.OrdinalIgnoreCase);
+  public bool Equals(LanguageTag other) => string.Equals(Name, other.Name, StringComparison.OrdinalIgnoreCase);
 
   public override bool Equals(object obj) => obj is LanguageTag other && Equals(other);
 
-  public override int GetHashCode() => Value == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Value);
+  public override int GetHashCode() => Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
 
-  public override string ToString() => Value;
+  public override string ToString() => Name;
 }

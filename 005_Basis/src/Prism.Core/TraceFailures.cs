@@ -13,8 +13,6 @@ public static class Trace
 {
   internal static int lastId;
 
-  public static Trace<T> build<T>() => new Trace<T>(PrismActivitySources.activitySource);
-
   public static int newId() => Interlocked.Increment(ref lastId);
 
   public static TraceAttributes<T> attr<T>(this Trace<T> trace, string key, object value) =>

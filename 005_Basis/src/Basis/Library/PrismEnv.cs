@@ -14,7 +14,7 @@ namespace Vallavan.Basis;
 public abstract partial class PrismEnv
 {   
   internal static PrismTargetEnvironment target = PrismTargetEnvironment.PipelineCompiler;
-  internal static Trace<PrismEnv> trace = Trace.build<PrismEnv>();
+  internal static Trace<PrismEnv> trace = Tracers.trace<PrismEnv>();
   internal static Version productVersion = Assembly.GetExecutingAssembly().GetName().Version!;
   internal static bool isContinuousIntegration;
   internal static bool isPotentialEndUserEnvironment;

@@ -16,6 +16,7 @@ namespace Vallavan.Basis
     internal readonly uint index;
     internal readonly FSharpValueOption<uint> total;
     public ProgressIndex(uint index, FSharpValueOption<uint> total) => (this.index, this.total) = (index, total);
+    public static ProgressIndex Zero => new(0u, FSharpValueOption<uint>.ValueNone);
     public uint Index => index;
     public FSharpValueOption<uint> Total => total;
     public uint TotalOrZero => total.IsSome ? total.Item : 0u;

@@ -1,4 +1,3 @@
-using Vallavan.Basis.Extensions;
 
 using System;
 using System.Diagnostics;

@@ -210,7 +210,7 @@ public partial class OperationViewModel : ViewModel, IDisposable
             }
         catch (Exception ex)
         {
-            if (Ex.isCancel(ex))
+            if (ExceptionChecks.isCancel(ex))
             {
                 await Application.Current.Dispatcher.InvokeAsync(TryCancel);
             }
