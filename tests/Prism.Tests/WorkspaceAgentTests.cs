@@ -287,9 +287,9 @@ public class WorkspaceAgentTests : IDisposable
 
     var translations = workspace.Modules.ToDictionary(m => m.Id, m => m.TranslationFileMetadata.OrderBy(t => t.FilePath.Name).ToList());
     Assert.Equal(["A/Translations/A.fr-FR.xlf", "A/Translations/Bad.xlf"], translations[AId].Select(t => t.FilePath.Name));
-    Assert.Equal("fr-FR", translations[AId][0].Document.ResultValue.TargetLanguage.Value);
+    Assert.Equal("fr-FR", translations[AId][0].Document.ResultValue.TargetLanguage.Name);
     Assert.IsType<System.Xml.XmlException>(translations[AId][1].Document.ErrorValue);
-    Assert.Equal("de-DE", Assert.Single(translations[CId]).Document.ResultValue.TargetLanguage.Value);
+    Assert.Equal("de-DE", Assert.Single(translations[CId]).Document.ResultValue.TargetLanguage.Name);
 
     WriteSource("A/Box.Table.al", "table 50102 Crate { fields { field(1; \"No.\"; Code[20]) { } } }");
     for (var waited = 0; workspace.TryGetCompilationUnit(Object(AId, ObjectType.Table, 50102)) is null && waited < 300; waited++)

@@ -150,8 +150,8 @@ public static partial class WorkspaceTranslationScanner
         using var writer = new Utf8JsonWriter(stream);
         writer.WriteStartObject();
         writer.WriteString("original", document.Original);
-        writer.WriteString("source", document.SourceLanguage.Value);
-        writer.WriteString("target", document.TargetLanguage.Value);
+        writer.WriteString("source", document.SourceLanguage.Name);
+        writer.WriteString("target", document.TargetLanguage.Name);
         writer.WriteString("save", saveKind.ToString());
         writer.WriteEndObject();
     }
