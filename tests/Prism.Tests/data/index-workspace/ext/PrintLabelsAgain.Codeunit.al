@@ -1,0 +1,3 @@
+codeunit 50201 "Print Labels Again"
+{
+}
