@@ -46,7 +46,10 @@ public class WorkspaceAgentTests : IDisposable
     """;
 
   /// Writes a .app package into the folder: the 40-byte NAVX header and a zip with its manifest and symbols (or the given bytes for the zip).
-  string WritePackage(string sub, Guid id, string name, string version, byte[] zipBytes = null, params (Guid, string, string)[] dependencies)
+  string WritePackage(string sub, Guid id, string name, string version, byte[] zipBytes = null, params (Guid, string, string)[] dependencies) =>
+    WritePackage(folder, sub, id, name, version, zipBytes, dependencies);
+
+  internal static string WritePackage(string folder, string sub, Guid id, string name, string version, byte[] zipBytes = null, params (Guid, string, string)[] dependencies)
   {
     var zip = new MemoryStream();
     if (zipBytes is null)

@@ -222,6 +222,11 @@ namespace Vallavan.Workspace
 
         internal static FSharpAsync<Unit> FromTask(Func<Task> start) =>
             ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() => FSharpAsync.AwaitTask(start())));
+
+        /// Posts the stop and waits for its reply, or for the agent to end first: a loop that ends as its agent completes leaves a stop posted meanwhile unanswered.
+        internal static FSharpAsync<Unit> StopUnlessEnded<TMsg>(FSharpMailboxProcessor<TMsg> agent, FSharpFunc<FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>>, TMsg> stop, Task ended) =>
+            FromTask(() => Task.WhenAny(FSharpAsync.StartAsTask(MailboxProcessorExtensions.ConfigurablePostAndAsyncReply(agent, stop, null), null, null),
+                ended.ContinueWith(_ => { }, TaskScheduler.Default)).Unwrap());
     }
 }
 

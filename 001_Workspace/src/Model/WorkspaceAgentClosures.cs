@@ -199,7 +199,7 @@ internal static class WorkspaceAgentSupport
     internal sealed class StopCallback(WorkspacePackageCacheModuleAgent agent) : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public override FSharpAsync<Unit> Invoke(Unit _) => IsActive(agent)
-            ? MailboxProcessorExtensions.ConfigurablePostAndAsyncReply(agent.agent, FuncConvert.FromFunc<ReplyChannel, WorkspaceSourceModuleAgentMessage>(WorkspaceSourceModuleAgentMessage.NewStop), null)
+            ? AgentLoops.StopUnlessEnded(agent.agent, FuncConvert.FromFunc<ReplyChannel, WorkspaceSourceModuleAgentMessage>(WorkspaceSourceModuleAgentMessage.NewStop), agent.completion.Task)
             : Builder.Zero();
     }
 

@@ -84,11 +84,11 @@ internal static class AgentErrorHandlers
 					stopSpan =>
 					{
 						var stopping = IsActive(@this)
-							? MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<WorkspaceSourceModuleAgentMessage, Unit>(
+							? AgentLoops.StopUnlessEnded(
 								@this.agent,
 								FuncConvert.FromFunc<ReplyChannel, WorkspaceSourceModuleAgentMessage>(
 									WorkspaceSourceModuleAgentMessage.NewStop),
-								null)
+								@this.completion.Task)
 							: builder.Zero();
 
 						return Then(

@@ -55,6 +55,15 @@ public static class AsyncReply
       return builder.Zero();
     }));
   }
+
+  /// Runs the function and replies with its value, or with the exception it raised.
+  public static void Do<T>(FSharpAsyncReplyChannel<FSharpResult<T, Exception>> replyChannel, FSharpFunc<Unit, T> action)
+  {
+    FSharpResult<T, Exception> result;
+    try { result = FSharpResult<T, Exception>.NewOk(action.Invoke(null)); }
+    catch (Exception ex) { result = FSharpResult<T, Exception>.NewError(ex); }
+    replyChannel.Reply(result);
+  }
 }
 
 // Log-writer instructions that show a named value.

@@ -14,12 +14,14 @@ using Vallavan.Basis.Cleanup;
 using Vallavan.FileSystem;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using PackageCachePathResolution = Vallavan.Workspace.PackagePathSettingResolution;
 
 namespace Vallavan.Index;
 
 [System.Serializable]
 [NoComparison]
 [NoEquality]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public sealed class WorkspaceStartupAgentOptions
 {
     internal IFileProvider fileProvider;
@@ -204,10 +206,12 @@ public partial class WorkspaceStartupAgent : IWorkspaceStartupAgent, IProcessAge
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IWorkspaceStartupAgent>(new ReportIndexHelpers.AgentFactories.ArtificialAsyncDeferred(sourceRef, packageCache, fileProvider, logger, reactor, loading, onObject, isResolvingModulesUsingPackageCache, acceptedModuleFormats));
     }
 
+#if ADAPTIVE_FACTORY_SHELL // repeated by the fuller body of App/Index/Workspace/WorkspaceStartupAgent.cs
     public static FSharpAsync<IWorkspaceStartupAgent> CreateAdaptiveAsync(WorkspaceSourceRef sourceRef, IPackageCacheAgent packageCache, Serilog.ILogger logger, [OptionalArgument] FSharpOption<FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>>> reactor, [OptionalArgument] FSharpOption<bool> memoryCacheFiles, [OptionalArgument] FSharpOption<Synchronicity> loading, [OptionalArgument] FSharpOption<bool> keepObjectsInMemory, [OptionalArgument] FSharpOption<FSharpEvent<Tuple<AlObjectInfo, Guid>>> onObject, [OptionalArgument] FSharpOption<PackageResolutionDepth> packageResolutionDepth, [OptionalArgument] FSharpOption<bool> isResolvingModulesUsingPackageCache, [OptionalArgument] FSharpOption<IPackageCachePathSettingResolver> settingResolver, [OptionalArgument] FSharpOption<ModuleFormats> acceptedModuleFormats)
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IWorkspaceStartupAgent>(new ReportIndexHelpers.AgentFactories.AdaptiveAsyncFactory(sourceRef, packageCache, logger, reactor, memoryCacheFiles, loading, keepObjectsInMemory, onObject, packageResolutionDepth, isResolvingModulesUsingPackageCache, settingResolver, acceptedModuleFormats));
     }
+#endif
 
     internal static int lastAgentId;
     internal string agentDescriptor;

@@ -35,7 +35,7 @@ namespace ReportIndexHelpers
                     message = parseError.ShortMessage();
                 }
 
-                Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.__nd8fefdf935eab9560b35a48e(workspaceFile).Path;
+                Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.GetFileStamp(workspaceFile).Path;
 
                 agent.bcn.bcl.Warning(parseException,
                     "{agent:l} experienced error in compilation unit {fileUri}: {message}\n\nPosition = {pos}",
@@ -63,7 +63,7 @@ namespace ReportIndexHelpers
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
 
-            Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.__nd8fefdf935eab9560b35a48e(workspaceFile).Path;
+            Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.GetFileStamp(workspaceFile).Path;
 
             Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(agent.bcn.bcl, ex, "{agent:l} experienced error processing file {file}.",
                 new object[] { agent.agentDescriptor, path.Name });
@@ -1241,6 +1241,10 @@ namespace ReportIndexHelpers
             {
                 this.Agent = agent;
             }
+
+            // Stops the agent, unless it ends first: its loop ends as it completes, and leaves a Stop posted meanwhile unanswered.
+            public override global::System.Threading.Tasks.Task<Unit> Invoke(Unit unitVar) =>
+                FSharpAsync.StartAsTask(Vallavan.Workspace.AgentLoops.StopUnlessEnded(Agent.agent, StopMessageFactory.Instance, Agent.completion.Task), null, null);
         }
 
         [global::System.Serializable]
@@ -1336,7 +1340,7 @@ namespace ReportIndexHelpers
                     LanguagePrimitives.GenericEqualityComparer))
                 {
                     FSharpAsync<Unit> computation =
-                        Vallavan.Basis.MailboxProcessorExtensions.__n4dc9f75ee42174fa893e994d<Vallavan.Index.WorkspaceSymbolsAgentMessage, Unit>(agent.agent,
+                        Vallavan.Basis.MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<Vallavan.Index.WorkspaceSymbolsAgentMessage, Unit>(agent.agent,
                             StartMessageFactory.Instance, null);
                     FSharpFunc<Unit, FSharpAsync<Unit>> binder = SucceedFactory.Instance;
 

@@ -74,14 +74,14 @@ namespace ReportIndexHelpers {
               global::Vallavan.Index.WorkspaceStartupAgentMessage.Start msg0 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Start;
               global::Microsoft.FSharp.Control.FSharpAsyncReplyChannel<global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Core.Unit, global::System.Exception>> replyChannel0 = msg0.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
-              if (global::Vallavan.Index.WorkspaceStartupAgent.agentCount < 1) {
+              if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Start"), new AgentFactories.mv(this.@this, this.inbox, this.msg, replyChannel0));
             }
             case 1: {
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
-              if (global::Vallavan.Index.WorkspaceStartupAgent.agentCount < 1) {
+              if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.StartIndexing"), new AgentFactories.nv(this.@this, this.inbox, this.msg));
@@ -90,7 +90,7 @@ namespace ReportIndexHelpers {
               global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete msg1 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete;
               global::Vallavan.Basis.ResetRef<global::Vallavan.Index.WorkspaceSymbolIndex> state0 = msg1.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
-              if (global::Vallavan.Index.WorkspaceStartupAgent.agentCount < 1) {
+              if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Complete"), new AgentFactories.nz(this.@this, this.msg, state0));
@@ -99,7 +99,7 @@ namespace ReportIndexHelpers {
               global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop msg2 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop;
               global::Microsoft.FSharp.Core.FSharpOption<global::System.Exception> errorOpt0 = msg2.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
-              if (global::Vallavan.Index.WorkspaceStartupAgent.agentCount < 1) {
+              if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.InternalError"), new AgentFactories.InternalErrorHandler(this.@this, this.msg, errorOpt0));
@@ -108,7 +108,7 @@ namespace ReportIndexHelpers {
               global::Vallavan.Index.WorkspaceStartupAgentMessage.Stop msg3 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Stop;
               global::Microsoft.FSharp.Control.FSharpAsyncReplyChannel<global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Core.Unit, global::System.Exception>> replyChannel1 = msg3.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
-              if (global::Vallavan.Index.WorkspaceStartupAgent.agentCount < 1) {
+              if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Stop"), new AgentFactories.StopMessageHandler(this.@this, this.msg, replyChannel1));
@@ -153,7 +153,7 @@ namespace ReportIndexHelpers {
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Index.WorkspaceStartupAgentMessage msg) {
         global::Vallavan.Basis.OpenTelemetryExtensions.__n698f070a215d092f4fa47553(global::System.Diagnostics.Activity.Current, "MessageLoop");
         bool a = this.@this.state.CanProcess(msg);
-        msg.Descriptor.LogTo(this.@this.options.bda, this.@this.agentDescriptor, a);
+        msg.Descriptor.LogTo(this.@this.options.logger, this.@this.agentDescriptor, a);
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
         if (a) {
           computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -198,7 +198,7 @@ namespace ReportIndexHelpers {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
-        this.@this.options.bda.Debug<string>("{agent:l} exited", this.@this.agentDescriptor);
+        this.@this.options.logger.Debug<string>("{agent:l} exited", this.@this.agentDescriptor);
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }

@@ -27,7 +27,7 @@ public partial class WorkspaceStartupAgent
                     IFileProvider fileProvider = await FSharpAsync.StartAsTask(sourceRef.GetFileProviderAsync(logger, loading, memoryCacheFiles, null), null, null);
 
                     var pattern = WorkspaceFilePatterns.GetModulePattern(acceptedModuleFormats?.Value ?? ModuleFormats.PrettyText);
-                    var any = fileProvider.GetFiles(FilePath.Empty, PathRecursionDepth.Bottom, pattern).ToList().Count > 0;
+                    var any = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(fileProvider, FilePath.Empty, PathRecursionDepth.Bottom, pattern).ToList().Count > 0;
                     if (any)
                     {
                         await ((IAsyncDisposable)fileProvider).DisposeAsync().AsTask();
