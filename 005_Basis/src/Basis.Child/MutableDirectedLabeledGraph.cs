@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.FSharp.Core;
 
 namespace Vallavan.Basis.Graph
 {
   /// An edge of a directed labeled graph as a search reaches it: the node it leads to (item1), its label (item2) and the
   /// node it leaves (item3). F# record.
   [Serializable]
-  [CompilationMapping(SourceConstructFlags.RecordType)]
   public sealed class Triple<TNode, TLabel> : IEquatable<Triple<TNode, TLabel>>
   {
     internal readonly TNode item1;
@@ -15,10 +13,6 @@ namespace Vallavan.Basis.Graph
     internal readonly TNode item3;
 
     public Triple(TNode item1, TLabel item2, TNode item3) => (this.item1, this.item2, this.item3) = (item1, item2, item3);
-
-    [CompilationMapping(SourceConstructFlags.Field, 0)] public TNode Item1 => item1;
-    [CompilationMapping(SourceConstructFlags.Field, 1)] public TLabel Item2 => item2;
-    [CompilationMapping(SourceConstructFlags.Field, 2)] public TNode Item3 => item3;
 
     public bool Equals(Triple<TNode, TLabel> o) => o is not null && EqualityComparer<TNode>.Default.Equals(item1, o.item1)
       && EqualityComparer<TLabel>.Default.Equals(item2, o.item2) && EqualityComparer<TNode>.Default.Equals(item3, o.item3);
@@ -37,15 +31,11 @@ namespace Vallavan.Basis.Graph
 
     public MutableDirectedLabeledGraph() : this(EqualityComparer<TNode>.Default) { }
 
-    public int EdgeCount { get; private set; }
-
     /// Adds the edge source -label-> target; false when the graph has it already.
     public bool AddEdge(TNode source, TLabel label, TNode target)
     {
       if (!outgoing.TryGetValue(source, out var edges)) outgoing.Add(source, edges = []);
-      if (!edges.Add(new Triple<TNode, TLabel>(target, label, source))) return false;
-      EdgeCount++;
-      return true;
+      return edges.Add(new Triple<TNode, TLabel>(target, label, source));
     }
 
     /// The edges that leave a node.

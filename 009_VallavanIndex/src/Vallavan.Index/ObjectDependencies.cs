@@ -54,7 +54,6 @@ public abstract class ObjectGraphNode : IEquatable<ObjectGraphNode>
     public static class Tags { public const int Symbolic = 0; public const int Syntactic = 1; }
     public abstract int Tag { get; }
     public bool IsSymbolic => Tag == Tags.Symbolic;
-    public bool IsSyntactic => Tag == Tags.Syntactic;
     public static ObjectGraphNode NewSymbolic(int item) => new Symbolic(item);
     public static ObjectGraphNode NewSyntactic(QualifiableObjectReference item) => new Syntactic(item);
 
@@ -113,7 +112,6 @@ public sealed class FieldDependency(ObjectDependencyType dependencyType, string 
 public sealed class DependsOn(ModuleDependency dependency) : IEquatable<DependsOn>
 {
     internal readonly ModuleDependency dependency = dependency;
-    public ModuleDependency Dependency => dependency;
     public bool Equals(DependsOn o) => o is not null && dependency.Equals(o.dependency);
     public override bool Equals(object obj) => Equals(obj as DependsOn);
     public override int GetHashCode() => dependency.GetHashCode();

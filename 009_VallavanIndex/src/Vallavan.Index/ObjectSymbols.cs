@@ -17,9 +17,6 @@ public sealed class WorkspaceSymbolIndexBuilderOptions(IWorkspaceAgent workspace
     internal readonly IWorkspaceAgent workspace = workspace;
     internal readonly IFileProvider fileProvider = fileProvider;
     internal readonly ILogger logger = logger;
-    public IWorkspaceAgent Workspace => workspace;
-    public IFileProvider FileProvider => fileProvider;
-    public ILogger Logger => logger;
 }
 
 /// The phases in which the builder resolves what its files name, once every file is indexed (F# union).
@@ -61,35 +58,28 @@ public sealed class ObjectDescriptor(int symbol, Guid moduleId, ObjectReference 
     internal readonly ObjectReference idReference = idReference, nameReference = nameReference;
     internal readonly NamespaceName namespaceName = namespaceName;
     internal readonly FileStamp fileStamp = fileStamp;
-    public int Symbol => symbol;
-    public Guid ModuleId => moduleId;
     public ObjectType ObjectType => idReference.Type;
-    public ObjectReference IdReference => idReference;
-    public ObjectReference NameReference => nameReference;
     public string Name => nameReference.Reference.ToString();
-    public NamespaceName Namespace => namespaceName;
     public FileStamp FileStamp => fileStamp;
     public override string ToString() => $"{ObjectType.Name()} {idReference.Reference} \"{Name}\"";
 }
 
 /// The object that an index node belongs to (F# record).
 [Serializable]
-public sealed class SymbolContext(int symbol) : IEquatable<SymbolContext>
+public sealed class SymbolContext(int symbol)
 {
     internal readonly int symbol = symbol;
-    public int Symbol => symbol;
-    public bool Equals(SymbolContext o) => o is not null && o.symbol == symbol;
-    public override bool Equals(object obj) => Equals(obj as SymbolContext);
-    public override int GetHashCode() => symbol;
 }
 
-/// An object as the workspace symbol index holds it: its descriptor, the object it extends (when it is an extension), the
-/// namespaces its compilation unit uses, and the field events it subscribes to (publisher, field name) until they resolve.
+/// An object as the workspace symbol index holds it: its descriptor, the index of its members, the object it extends (when
+/// it is an extension), the namespaces its compilation unit uses, and the field events it subscribes to (publisher, field
+/// name) until they resolve.
 [Serializable]
-public sealed class ObjectSymbolIndexNode(ObjectDescriptor descriptor, FSharpOption<ObjectReference> extends, FSharpList<NamespaceName> usings,
-    FSharpList<Tuple<ObjectReference, string>> fieldEvents)
+public sealed class ObjectSymbolIndexNode(ObjectDescriptor descriptor, ObjectSnapshotIndexNode<SymbolContext> objectIndex, FSharpOption<ObjectReference> extends,
+    FSharpList<NamespaceName> usings, FSharpList<Tuple<ObjectReference, string>> fieldEvents)
 {
     internal readonly ObjectDescriptor descriptor = descriptor;
+    internal readonly ObjectSnapshotIndexNode<SymbolContext> objectIndex = objectIndex;
     internal readonly FSharpOption<ObjectReference> extends = extends;
     internal readonly FSharpList<NamespaceName> usings = usings;
     internal readonly FSharpList<Tuple<ObjectReference, string>> fieldEvents = fieldEvents;
@@ -99,9 +89,8 @@ public sealed class ObjectSymbolIndexNode(ObjectDescriptor descriptor, FSharpOpt
 /// The objects of one module by their number and name references: what a reference from the module, or from a module
 /// that depends on it, resolves to.
 [Serializable]
-internal sealed class ModuleSymbolIndexBuilder(Guid moduleId)
+internal sealed class ModuleSymbolIndexBuilder
 {
-    internal readonly Guid moduleId = moduleId;
     internal readonly IMultiMap<ObjectReference, int> objects = new MultiMap<ObjectReference, int>(EqualityComparer<ObjectReference>.Default);
 
     internal void Add(ObjectDescriptor descriptor)
@@ -116,14 +105,10 @@ internal sealed class ModuleSymbolIndexBuilder(Guid moduleId)
 /// A .NET type that a dotnet object declares: its name, the alias AL code uses for it, and its assembly.
 [Serializable]
 public sealed class DotNetTypeIndexNode<c>(FSharpOption<c> context, Identifier identifier, FSharpOption<Identifier> alias, Identifier typeExpression)
+    : AbstractDeclarationIndexNode<c>(context, identifier)
 {
-    internal readonly FSharpOption<c> context = context;
-    internal readonly Identifier identifier = identifier;
     internal readonly FSharpOption<Identifier> alias = alias;
     internal readonly Identifier typeExpression = typeExpression;
-    public FSharpOption<c> Context => context;
-    public Identifier Identifier => identifier;
-    public FSharpOption<Identifier> Alias => alias;
 
     /// The name AL code refers to the type by: its alias, else its name; none for a type without a name.
     public static FSharpOption<Identifier> TryReferenceIdentfier(Identifier identifier, FSharpOption<Identifier> alias, Identifier typeExpression) =>

@@ -28,12 +28,11 @@ public sealed class WorkspaceSymbolIndex
     internal readonly FrozenDictionary<ObjectReference, ImmutableArray<int>> objectsByContextFreeRef;
     internal readonly FrozenDictionary<int, int> basisObjects;
     internal readonly FrozenDictionary<int, ImmutableArray<ObjectDependencyResult>> dependencies, usages;
-    internal readonly FrozenDictionary<int, FSharpList<FieldDependency>> databaseFieldTriggerEvents, pageFieldTriggerEvents;
+    internal readonly FrozenDictionary<int, FSharpList<FieldDependency>> databaseFieldTriggerEvents;
     internal readonly ImmutableArray<CompilationUnitFile> compilationUnitsWithErrors;
     internal readonly FrozenDictionary<FilePath, Exception> indexFileErrors;
     internal readonly NamespaceSymbolIndex namespaces;
     internal readonly FrozenDictionary<string, ImmutableArray<DotNetTypeIndexNode<SymbolContext>>> dotNetTypesByName;
-    internal readonly FrozenDictionary<string, string> objectNameByTranslationHash;
 
     internal WorkspaceSymbolIndex(WorkspaceSymbolIndexBuilder builder)
     {
@@ -47,12 +46,10 @@ public sealed class WorkspaceSymbolIndex
         basisObjects = builder.objectTopologyMap.ToFrozenDictionary();
         (dependencies, usages) = builder.objectGraphBuilder.ToImmutable();
         databaseFieldTriggerEvents = builder.databaseFieldTriggerEvents.ToFrozenDictionary();
-        pageFieldTriggerEvents = builder.pageFieldTriggerEvents.ToFrozenDictionary();
         compilationUnitsWithErrors = [.. builder.compilationUnitFilesWithErrors.Values];
         indexFileErrors = builder.indexFileErrorByFilePath.ToFrozenDictionary(builder.filePathEqComparer);
         namespaces = ReportIndexHelpers.NamespaceIndexHelpers.ToImmutable(builder.namespaces);
         dotNetTypesByName = builder.dotNetTypesByName.ToBlockFrozenDictionary();
-        objectNameByTranslationHash = builder.objectNameByTranslationHash.ToFrozenDictionary();
     }
 
     public IWorkspaceAgent Workspace => options.workspace;
@@ -80,6 +77,9 @@ public sealed class WorkspaceSymbolIndex
     public FSharpValueOption<int> TryContextFreeObjectSymbol(ObjectReference reference) =>
         ExactlyOne(objectsByContextFreeRef, reference);
 
+    /// The members of the object that match a search: its procedures, variables, fields, keys, controls...
+    public ImmutableArray<ObjectIndexSearchResult<SymbolContext>> SearchObject(int symbol, ObjectIndexSearch search) => objects[symbol].objectIndex.Search(search);
+
     /// The object that an object or extension is about: the object itself, or the one object the extension extends.
     public FSharpValueOption<int> TryExactlyOneBasisObject(int symbol) =>
         basisObjects.TryGetValue(symbol, out var basis) ? FSharpValueOption<int>.NewValueSome(basis) : FSharpValueOption<int>.ValueNone;
@@ -95,12 +95,6 @@ public sealed class WorkspaceSymbolIndex
     /// The fields of a table whose trigger events objects subscribe to.
     public FSharpList<FieldDependency> DatabaseFieldTriggerEvents(int table) =>
         databaseFieldTriggerEvents.TryGetValue(table, out var events) ? events : FSharpList<FieldDependency>.Empty;
-
-    /// The fields of a page whose trigger events objects subscribe to.
-    public FSharpList<FieldDependency> PageFieldTriggerEvents(int page) =>
-        pageFieldTriggerEvents.TryGetValue(page, out var events) ? events : FSharpList<FieldDependency>.Empty;
-
-    public NamespaceSymbolIndex Namespaces => namespaces;
 
     /// The compilation units that failed to parse, have syntax errors, or declare an object twice.
     public ImmutableArray<CompilationUnitFile> CompilationUnitsWithErrors => compilationUnitsWithErrors;

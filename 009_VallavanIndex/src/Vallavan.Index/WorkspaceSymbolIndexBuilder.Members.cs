@@ -130,7 +130,9 @@ public sealed partial class WorkspaceSymbolIndexBuilder
         var references = new[] { descriptor.idReference, descriptor.nameReference }.Distinct().ToList();
         var declared = references.SelectMany(r => objectNodesByQualifiedRef.GetValues(new QualifiedObjectReference(file.id, r))).Distinct().ToList();
 
-        objectNodes.Add(new ObjectSymbolIndexNode(descriptor, extends, info.usings, scan is null ? FSharpList<Tuple<ObjectReference, string>>.Empty : ListModule.OfSeq(scan.fieldEvents)));
+        var objectIndex = alObject is null ? new ObjectSnapshotIndexNode<SymbolContext>([]) : ObjectSymbolIndexer.Index(new ObjectSymbolIndexer.Options(new SymbolContext(symbol)), alObject);
+        objectNodes.Add(new ObjectSymbolIndexNode(descriptor, objectIndex, extends, info.usings,
+            scan is null ? FSharpList<Tuple<ObjectReference, string>>.Empty : ListModule.OfSeq(scan.fieldEvents)));
         if (declared.Count > 0) IndexDuplicate(file, descriptor, declared);
         foreach (var reference in references)
         {
@@ -141,10 +143,7 @@ public sealed partial class WorkspaceSymbolIndexBuilder
         compilationUnitsByObject[symbol] = info;
         NamespaceIndexHelpers.AddObject(namespaces, namespaceName, symbol, file.id);
         objectNameByTranslationHash[TranslationNodeHash.ofSpan(descriptor.Name)] = descriptor.Name;
-        if (alObject is AlObject.DotNet dotNet)
-            foreach (var assembly in dotNet.item1)
-                foreach (var type in assembly.types)
-                    AddDotNetType(new DotNetTypeIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(new SymbolContext(symbol)), type.name, type.alias, assembly.name));
+        foreach (var dotNetType in objectIndex.results.OfType<ObjectIndexSearchResult<SymbolContext>.DotNetTypeIndex>()) AddDotNetType(dotNetType.item);
         if (extends is not null) objectGraphBuilder.Add(symbol, ObjectDependencyType.Extends, Syntactic(extends.Value));
         if (scan is null) return;
         foreach (var (dependencyType, reference) in scan.references) objectGraphBuilder.Add(symbol, dependencyType, Syntactic(reference));
@@ -187,7 +186,7 @@ public sealed partial class WorkspaceSymbolIndexBuilder
     }
 
     ModuleSymbolIndexBuilder ModuleScope(Guid moduleId) =>
-        moduleScopes.TryGetValue(moduleId, out var scope) ? scope : moduleScopes[moduleId] = new ModuleSymbolIndexBuilder(moduleId);
+        moduleScopes.TryGetValue(moduleId, out var scope) ? scope : moduleScopes[moduleId] = new ModuleSymbolIndexBuilder();
 
     /// <summary>
     /// Resolves, phase by phase, what the indexed files name (module dependencies, the objects that extensions extend, the
