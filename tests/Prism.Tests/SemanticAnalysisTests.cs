@@ -1,0 +1,152 @@
+using Microsoft.FSharp.Collections;
+using Vallavan.ALParser;
+using Vallavan.Basis;
+using Vallavan.FileSystem;
+using Vallavan.Index;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+
+namespace Prism.Tests;
+
+/// Name resolution over the symbol index of a workspace of one module, made of the AL sources below.
+public class SemanticAnalysisTests
+{
+  internal static readonly Dictionary<string, string> Sources = new()
+  {
+    ["SalesBox.Table.al"] = """
+      table 50100 "Sales Box"
+      {
+          fields
+          {
+              field(1; "No."; Code[20]) { }
+              field(2; Quantity; Integer) { }
+          }
+          keys { key(PK; "No.") { } }
+
+          trigger OnModify()
+          begin
+              Quantity := Quantity + 1;
+          end;
+      }
+      """,
+    ["SalesBoxExt.TableExt.al"] = """
+      tableextension 50101 "Sales Box Ext" extends "Sales Box"
+      {
+          fields { field(50100; Colour; Text[30]) { } }
+
+          procedure Paint()
+          begin
+              Colour := 'Red';
+              "No." := 'X';
+          end;
+      }
+      """,
+    ["BoxHelper.Codeunit.al"] = """
+      codeunit 50110 "Box Helper"
+      {
+          procedure CountBoxes(Box: Record "Sales Box"): Integer
+          begin
+              exit(Box.Quantity);
+          end;
+      }
+      """,
+    ["BoxMgt.Codeunit.al"] = """
+      codeunit 50111 "Box Mgt"
+      {
+          var
+              Counter: Integer;
+              Helper: Codeunit "Box Helper";
+
+          procedure Run(Amount: Integer) Result: Decimal
+          var
+              Box: Record "Sales Box";
+          begin
+              Result := Amount + Counter;
+              Box.Quantity := Helper.CountBoxes(Box);
+              Box.Colour := 'Blue';
+              Bump();
+              Box.Modify();
+              Box.Weight := 1;
+              Totl := 2;
+              Message('%1', Database::"Sales Box");
+          end;
+
+          local procedure Bump()
+          begin
+              Counter += 1;
+          end;
+
+          [EventSubscriber(ObjectType::Table, Database::"Sales Box", 'OnAfterModifyEvent', '', false, false)]
+          local procedure OnAfterModifyBox(var Rec: Record "Sales Box")
+          begin
+          end;
+      }
+      """,
+  };
+
+  internal static readonly Guid Module = new("a0000000-0000-0000-0000-0000000000b0");
+
+  /// The index of the sources, and the objects parsed from them by name.
+  internal static (WorkspaceSymbolIndex Index, Dictionary<string, AlObject> Objects) Build()
+  {
+    var provider = PhysicalFileProvider.New(new PhysicalFileProviderOptions(FilePath.New(System.IO.Path.GetTempPath()), Serilog.Events.LogEventLevel.Verbose, Serilog.Core.Logger.None,
+      FileNameFilter.Accept, new AccessControlToken("test", SetModule.OfArray(Enum.GetValues<AccessControl>())), PathComparison.CaseSensitive, false, TimeSpan.Zero));
+    var builder = new WorkspaceSymbolIndexBuilder(new WorkspaceSymbolIndexBuilderOptions(null, provider, Serilog.Core.Logger.None));
+    var objects = new Dictionary<string, AlObject>();
+    foreach (var (path, text) in Sources)
+    {
+      var source = new SourceFileInfo(new FileStamp(FilePath.New(path), DateTimeOffset.UnixEpoch, null), Module, new SourceFileContent(() => text));
+      var unit = AlSourceParser.parse(source, SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty);
+      foreach (var info in unit.compilationUnitResult.ResultValue.objects) objects[info.nameReference.Reference.ToString()] = info.contextObject.Value;
+      builder.AddAsync(WorkspaceFile.NewCompilationUnitFile(unit)).Wait();
+    }
+    return (builder.ToImmutable(null), objects);
+  }
+
+  readonly WorkspaceSymbolIndex index;
+  readonly Dictionary<string, AlObject> objects;
+
+  public SemanticAnalysisTests() => (index, objects) = Build();
+
+  int Symbol(string name) => Enumerable.Range(0, index.ObjectCount).Single(s => index.Name(s) == name);
+
+  /// Each name of an object's code as "name: what it refers to (kind, declaring object)".
+  List<string> Names(string objectName) => SemanticAnalysis.resolveNames(index, Symbol(objectName), objects[objectName]).Select(r =>
+  {
+    var declaration = r.TryDeclarationReference(index);
+    var text = declaration is null ? "unresolved" : declaration.Value switch
+    {
+      SemanticAnalysis.DeclarationReference.MemberDeclarationReference m => $"{m.Item2.Kind} of {index.Name(m.Item1)}",
+      SemanticAnalysis.DeclarationReference.ObjectDeclarationReference o => $"object {index.Name(o.Item)}",
+      var other => other.ToString(),
+    };
+    return $"{r.Identifier.Name}: {text}";
+  }).ToList();
+
+  [Fact]
+  public void EachNameOfACodeunitResolvesToItsDeclarationByScopeAndMisspeltOnesDoNot()
+  {
+    Assert.Equal(
+    [
+      "Result: ValueReturnVariable of Box Mgt", "Amount: ValueParameter of Box Mgt", "Counter: ValueVariable of Box Mgt",
+      "Box: ValueVariable of Box Mgt", "Quantity: DataField of Sales Box", "Helper: ValueVariable of Box Mgt", "CountBoxes: DataMethod of Box Helper",
+      "Box: ValueVariable of Box Mgt",
+      "Box: ValueVariable of Box Mgt", "Colour: DataField of Sales Box Ext",
+      "Bump: DataMethod of Box Mgt",
+      "Box: ValueVariable of Box Mgt", $"Modify: BuiltIn Record.Modify on {Symbol("Sales Box")}",
+      "Box: ValueVariable of Box Mgt", "Weight: unresolved",
+      "Totl: unresolved",
+      "Message: BuiltIn Dialog.Message", "Sales Box: object Sales Box",
+      "Counter: ValueVariable of Box Mgt",
+      $"EventSubscriber: OnAfterModify of {Symbol("Sales Box")}",
+    ], Names("Box Mgt"));
+  }
+
+  [Fact]
+  public void TableCodeSeesItsFieldsAndATableExtensionSeesTheFieldsOfTheTableItExtends()
+  {
+    Assert.Equal(["Quantity: DataField of Sales Box", "Quantity: DataField of Sales Box"], Names("Sales Box"));
+    Assert.Equal(["Colour: DataField of Sales Box Ext", "No.: DataField of Sales Box"], Names("Sales Box Ext"));
+  }
+}
