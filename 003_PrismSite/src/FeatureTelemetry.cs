@@ -110,7 +110,7 @@ public sealed class FeatureFreshness : IEquatable<FeatureFreshness>, IStructural
 [Serializable]
 [Sealed]
 [AttributeUsage(AttributeTargets.Field)]
-public sealed class FeatureIdAttribute(string id, FSharpValueOption<Version> introducedInVersion, FSharpValueOption<Version> updatedInVersion) : Attribute
+public sealed partial class FeatureIdAttribute(string id, FSharpValueOption<Version> introducedInVersion, FSharpValueOption<Version> updatedInVersion) : Attribute
 {
     internal string id = id;
     internal FSharpValueOption<Version> introducedInVersion = introducedInVersion;

@@ -1,7 +1,8 @@
 // Stand-in for the product's web site, which can't be had here. It answers on the localhost
 // addresses of the site's Development environment: the licence check always refuses (Blacklisted),
 // the trial request always refuses, feedback and telemetry posts are accepted and kept (in memory,
-// and as files when a folder is given).
+// and as files when a folder is given); the telemetry check answers whether telemetry is taken, and
+// the collection interval, as set.
 using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
@@ -16,6 +17,10 @@ public sealed class SiteStandIn : IDisposable
   readonly HttpListener listener = new();
   readonly string storeFolder;
   int received;
+
+  /// Whether the telemetry check answers that telemetry is taken, and the collection interval it asks for.
+  public bool TelemetryEnabled { get; set; } = true;
+  public TimeSpan TelemetryInterval { get; set; } = TimeSpan.FromMinutes(10);
 
   /// What was posted to the feedback and telemetry addresses, by path.
   public ConcurrentQueue<(string Path, string Body)> Kept { get; } = new();
@@ -72,7 +77,9 @@ public sealed class SiteStandIn : IDisposable
         (200, "application/json", "{\"rejectReason\":1}"),
       "feedback/post.cshtml" =>
         Keep(path, body, "application/xml", "<response><status>ok</status><message>stored</message></response>"),
-      "api/telemetry/check" or "api/integration/telemetry/check" or "api/telemetry/create" or "api/integration/telemetry/create" =>
+      "api/telemetry/check" or "api/integration/telemetry/check" =>
+        Keep(path, body, "application/json", $"{{\"enabled\":{(TelemetryEnabled ? "true" : "false")},\"interval\":\"{TelemetryInterval:c}\"}}"),
+      "api/telemetry/create" or "api/integration/telemetry/create" =>
         Keep(path, body, "application/json", "{}"),
       "" => (200, "text/plain", "Prism site stand-in"),
       _ => (404, "text/plain", "not found"),

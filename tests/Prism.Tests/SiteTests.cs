@@ -25,7 +25,15 @@ public sealed class SiteStandInFixture : IDisposable
   public void Dispose() => Site.Dispose();
 }
 
-public class SiteTests : IClassFixture<SiteStandInFixture>
+/// The tests that share the site stand-in, run one after another.
+[CollectionDefinition(Name)]
+public sealed class SiteCollection : ICollectionFixture<SiteStandInFixture>
+{
+  public const string Name = "site stand-in";
+}
+
+[Collection(SiteCollection.Name)]
+public class SiteTests
 {
   readonly SiteStandInFixture fixture;
 

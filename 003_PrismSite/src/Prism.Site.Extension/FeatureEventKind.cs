@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.FSharp.Core;
+#if WORKSPACE_SYMBOL_INDEX
 using Vallavan.Index;
+#endif
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.Site.FeatureTelemetry;
@@ -210,7 +212,9 @@ public interface IFeatureTelemetryContext
 
 	void ServerDisableTelemetry();
 
+#if WORKSPACE_SYMBOL_INDEX
 	FSharpValueOption<WorkspaceSymbolIndex> TryFindSymbols(WorkspaceId workspaceId);
+#endif
 
 	FSharpValueOption<WorkspaceSourceRef> TryFindSourceRef(WorkspaceId workspaceId);
 }

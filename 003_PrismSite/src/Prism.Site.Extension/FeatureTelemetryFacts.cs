@@ -9,7 +9,7 @@ using Vallavan.Prism.Site.FeatureTelemetry;
 
 namespace App.Serialization
 {
-	internal static class FeatureTelemetryTables
+	internal static partial class FeatureTelemetryTables
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		internal static readonly ImmutableArray<Tuple<TelemetryEventKind, FeatureEventKind>> EventKindPairs;

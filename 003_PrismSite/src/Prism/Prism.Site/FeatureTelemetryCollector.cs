@@ -71,7 +71,7 @@ public sealed partial class FeatureTelemetryCollector : IAsyncDisposable, IDispo
 	}
 
 	void IRecipient<FeatureTelemetryPrismMessage>.Receive(FeatureTelemetryPrismMessage message) {
-		agent.Post(FeatureTelemetryCollectorMessage.NewEvent(message.payload));
+		agent.Post(FeatureTelemetryCollectorMessage.NewEvent(message.Payload));
 	}
 
 	void IDisposable.Dispose() {

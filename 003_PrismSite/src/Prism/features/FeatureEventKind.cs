@@ -14,7 +14,7 @@ namespace Vallavan.Prism.Site.FeatureTelemetry {
 
 [RequireQualifiedAccess]
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class FeatureEventKindMetadata {
+public static partial class FeatureEventKindMetadata {
 
     [CompilationMapping(SourceConstructFlags.Value)]
     internal static Version prismVersion {

@@ -58,6 +58,6 @@ public sealed partial class TelemetryFeatureEventKindJsonConverter
 
     var value = valueToConvert.Value;
     writer.WriteStringValue(
-      FeatureEventKindMetadata.find(value).ResourceName);
+      FeatureEventKindMetadata.find(value).Id);
   }
 }
