@@ -87,7 +87,7 @@ namespace Vallavan.Prism.Site.FeatureTelemetry
   {
     static FeatureTelemetry()
     {
-      trace = Trace.build<FeatureTelemetry>();
+      trace = Tracers.trace<FeatureTelemetry>();
       processId = Ulid.NewUlid();
       @event = new FSharpEvent<FeatureTelemetryPayload>();
       messenger = FeatureTelemetryMessenger.Default;
