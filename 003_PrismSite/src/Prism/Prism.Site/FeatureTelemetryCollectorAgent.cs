@@ -15,6 +15,7 @@ using Vallavan.Basis;
 using Vallavan.Basis.Cleanup;
 using Vallavan.Basis.Crypto;
 using Vallavan.Prism.Site.FeatureTelemetry;
+using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.Site.FeatureTelemetry
@@ -119,6 +120,19 @@ namespace Vallavan.Prism.Site.FeatureTelemetry
       }
       return new TelemetryEvent(payload.Id, payload.Kind.Name, workspace, telemetryObject, payload.Arguments);
     }
+
+#if WORKSPACE_SYMBOL_INDEX
+    /// The object by its number (none when it has only a name) and its type, as the workspace's symbol index holds it.
+    internal FSharpValueOption<TelemetryObject> TryFindObject(WorkspaceId workspaceId, int symbol)
+    {
+      var symbols = context.TryFindSymbols(workspaceId);
+      if (symbols.IsNone)
+        return FSharpValueOption<TelemetryObject>.ValueNone;
+      var descriptor = symbols.Value.Object(symbol);
+      var number = descriptor.IdReference.Reference is Reference.Id id ? id.Item.ToString() : null;
+      return FSharpValueOption<TelemetryObject>.NewValueSome(new TelemetryObject(number, descriptor.ObjectType));
+    }
+#endif
 
     internal void StopReceiving() =>
       FeatureTelemetryMessenger.Default.messenger.Unregister<FeatureTelemetryPrismMessage, FeatureTelemetryToken>(this, FeatureTelemetryMessenger.token);
