@@ -1,10 +1,15 @@
 using System.Reflection;
 using System.Text.Json;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Basis.Crypto;
+using Vallavan.ALParser;
+using Vallavan.ALParser.Common;
 using Vallavan.FileSystem;
+using Vallavan.Index;
+using Vallavan.Syntax;
 using Vallavan.Prism.Site.FeatureTelemetry;
 using Vallavan.Workspace;
 
@@ -16,11 +21,15 @@ sealed class AppTelemetryContext : IFeatureTelemetryContext
   public bool IsTelemetryAllowed { get; set; } = true;
   public bool DisabledByServer { get; private set; }
   public Dictionary<WorkspaceId, WorkspaceSourceRef> Sources { get; } = new();
+  public Dictionary<WorkspaceId, WorkspaceSymbolIndex> Symbols { get; } = new();
 
   public string LicenseProfile => "ce";
   public string LicenseMachineCode => "machine-of-ann";
   public FSharpValueOption<string> LicenseHash => FSharpValueOption<string>.ValueNone;
   public void ServerDisableTelemetry() => DisabledByServer = true;
+
+  public FSharpValueOption<WorkspaceSymbolIndex> TryFindSymbols(WorkspaceId workspaceId) =>
+    Symbols.TryGetValue(workspaceId, out var symbols) ? FSharpValueOption<WorkspaceSymbolIndex>.NewValueSome(symbols) : FSharpValueOption<WorkspaceSymbolIndex>.ValueNone;
 
   public FSharpValueOption<WorkspaceSourceRef> TryFindSourceRef(WorkspaceId workspaceId) =>
     Sources.TryGetValue(workspaceId, out var source) ? FSharpValueOption<WorkspaceSourceRef>.NewValueSome(source) : FSharpValueOption<WorkspaceSourceRef>.ValueNone;
@@ -45,8 +54,22 @@ public class FeatureTelemetryTests
   static FSharpOption<TimeSpan> Collect(FeatureTelemetryCollector collector) =>
     FSharpAsync.RunSynchronously(collector.CollectAsync(Timeout), null, null);
 
-  static void Use(FeatureEventKind feature, WorkspaceId workspace = null) =>
-    FeatureTelemetry.Trigger(TelemetryEventKind.NewFeature(feature), workspace is null ? null : FSharpOption<WorkspaceId>.Some(workspace), null, null);
+  static void Use(FeatureEventKind feature, WorkspaceId workspace = null, FSharpOption<int> symbol = null) =>
+    FeatureTelemetry.Trigger(TelemetryEventKind.NewFeature(feature), workspace is null ? null : FSharpOption<WorkspaceId>.Some(workspace), symbol, null);
+
+  /// The symbol index of a workspace of one module with one AL file.
+  static WorkspaceSymbolIndex IndexOf(string al)
+  {
+    var builder = new WorkspaceSymbolIndexBuilder(new WorkspaceSymbolIndexBuilderOptions(null, NullFileProvider.Singleton, new LogCapture().Logger));
+    var moduleId = Guid.NewGuid();
+    var appJson = $"{{\"id\":\"{moduleId}\",\"name\":\"Boxes\",\"publisher\":\"Contoso\",\"version\":\"1.0.0.0\"}}";
+    SourceFileInfo Source(string path, Guid module, string text) =>
+      new(new FileStamp(FilePath.New(path), DateTimeOffset.UnixEpoch, null), module, new SourceFileContent(() => text));
+    builder.AddAsync(WorkspaceFile.NewModuleFile(FSharpAsync.RunSynchronously(ModuleParser.parseAsync(Source("app.json", Guid.Empty, appJson)), null, null))).Wait();
+    builder.AddAsync(WorkspaceFile.NewCompilationUnitFile(AlSourceParser.parse(Source("Box.al", moduleId, al),
+      SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty))).Wait();
+    return builder.ToImmutable(null);
+  }
 
   [Fact]
   public async Task TriggeredEventsArePostedAsOneCollectionOnlyWhenTheUserAllowsTelemetry()
@@ -54,9 +77,10 @@ public class FeatureTelemetryTests
     var context = new AppTelemetryContext();
     var workspace = new WorkspaceId(Ulid.NewUlid());
     context.Sources[workspace] = new WorkspaceSourceRef.Directory(FilePath.New("/home/ann/app"));
+    context.Symbols[workspace] = IndexOf("codeunit 50100 \"Box Mgt\" { }");
     await using var collector = FeatureTelemetryCollector.New(context, new LogCapture().Logger);
 
-    Use(FeatureEventKind.GoToObject, workspace);
+    Use(FeatureEventKind.GoToObject, workspace, FSharpOption<int>.Some(0));
     FeatureTelemetry.Ping();
     Assert.Equal(TimeSpan.FromMinutes(10), Collect(collector).Value);
 
@@ -66,6 +90,7 @@ public class FeatureTelemetryTests
     var events = collection.GetProperty("events").EnumerateArray().ToList();
     Assert.Equal(new[] { "GoToObject", "Ping" }, events.Select(e => e.GetProperty("name").GetString()));
     Assert.Equal(Pseudonymizer.transformFull("Directory /home/ann/app")[..8], events[0].GetProperty("workspace").GetString());
+    Assert.Equal("{\"id\":\"50100\",\"type\":\"Codeunit\"}", events[0].GetProperty("object").GetRawText());
 
     context.IsTelemetryAllowed = false;
     Use(FeatureEventKind.SourceView, workspace);

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.FSharp.Core;
-#if WORKSPACE_SYMBOL_INDEX
 using Vallavan.Index;
-#endif
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.Site.FeatureTelemetry;
@@ -212,9 +210,7 @@ public interface IFeatureTelemetryContext
 
 	void ServerDisableTelemetry();
 
-#if WORKSPACE_SYMBOL_INDEX
 	FSharpValueOption<WorkspaceSymbolIndex> TryFindSymbols(WorkspaceId workspaceId);
-#endif
 
 	FSharpValueOption<WorkspaceSourceRef> TryFindSourceRef(WorkspaceId workspaceId);
 }

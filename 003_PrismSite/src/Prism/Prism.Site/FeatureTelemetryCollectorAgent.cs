@@ -113,15 +113,12 @@ namespace Vallavan.Prism.Site.FeatureTelemetry
         var sourceRef = context.TryFindSourceRef(workspaceId);
         var name = sourceRef.IsSome ? sourceRef.Value.ToString() : workspaceId.Item.ToString();
         workspace = FSharpValueOption<string>.NewValueSome(Pseudonymizer.transformFull(name).Substring(0, 8));
-#if WORKSPACE_SYMBOL_INDEX
         if (payload.ObjectSymbol.IsSome)
           telemetryObject = TryFindObject(workspaceId, payload.ObjectSymbol.Value);
-#endif
       }
       return new TelemetryEvent(payload.Id, payload.Kind.Name, workspace, telemetryObject, payload.Arguments);
     }
 
-#if WORKSPACE_SYMBOL_INDEX
     /// The object by its number (none when it has only a name) and its type, as the workspace's symbol index holds it.
     internal FSharpValueOption<TelemetryObject> TryFindObject(WorkspaceId workspaceId, int symbol)
     {
@@ -129,10 +126,9 @@ namespace Vallavan.Prism.Site.FeatureTelemetry
       if (symbols.IsNone)
         return FSharpValueOption<TelemetryObject>.ValueNone;
       var descriptor = symbols.Value.Object(symbol);
-      var number = descriptor.IdReference.Reference is Reference.Id id ? id.Item.ToString() : null;
+      var number = descriptor.idReference.Reference is Reference.Id id ? id.Item.ToString() : null;
       return FSharpValueOption<TelemetryObject>.NewValueSome(new TelemetryObject(number, descriptor.ObjectType));
     }
-#endif
 
     internal void StopReceiving() =>
       FeatureTelemetryMessenger.Default.messenger.Unregister<FeatureTelemetryPrismMessage, FeatureTelemetryToken>(this, FeatureTelemetryMessenger.token);
