@@ -1,5 +1,6 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Semantics;
+using Vallavan.Syntax;
 using Vallavan.Workspace;
 using DispatchSupport;
 

@@ -12,6 +12,7 @@ using Path = System.IO.Path;
 namespace Prism.Tests;
 
 /// The graph server stand-in started through the supervisor on a graph written with the Turtle writer.
+[Collection("graph server")]
 public class GraphServiceTests
 {
     static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, FSharpOption<int>.Some(60_000), null);

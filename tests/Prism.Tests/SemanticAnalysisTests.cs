@@ -66,7 +66,7 @@ public class SemanticAnalysisTests
               Box.Quantity := Helper.CountBoxes(Box);
               Box.Colour := 'Blue';
               Bump();
-              Box.Modify();
+              Box.Modify(true);
               Box.Weight := 1;
               Totl := 2;
               Message('%1', Database::"Sales Box");

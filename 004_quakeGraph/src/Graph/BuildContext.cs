@@ -21,6 +21,7 @@ namespace Vallavan.Graph
     ///                          inner key = name within that type → int
     /// </summary>
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class BuildContext : IEquatable<BuildContext>, IStructuralEquatable
     {
         internal FrozenDictionary<Guid, int> moduleIndex;
@@ -32,16 +33,22 @@ namespace Vallavan.Graph
         /// None = not yet built (e.g. during per-module build). Some = populated.
         internal FSharpOption<WorkspaceSymbolIndex> symbolIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public FrozenDictionary<Guid, int> ModuleIndex => this.moduleIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FrozenDictionary<int, int> ObjectIndex => this.objectIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public DispatchIndex DispatchIndex => this.dispatchIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public FrozenDictionary<TypeId, int> TypeIndex => this.typeIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         public FrozenDictionary<int, FrozenDictionary<string, int>> DotNetIndex => this.dotNetIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
         public FSharpOption<WorkspaceSymbolIndex> SymbolIndex => this.symbolIndex;
 
         [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(BuildContext))]

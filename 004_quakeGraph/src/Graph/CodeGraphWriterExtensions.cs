@@ -392,7 +392,7 @@ public static partial class CodeGraphWriterExtensions
     switch (manipulation)
     {
       case TableManipulation.Insert:
-        if (timing.Tag != 1)
+        if (timing.Tag != 0)
         {
           label = NodeLabel.PostInsertPublisher;
           break;
@@ -400,13 +400,13 @@ public static partial class CodeGraphWriterExtensions
         label = NodeLabel.PreInsertPublisher;
         break;
       case TableManipulation.Modify:
-        label = timing.Tag == 1 ? NodeLabel.PreModifyPublisher : NodeLabel.PostModifyPublisher;
+        label = timing.Tag == 0 ? NodeLabel.PreModifyPublisher : NodeLabel.PostModifyPublisher;
         break;
       case TableManipulation.Delete:
-        label = timing.Tag == 1 ? NodeLabel.PreDeletePublisher : NodeLabel.PostDeletePublisher;
+        label = timing.Tag == 0 ? NodeLabel.PreDeletePublisher : NodeLabel.PostDeletePublisher;
         break;
       case TableManipulation.Rename:
-        label = timing.Tag == 1 ? NodeLabel.PreRenamePublisher : NodeLabel.PostRenamePublisher;
+        label = timing.Tag == 0 ? NodeLabel.PreRenamePublisher : NodeLabel.PostRenamePublisher;
         break;
       default:
         throw new Exception($"Unexpected input: {manipulation} {timing}");

@@ -12,11 +12,13 @@ using static Microsoft.FSharp.Core.LanguagePrimitives;
 namespace Vallavan.Graph;
 
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public sealed class CodeunitDispatchIndex : IEquatable<CodeunitDispatchIndex>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FrozenDictionary<int, int> runIndex;
 
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public FrozenDictionary<int, int> Run
     {
         [DebuggerNonUserCode]
@@ -107,6 +109,7 @@ public sealed class CodeunitDispatchIndex : IEquatable<CodeunitDispatchIndex>, I
 }
 
 [Serializable]
+[CompilationMapping(SourceConstructFlags.RecordType)]
 public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquatable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -130,6 +133,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal CodeunitDispatchIndex codeunitIndex;
 
+    [CompilationMapping(SourceConstructFlags.Field, 0)]
     public FrozenDictionary<int, int> ObjectIndex
     {
         [DebuggerNonUserCode]
@@ -139,6 +143,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
         }
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 1)]
     public TableDispatchIndex Table
     {
         [DebuggerNonUserCode]
@@ -148,6 +153,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
         }
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 2)]
     public PageDispatchIndex Page
     {
         [DebuggerNonUserCode]
@@ -157,6 +163,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
         }
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 3)]
     public ReportDispatchIndex Report
     {
         [DebuggerNonUserCode]
@@ -166,6 +173,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
         }
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 4)]
     public XmlPortDispatchIndex XmlPort
     {
         [DebuggerNonUserCode]
@@ -175,6 +183,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
         }
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 5)]
     public QueryDispatchIndex Query
     {
         [DebuggerNonUserCode]
@@ -184,6 +193,7 @@ public sealed class DispatchIndex : IEquatable<DispatchIndex>, IStructuralEquata
         }
     }
 
+    [CompilationMapping(SourceConstructFlags.Field, 6)]
     public CodeunitDispatchIndex Codeunit
     {
         [DebuggerNonUserCode]

@@ -25,14 +25,14 @@ public static class NodeLookup
             case DatabaseTriggerEvent.OnBeforeRename:
             case DatabaseTriggerEvent.OnAfterRename:
                 var tableEvent = new TableEvent(symbol, triggerEvent);
-                return dispatchIndex.tableIndex.triggerBodyNodes.TryGetValue(tableEvent, out var node)
+                return dispatchIndex.tableIndex.eventEntries.TryGetValue(tableEvent, out var node)
                     ? FSharpValueOption<int>.Some(node)
                     : FSharpValueOption<int>.None;
             case DatabaseTriggerEvent.OnBeforeValidate:
             case DatabaseTriggerEvent.OnAfterValidate:
                 if (field == null) return FSharpValueOption<int>.None;
                 var tableFieldEvent = new TableFieldEvent(symbol, field.Value.Name, triggerEvent);
-                return dispatchIndex.tableIndex.fieldTriggerBodyNodes.TryGetValue(tableFieldEvent, out var fieldNode)
+                return dispatchIndex.tableIndex.fieldEventEntries.TryGetValue(tableFieldEvent, out var fieldNode)
                     ? FSharpValueOption<int>.Some(fieldNode)
                     : FSharpValueOption<int>.None;
             default:
@@ -58,7 +58,7 @@ public static class NodeLookup
             case PageTriggerEvent.OnQueryClosePage:
             case PageTriggerEvent.OnAfterGetRecord:
                 var pageEvent = new PageEvent(symbol, triggerEvent);
-                return dispatchIndex.pageIndex.triggerBodyNodes.TryGetValue(pageEvent, out var node)
+                return dispatchIndex.pageIndex.eventEntries.TryGetValue(pageEvent, out var node)
                     ? FSharpValueOption<int>.Some(node)
                     : FSharpValueOption<int>.None;
             case PageTriggerEvent.OnAfterGetCurrRecord:
@@ -67,7 +67,7 @@ public static class NodeLookup
             case PageTriggerEvent.OnLookup:
                 if (field == null) return FSharpValueOption<int>.None;
                 var pageFieldEvent = new PageFieldEvent(symbol, field.Value.Name, triggerEvent);
-                return dispatchIndex.pageIndex.fieldTriggerBodyNodes.TryGetValue(pageFieldEvent, out var fieldNode)
+                return dispatchIndex.pageIndex.fieldEventEntries.TryGetValue(pageFieldEvent, out var fieldNode)
                     ? FSharpValueOption<int>.Some(fieldNode)
                     : FSharpValueOption<int>.None;
             default:

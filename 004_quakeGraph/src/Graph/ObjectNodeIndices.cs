@@ -17,6 +17,7 @@ namespace Vallavan.Graph
     /// FlowExpressionIndex: objectId (int) → list of ints
     /// </summary>
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class ObjectNodeIndices : IEquatable<ObjectNodeIndices>, IStructuralEquatable
     {
         internal FrozenDictionary<int, int> identifierIndex;
@@ -24,12 +25,16 @@ namespace Vallavan.Graph
         internal FrozenDictionary<int, FSharpList<TableRelation>> tableRelationIndex;
         internal FrozenDictionary<int, FSharpList<int>> flowExpressionIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public FrozenDictionary<int, int> IdentifierIndex => this.identifierIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public FrozenDictionary<int, int> DeclarationIndex => this.declarationIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public FrozenDictionary<int, FSharpList<TableRelation>> TableRelationIndex => this.tableRelationIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public FrozenDictionary<int, FSharpList<int>> FlowExpressionIndex => this.flowExpressionIndex;
 
         [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(ObjectNodeIndices))]

@@ -106,13 +106,13 @@ public static partial class BuiltInFunctionExtensions
         || string.Equals("SaveAsXml", name, StringComparison.InvariantCultureIgnoreCase)
         || string.Equals("SaveAsJson", name, StringComparison.InvariantCultureIgnoreCase);
 
-    public static bool IsXmlPortRunFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.XmlPort
+    public static bool IsXmlPortRunFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.XMLport
         && string.Equals(a.Name, "Run", StringComparison.InvariantCultureIgnoreCase);
 
-    public static bool IsImportFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.XmlPort
+    public static bool IsImportFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.XMLport
         && string.Equals(a.Name, "Import", StringComparison.InvariantCultureIgnoreCase);
 
-    public static bool IsExportFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.XmlPort
+    public static bool IsExportFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.XMLport
         && string.Equals(a.Name, "Export", StringComparison.InvariantCultureIgnoreCase);
 
     public static bool IsCloseFunction(BuiltInFunctionDefinition a) => a.TypeId == TypeId.Page

@@ -8,10 +8,8 @@ using DispatchSupport;
 using Vallavan.Basis;
 using Vallavan.Graph.Sparql;
 using Vallavan.License;
-#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
 using Vallavan.Semantics;
 using Vallavan.Index;
-#endif
 using System.Runtime.ExceptionServices;
 using System.Diagnostics;
 
@@ -22,7 +20,6 @@ public static partial class CodeGraphServiceExtensions
     internal static JsonSerializerOptions DefaultJsonSerializerOptions =>
         SerializerDefaults.Options;
 
-#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
     public static FSharpOption<Exception> FindSymbolError(this ICodeGraphService @this, int symbol)
     {
         var index = @this.Configuration._InternalSymbolTableIndex;
@@ -50,7 +47,6 @@ public static partial class CodeGraphServiceExtensions
             return null;
         }
     }
-#endif
 
     public static FSharp.Control.IAsyncEnumerable<TResult> QueryStream<TResult>(
         this ICodeGraphService @this,
@@ -83,7 +79,6 @@ public static partial class CodeGraphServiceExtensions
                             }))))))));
     }
 
-#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
     public static FSharpValueOption<int> FindNavigationSymbol(
         this ICodeGraphService @this,
         NavigationKey key,
@@ -102,7 +97,6 @@ public static partial class CodeGraphServiceExtensions
             return FSharpValueOption<int>.ValueNone;
         }
     }
-#endif
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.RecordType)]
@@ -258,7 +252,6 @@ public static partial class CodeGraphServiceExtensions
         }));
     }
 
-#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
     public static FSharp.Control.IAsyncEnumerable<CommitAnalysisResult> FindProceduralCommitsAsync(this ICodeGraphService @this)
     {
         return AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc((Unit _) =>
@@ -304,8 +297,9 @@ public static partial class CodeGraphServiceExtensions
                                                         {
                                                             var objectEffectingKey = objectEffectingNode.Value;
 
-                                                            if (effectKindText is RdfUri.EffectKindTagged(var effectKindTag))
+                                                            if (RdfUri.TryEffectKindTagged(effectKindText) is { IsSome: true } effectKindTagged)
                                                             {
+                                                                var effectKindTag = effectKindTagged.Value;
                                                                 var effectKind = ProceduralEffectKinds.OfString(effectKindTag);
 
                                                                 if (revObjectIndex.TryGetValue(authorityGrantingKey, out var authorityGrantingId))
@@ -352,7 +346,6 @@ public static partial class CodeGraphServiceExtensions
                             }))))));
         }));
     }
-#endif
 
     public static FSharp.Control.IAsyncEnumerable<int> FindProceduralCommitsOutAsync(this ICodeGraphService @this, int originNodeId)
     {
@@ -401,7 +394,6 @@ public static partial class CodeGraphServiceExtensions
         }));
     }
 
-#if WORKSPACE_SYMBOL_INDEX // needs the workspace symbol index (Vallavan.Index, Vallavan.Semantics) and the graph index
     public static FSharp.Control.IAsyncEnumerable<RimdAnalysisResult> FindProceduralRimdAsync(this ICodeGraphService @this, int baseObjectSymbol)
     {
         return AsyncSeqExtensions.asyncSeq.Delay(FuncConvert.FromFunc((Unit _) =>
@@ -477,7 +469,6 @@ public static partial class CodeGraphServiceExtensions
                 }));
         }));
     }
-#endif
 
     public static FSharp.Control.IAsyncEnumerable<RimdingAnalysisResult> FindProceduralRimdingAsync(this ICodeGraphService @this, int originNodeId, int tableId)
     {

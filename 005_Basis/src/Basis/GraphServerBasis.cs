@@ -9,6 +9,12 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Basis
 {
+  /// `sb +/ line`: appends a line (the F# operator the graph's printers write with).
+  public static class StringBuilderOperators
+  {
+    public static System.Text.StringBuilder op_PlusDivideEquals(System.Text.StringBuilder sb, string line) => sb.AppendLine(line);
+  }
+
   /// A step of a long operation: what it does, and how far along it is.
   public sealed class ProgressInfo(string title, ProgressIndex progressIndex)
   {

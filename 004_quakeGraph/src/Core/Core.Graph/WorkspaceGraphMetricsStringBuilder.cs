@@ -6,7 +6,7 @@ namespace Vallavan.Graph;
 [Serializable]
 [Sealed]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public sealed class WorkspaceGraphMetricsStringBuilder
+public sealed partial class WorkspaceGraphMetricsStringBuilder
 {
   internal List<WorkspaceGraphStringMetric> metrics;
 

@@ -107,7 +107,30 @@ namespace Vallavan.Graph
             "  ?code :Contains ?RimdingObject .\n" +
             $"  ?RimdingObject rdf:type ?RimdingLabel ; ?refersTo aln:{tableId} .\n" +
             "  FILTER(STRSTARTS(STR(?RimdingLabel), STR(:Rimd_)))\n}";
+
+        /// Every code node that possibly commits, the object that holds it, the objects whose code reaches it, and the
+        /// effect (the name of what it calls that commits).
+        public static readonly SparqlQuery proceduralCommitsQuery = new(
+            RdfNamespaces.SparqlPrologue +
+            "SELECT DISTINCT ?AuthorityGranting ?DatabaseEffecting ?ObjectEffecting ?EffectKind WHERE {\n" +
+            "  ?DatabaseEffecting :PossiblyCommittingProceduralFlow ?effect .\n" +
+            "  ?effect :Name ?EffectKind .\n" +
+            "  ?ObjectEffecting :Contains+ ?DatabaseEffecting .\n" +
+            "  ?start :Flow* ?DatabaseEffecting .\n" +
+            "  ?AuthorityGranting :Contains+ ?start .\n}");
+
+        /// Every record read or change (its label), the table it refers to, the object whose code holds it and the name of that code.
+        public static readonly SparqlQuery proceduralRimdQuery = new(
+            RdfNamespaces.SparqlPrologue +
+            "SELECT DISTINCT ?BaseTable ?DeclOwner ?ImplRoot ?Path WHERE {\n" +
+            "  ?rimd rdf:type ?ImplRoot ; ?refersTo ?BaseTable .\n" +
+            "  FILTER(STRSTARTS(STR(?ImplRoot), STR(:Rimd_)))\n" +
+            "  ?code :Contains ?rimd ; :Name ?Path .\n" +
+            "  ?DeclOwner :Contains+ ?code .\n}");
     }
+
+    /// A SPARQL query of the analyses.
+    public sealed record SparqlQuery(string QueryString);
 
     /// The rows of the analyses' queries, by the names of their variables.
     public static class JsonShapes
@@ -115,6 +138,8 @@ namespace Vallavan.Graph
         public sealed record Flow(string key, string value);
         public sealed record Node(string ObjectTerm);
         public sealed record Rimding(string RimdingObject, string RimdingLabel);
+        public sealed record Commit(string AuthorityGranting, string DatabaseEffecting, string ObjectEffecting, string FilePath, string EffectKind);
+        public sealed record Rimd(string BaseTable, string DeclOwner, string ImplRoot, string Path);
     }
 
     public static class SerializerDefaults
@@ -124,6 +149,28 @@ namespace Vallavan.Graph
 
     /// An object whose code reads or changes records, by its node and label.
     public sealed record RimdingAnalysisResult(int ObjectSymbol, NodeLabel Label);
+
+    /// What code does that commits the database.
+    public enum ProceduralEffectKind { Commit }
+
+    public static class ProceduralEffectKinds
+    {
+        public static ProceduralEffectKind OfString(string tag) => Enum.Parse<ProceduralEffectKind>(tag, true);
+    }
+
+    public static class RdfUri
+    {
+        /// The effect kind a commit query names (the name of what commits), if it is one.
+        public static FSharpValueOption<string> TryEffectKindTagged(string text) =>
+            Enum.TryParse<ProceduralEffectKind>(text, true, out _) ? FSharpValueOption<string>.NewValueSome(text) : FSharpValueOption<string>.ValueNone;
+    }
+
+    /// A commit: the object whose code reaches it (its symbol), the node that commits, the object that holds that node (its
+    /// symbol), its file and the effect.
+    public sealed record CommitAnalysisResult(int AuthorityGranting, int DatabaseEffecting, int ObjectEffecting, string FilePath, ProceduralEffectKind EffectKind);
+
+    /// A record read or change: the object whose code does it (its symbol), the name of that code, the table (its symbol) and the label.
+    public sealed record RimdAnalysisResult(int DeclOwner, string Path, int BaseTable, NodeLabel ImplRoot);
 
     public static partial class CodeGraphServiceExtensions
     {
@@ -355,8 +402,9 @@ namespace Vallavan.Graph
     public sealed class CodeGraphServiceConfiguration
     {
         public CodeGraphServiceConfiguration(Ulid id, string triplesDataPath, string datasetBaseName, FlowDetail maxFlowDetail,
-            FlowDetail defaultFlowDetail, FSharpOption<JavaRuntimeSettings> javaRuntimeSettings, Serilog.ILogger logger)
+            FlowDetail defaultFlowDetail, FSharpOption<JavaRuntimeSettings> javaRuntimeSettings, Serilog.ILogger logger, WorkspaceCodeGraphIndex symbolTableIndex = null)
         {
+            this._InternalSymbolTableIndex = symbolTableIndex ?? WorkspaceCodeGraphIndex.Empty;
             this.Id = id;
             this.TriplesDataPath = triplesDataPath;
             this.DatasetBaseName = datasetBaseName;
@@ -382,6 +430,9 @@ namespace Vallavan.Graph
         public FSharpOption<JavaRuntimeSettings> javaRuntimeSettings { get; }
 
         public Serilog.ILogger _InternalLogger { get; }
+
+        /// The index of the translated graph: its nodes of modules, objects, declarations and names, and the translation errors.
+        public WorkspaceCodeGraphIndex _InternalSymbolTableIndex { get; }
 
         public string Descriptor => $"{this.DatasetBaseName} {this.Id}";
 

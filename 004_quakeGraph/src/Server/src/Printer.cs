@@ -61,6 +61,7 @@ public static partial class CodeGraphPrinter
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class Options
     {
         internal StringBuilder outputBuilder;
@@ -73,14 +74,19 @@ public static partial class CodeGraphPrinter
 
         internal bool includePosition;
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public StringBuilder StringBuilder => outputBuilder;
 
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public WorkspaceSymbolIndex WorkspaceSymbolIndex => symbolIndex;
 
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public FSharpList<CodeGraphServiceExtensions.ContextFreeGraphNode> ContextFreeNodes => contextFreeNodes2;
 
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public Forest<int, GraphNode> ContextualizedNodes => contextualizedForest;
 
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         public bool IncludePos => includePosition;
 
         [DynamicDependency(
@@ -103,7 +109,7 @@ public static partial class CodeGraphPrinter
 
         public override string ToString()
         {
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<Options, string>, Unit, string, string, Options>("%+A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<Options, string>, Unit, string, string, Options>("%+A")).Invoke(this);
         }
     }
 

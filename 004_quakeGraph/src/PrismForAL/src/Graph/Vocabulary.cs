@@ -42,6 +42,8 @@ public enum EdgeLabel
     Contains = 1, Dispatcher, Annotation,
     Flow, PossiblyCommittingFlow, PossiblyCommittingProceduralFlow,
     VariableType, ParameterType, ReturnType, FieldType, ExpressionType,
+    // name resolution: from a name in code to its declaration
+    Declaration,
 }
 
 /// The node properties (`:` followed by the member name).

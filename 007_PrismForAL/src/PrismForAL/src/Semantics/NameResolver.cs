@@ -41,7 +41,6 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     readonly Dictionary<int, List<Member>> objectMembers = [];
     readonly Dictionary<int, Dictionary<string, Member>> recordMembers = [];
     readonly Stack<Value> withs = [];
-    readonly Dictionary<Guid, List<Guid>> visibleModules = [];
     readonly Dictionary<string, TypeDefinition> returnTypes = new(StringComparer.OrdinalIgnoreCase);
     Dictionary<int, List<int>> extensionsByBasis;
     Dictionary<string, Member> globals, locals;
@@ -163,24 +162,20 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
 
     /// The object a reference from an object names: one its module declares, else one a module it depends on declares,
     /// else the one object of the workspace (-1: none).
-    int ResolveObject(int context, ObjectType type, Reference reference)
+    internal static int ResolveObject(WorkspaceSymbolIndex symbols, int context, ObjectType type, Reference reference)
     {
         var target = new ObjectReference(type, reference);
-        foreach (var module in VisibleModules(symbols.ModuleId(context)))
-            if (symbols.TryObjectSymbol(new QualifiedObjectReference(module, target)) is { IsSome: true } found) return found.Value;
+        var modules = new List<Guid> { symbols.ModuleId(context) };
+        for (var i = 0; i < modules.Count; i++)
+        {
+            if (symbols.TryObjectSymbol(new QualifiedObjectReference(modules[i], target)) is { IsSome: true } found) return found.Value;
+            if (symbols.TryGetModule(modules[i]) is { } module)
+                modules.AddRange(module.Value.Dependencies.Select(d => d.moduleId).Where(m => !modules.Contains(m)));
+        }
         return symbols.TryContextFreeObjectSymbol(target) is { IsSome: true } any ? any.Value : -1;
     }
 
-    List<Guid> VisibleModules(Guid module)
-    {
-        if (visibleModules.TryGetValue(module, out var modules)) return modules;
-        modules = [module];
-        for (var i = 0; i < modules.Count; i++)
-            if (symbols.TryGetModule(modules[i]) is { } found)
-                foreach (var dependency in found.Value.Dependencies)
-                    if (!modules.Contains(dependency.moduleId)) modules.Add(dependency.moduleId);
-        return visibleModules[module] = modules;
-    }
+    int ResolveObject(int context, ObjectType type, Reference reference) => ResolveObject(symbols, context, type, reference);
 
     Value ToValue(TypeDefinition type, int context)
     {

@@ -283,4 +283,10 @@ public static partial class SemanticAnalysis
     /// value before it is of (a record's table and its extensions, a codeunit, a page...).
     public static ImmutableArray<SemanticReference> resolveNames(WorkspaceSymbolIndex symbols, int symbol, AlObject alObject) =>
         new NameResolver(symbols, symbol, alObject).Resolve();
+
+    /// The object that a reference in the code of an object names: one that the object's module declares, else one that a
+    /// module it depends on declares, else the one object of the workspace.
+    public static FSharpValueOption<int> tryResolveObject(WorkspaceSymbolIndex symbols, int symbol, ObjectReference reference) =>
+        NameResolver.ResolveObject(symbols, symbol, reference.Type, reference.Reference) is var found and >= 0
+            ? FSharpValueOption<int>.NewValueSome(found) : FSharpValueOption<int>.ValueNone;
 }
