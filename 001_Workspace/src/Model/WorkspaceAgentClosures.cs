@@ -136,7 +136,8 @@ internal static partial class AgentContinuations
     {
         public override FSharpAsync<Unit> Invoke(Unit _)
         {
-            if (!@this.modules.All(m => m.Completion.IsCompleted))
+            // Counted by their messages: a module completes after its files are posted, but maybe before another module's message is handled.
+            if (++@this.modulesCompleted < @this.modules.Length)
                 return Builder.Zero();
             if (@this.modules.FirstOrDefault(m => !m.Completion.IsCompletedSuccessfully) is { } failed)
                 throw failed.Completion.Exception?.InnerException ?? new OperationCanceledException($"{failed.Descriptor} was stopped");

@@ -202,6 +202,7 @@ public sealed class WorkspaceAgent : IWorkspaceAgent, IAsyncDisposable
     internal readonly SafeTaskCompletionSource<uint> fileTally;
     internal uint fileTallyAggregate;
     internal int fileTalliesCompleted;
+    internal int modulesCompleted;
     internal ProgressIndex aggregateProgress = new(0u, FSharpValueOption<uint>.ValueNone);
     internal FSharpList<IWorkspaceModuleAgent> modules = FSharpList<IWorkspaceModuleAgent>.Empty;
     internal FSharpList<WorkspaceFile> files = FSharpList<WorkspaceFile>.Empty;

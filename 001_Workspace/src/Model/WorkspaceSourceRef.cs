@@ -35,6 +35,10 @@ public abstract class WorkspaceSourceRef
 
     public override string ToString() => $"{Type} {Name}";
 
+    public static WorkspaceSourceRef NewDirectory(FilePath item) => new Directory(item);
+    public static WorkspaceSourceRef NewWorkspaceFile(FilePath item1) => new WorkspaceFile(item1);
+    public static WorkspaceSourceRef NewSinglePackage(FilePath item) => new SinglePackage(item);
+
     [Serializable] public sealed class Directory(FilePath item) : WorkspaceSourceRef { internal readonly FilePath item = item; }
     [Serializable] public sealed class WorkspaceFile(FilePath item1) : WorkspaceSourceRef { internal readonly FilePath item1 = item1; }
     [Serializable] public sealed class SinglePackage(FilePath item) : WorkspaceSourceRef { internal readonly FilePath item = item; }

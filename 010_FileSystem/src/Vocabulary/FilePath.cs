@@ -42,7 +42,7 @@ public readonly struct FilePath : IEquatable<FilePath>, IStructuralEquatable, IC
   /// The last segment.
   public FilePath LastNameAsPath => new(LastName);
 
-  string LastName => item.TrimEnd('/')[(item.TrimEnd('/').LastIndexOf('/') + 1)..];
+  public string LastName => item.TrimEnd('/')[(item.TrimEnd('/').LastIndexOf('/') + 1)..];
 
   public FilePath Parent
   {

@@ -1,0 +1,142 @@
+using ClosedXML.Excel;
+using Serilog.Events;
+using Vallavan.Prism.Reporting;
+using Vallavan.PrismCmd;
+using IOPath = System.IO.Path;
+using File = System.IO.File;
+
+namespace Prism.Tests;
+
+/// The report command's handler, as the registered command calls it, on a workspace of module A (a table, its list page, two
+/// codeunits and a file with a syntax error) that depends on the package C in its .alpackages folder.
+[Collection("Console")]
+public class ReportCommandTests : IDisposable
+{
+  static readonly Guid AId = new("aaaaaaaa-0000-0000-0000-000000000001"), CId = new("cccccccc-0000-0000-0000-000000000003");
+  readonly string folder = IOPath.Combine(IOPath.GetTempPath(), "prism-report-" + Guid.NewGuid().ToString("N"));
+  readonly System.IO.StringWriter error = new();
+  string Workspace => IOPath.Combine(folder, "ws");
+
+  public ReportCommandTests()
+  {
+    System.IO.Directory.CreateDirectory(Workspace);
+    File.WriteAllText(IOPath.Combine(Workspace, "app.json"), $$"""
+      { "id": "{{AId}}", "name": "A", "publisher": "Contoso", "version": "1.0.0.0",
+        "dependencies": [ { "id": "{{CId}}", "name": "C", "publisher": "Contoso", "version": "2.0.0.0" } ] }
+      """);
+    File.WriteAllText(IOPath.Combine(Workspace, "Box.Table.al"), "table 50100 Box { LookupPageId = \"Box List\"; fields { field(1; \"No.\"; Code[20]) { } } }");
+    File.WriteAllText(IOPath.Combine(Workspace, "BoxList.Page.al"), """
+      page 50101 "Box List" { SourceTable = Box; layout { area(Content) { field("No."; Rec."No.") { } } }
+        var Mgt: Codeunit "Box Mgt"; }
+      """);
+    File.WriteAllText(IOPath.Combine(Workspace, "BoxMgt.Codeunit.al"), "codeunit 50102 \"Box Mgt\" { procedure Count(): Integer var Box: Record Box; begin exit(Box.Count()); end; }");
+    File.WriteAllText(IOPath.Combine(Workspace, "Orphan.Codeunit.al"), "codeunit 50103 Orphan { }");
+    File.WriteAllText(IOPath.Combine(Workspace, "Broken.Codeunit.al"), "codeunit 50104 Broken { trigger OnRun() begin x := ; end; }");
+    WorkspaceAgentTests.WritePackage(folder, IOPath.Combine("ws", ".alpackages"), CId, "C", "2.1.0.0");
+    System.Console.SetError(error);
+  }
+
+  public void Dispose()
+  {
+    System.Console.SetError(new System.IO.StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+    Environment.ExitCode = 0;
+    System.IO.Directory.Delete(folder, true);
+  }
+
+  (int Code, string Output) Run(ReportKind kind, bool isStrict = false, string workspace = null)
+  {
+    var output = IOPath.Combine(folder, Report.defaultFileName(kind));
+    var code = new ReportCommandHandler(kind).Invoke(workspace ?? Workspace, output, IOPath.Combine(folder, "prism.log"), LogEventLevel.Information, isStrict)
+      .WaitAsync(TimeSpan.FromSeconds(60)).GetAwaiter().GetResult();
+    return (code, output);
+  }
+
+  [Fact]
+  public void ParseErrorsListsTheUnitWithASyntaxErrorWithItsModuleAndMessage()
+  {
+    var (code, output) = Run(ReportKind.ParseErrors);
+
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    var lines = File.ReadAllLines(output);
+    Assert.Equal(["1 compilation unit(s) with parse errors", "", "Broken.Codeunit.al (Al)", $"  module A by Contoso 1.0.0.0 ({AId})"], lines[..4]);
+    Assert.StartsWith("  line 1, column ", Assert.Single(lines[4..]));
+    Assert.Contains("Broken.Codeunit.al", error.ToString());
+  }
+
+  [Fact]
+  public void InStrictModeAParseErrorFailsTheReportWithItsExitCode()
+  {
+    var (code, output) = Run(ReportKind.ParseErrors, isStrict: true);
+
+    Assert.Equal((int)PrismCmdExit.CompilationUnitParseError, code);
+    Assert.Equal(code, Environment.ExitCode);
+    Assert.False(File.Exists(output));
+    Assert.Contains("Strict mode failure: 1 compilation unit parse error", error.ToString());
+  }
+
+  [Fact]
+  public void ObjectUsagesCountEachObjectsUsagesPerDependencyType()
+  {
+    var (_, dependencies) = Run(ReportKind.ObjectDependencies);
+    var (code, usages) = Run(ReportKind.CategorizedObjectUsages);
+
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    Assert.Equal(File.ReadAllText(dependencies), File.ReadAllText(usages));
+    var rows = File.ReadAllLines(usages).Select(l => l.Split(',')).ToList();
+    string Count(string name, string type) => rows[1..].Single(r => r[3] == name)[Array.IndexOf(rows[0], type)];
+    Assert.Equal(["Module", "Object Type", "Object Id", "Object Name", "Extends"], rows[0][..5]);
+    Assert.Equal(["A,Table,50100,Box", "A,Page,50101,Box List", "A,Codeunit,50102,Box Mgt", "A,Codeunit,50103,Orphan", "C,Codeunit,50200,C Box"],
+      rows[1..].Select(r => string.Join(",", r[..4])));
+    Assert.Equal(("1", "1", "2"), (Count("Box", "SourceTable"), Count("Box", "Variable"), Count("Box", "Total")));
+    Assert.Equal(("1", "1"), (Count("Box List", "LookupPage"), Count("Box Mgt", "Variable")));
+    Assert.Equal(("0", "0"), (Count("Orphan", "Total"), Count("C Box", "Total")));
+  }
+
+  [Fact]
+  public void UnreferencedObjectsListsTheWorkspacesOwnObjectsThatNothingUses()
+  {
+    var (code, output) = Run(ReportKind.UnreferencedObjects);
+
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    Assert.Equal(["Module,Object Type,Object Id,Object Name,File", "A,Codeunit,50103,Orphan,Orphan.Codeunit.al"], File.ReadAllLines(output));
+  }
+
+  [Fact]
+  public void SolutionMetricsWritesAWorkbookOfTheModulesTheirObjectTypesAndObjects()
+  {
+    var (code, output) = Run(ReportKind.SolutionMetrics);
+
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    using var workbook = new XLWorkbook(output);
+    string[] Row(string sheet, int row) => workbook.Worksheet(sheet).Row(row).CellsUsed().Select(c => c.GetFormattedString()).ToArray();
+    Assert.Equal(["A", "Contoso", "1.0.0.0", AId.ToString(), "Workspace", "4", "5", "1"], Row("Modules", 2));
+    Assert.Equal(["C", "Contoso", "2.1.0.0", CId.ToString(), "Package", "1", "1", "0"], Row("Modules", 3));
+    Assert.Equal(["Module", "Table", "Page", "Codeunit", "Total"], Row("Object Types", 1));
+    Assert.Equal(["A", "1", "1", "2", "4"], Row("Object Types", 2));
+    Assert.Equal(["C", "Codeunit", "50200", "C Box", "SymbolReference.json"], Row("Objects", 6)[..4].Append(IOPath.GetFileName(Row("Objects", 6)[4])));
+  }
+
+  [Fact]
+  public void AWorkspacePathThatDoesNotExistGivesAMessageAndAnErrorExitCode()
+  {
+    var (code, output) = Run(ReportKind.ParseErrors, workspace: IOPath.Combine(folder, "missing"));
+
+    Assert.Equal((int)PrismCmdExit.Error, code);
+    Assert.Contains("The parse errors report failed: No workspace at", error.ToString());
+    Assert.False(File.Exists(output));
+  }
+
+  [Fact]
+  public async Task WithoutALicenceTheReportCommandOffersNoKind()
+  {
+    var help = new System.IO.StringWriter();
+    var console = System.Console.Out;
+    System.Console.SetOut(help);
+    try { Assert.Equal(0, await Program.Main(["report", "--help"])); }
+    finally { System.Console.SetOut(console); }
+
+    Assert.Contains(" report [options]", help.ToString());
+    Assert.DoesNotContain("Commands:", help.ToString());
+    Assert.Equal(9, Vallavan.Basis.Reflection.getAllUnionCases<ReportKind>().Select(Report.commandName).Distinct().Count());
+  }
+}
