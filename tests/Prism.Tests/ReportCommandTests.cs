@@ -8,8 +8,9 @@ using File = System.IO.File;
 namespace Prism.Tests;
 
 /// The report command's handler, as the registered command calls it, on a workspace of module A (a table, its list page, two
-/// codeunits and a file with a syntax error) that depends on the package C in its .alpackages folder.
-[Collection("Console")]
+/// codeunits and a file with a syntax error) that depends on the package C in its .alpackages folder. The graph reports start a
+/// graph server, so these tests (the only ones that capture the console) run in the collection of the tests that do.
+[Collection("graph server")]
 public class ReportCommandTests : IDisposable
 {
   static readonly Guid AId = new("aaaaaaaa-0000-0000-0000-000000000001"), CId = new("cccccccc-0000-0000-0000-000000000003");
@@ -46,7 +47,7 @@ public class ReportCommandTests : IDisposable
   (int Code, string Output) Run(ReportKind kind, bool isStrict = false, string workspace = null)
   {
     var output = IOPath.Combine(folder, Report.defaultFileName(kind));
-    var code = new ReportCommandHandler(kind).Invoke(workspace ?? Workspace, output, IOPath.Combine(folder, "prism.log"), LogEventLevel.Information, isStrict)
+    var code = new ReportCommandHandler(kind).Invoke(workspace ?? Workspace, output, IOPath.Combine(folder, "prism.log"), LogEventLevel.Debug, isStrict)
       .WaitAsync(TimeSpan.FromSeconds(60)).GetAwaiter().GetResult();
     return (code, output);
   }
@@ -114,6 +115,67 @@ public class ReportCommandTests : IDisposable
     Assert.Equal(["Module", "Table", "Page", "Codeunit", "Total"], Row("Object Types", 1));
     Assert.Equal(["A", "1", "1", "2", "4"], Row("Object Types", 2));
     Assert.Equal(["C", "Codeunit", "50200", "C Box", "SymbolReference.json"], Row("Objects", 6)[..4].Append(IOPath.GetFileName(Row("Objects", 6)[4])));
+  }
+
+  /// A codeunit of A: Outer calls RunSecret, which calls the package procedure "C Box".Secret (marked [Scope('OnPrem')]); RunOpen
+  /// calls "C Box".Open (marked [Scope('Cloud')]) and reads a name that nothing declares.
+  void WriteCaller() => File.WriteAllText(IOPath.Combine(Workspace, "Caller.Codeunit.al"), """
+    codeunit 50110 Caller
+    {
+        procedure Outer() begin RunSecret(); end;
+        procedure RunSecret() var Box: Codeunit "C Box"; begin Box.Secret(); end;
+        procedure RunOpen() var Box: Codeunit "C Box"; Count: Integer; begin Box.Open(); Count := Nowhere; end;
+    }
+    """);
+
+  [Fact]
+  public void OnPremUsagesListEachProcedureThatReachesAPackageProcedureMarkedOnPremWithItsPathAndLeaveNoGraphServerRunning()
+  {
+    WriteCaller();
+    var (code, output) = Run(ReportKind.OnPremUsages);
+
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    Assert.Equal(["Module,Object Type,Object Id,Object Name,Procedure,OnPrem Procedure,Path",
+      "A,Codeunit,50110,Caller,Outer,\"Codeunit \"\"C Box\"\".Secret\",\"Codeunit Caller.Outer > Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\"",
+      "A,Codeunit,50110,Caller,RunSecret,\"Codeunit \"\"C Box\"\".Secret\",\"Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\""], File.ReadAllLines(output));
+    var server = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(IOPath.Combine(folder, "prism.log")), @"GraphServer process started with PID=(\d+)");
+    Assert.True(server.Success);
+    Assert.Throws<ArgumentException>(() => System.Diagnostics.Process.GetProcessById(int.Parse(server.Groups[1].Value)));
+  }
+
+  [Fact]
+  public void NameResolutionAndUnresolvedNamesSplitTheNamesOfACodeunitByWhetherADeclarationIsFound()
+  {
+    WriteCaller();
+    var (code, resolved) = Run(ReportKind.NameResolution);
+    var (_, unresolved) = Run(ReportKind.UnresolvedNames);
+
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    string[] Caller(string path) => [.. File.ReadAllLines(path).Where(l => l.StartsWith("A,Codeunit,50110,Caller,")).Select(l => l[24..])];
+    Assert.Equal("Module,Object Type,Object Id,Object Name,Line,Column,Name,Declaration,Declared In", File.ReadLines(resolved).First());
+    Assert.Equal(["3,29,RunSecret,DataMethod RunSecret,Codeunit 50110 Caller", "4,60,Box,ValueVariable Box,Codeunit 50110 Caller",
+      "4,64,Secret,DataMethod Secret,Codeunit 50200 C Box", "5,74,Box,ValueVariable Box,Codeunit 50110 Caller", "5,78,Open,DataMethod Open,Codeunit 50200 C Box",
+      "5,86,Count,ValueVariable Count,Codeunit 50110 Caller"], Caller(resolved));
+    Assert.Equal(["5,95,Nowhere,,"], Caller(unresolved));
+  }
+
+  [Fact]
+  public void AnObjectTheGraphCannotTranslateFailsAStrictGraphReportWithItsExitCodeAndIsPrintedOtherwise()
+  {
+    File.Delete(IOPath.Combine(Workspace, "Broken.Codeunit.al"));
+    File.WriteAllText(IOPath.Combine(Workspace, "Cleanup.Codeunit.al"), "codeunit 50105 Cleanup { procedure Clear() var B: Record Box; begin B.Truncate(); end; }");
+
+    var (strictCode, strictOutput) = Run(ReportKind.OnPremUsages, isStrict: true);
+    Assert.Equal((int)PrismCmdExit.GraphTranslationError, strictCode);
+    Assert.False(File.Exists(strictOutput));
+    Assert.Contains("Strict mode failure: 1 graph translation error", error.ToString());
+
+    error.GetStringBuilder().Clear();
+    var (code, output) = Run(ReportKind.OnPremUsages);
+    Assert.Equal((int)PrismCmdExit.Success, code);
+    Assert.True(File.Exists(output));
+    Assert.StartsWith("1 name resolution graph translation error:", error.ToString());
+    Assert.Matches(@"\| Unexpected discriminator: Remove +\| aaaaaaaa-0000-0000-0000-000000000001 \| A +\| Contoso +\| 1\.0\.0\.0 +\| Cleanup +\| Codeunit +\|", error.ToString());
   }
 
   [Fact]

@@ -45,7 +45,8 @@ public class WorkspaceAgentTests : IDisposable
     </Package>
     """;
 
-  /// Writes a .app package into the folder: the 40-byte NAVX header and a zip with its manifest and symbols (or the given bytes for the zip).
+  /// Writes a .app package into the folder: the 40-byte NAVX header and a zip with its manifest and symbols (codeunit "{name} Box", whose
+  /// procedure Secret is marked [Scope('OnPrem')] and Open [Scope('Cloud')]), or the given bytes for the zip.
   string WritePackage(string sub, Guid id, string name, string version, byte[] zipBytes = null, params (Guid, string, string)[] dependencies) =>
     WritePackage(folder, sub, id, name, version, zipBytes, dependencies);
 
@@ -56,7 +57,10 @@ public class WorkspaceAgentTests : IDisposable
     {
       using var archive = new ZipArchive(zip, ZipArchiveMode.Create, true);
       foreach (var (entry, text) in new[] { ("NavxManifest.xml", Manifest(id, name, version, dependencies)),
-                 ("SymbolReference.json", $$"""{ "Codeunits": [ { "Id": 50200, "Name": "{{name}} Box" } ] }"""), ($"Translations/{name}.de-DE.xlf", Xliff("de-DE", name)) })
+                 ("SymbolReference.json", $$"""
+                   { "Codeunits": [ { "Id": 50200, "Name": "{{name}} Box", "Methods": [ { "Name": "Secret", "Attributes": [ { "Name": "Scope", "Arguments": [ { "Value": "OnPrem" } ] } ] },
+                     { "Name": "Open", "Attributes": [ { "Name": "Scope", "Arguments": [ { "Value": "Cloud" } ] } ] } ] } ] }
+                   """), ($"Translations/{name}.de-DE.xlf", Xliff("de-DE", name)) })
         using (var writer = new StreamWriter(archive.CreateEntry(entry).Open())) writer.Write(text);
     }
     else

@@ -251,6 +251,7 @@ namespace Vallavan.Workspace
 
 namespace Vallavan.SymbolReference
 {
+    using Microsoft.FSharp.Collections;
     using Vallavan.Syntax;
 
     // One object of a symbol file (SymbolReference.json): its kind, number, name and JSON, with the syntax tree's references to it.
@@ -275,6 +276,43 @@ namespace Vallavan.SymbolReference
         public static SymbolStructure NewNamespace(string item) => new Namespace(item);
         [Serializable] public sealed class Object(SymbolReferenceObject item) : SymbolStructure { public SymbolReferenceObject Item => item; public override int Tag => Tags.Object; }
         [Serializable] public sealed class Namespace(string item) : SymbolStructure { public string Item => item; public override int Tag => Tags.Namespace; }
+    }
+
+    // The syntax tree that a symbol file gives of an object: for a codeunit, table or page its procedures (the "Methods"), each
+    // with its attributes ([Scope('OnPrem')]: their text arguments as string literals) and access; none for the other kinds.
+    // A symbol file holds no code and no positions: a procedure's name stands at its index among the object's procedures.
+    public static class SymbolObjectTree
+    {
+        public static FSharpOption<AlObject> Of(SymbolReferenceObject symbolObject)
+        {
+            var none = System.Collections.Immutable.ImmutableArray<Position>.Empty;
+            var methods = symbolObject.Element.TryGetProperty("Methods", out var array) && array.ValueKind == JsonValueKind.Array ? array.EnumerateArray().ToList() : [];
+            var code = Tuple.Create(FSharpList<VariableDeclarations>.Empty, ProcedureDeclaration.NewDeclarations(ListModule.OfSeq(methods.Select((method, index) =>
+                ProcedureDeclaration.NewProcedure(ListModule.OfSeq(Items(method, "Attributes").Select(attribute => new Annotation(Name(attribute, index),
+                        Expression.NewListLiteral(ListModule.OfSeq(Items(attribute, "Arguments").Select(a => Expression.NewStringLiteral(a.TryGetProperty("Value", out var v) ? v.ToString() : "", none))), none), none))),
+                    Flag(method, "IsLocal") ? ProcedureScope.Local : Flag(method, "IsInternal") ? ProcedureScope.Internal : Flag(method, "IsProtected") ? ProcedureScope.Protected : ProcedureScope.Global,
+                    Name(method, index), FSharpList<Parameter>.Empty, FSharpOption<ReturnValue>.None, FSharpList<VariableDeclarations>.Empty,
+                    Statement.NewBlock(FSharpList<Statement>.Empty, none), none)))), EventDeclaration.NewDeclarations(FSharpList<EventDeclaration>.Empty), none);
+            var properties = Property.NewProperties(FSharpList<Property>.Empty);
+            var tree = symbolObject.Type switch
+            {
+                ObjectType.Codeunit => AlObject.NewCodeunit(symbolObject.Id, symbolObject.Name, FSharpList<ObjectReference>.Empty, Tuple.Create(properties, code), none),
+                ObjectType.Table => AlObject.NewTable(symbolObject.Id, symbolObject.Name, Tuple.Create(properties, new Fields(FSharpList<Field>.Empty, none),
+                    new Keys(FSharpList<Key>.Empty, none), FSharpOption<FieldGroups>.None, code), none),
+                ObjectType.Page => AlObject.NewPage(symbolObject.Id, symbolObject.Name, Tuple.Create(properties, FSharpOption<PageLayout>.None, FSharpOption<PageActions>.None,
+                    FSharpOption<PageViews>.None, code), none),
+                _ => null,
+            };
+            return tree is null ? null : FSharpOption<AlObject>.Some(tree);
+        }
+
+        static IEnumerable<JsonElement> Items(JsonElement element, string name) =>
+            element.TryGetProperty(name, out var items) && items.ValueKind == JsonValueKind.Array ? items.EnumerateArray() : [];
+
+        static bool Flag(JsonElement element, string name) => element.TryGetProperty(name, out var flag) && flag.ValueKind == JsonValueKind.True;
+
+        static Identifier Name(JsonElement element, int index) =>
+            new(element.TryGetProperty("Name", out var name) ? name.GetString() : "", new Position(index, index, 0, 0));
     }
 }
 

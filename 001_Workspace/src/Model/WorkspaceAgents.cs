@@ -90,14 +90,20 @@ public sealed class CompilationUnitParserAgent : ICompilationUnitParserAgent
         var type = WorkspaceFileExtensions.TryGetCompilationUnitType(request.Path, PathComparison.CaseInsensitive);
         if (type.IsNone || type.Item.Equals(CompilationUnitType.Al))
             return parser.Invoke(Tuple.Create(source, request.Symbols, FSharpList<CompilerDirective>.Empty));
+        return ReadSymbols(source, type.Item);
+    }
+
+    /// The objects of a symbol file (SymbolReference.json, or one object's .prism-symbol in the folder of its kind), each with the tree the file gives of it.
+    internal static CompilationUnitFile ReadSymbols(SourceFileInfo source, CompilationUnitType type)
+    {
         using var json = JsonDocument.Parse(source.Content.ReadText());
-        var objects = type.Item.Equals(CompilationUnitType.SymbolReference)
+        var objects = type.Equals(CompilationUnitType.SymbolReference)
             ? JsonSymbolStructureParser.Parse(json, new JsonSymbolStructureParserOptions(true)).OfType<SymbolStructure.Object>().Select(o => o.Item)
-            : [new SymbolReferenceObject(Enum.Parse<ObjectType>(request.Path.Parent.LastNameAsPath.Name), json.RootElement.GetProperty("Id").GetInt32(),
+            : [new SymbolReferenceObject(Enum.Parse<ObjectType>(source.Id.Path.Parent.LastNameAsPath.Name), json.RootElement.GetProperty("Id").GetInt32(),
                 json.RootElement.GetProperty("Name").GetString(), json.RootElement)];
         var origin = new Position(0, 0, 0, 0);
-        var infos = ListModule.OfSeq(objects.Select(o => new AlObjectInfo(o.IdReference, o.NameReference, source.Id, origin, origin, null)).ToList());
-        return new CompilationUnitFile(source.Id, request.ModuleId, type.Item, FSharpResult<CompilationUnitInfo, Exception>.NewOk(new CompilationUnitInfo(source, infos,
+        var infos = ListModule.OfSeq(objects.Select(o => new AlObjectInfo(o.IdReference, o.NameReference, source.Id, origin, origin, SymbolObjectTree.Of(o))).ToList());
+        return new CompilationUnitFile(source.Id, source.ModuleId, type, FSharpResult<CompilationUnitInfo, Exception>.NewOk(new CompilationUnitInfo(source, infos,
             FSharpList<NamespaceName>.Empty, FSharpList<NamespaceName>.Empty, FSharpList<CompilerDirective>.Empty, FSharpList<Exception>.Empty, FSharpList<Exception>.Empty)));
     }
 }
@@ -128,7 +134,8 @@ public enum ObjectLookupAction { FromMemory, FromFile }
 
 public static class IWorkspaceAgentExtensions
 {
-    /// The object's syntax tree, with its module: kept in memory, or parsed again from its compilation unit's source when not kept or when asked.
+    /// The object's syntax tree, with its module: kept in memory, or parsed (a symbol file read) again from its compilation unit's source when not
+    /// kept or when asked; null for an object of a symbol file that gives no tree of it.
     public static FSharpAsync<ModuleItem<AlObject>> GetObject(IWorkspaceAgent workspace, QualifiedObjectReference objectRef, ObjectLookupAction lookupAction) =>
         AgentLoops.FromTask(() => Task.Run(() =>
         {
@@ -138,8 +145,9 @@ public static class IWorkspaceAgentExtensions
             if (lookupAction == ObjectLookupAction.FromMemory && Find(info).contextObject is { } kept)
                 return new ModuleItem<AlObject>(file.id, kept.Value);
             var symbols = workspace.Modules.FirstOrDefault(m => m.Id == file.id)?.Module.resolution is { IsSome: true } r ? r.Item.module.property28 : SetModule.Empty<PreprocessorSymbol>();
-            var parsed = ((WorkspaceAgent)workspace).cro.parser.Invoke(Tuple.Create(info.source, symbols, FSharpList<CompilerDirective>.Empty));
-            return new ModuleItem<AlObject>(file.id, Find(parsed.compilationUnitResult.ResultValue).contextObject.Value);
+            var parsed = file.Type.Equals(CompilationUnitType.Al) ? ((WorkspaceAgent)workspace).cro.parser.Invoke(Tuple.Create(info.source, symbols, FSharpList<CompilerDirective>.Empty))
+                : CompilationUnitParserAgent.ReadSymbols(info.source, file.Type);
+            return Find(parsed.compilationUnitResult.ResultValue).contextObject is { } tree ? new ModuleItem<AlObject>(file.id, tree.Value) : null;
         }));
 }
 

@@ -16,6 +16,7 @@ using Vallavan.Graph;
 using Vallavan.Graph.Server;
 using Vallavan.Index;
 using Vallavan.Prism.Reporting;
+using Vallavan.Semantics;
 using Vallavan.Workspace;
 
 namespace Vallavan.PrismCmd;
@@ -163,12 +164,34 @@ internal sealed class LoadSymbolsBody(WorkspaceSourceRef sourceRef, ILogger logg
     }
 }
 
-/// The code graph of the workspace, for the graph reports: not loaded by this build yet.
+/// The code graph of the workspace, for the graph reports: the workspace translated into Turtle files in a folder of its own, and a
+/// graph service started on them through the supervisor. In strict mode an object that could not be translated fails the load;
+/// otherwise the translation errors are printed.
 internal sealed class LoadGraphBody(ICodeGraphServiceSupervisor supervisor, WorkspaceSymbolIndex symbols, ILogger logger, bool isStrict)
     : FSharpFunc<Unit, FSharpAsync<ISpecializedCodeGraphService>>
 {
-    public override FSharpAsync<ISpecializedCodeGraphService> Invoke(Unit _) =>
-        throw new NotSupportedException("The code graph of a workspace is not loaded by this build yet.");
+    public override FSharpAsync<ISpecializedCodeGraphService> Invoke(Unit _) => FSharpAsync.AwaitTask(LoadAsync());
+
+    async Task<ISpecializedCodeGraphService> LoadAsync()
+    {
+        var triples = Path.Combine(Path.GetTempPath(), "prism-graph-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            var graphIndex = await new WorkspaceCodeGraphTranslator(new WorkspaceCodeGraphTranslatorOptions(symbols, triples, false)).startDataflow();
+            if (isStrict && graphIndex.SyntaxTranslationErrors.Count + graphIndex.NameResolutionTranslationErrors.Count > 0)
+                throw new StrictGraphTranslationException(symbols, graphIndex);
+            Report.printSyntaxGraphTranslationErrors(symbols, graphIndex);
+            Report.printNameResolutionGraphTranslationErrors(symbols, graphIndex);
+            var configuration = new CodeGraphServiceConfiguration(Ulid.NewUlid(), triples, "workspace", FlowDetail.Procedural, FlowDetail.Procedural, null, logger, graphIndex);
+            return (ISpecializedCodeGraphService)await FSharpAsync.StartAsTask(supervisor.StartServiceAsync(configuration,
+                new Progress<ProgressInfo>(p => logger.Debug("{progress}", p.ToString()))), null, null);
+        }
+        catch
+        {
+            if (Directory.Exists(triples)) Directory.Delete(triples, true);
+            throw;
+        }
+    }
 }
 
 /// Writes the report: the workspace's symbols loaded, its parse errors printed (unless strict), then the report's generator.
@@ -206,6 +229,11 @@ internal sealed class GenerateReportBody(GenerateReportOptions options, ILogger 
                 case 3:
                     await Start(UnreferencedObjectsReport.saveCsvFileAsync(new UnreferencedObjectsReport.Options(path, symbols, progress)));
                     break;
+                case 4:
+                case 6:
+                case 7:
+                    await GraphReportAsync(symbols, path, progress);
+                    break;
                 case 8:
                     await Start(ParseErrorsReport.saveTextFileAsync(new ParseErrorsReport.Options(path, symbols, progress)));
                     break;
@@ -219,6 +247,29 @@ internal sealed class GenerateReportBody(GenerateReportOptions options, ILogger 
         catch (Exception ex)
         {
             return await Start(Report.rethrowFileLocked(fileLockedMessage, StrictFailure.Unwrap(ex)));
+        }
+    }
+
+    /// A report of the code graph: the graph loaded into a graph service, which is stopped (and its files deleted) once the report is written.
+    async Task GraphReportAsync(WorkspaceSymbolIndex symbols, string path, IProgress<ProgressInfo> progress)
+    {
+        var supervisor = Report.createGraphServiceSupervisor(logger);
+        System.Console.WriteLine("Building code graph...");
+        var service = await Start(Report.loadGraphAsync(supervisor, symbols, logger, options.IsStrict));
+        try
+        {
+            if (options.Report.Tag == 4)
+                await Start(OnPremUsagesReport.saveCsvFileAsync(new OnPremUsagesReport.Options(path, symbols, service, progress)));
+            else
+                await Start(NameResolutionReport.saveCsvFileAsync(new NameResolutionReport.CsvFileOptions(path, wsSrcRef, symbols,
+                    FuncConvert.FromFunc<FSharpOption<SemanticAnalysis.DeclarationReference>, bool>(declaration => (declaration is not null) == (options.Report.Tag == 6)),
+                    ExtraTopLevelOperators.DefaultAsyncBuilder.Zero(), progress)));
+        }
+        finally
+        {
+            await Start(supervisor.StopServiceAsync(service.Configuration.Id, progress));
+            foreach (var folder in new[] { service.Configuration.TriplesDataPath, service.AppDataPath })
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
     }
 }

@@ -87,6 +87,8 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
                 _ => throw new InvalidOperationException(),
             };
             var node = Declare(name, routine is ProcedureDeclaration.Procedure procedure ? writer.WriteProcedureNode(name, procedure.Item2) : writer.WriteTriggerNode(name), parent);
+            if (routine is ProcedureDeclaration.Procedure { Item1: var attributes })
+                foreach (var attribute in attributes) Edge(node, EdgeLabel.Annotation, WriteAttribute(attribute));
             foreach (var parameter in parameters) Declare(parameter.Name, writer.WriteParameterNode(parameter.Name, parameter.Evaluation), node);
             if (routine is ProcedureDeclaration.Procedure { Item5: { Value.Name: { } returned } }) Declare(returned.Value, writer.WriteReturnVariableNode(returned.Value), node);
             foreach (var section in locals)
@@ -98,6 +100,17 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
         translator.declarations[symbol] = declared;
         flowExpressionIndices[symbol] = extents;
         tableRelationIndices[symbol] = relations;
+    }
+
+    /// An attribute of a procedure ([Scope('OnPrem')]): its name, and its first argument when that is text.
+    int WriteAttribute(Annotation attribute)
+    {
+        writer.StartWriteNode(NodeLabel.Annotation);
+        writer.WriteProperty(NodePropertyName.Name, attribute.Identifier.Name);
+        writer.WriteProperty(NodePropertyName.Position, attribute.Identifier.Position.StartIndex);
+        if (attribute.Arguments is Expression.ListLiteral { Item1: { IsEmpty: false, Head: Expression.StringLiteral text } })
+            writer.WriteProperty(NodePropertyName.StringValue, text.Item1);
+        return writer.StopWriteNode();
     }
 
     static bool Holds(ProcedureDeclaration declarations, ProcedureDeclaration routine) =>

@@ -149,7 +149,8 @@ namespace Vallavan.Graph
             await translator.Completion;
         }
 
-        /// The objects of the workspace declared once in an .al file of their module.
+        /// The objects of the workspace declared once in their module, in an .al file, or in a package's symbol file that gives their
+        /// procedures (whose calls from the workspace then reach them).
         IEnumerable<QualifiedObjectReference> CodeObjects()
         {
             var symbols = options.Workspace;
@@ -157,7 +158,8 @@ namespace Vallavan.Graph
             {
                 var objectRef = new QualifiedObjectReference(descriptor.moduleId, descriptor.idReference);
                 if (symbols.TryObjectSymbol(objectRef) is { IsSome: true } unique && unique.Value == descriptor.symbol
-                    && symbols.Workspace.TryGetCompilationUnit(objectRef) is { } unit && unit.Value.Type.Equals(CompilationUnitType.Al))
+                    && symbols.Workspace.TryGetCompilationUnit(objectRef) is { } unit
+                    && (unit.Value.Type.Equals(CompilationUnitType.Al) || !symbols.objects[descriptor.symbol].objectIndex.results.IsEmpty))
                     yield return objectRef;
             }
         }
