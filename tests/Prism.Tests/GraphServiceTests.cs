@@ -120,6 +120,8 @@ public class GraphServiceTests
         finally
         {
             Run(supervisor.StopServiceAsync(config.Id, progress));
+            foreach (var folder in new[] { config.TriplesDataPath, ((ICodeGraphService)service).AppDataPath })
+                System.IO.Directory.Delete(folder, true);
         }
 
         Assert.Equal(new[] { CodeGraphServiceChangeKind.Added, CodeGraphServiceChangeKind.Removed }, changes);

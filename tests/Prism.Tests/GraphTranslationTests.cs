@@ -124,6 +124,7 @@ public class GraphTranslationTests : IDisposable
     finally
     {
       Run(supervisor.StopServiceAsync(config.Id, progress));
+      Directory.Delete(service.AppDataPath, true);
     }
   }
 

@@ -9,18 +9,23 @@ using Stream = System.IO.Stream;
 
 namespace Prism.Tests;
 
-public class GraphWriterTests
+public class GraphWriterTests : IDisposable
 {
     const string Core = "urn:vallavan:prism:graph#";
     const string Node = "urn:vallavan:prism:node:";
     const string Xsd = "http://www.w3.org/2001/XMLSchema#";
 
-    static string TempDir()
+    readonly List<string> dirs = [];
+
+    string TempDir()
     {
         var dir = Path.Combine(Path.GetTempPath(), "prism-graph-" + Guid.NewGuid().ToString("N"));
         System.IO.Directory.CreateDirectory(dir);
+        dirs.Add(dir);
         return dir;
     }
+
+    public void Dispose() => dirs.ForEach(dir => System.IO.Directory.Delete(dir, true));
 
     static FSharpFunc<int, Stream> FilesIn(string dir) =>
         FSharpFunc<int, Stream>.FromConverter(n =>
