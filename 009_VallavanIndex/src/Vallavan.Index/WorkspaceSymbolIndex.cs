@@ -27,6 +27,7 @@ public sealed class WorkspaceSymbolIndex
     internal readonly FrozenDictionary<QualifiedObjectReference, ImmutableArray<int>> objectsByQualifiedRef;
     internal readonly FrozenDictionary<ObjectReference, ImmutableArray<int>> objectsByContextFreeRef;
     internal readonly FrozenDictionary<int, int> basisObjects;
+    internal readonly FrozenDictionary<int, ImmutableArray<int>> extensions;
     internal readonly FrozenDictionary<int, ImmutableArray<ObjectDependencyResult>> dependencies, usages;
     internal readonly FrozenDictionary<int, FSharpList<FieldDependency>> databaseFieldTriggerEvents;
     internal readonly ImmutableArray<CompilationUnitFile> compilationUnitsWithErrors;
@@ -44,6 +45,8 @@ public sealed class WorkspaceSymbolIndex
         objectsByContextFreeRef = objects.SelectMany(o => new[] { o.descriptor.idReference, o.descriptor.nameReference }.Distinct().Select(r => (r, o.descriptor.symbol)))
             .GroupBy(p => p.r, p => p.symbol).ToFrozenDictionary(g => g.Key, g => g.ToImmutableArray());
         basisObjects = builder.objectTopologyMap.ToFrozenDictionary();
+        extensions = basisObjects.Where(b => b.Key != b.Value).GroupBy(b => b.Value, b => b.Key)
+            .ToFrozenDictionary(g => g.Key, g => g.Order().ToImmutableArray());
         (dependencies, usages) = builder.objectGraphBuilder.ToImmutable();
         databaseFieldTriggerEvents = builder.databaseFieldTriggerEvents.ToFrozenDictionary();
         compilationUnitsWithErrors = [.. builder.compilationUnitFilesWithErrors.Values];
@@ -83,6 +86,10 @@ public sealed class WorkspaceSymbolIndex
     /// The object that an object or extension is about: the object itself, or the one object the extension extends.
     public FSharpValueOption<int> TryExactlyOneBasisObject(int symbol) =>
         basisObjects.TryGetValue(symbol, out var basis) ? FSharpValueOption<int>.NewValueSome(basis) : FSharpValueOption<int>.ValueNone;
+
+    /// The objects that extend an object, by their symbols in ascending order.
+    public ImmutableArray<int> Extensions(int symbol) =>
+        extensions.TryGetValue(symbol, out var found) ? found : [];
 
     /// How the object depends on other objects; a node that stayed syntactic names no one indexed object.
     public ImmutableArray<ObjectDependencyResult> ObjectDependencies(int symbol) =>

@@ -42,7 +42,6 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     readonly Dictionary<int, Dictionary<string, Member>> recordMembers = [];
     readonly Stack<Value> withs = [];
     readonly Dictionary<string, TypeDefinition> returnTypes = new(StringComparer.OrdinalIgnoreCase);
-    Dictionary<int, List<int>> extensionsByBasis;
     Dictionary<string, Member> globals, locals;
     int basis, recordTable;
 
@@ -139,25 +138,12 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
         return scope;
     }
 
-    /// The objects that extend an object.
-    List<int> Extensions(int s)
-    {
-        if (extensionsByBasis is null)
-        {
-            extensionsByBasis = [];
-            for (var o = 0; o < symbols.ObjectCount; o++)
-                if (symbols.TryExactlyOneBasisObject(o) is { IsSome: true } b && b.Value != o)
-                    (extensionsByBasis.TryGetValue(b.Value, out var list) ? list : extensionsByBasis[b.Value] = []).Add(o);
-        }
-        return extensionsByBasis.TryGetValue(s, out var found) ? found : [];
-    }
-
     /// What a record of a table has: the fields, keys and procedures of the table and of its extensions.
     Dictionary<string, Member> RecordMembers(int table)
     {
         if (recordMembers.TryGetValue(table, out var scope)) return scope;
         var basisTable = symbols.TryExactlyOneBasisObject(table) is { IsSome: true } b ? b.Value : table;
-        return recordMembers[table] = Merge(new[] { basisTable }.Concat(Extensions(basisTable)), Named.Tags.ValueVariable, Named.Tags.LayoutTrigger);
+        return recordMembers[table] = Merge(new[] { basisTable }.Concat(symbols.Extensions(basisTable)), Named.Tags.ValueVariable, Named.Tags.LayoutTrigger);
     }
 
     /// The object a reference from an object names: one its module declares, else one a module it depends on declares,
@@ -317,8 +303,8 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
         {
             var scope = isRecord ? RecordMembers(value.Object)
                 : value.Object == basis && receiver is Expression.Identifier { Item.Name: var current } && CurrentObjects.ContainsKey(current)
-                    ? Merge(new[] { basis }.Concat(Extensions(basis)), Named.Tags.ValueVariable)
-                    : Merge(new[] { value.Object }.Concat(Extensions(value.Object))).Where(m => m.Value.Reference.Localize.Tag == Named.Tags.DataMethod).ToDictionary(StringComparer.OrdinalIgnoreCase);
+                    ? Merge(new[] { basis }.Concat(symbols.Extensions(basis)), Named.Tags.ValueVariable)
+                    : Merge(new[] { value.Object }.Concat(symbols.Extensions(value.Object))).Where(m => m.Value.Reference.Localize.Tag == Named.Tags.DataMethod).ToDictionary(StringComparer.OrdinalIgnoreCase);
             if (scope.TryGetValue(name.Name, out var member)) return (Found(name, member), isRecord ? value.Object : -1);
         }
         return (BuiltIn(name, builtIns.InstanceMethods(value.Type, name), value.Object), isRecord ? value.Object : -1);
@@ -349,7 +335,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
 
     Value EnumValue(int enumType, Identifier name)
     {
-        var values = Merge(new[] { enumType }.Concat(Extensions(enumType)));
+        var values = Merge(new[] { enumType }.Concat(symbols.Extensions(enumType)));
         if (!values.TryGetValue(name.Name, out var value) || value.Reference.Localize.Tag != Named.Tags.DataConstant) return Unresolved(name);
         Found(name, value);
         return new Value(TypeId.Enum, enumType);
