@@ -87,6 +87,9 @@ public sealed class WorkspaceSymbolIndex
     public FSharpValueOption<int> TryExactlyOneBasisObject(int symbol) =>
         basisObjects.TryGetValue(symbol, out var basis) ? FSharpValueOption<int>.NewValueSome(basis) : FSharpValueOption<int>.ValueNone;
 
+    /// The basis object of an object or extension, else the object itself.
+    public int BasisObject(int symbol) => basisObjects.TryGetValue(symbol, out var basis) ? basis : symbol;
+
     /// The objects that extend an object, by their symbols in ascending order.
     public ImmutableArray<int> Extensions(int symbol) =>
         extensions.TryGetValue(symbol, out var found) ? found : [];

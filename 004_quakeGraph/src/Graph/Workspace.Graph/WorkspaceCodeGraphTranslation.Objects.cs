@@ -23,8 +23,6 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
 
     void Edge(int source, EdgeLabel label, int target) => WorkspaceCodeGraphTranslator.Edge(writer, source, label, target);
 
-    int Basis(int s) => symbols.TryExactlyOneBasisObject(s) is { IsSome: true } basis ? basis.Value : s;
-
     /// The object's declarations, held by the object (a field's triggers by the field, a routine's parameters, return value
     /// and locals by the routine), each by the position of its name; the extent of each routine's code; the table relations
     /// of each field; and the table's event publishers and the triggers a dispatch reaches.
@@ -134,7 +132,7 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
     /// OnPreReport run when the object runs.
     void Dispatch(string trigger, int node)
     {
-        var basis = Basis(symbol);
+        var basis = symbols.BasisObject(symbol);
         switch (alObject)
         {
             case AlObject.Table when Case<SemanticAnalysis.TableTrigger>(trigger) is { } tableTrigger:
@@ -222,7 +220,7 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
     {
         var function = builtIn.Item;
         Edge(routine, BuiltInFunctionExtensions.IsCommitFunction(function) ? EdgeLabel.PossiblyCommittingFlow : EdgeLabel.Flow, translator.BuiltInNode(writer, function));
-        if (builtIn.receiverSymbol.IsSome && Basis(builtIn.receiverSymbol.Value) is var table && symbols.Object(table).ObjectType == ObjectType.Table)
+        if (builtIn.receiverSymbol.IsSome && symbols.BasisObject(builtIn.receiverSymbol.Value) is var table && symbols.Object(table).ObjectType == ObjectType.Table)
         {
             if (BuiltInFunctionExtensions.TryGetTableManipulation(function) is { IsSome: true } manipulation)
                 Edge(routine, EdgeLabel.Flow, translator.DispatcherNode(writer, table, manipulation.Value, RunTrigger(function, arguments)));

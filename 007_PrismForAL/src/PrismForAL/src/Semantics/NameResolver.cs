@@ -54,7 +54,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
         });
         foreach (var p in routines.OfType<ProcedureDeclaration.Procedure>())
             returnTypes.TryAdd(p.item3.Name, p.item5?.Value.type);
-        basis = symbols.TryExactlyOneBasisObject(symbol) is { IsSome: true } b ? b.Value : symbol;
+        basis = symbols.BasisObject(symbol);
         recordTable = symbols.Object(basis).ObjectType switch
         {
             ObjectType.Table => basis,
@@ -142,7 +142,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     Dictionary<string, Member> RecordMembers(int table)
     {
         if (recordMembers.TryGetValue(table, out var scope)) return scope;
-        var basisTable = symbols.TryExactlyOneBasisObject(table) is { IsSome: true } b ? b.Value : table;
+        var basisTable = symbols.BasisObject(table);
         return recordMembers[table] = Merge(new[] { basisTable }.Concat(symbols.Extensions(basisTable)), Named.Tags.ValueVariable, Named.Tags.LayoutTrigger);
     }
 
