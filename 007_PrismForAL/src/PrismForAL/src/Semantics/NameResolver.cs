@@ -39,7 +39,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     readonly DataTypeIndex builtIns = DataTypeIndex.Instance;
     readonly List<SemanticReference> found = [];
     readonly Dictionary<int, List<Member>> objectMembers = [];
-    readonly Dictionary<int, Dictionary<string, Member>> recordMembers = [];
+    readonly Dictionary<(string Scope, int Object), Dictionary<string, Member>> scopes = [];
     readonly Stack<Value> withs = [];
     readonly Dictionary<string, TypeDefinition> returnTypes = new(StringComparer.OrdinalIgnoreCase);
     Dictionary<string, Member> globals, locals;
@@ -138,13 +138,19 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
         return scope;
     }
 
+    /// A scope of an object's names, merged on its first use.
+    Dictionary<string, Member> Scope(string scope, int s, Func<Dictionary<string, Member>> merge) =>
+        scopes.TryGetValue((scope, s), out var merged) ? merged : scopes[(scope, s)] = merge();
+
     /// What a record of a table has: the fields, keys and procedures of the table and of its extensions.
-    Dictionary<string, Member> RecordMembers(int table)
+    Dictionary<string, Member> RecordMembers(int table) => Scope(nameof(RecordMembers), table, () =>
     {
-        if (recordMembers.TryGetValue(table, out var scope)) return scope;
         var basisTable = symbols.BasisObject(table);
-        return recordMembers[table] = Merge(new[] { basisTable }.Concat(symbols.Extensions(basisTable)), Named.Tags.ValueVariable, Named.Tags.LayoutTrigger);
-    }
+        return Merge(new[] { basisTable }.Concat(symbols.Extensions(basisTable)), Named.Tags.ValueVariable, Named.Tags.LayoutTrigger);
+    });
+
+    /// The members of an object and of its extensions.
+    Dictionary<string, Member> ExtendedMembers(int s) => Scope(nameof(ExtendedMembers), s, () => Merge(new[] { s }.Concat(symbols.Extensions(s))));
 
     /// The object a reference from an object names: one its module declares, else one a module it depends on declares,
     /// else the one object of the workspace (-1: none).
@@ -303,8 +309,8 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
         {
             var scope = isRecord ? RecordMembers(value.Object)
                 : value.Object == basis && receiver is Expression.Identifier { Item.Name: var current } && CurrentObjects.ContainsKey(current)
-                    ? Merge(new[] { basis }.Concat(symbols.Extensions(basis)), Named.Tags.ValueVariable)
-                    : Merge(new[] { value.Object }.Concat(symbols.Extensions(value.Object))).Where(m => m.Value.Reference.Localize.Tag == Named.Tags.DataMethod).ToDictionary(StringComparer.OrdinalIgnoreCase);
+                    ? Scope(nameof(CurrentObjects), basis, () => Merge(new[] { basis }.Concat(symbols.Extensions(basis)), Named.Tags.ValueVariable))
+                    : Scope(nameof(MemberAccess), value.Object, () => ExtendedMembers(value.Object).Where(m => m.Value.Reference.Localize.Tag == Named.Tags.DataMethod).ToDictionary(StringComparer.OrdinalIgnoreCase));
             if (scope.TryGetValue(name.Name, out var member)) return (Found(name, member), isRecord ? value.Object : -1);
         }
         return (BuiltIn(name, builtIns.InstanceMethods(value.Type, name), value.Object), isRecord ? value.Object : -1);
@@ -335,7 +341,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
 
     Value EnumValue(int enumType, Identifier name)
     {
-        var values = Merge(new[] { enumType }.Concat(symbols.Extensions(enumType)));
+        var values = ExtendedMembers(enumType);
         if (!values.TryGetValue(name.Name, out var value) || value.Reference.Localize.Tag != Named.Tags.DataConstant) return Unresolved(name);
         Found(name, value);
         return new Value(TypeId.Enum, enumType);
@@ -365,7 +371,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
             reference = Decl.NewDatabaseTriggerEventDeclarationReference(tableEvent, field, publisher);
         else if (symbols.Object(publisher).ObjectType == ObjectType.Page && Enum.TryParse(trigger, true, out PageTriggerEvent pageEvent))
             reference = Decl.NewPageTriggerEventDeclarationReference(pageEvent, field, publisher);
-        else if (Merge([publisher]).TryGetValue(eventName, out var member) && member.Reference.Localize.Tag == Named.Tags.DataMethod)
+        else if (Scope(nameof(Subscriber), publisher, () => Merge([publisher])).TryGetValue(eventName, out var member) && member.Reference.Localize.Tag == Named.Tags.DataMethod)
             reference = member.Reference;
         found.Add(new SemanticReference(symbol, annotation.identifier, reference is null ? null : FSharpOption<Decl>.Some(reference)));
     }
