@@ -40,6 +40,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     readonly List<SemanticReference> found = [];
     readonly Dictionary<int, List<Member>> objectMembers = [];
     readonly Dictionary<(string Scope, int Object), Dictionary<string, Member>> scopes = [];
+    readonly Dictionary<(Guid Module, ObjectReference Target), int> resolvedObjects = [];
     readonly Stack<Value> withs = [];
     readonly Dictionary<string, TypeDefinition> returnTypes = new(StringComparer.OrdinalIgnoreCase);
     Dictionary<string, Member> globals, locals;
@@ -167,7 +168,12 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
         return symbols.TryContextFreeObjectSymbol(target) is { IsSome: true } any ? any.Value : -1;
     }
 
-    int ResolveObject(int context, ObjectType type, Reference reference) => ResolveObject(symbols, context, type, reference);
+    /// The object a reference names, looked up once for each module that names it.
+    int ResolveObject(int context, ObjectType type, Reference reference)
+    {
+        var key = (symbols.ModuleId(context), new ObjectReference(type, reference));
+        return resolvedObjects.TryGetValue(key, out var target) ? target : resolvedObjects[key] = ResolveObject(symbols, context, type, reference);
+    }
 
     Value ToValue(TypeDefinition type, int context)
     {
