@@ -20,6 +20,13 @@ public static class AlObjectFolding
         return state;
     }
 
+    /// The procedures and triggers of an object, in source order.
+    public static List<ProcedureDeclaration> Routines(AlObject alObject) => Fold(alObject, new List<ProcedureDeclaration>(), (list, node) =>
+    {
+        if (node is ProcedureDeclaration.Procedure or ProcedureDeclaration.Trigger) list.Add((ProcedureDeclaration)node);
+        return list;
+    });
+
     sealed class NodeCollector(List<object> nodes)
     {
         internal void Object(AlObject o)

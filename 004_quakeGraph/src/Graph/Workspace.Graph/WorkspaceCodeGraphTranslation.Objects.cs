@@ -41,11 +41,7 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
             return node;
         }
 
-        var routines = AlObjectFolding.Fold(alObject, new List<ProcedureDeclaration>(), (list, node) =>
-        {
-            if (node is ProcedureDeclaration.Procedure or ProcedureDeclaration.Trigger) list.Add((ProcedureDeclaration)node);
-            return list;
-        });
+        var routines = AlObjectFolding.Routines(alObject);
         var parts = alObject switch { AlObject.Table x => x.Item3, AlObject.TableExtension x => x.Item4, _ => null };
         if (parts is not null)
         {

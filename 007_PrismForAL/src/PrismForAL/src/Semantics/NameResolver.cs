@@ -48,11 +48,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
 
     internal ImmutableArray<SemanticReference> Resolve()
     {
-        var routines = AlObjectFolding.Fold(alObject, new List<ProcedureDeclaration>(), (list, node) =>
-        {
-            if (node is ProcedureDeclaration.Procedure or ProcedureDeclaration.Trigger) list.Add((ProcedureDeclaration)node);
-            return list;
-        });
+        var routines = AlObjectFolding.Routines(alObject);
         foreach (var p in routines.OfType<ProcedureDeclaration.Procedure>())
             returnTypes.TryAdd(p.item3.Name, p.item5?.Value.type);
         basis = symbols.BasisObject(symbol);
