@@ -165,7 +165,7 @@ internal sealed class ObjectDependencyScan
     internal bool usesPageRun0;
     readonly HashSet<Expression> consumedLiterals = new(ReferenceEqualityComparer.Instance);
 
-    static readonly Dictionary<string, ObjectType> LiteralKinds = new(StringComparer.OrdinalIgnoreCase)
+    internal static readonly Dictionary<string, ObjectType> LiteralKinds = new(StringComparer.OrdinalIgnoreCase)
     {
         ["Database"] = ObjectType.Table, ["Page"] = ObjectType.Page, ["Report"] = ObjectType.Report, ["Codeunit"] = ObjectType.Codeunit,
         ["Query"] = ObjectType.Query, ["XmlPort"] = ObjectType.XmlPort, ["Enum"] = ObjectType.Enum,
@@ -304,7 +304,7 @@ internal sealed class ObjectDependencyScan
         }
     }
 
-    static ObjectReference TryLiteral(Expression.BinaryOp x) =>
+    internal static ObjectReference TryLiteral(Expression.BinaryOp x) =>
         x.item is (Expression.Identifier kind, { Tag: BinaryOperator.Tags.Namespace }, Expression.Identifier name, _) && LiteralKinds.TryGetValue(kind.item.Name, out var type)
             ? new ObjectReference(type, Reference.NewName(name.item.Name)) : null;
 

@@ -24,12 +24,6 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     /// What a name can be: the declaration it refers to, the type of its value, and the object whose module names that type.
     sealed record Member(Decl Reference, TypeDefinition Type, int Context);
 
-    static readonly Dictionary<string, ObjectType> LiteralKinds = new(StringComparer.OrdinalIgnoreCase)
-    {
-        ["Database"] = ObjectType.Table, ["Page"] = ObjectType.Page, ["Report"] = ObjectType.Report, ["Codeunit"] = ObjectType.Codeunit,
-        ["Query"] = ObjectType.Query, ["XmlPort"] = ObjectType.XmlPort, ["Enum"] = ObjectType.Enum,
-    };
-
     /// The names of the object whose code runs, by the kind of object.
     static readonly Dictionary<string, (ObjectType Object, TypeId Type)> CurrentObjects = new(StringComparer.OrdinalIgnoreCase)
     {
@@ -324,7 +318,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
     {
         if (left is Expression.Identifier kind && InScope(kind.Item.Name) is null)
         {
-            if (LiteralKinds.TryGetValue(kind.Item.Name, out var objectType))
+            if (ObjectDependencyScan.LiteralKinds.TryGetValue(kind.Item.Name, out var objectType))
             {
                 var target = ResolveObject(symbol, objectType, Reference.NewName(name.Name));
                 return target >= 0 ? FoundObject(name, target, new Value(TypeId.Integer, -1)) : Unresolved(name);
@@ -358,8 +352,7 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
             || arguments[2] is not Expression.StringLiteral { Item1: var eventName }) return;
         var publisher = arguments[1] switch
         {
-            Expression.BinaryOp { Item: (Expression.Identifier kind, { Tag: BinaryOperator.Tags.Namespace }, Expression.Identifier name, _) }
-                when LiteralKinds.TryGetValue(kind.Item.Name, out var type) => ResolveObject(symbol, type, Reference.NewName(name.Item.Name)),
+            Expression.BinaryOp x when ObjectDependencyScan.TryLiteral(x) is { } literal => ResolveObject(symbol, literal.Type, literal.Reference),
             Expression.IntegerLiteral n when arguments[0] is Expression.BinaryOp { Item.Item3: Expression.Identifier kind }
                 && Enum.TryParse(kind.Item.Name, true, out ObjectType type) => ResolveObject(symbol, type, Reference.NewId(n.Item1)),
             _ => -1,
