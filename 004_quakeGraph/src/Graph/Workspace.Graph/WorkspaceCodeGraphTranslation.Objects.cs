@@ -164,10 +164,12 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
             return found;
         });
         var uses = new Dictionary<int, int>();
+        var bySize = extents.OrderBy(e => e.Value.Tail.Head - e.Value.Head).ToList();
+        var byStart = extents.OrderBy(e => e.Value.Head).ToList();
         foreach (var reference in SemanticAnalysis.resolveNames(symbols, symbol, alObject))
         {
             var position = reference.Identifier.Position.StartIndex;
-            var routine = Routine(extents, position);
+            var routine = Routine(bySize, byStart, position);
             if (reference.TryDeclarationReference(symbols) is not { } found || routine < 0) continue;
             var declaration = found.Value;
             if (declaration is Decl.BuiltInFunctionReference builtIn)
@@ -201,13 +203,15 @@ internal sealed class ObjectTranslation(WorkspaceCodeGraphTranslator translator,
         translator.identifiers[symbol] = uses;
     }
 
-    /// The routine whose code holds a position: the innermost one, else (an attribute) the first after it (-1: none).
-    static int Routine(IReadOnlyDictionary<int, FSharpList<int>> extents, int position)
+    /// The routine whose code holds a position: the innermost one, else (an attribute) the first after it (-1: none); the
+    /// extents of the routines come shortest first, and first first.
+    static int Routine(List<KeyValuePair<int, FSharpList<int>>> bySize, List<KeyValuePair<int, FSharpList<int>>> byStart, int position)
     {
-        var holding = extents.Where(e => e.Value.Head <= position && position <= e.Value.Tail.Head).OrderBy(e => e.Value.Tail.Head - e.Value.Head).ToList();
-        if (holding.Count > 0) return holding[0].Key;
-        var next = extents.Where(e => e.Value.Head > position).OrderBy(e => e.Value.Head).ToList();
-        return next.Count > 0 ? next[0].Key : -1;
+        foreach (var extent in bySize)
+            if (extent.Value.Head <= position && position <= extent.Value.Tail.Head) return extent.Key;
+        foreach (var extent in byStart)
+            if (extent.Value.Head > position) return extent.Key;
+        return -1;
     }
 
     /// A call of a built-in function: a flow to its node (a commit possibly commits), to the dispatcher of the table
