@@ -14,10 +14,9 @@ public static class AlObjectFolding
 {
     public static TState Fold<TState>(AlObject alObject, TState state, Func<TState, object, TState> folder)
     {
-        var nodes = new List<object>();
-        new NodeCollector(nodes).Object(alObject);
-        foreach (var node in nodes) state = folder(state, node);
-        return state;
+        var collector = new NodeCollector<TState>(state, folder);
+        collector.Object(alObject);
+        return collector.State;
     }
 
     /// The procedures and triggers of an object, in source order.
@@ -27,11 +26,15 @@ public static class AlObjectFolding
         return list;
     });
 
-    sealed class NodeCollector(List<object> nodes)
+    sealed class NodeCollector<TState>(TState state, Func<TState, object, TState> folder)
     {
+        internal TState State => state;
+
+        void Add(object node) => state = folder(state, node);
+
         internal void Object(AlObject o)
         {
-            nodes.Add(o);
+            Add(o);
             switch (o)
             {
                 case AlObject.Table x: TableParts(x.item3); break;
@@ -60,8 +63,8 @@ public static class AlObjectFolding
                 case AlObject.DotNet x:
                     foreach (var assembly in x.item1)
                     {
-                        nodes.Add(assembly); Properties(assembly.properties);
-                        foreach (var type in assembly.types) { nodes.Add(type); Properties(type.properties); }
+                        Add(assembly); Properties(assembly.properties);
+                        foreach (var type in assembly.types) { Add(type); Properties(type.properties); }
                     }
                     break;
             }
@@ -74,19 +77,19 @@ public static class AlObjectFolding
             Properties(parts.Item1);
             foreach (var field in parts.Item2?.items ?? FSharpList<Field>.Empty)
             {
-                nodes.Add(field);
+                Add(field);
                 switch (field)
                 {
                     case Field.Definition d: Type(d.item1.Item4); Properties(d.item2); Procedures(d.item3); break;
                     case Field.Modification m: Properties(m.item2); Procedures(m.item3); break;
                 }
             }
-            foreach (var key in parts.Item3?.items ?? FSharpList<Key>.Empty) { nodes.Add(key); Properties(key.properties); }
+            foreach (var key in parts.Item3?.items ?? FSharpList<Key>.Empty) { Add(key); Properties(key.properties); }
             Option(parts.Item4, groups =>
             {
                 foreach (var group in groups.items)
                 {
-                    nodes.Add(group);
+                    Add(group);
                     Properties(group switch { FieldGroup.Definition d => d.item4, FieldGroup.Modification m => m.item3, _ => null });
                 }
             });
@@ -106,7 +109,7 @@ public static class AlObjectFolding
                 case null: return;
                 case Property.Properties list: foreach (var p in list.item) Properties(p); return;
             }
-            nodes.Add(property);
+            Add(property);
             switch (property)
             {
                 case Property.CommaSeparatedIdentifierOrLiteralProperty x: foreach (var e in x.item.Item2) Expression(e); break;
@@ -120,7 +123,7 @@ public static class AlObjectFolding
                 case Property.MemberReferenceProperty x: Expression(x.item.Item2); break;
                 case Property.PageFieldReferenceProperty x: Expression(x.item.Item2); break;
                 case Property.TableRelationProperty x:
-                    foreach (var relation in x.item.Item2) { nodes.Add(relation); Conditions(relation.ifConditions); Conditions(relation.whereConditions); }
+                    foreach (var relation in x.item.Item2) { Add(relation); Conditions(relation.ifConditions); Conditions(relation.whereConditions); }
                     break;
                 case Property.CalcFormulaProperty x: Conditions(x.item.Item2.Item3); break;
                 case Property.DataItemLinkProperty x: Conditions(x.item.Item2); break;
@@ -134,7 +137,7 @@ public static class AlObjectFolding
         {
             foreach (var condition in conditions ?? FSharpList<Condition>.Empty)
             {
-                nodes.Add(condition);
+                Add(condition);
                 switch (condition.expression)
                 {
                     case ConditionExpression.CONST c: Expression(c.item); break;
@@ -159,23 +162,23 @@ public static class AlObjectFolding
         void Variables(FSharpList<VariableDeclarations> sections)
         {
             foreach (var section in sections ?? FSharpList<VariableDeclarations>.Empty)
-                foreach (var variable in section.variables) { nodes.Add(variable); Type(variable.type); }
+                foreach (var variable in section.variables) { Add(variable); Type(variable.type); }
         }
 
         void Parameters(FSharpList<Parameter> parameters)
         {
-            foreach (var parameter in parameters) { nodes.Add(parameter); Type(parameter.type); }
+            foreach (var parameter in parameters) { Add(parameter); Type(parameter.type); }
         }
 
         void Annotations(FSharpList<Annotation> annotations)
         {
-            foreach (var annotation in annotations) { nodes.Add(annotation); Expression(annotation.arguments); }
+            foreach (var annotation in annotations) { Add(annotation); Expression(annotation.arguments); }
         }
 
         void Type(TypeDefinition type)
         {
             if (type is null) return;
-            nodes.Add(type);
+            Add(type);
             switch (type)
             {
                 case TypeDefinition.TypeArray x: Type(x.item2); break;
@@ -190,11 +193,11 @@ public static class AlObjectFolding
             {
                 case ProcedureDeclaration.Declarations list: foreach (var d in list.item) Procedures(d); break;
                 case ProcedureDeclaration.Procedure p:
-                    nodes.Add(p); Annotations(p.item1); Parameters(p.item4);
-                    Option(p.item5, r => { nodes.Add(r); Type(r.type); });
+                    Add(p); Annotations(p.item1); Parameters(p.item4);
+                    Option(p.item5, r => { Add(r); Type(r.type); });
                     Variables(p.item6); Statement(p.item7);
                     break;
-                case ProcedureDeclaration.Trigger t: nodes.Add(t); Parameters(t.item2); Variables(t.item3); Statement(t.item4); break;
+                case ProcedureDeclaration.Trigger t: Add(t); Parameters(t.item2); Variables(t.item3); Statement(t.item4); break;
             }
         }
 
@@ -203,14 +206,14 @@ public static class AlObjectFolding
             switch (declaration)
             {
                 case EventDeclaration.Declarations list: foreach (var d in list.item) Events(d); break;
-                case EventDeclaration.Event e: nodes.Add(e); Annotations(e.item1); Parameters(e.item3); break;
+                case EventDeclaration.Event e: Add(e); Annotations(e.item1); Parameters(e.item3); break;
             }
         }
 
         void Statement(Statement statement)
         {
             if (statement is null) return;
-            nodes.Add(statement);
+            Add(statement);
             switch (statement)
             {
                 case Syntax.Statement.Assignment x: Expression(x.item1); Expression(x.item2); break;
@@ -235,7 +238,7 @@ public static class AlObjectFolding
         void Expression(Expression expression)
         {
             if (expression is null) return;
-            nodes.Add(expression);
+            Add(expression);
             switch (expression)
             {
                 case Syntax.Expression.ListLiteral x: foreach (var e in x.item1) Expression(e); break;
@@ -250,7 +253,7 @@ public static class AlObjectFolding
         {
             foreach (var control in controls)
             {
-                nodes.Add(control);
+                Add(control);
                 switch (control)
                 {
                     case PageControl.Area x: Controls(x.item2); break;
@@ -269,7 +272,7 @@ public static class AlObjectFolding
         {
             foreach (var action in actions)
             {
-                nodes.Add(action);
+                Add(action);
                 switch (action)
                 {
                     case PageAction.Area x: Actions(x.item2); break;
@@ -286,7 +289,7 @@ public static class AlObjectFolding
 
         void Views(FSharpList<PageView> views)
         {
-            foreach (var view in views) { nodes.Add(view); Properties(view.properties); }
+            foreach (var view in views) { Add(view); Properties(view.properties); }
         }
 
         void PageChanges(FSharpOption<PageExtensionLayout> layout, FSharpOption<PageExtensionActions> actions, FSharpOption<PageExtensionViews> views)
@@ -295,7 +298,7 @@ public static class AlObjectFolding
             {
                 foreach (var change in l.changes)
                 {
-                    nodes.Add(change);
+                    Add(change);
                     switch (change)
                     {
                         case PageControlChange.AddControls x: Controls(x.item3); break;
@@ -307,7 +310,7 @@ public static class AlObjectFolding
             {
                 foreach (var change in a.changes)
                 {
-                    nodes.Add(change);
+                    Add(change);
                     switch (change)
                     {
                         case PageActionChange.AddActions x: Actions(x.item3); break;
@@ -319,7 +322,7 @@ public static class AlObjectFolding
             {
                 foreach (var change in v.changes)
                 {
-                    nodes.Add(change);
+                    Add(change);
                     switch (change)
                     {
                         case PageViewChange.AddViews x: Views(x.item4); break;
@@ -333,7 +336,7 @@ public static class AlObjectFolding
         {
             foreach (var element in elements)
             {
-                nodes.Add(element);
+                Add(element);
                 switch (element)
                 {
                     case ReportDataItemElement.DataItem x: Properties(x.item4); DataItems(x.item3); Procedures(x.item5); break;
@@ -344,7 +347,7 @@ public static class AlObjectFolding
 
         void DataItemChange(ReportDataItemChange change)
         {
-            nodes.Add(change);
+            Add(change);
             switch (change)
             {
                 case ReportDataItemChange.AddColumns x: DataItems(x.item2); break;
@@ -356,13 +359,13 @@ public static class AlObjectFolding
         void ReportParts(FSharpOption<RequestPage> requestPage, FSharpList<ReportLabel> labels, FSharpList<ReportLayout> layouts)
         {
             Option(requestPage, RequestPage);
-            foreach (var label in labels ?? FSharpList<ReportLabel>.Empty) nodes.Add(label);
-            foreach (var layout in layouts ?? FSharpList<ReportLayout>.Empty) { nodes.Add(layout); Properties(layout.properties); }
+            foreach (var label in labels ?? FSharpList<ReportLabel>.Empty) Add(label);
+            foreach (var layout in layouts ?? FSharpList<ReportLayout>.Empty) { Add(layout); Properties(layout.properties); }
         }
 
         void RequestPage(RequestPage requestPage)
         {
-            nodes.Add(requestPage);
+            Add(requestPage);
             Properties(requestPage.properties);
             Option(requestPage.layout, l => Controls(l.controls));
             Option(requestPage.actions, a => Actions(a.actions));
@@ -373,7 +376,7 @@ public static class AlObjectFolding
         {
             foreach (var element in elements)
             {
-                nodes.Add(element);
+                Add(element);
                 switch (element)
                 {
                     case QueryElement.DataItem x: Properties(x.item4); QueryElements(x.item3); break;
@@ -387,7 +390,7 @@ public static class AlObjectFolding
         {
             foreach (var node in xmlPortNodes)
             {
-                nodes.Add(node);
+                Add(node);
                 switch (node)
                 {
                     case XmlPortNode.TableElement x: Properties(x.item4); XmlPortNodes(x.item3); Procedures(x.item5); break;
@@ -401,7 +404,7 @@ public static class AlObjectFolding
 
         void EnumValues(FSharpList<EnumValue> values)
         {
-            foreach (var value in values) { nodes.Add(value); Properties(value.properties); }
+            foreach (var value in values) { Add(value); Properties(value.properties); }
         }
     }
 }
