@@ -110,6 +110,7 @@ public static partial class SemanticAnalysis
             public const int LayoutProcedureParameter = 44; public const int LayoutTrigger = 45; public const int LayoutTriggerParameter = 46;
         }
 
+        static readonly string[] names = [.. typeof(Tags).GetFields().OrderBy(f => (int)f.GetValue(null)).Select(f => f.Name)];
         internal readonly int _tag;
         internal readonly Identifier item;
         NamedDeclaration(int tag, Identifier item) { _tag = tag; this.item = item; }
@@ -127,7 +128,7 @@ public static partial class SemanticAnalysis
         public static NamedDeclaration NewLayoutControlPartAction(Identifier item) => new(Tags.LayoutControlPartAction, item);
         public static NamedDeclaration NewLayoutTrigger(Identifier item) => new(Tags.LayoutTrigger, item);
 
-        public string Kind => typeof(Tags).GetFields().First(f => (int)f.GetValue(null) == _tag).Name;
+        public string Kind => names[_tag];
         public override string ToString() => $"{Kind} {item.Name}";
     }
 
