@@ -157,6 +157,7 @@ public class ReportCommandTests : IDisposable
       "4,64,Secret,DataMethod Secret,Codeunit 50200 C Box", "5,74,Box,ValueVariable Box,Codeunit 50110 Caller", "5,78,Open,DataMethod Open,Codeunit 50200 C Box",
       "5,86,Count,ValueVariable Count,Codeunit 50110 Caller"], Caller(resolved));
     Assert.Equal(["5,95,Nowhere,,"], Caller(unresolved));
+    Assert.DoesNotContain("GraphServer process started", File.ReadAllText(IOPath.Combine(folder, "prism.log")));
   }
 
   [Fact]
@@ -169,6 +170,7 @@ public class ReportCommandTests : IDisposable
     Assert.Equal((int)PrismCmdExit.GraphTranslationError, strictCode);
     Assert.False(File.Exists(strictOutput));
     Assert.Contains("Strict mode failure: 1 graph translation error", error.ToString());
+    Assert.Equal((int)PrismCmdExit.GraphTranslationError, Run(ReportKind.UnresolvedNames, isStrict: true).Code);
 
     error.GetStringBuilder().Clear();
     var (code, output) = Run(ReportKind.OnPremUsages);

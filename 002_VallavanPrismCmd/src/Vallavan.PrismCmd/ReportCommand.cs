@@ -164,15 +164,32 @@ internal sealed class LoadSymbolsBody(WorkspaceSourceRef sourceRef, ILogger logg
     }
 }
 
-/// The code graph of the workspace, for the graph reports: the workspace translated into Turtle files in a folder of its own, and a
-/// graph service started on them through the supervisor. In strict mode an object that could not be translated fails the load;
-/// otherwise the translation errors are printed.
+/// The code graph of the workspace, for the graph reports that query it: the workspace translated (TranslateAsync), and a graph
+/// service started on the translation's Turtle files through the supervisor.
 internal sealed class LoadGraphBody(ICodeGraphServiceSupervisor supervisor, WorkspaceSymbolIndex symbols, ILogger logger, bool isStrict)
     : FSharpFunc<Unit, FSharpAsync<ISpecializedCodeGraphService>>
 {
     public override FSharpAsync<ISpecializedCodeGraphService> Invoke(Unit _) => FSharpAsync.AwaitTask(LoadAsync());
 
     async Task<ISpecializedCodeGraphService> LoadAsync()
+    {
+        var (triples, graphIndex) = await TranslateAsync(symbols, isStrict);
+        try
+        {
+            var configuration = new CodeGraphServiceConfiguration(Ulid.NewUlid(), triples, "workspace", FlowDetail.Procedural, FlowDetail.Procedural, null, logger, graphIndex);
+            return (ISpecializedCodeGraphService)await FSharpAsync.StartAsTask(supervisor.StartServiceAsync(configuration,
+                new Progress<ProgressInfo>(p => logger.Debug("{progress}", p.ToString()))), null, null);
+        }
+        catch
+        {
+            DeleteTriples(triples);
+            throw;
+        }
+    }
+
+    /// The workspace translated into Turtle files in a folder of its own. In strict mode an object that could not be translated fails
+    /// the translation (and its folder is deleted); otherwise the translation errors are printed.
+    internal static async Task<(string Triples, WorkspaceCodeGraphIndex GraphIndex)> TranslateAsync(WorkspaceSymbolIndex symbols, bool isStrict)
     {
         var triples = Path.Combine(Path.GetTempPath(), "prism-graph-" + Guid.NewGuid().ToString("N"));
         try
@@ -182,15 +199,18 @@ internal sealed class LoadGraphBody(ICodeGraphServiceSupervisor supervisor, Work
                 throw new StrictGraphTranslationException(symbols, graphIndex);
             Report.printSyntaxGraphTranslationErrors(symbols, graphIndex);
             Report.printNameResolutionGraphTranslationErrors(symbols, graphIndex);
-            var configuration = new CodeGraphServiceConfiguration(Ulid.NewUlid(), triples, "workspace", FlowDetail.Procedural, FlowDetail.Procedural, null, logger, graphIndex);
-            return (ISpecializedCodeGraphService)await FSharpAsync.StartAsTask(supervisor.StartServiceAsync(configuration,
-                new Progress<ProgressInfo>(p => logger.Debug("{progress}", p.ToString()))), null, null);
+            return (triples, graphIndex);
         }
         catch
         {
-            if (Directory.Exists(triples)) Directory.Delete(triples, true);
+            DeleteTriples(triples);
             throw;
         }
+    }
+
+    internal static void DeleteTriples(string triples)
+    {
+        if (Directory.Exists(triples)) Directory.Delete(triples, true);
     }
 }
 
@@ -230,9 +250,17 @@ internal sealed class GenerateReportBody(GenerateReportOptions options, ILogger 
                     await Start(UnreferencedObjectsReport.saveCsvFileAsync(new UnreferencedObjectsReport.Options(path, symbols, progress)));
                     break;
                 case 4:
+                    await OnPremUsagesReportAsync(symbols, path, progress);
+                    break;
                 case 6:
                 case 7:
-                    await GraphReportAsync(symbols, path, progress);
+                    // The names are resolved by the report itself: the code graph is only translated, so that strict mode fails on
+                    // an object it cannot translate, and no graph service is started.
+                    System.Console.WriteLine("Building code graph...");
+                    LoadGraphBody.DeleteTriples((await LoadGraphBody.TranslateAsync(symbols, options.IsStrict)).Triples);
+                    await Start(NameResolutionReport.saveCsvFileAsync(new NameResolutionReport.CsvFileOptions(path, wsSrcRef, symbols,
+                        FuncConvert.FromFunc<FSharpOption<SemanticAnalysis.DeclarationReference>, bool>(declaration => (declaration is not null) == (options.Report.Tag == 6)),
+                        ExtraTopLevelOperators.DefaultAsyncBuilder.Zero(), progress)));
                     break;
                 case 8:
                     await Start(ParseErrorsReport.saveTextFileAsync(new ParseErrorsReport.Options(path, symbols, progress)));
@@ -250,20 +278,16 @@ internal sealed class GenerateReportBody(GenerateReportOptions options, ILogger 
         }
     }
 
-    /// A report of the code graph: the graph loaded into a graph service, which is stopped (and its files deleted) once the report is written.
-    async Task GraphReportAsync(WorkspaceSymbolIndex symbols, string path, IProgress<ProgressInfo> progress)
+    /// The onprem-usages report queries the code graph: the graph loaded into a graph service, which is stopped (and its files deleted)
+    /// once the report is written.
+    async Task OnPremUsagesReportAsync(WorkspaceSymbolIndex symbols, string path, IProgress<ProgressInfo> progress)
     {
         var supervisor = Report.createGraphServiceSupervisor(logger);
         System.Console.WriteLine("Building code graph...");
         var service = await Start(Report.loadGraphAsync(supervisor, symbols, logger, options.IsStrict));
         try
         {
-            if (options.Report.Tag == 4)
-                await Start(OnPremUsagesReport.saveCsvFileAsync(new OnPremUsagesReport.Options(path, symbols, service, progress)));
-            else
-                await Start(NameResolutionReport.saveCsvFileAsync(new NameResolutionReport.CsvFileOptions(path, wsSrcRef, symbols,
-                    FuncConvert.FromFunc<FSharpOption<SemanticAnalysis.DeclarationReference>, bool>(declaration => (declaration is not null) == (options.Report.Tag == 6)),
-                    ExtraTopLevelOperators.DefaultAsyncBuilder.Zero(), progress)));
+            await Start(OnPremUsagesReport.saveCsvFileAsync(new OnPremUsagesReport.Options(path, symbols, service, progress)));
         }
         finally
         {
