@@ -35,7 +35,7 @@ public class WorkspaceStartupAgentTests : IDisposable
 
   static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, FSharpOption<int>.Some((int)Timeout.TotalMilliseconds), null);
 
-  IWorkspaceStartupAgent Create(FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor = null)
+  IWorkspaceStartupAgent Create(FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor = null, WorkspaceSourceRef source = null)
   {
     System.IO.Directory.CreateDirectory(IOPath.Combine(folder, "cache"));
     var cache = Run(PackageCacheAgent.StartNewAsync(new PackageCacheAgentOptions(PhysicalFileProvider.New(new PhysicalFileProviderOptions(FilePath.New(IOPath.Combine(folder, "cache")),
@@ -43,7 +43,7 @@ public class WorkspaceStartupAgentTests : IDisposable
         PathComparison.CaseSensitive, false, TimeSpan.Zero)), MapModule.Empty<Guid, FSharpFunc<Module, bool>>(),
       FuncConvert.FromFunc<InitialPackageCacheModuleState, IPackageCacheModuleAgent>(PackageCacheModuleAgent.New), log.Logger,
       FuncConvert.FromFunc<Operation<PrismEvent>, FSharpAsync<Unit>>(_ => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero()))));
-    return Run(WorkspaceStartupAgent.CreateAdaptiveAsync(new WorkspaceSourceRef.Directory(FilePath.New(IOPath.Combine(folder, "ws"))), cache, log.Logger,
+    return Run(WorkspaceStartupAgent.CreateAdaptiveAsync(source ?? new WorkspaceSourceRef.Directory(FilePath.New(IOPath.Combine(folder, "ws"))), cache, log.Logger,
       reactor is null ? null : FSharpOption<FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>>>.Some(reactor), null, null, null, null, null, null, null, null));
   }
 
@@ -63,6 +63,18 @@ public class WorkspaceStartupAgentTests : IDisposable
       Stages());
     var objects = Enumerable.Range(0, index.ObjectCount).Select(i => (index.Module(i).Name, index.Object(i).ObjectType, index.Name(i))).OrderBy(o => o.ToString());
     Assert.Equal([("A", ObjectType.Table, "Box"), ("C", ObjectType.Codeunit, "C Box")], objects);
+  }
+
+  [Fact]
+  public async Task AnAgentOverTheCallersOwnFileProviderReadsTheWorkspaceThroughIt()
+  {
+    var provider = PhysicalFileProvider.New(new PhysicalFileProviderOptions(FilePath.New(IOPath.Combine(folder, "ws")), Serilog.Events.LogEventLevel.Verbose, log.Logger,
+      FileNameFilter.Accept, new AccessControlToken("test", SetModule.Singleton(AccessControl.Read)), PathComparison.CaseSensitive, false, TimeSpan.Zero));
+    await using var agent = Create(source: new WorkspaceSourceRef.FileProvider(provider, null));
+    Run(agent.StartAsync());
+    var index = (await agent.Completion.WaitAsync(Timeout)).Value;
+
+    Assert.Equal(["A", "C"], Enumerable.Range(0, index.ObjectCount).Select(i => index.Module(i).Name).Order());
   }
 
   [Fact]

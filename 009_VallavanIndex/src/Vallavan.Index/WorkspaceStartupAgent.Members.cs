@@ -119,13 +119,14 @@ namespace Vallavan.Index
                     }))), null);
         }
 
-        /// A startup agent over the source: its files opened now, packages stored through the cache, .al files read by the AL parser.
+        /// A startup agent over the source: its files read through the provider given (which the agent then owns) or opened now,
+        /// packages stored through the cache, .al files read by the AL parser.
         public static IWorkspaceStartupAgent Create(WorkspaceSourceRef sourceRef, IPackageCacheAgent packageCache, ILogger logger, FSharpOption<Reactor> reactor,
             FSharpOption<bool> memoryCacheFiles, FSharpOption<Synchronicity> loading, FSharpOption<bool> keepObjectsInMemory, FSharpOption<FSharpEvent<Tuple<AlObjectInfo, Guid>>> onObject,
             FSharpOption<PackageResolutionDepth> packageResolutionDepth, FSharpOption<bool> isResolvingModulesUsingPackageCache,
-            FSharpOption<IPackageCachePathSettingResolver> settingResolver, FSharpOption<ModuleFormats> acceptedModuleFormats)
+            FSharpOption<IPackageCachePathSettingResolver> settingResolver, FSharpOption<ModuleFormats> acceptedModuleFormats, IFileProvider fileProvider = null)
         {
-            var fileProvider = FSharpAsync.RunSynchronously(sourceRef.GetFileProviderAsync(logger, loading, memoryCacheFiles, null), null, null);
+            fileProvider ??= FSharpAsync.RunSynchronously(sourceRef.GetFileProviderAsync(logger, loading, memoryCacheFiles, null), null, null);
             var resolver = settingResolver is null ? WorkspaceDiscoveryAgentContext.DefaultPackagePathResolver
                 : FuncConvert.FromFunc<FilePath, FSharpList<PackagePathSettingResolution>>(settingResolver.Value.Resolve);
             return New(NewOptions(fileProvider, sourceRef, packageCache, logger, reactor, loading, keepObjectsInMemory, onObject, packageResolutionDepth,

@@ -30,9 +30,7 @@ public partial class WorkspaceStartupAgent
                     var any = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(fileProvider, FilePath.Empty, PathRecursionDepth.Bottom, pattern).ToList().Count > 0;
                     if (any)
                     {
-                        await ((IAsyncDisposable)fileProvider).DisposeAsync().AsTask();
-
-                        return Create(sourceRef, packageCache, logger, reactor, memoryCacheFiles, loading, keepObjectsInMemory, onObject, packageResolutionDepth, isResolvingModulesUsingPackageCache, settingResolver, acceptedModuleFormats);
+                        return Create(sourceRef, packageCache, logger, reactor, memoryCacheFiles, loading, keepObjectsInMemory, onObject, packageResolutionDepth, isResolvingModulesUsingPackageCache, settingResolver, acceptedModuleFormats, fileProvider);
                     }
                     else
                     {
