@@ -12,7 +12,6 @@ using Vallavan.Basis.Graph;
 using Vallavan.FileSystem;
 using Vallavan.FileSystem.Internal;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Xliff;
 using Vallavan.Workspace;
 
 namespace Vallavan.Index;
@@ -38,35 +37,27 @@ public sealed partial class WorkspaceSymbolIndexBuilder
         filePathEqComparer = FilePathEqualityComparer.New(options.fileProvider.Comparison);
         resolutionCompletions = [];
         objectNodes = [];
-        compilationUnitModuleRelationship = new(filePathEqComparer);
-        compilationUnitsByFilePath = new(filePathEqComparer);
         indexFileErrorByFilePath = new(filePathEqComparer);
         compilationUnitFilesWithErrors = new(filePathEqComparer);
         modulesByGuid = [];
         objectTopologyMap = [];
         moduleDependencyGraph = new();
-        objectNodesByQualifiableRef = new MultiMap<QualifiableObjectReference, int>(EqualityComparer<QualifiableObjectReference>.Default);
         objectNodesByQualifiedRef = new MultiMap<QualifiedObjectReference, int>(EqualityComparer<QualifiedObjectReference>.Default);
         dotNetTypesByName = new MultiMap<string, DotNetTypeIndexNode<SymbolContext>>(StringComparer.OrdinalIgnoreCase);
-        objectNameByTranslationHash = [];
         moduleScopes = [];
         namespaces = NamespaceIndexHelpers.NewBuilder();
-        ambiguousObjectDependencyResultsTemp = [];
         objectGraphBuilder = new();
-        compilationUnitsByObject = [];
         moduleTopologyMap = [];
-        incomingPotentialTwoStepUsages = [];
         lookupPageIdUsage = [];
         objectsUsingPageRun0 = [];
         databaseFieldTriggerEvents = [];
-        pageFieldTriggerEvents = [];
         objectsWithPotentialEnumReferences = new(StringComparer.OrdinalIgnoreCase);
     }
 
     /// <summary>
-    /// Indexes a module file (its module) or a compilation unit file (its objects, their references, namespaces, .NET types,
-    /// translation hashes and what their code names). A file that failed to parse is recorded and its failure is the
-    /// task's; a failure of the indexing itself is a <see cref="SymbolIndexingException"/>.
+    /// Indexes a module file (its module) or a compilation unit file (its objects, their references, namespaces, .NET types
+    /// and what their code names). A file that failed to parse is recorded and its failure is the task's; a failure of the
+    /// indexing itself is a <see cref="SymbolIndexingException"/>.
     /// </summary>
     internal Task IndexWorkspaceFileAsync(WorkspaceFile file)
     {
@@ -105,14 +96,12 @@ public sealed partial class WorkspaceSymbolIndexBuilder
     Exception IndexCompilationUnitFile(CompilationUnitFile file)
     {
         var path = file.fileStamp.filePath;
-        compilationUnitModuleRelationship[path] = file.id;
         if (file.compilationUnitResult.IsError)
         {
             compilationUnitFilesWithErrors[path] = file;
             return indexFileErrorByFilePath[path] = file.compilationUnitResult.ErrorValue;
         }
         var info = file.compilationUnitResult.ResultValue;
-        compilationUnitsByFilePath[path] = info;
         if (!info.errors.IsEmpty) compilationUnitFilesWithErrors[path] = file;
         foreach (var namespaceName in info.namespaces) namespaces.AddNamespace(namespaceName);
         var objectNamespace = info.namespaces.IsEmpty ? default : info.namespaces.Head;
@@ -134,15 +123,9 @@ public sealed partial class WorkspaceSymbolIndexBuilder
         objectNodes.Add(new ObjectSymbolIndexNode(descriptor, objectIndex, extends, info.usings,
             scan is null ? FSharpList<Tuple<ObjectReference, string>>.Empty : ListModule.OfSeq(scan.fieldEvents)));
         if (declared.Count > 0) IndexDuplicate(file, descriptor, declared);
-        foreach (var reference in references)
-        {
-            objectNodesByQualifiedRef.Add(new QualifiedObjectReference(file.id, reference), symbol);
-            objectNodesByQualifiableRef.Add(new QualifiableObjectReference(namespaceName, reference), symbol);
-        }
+        foreach (var reference in references) objectNodesByQualifiedRef.Add(new QualifiedObjectReference(file.id, reference), symbol);
         ModuleScope(file.id).Add(descriptor);
-        compilationUnitsByObject[symbol] = info;
         NamespaceIndexHelpers.AddObject(namespaces, namespaceName, symbol, file.id);
-        objectNameByTranslationHash[TranslationNodeHash.ofSpan(descriptor.Name)] = descriptor.Name;
         foreach (var dotNetType in objectIndex.results.OfType<ObjectIndexSearchResult<SymbolContext>.DotNetTypeIndex>()) AddDotNetType(dotNetType.item);
         if (extends is not null) objectGraphBuilder.Add(symbol, ObjectDependencyType.Extends, Syntactic(extends.Value));
         if (scan is null) return;
@@ -247,11 +230,9 @@ public sealed partial class WorkspaceSymbolIndexBuilder
             }
             return result.node;
         });
-        foreach (var (source, results) in ambiguous) ambiguousObjectDependencyResultsTemp[source] = [.. results];
-        foreach (var (source, results) in ambiguousObjectDependencyResultsTemp)
+        foreach (var (source, results) in ambiguous)
             logger.Warning("{builder:l}: {object} names objects that more than one visible object answers to: {references}", descriptor,
                 Formattable(ObjectGraphNode.NewSymbolic(source)), string.Join(", ", results.Select(r => Formattable(r.node))));
-        ambiguousObjectDependencyResultsTemp.Clear();
 
         foreach (var (name, users) in objectsWithPotentialEnumReferences)
             foreach (var user in users)
@@ -264,20 +245,12 @@ public sealed partial class WorkspaceSymbolIndexBuilder
         foreach (var user in objectsUsingPageRun0)
             foreach (var result in objectGraphBuilder.Dependencies(user).ToList())
                 if (result.node is ObjectGraphNode.Symbolic used && objectTopologyMap.TryGetValue(used.item, out var table) && lookupPageIdUsage.TryGetValue(table, out var pages))
-                    foreach (var page in pages)
-                    {
-                        objectGraphBuilder.Add(user, ObjectDependencyType.LookupPageRun, ObjectGraphNode.NewSymbolic(page));
-                        Set(incomingPotentialTwoStepUsages, page).Add(user);
-                    }
+                    foreach (var page in pages) objectGraphBuilder.Add(user, ObjectDependencyType.LookupPageRun, ObjectGraphNode.NewSymbolic(page));
 
         foreach (var node in objectNodes)
             foreach (var (publisher, field) in node.fieldEvents)
-                if (Candidates(node.descriptor.symbol, publisher) is [var published])
-                    switch (objectNodes[published].descriptor.ObjectType)
-                    {
-                        case ObjectType.Table: AddDatabaseFieldTriggerEvent(published, field, ObjectDependencyType.EventSubscriber); break;
-                        case ObjectType.Page: AddPageFieldTriggerEvent(published, field, ObjectDependencyType.EventSubscriber); break;
-                    }
+                if (Candidates(node.descriptor.symbol, publisher) is [var published] && objectNodes[published].descriptor.ObjectType == ObjectType.Table)
+                    AddDatabaseFieldTriggerEvent(published, field, ObjectDependencyType.EventSubscriber);
     }
 
     static HashSet<int> Set(Dictionary<int, HashSet<int>> sets, int key) => sets.TryGetValue(key, out var set) ? set : sets[key] = [];
