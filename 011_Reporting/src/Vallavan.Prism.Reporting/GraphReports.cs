@@ -46,7 +46,7 @@ public static class OnPremUsagesReport
                 if (RdfUriActivePatterns.TryParseNodeId(row.GetProperty("Caller").GetString()) is { IsSome: true } caller
                     && RdfUriActivePatterns.TryParseNodeId(row.GetProperty("Target").GetString()) is { IsSome: true } target)
                     usages.Add((caller.Value, target.Value));
-        var context = await Start(service.ContextualizeNodesAsync(usages.SelectMany(u => new[] { u.Caller, u.Target }).Distinct()));
+        var context = await Start(service.ContextualizeNodesAsync(usages.Select(u => u.Caller).Distinct()));
         var own = IndexReporting.WorkspaceModules(symbols);
         var found = new List<(int Symbol, int Caller, int Target, FSharpList<int> Path)>();
         foreach (var (caller, target) in usages)

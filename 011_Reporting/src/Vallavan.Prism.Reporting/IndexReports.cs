@@ -112,6 +112,7 @@ public static class SolutionMetricsReport
         var symbols = options.Symbols;
         options.Progress.Report(new ProgressInfo("Solution metrics", ProgressIndex.Zero));
         var objects = IndexReporting.Symbols(symbols).ToList();
+        var objectsByModule = objects.ToLookup(symbols.ModuleId);
         var units = symbols.Workspace.Files.OfType<WorkspaceFile.CompilationUnitFile>().Select(f => f.item).ToLookup(f => f.ModuleId);
         var errors = symbols.CompilationUnitsWithErrors.ToLookup(f => f.ModuleId);
         var own = IndexReporting.WorkspaceModules(symbols);
@@ -122,10 +123,10 @@ public static class SolutionMetricsReport
         using var workbook = new XLWorkbook();
         Sheet(workbook, "Modules", ["Module", "Publisher", "Version", "Id", "Source", "Objects", "Compilation Units", "Compilation Units With Errors"],
             modules.Select(m => new object[] { m.Name, m.Publisher, m.Version, m.Id.ToString(), own.Contains(m.Id) ? "Workspace" : "Package",
-                objects.Count(s => symbols.ModuleId(s) == m.Id), units[m.Id].Count(), errors[m.Id].Count() }));
+                objectsByModule[m.Id].Count(), units[m.Id].Count(), errors[m.Id].Count() }));
         Sheet(workbook, "Object Types", ["Module", .. types.Select(t => t.Name()), "Total"],
-            modules.Select(m => new object[] { m.Name }.Concat(types.Select(t => (object)objects.Count(s => symbols.ModuleId(s) == m.Id && symbols.Object(s).ObjectType == t)))
-                .Append(objects.Count(s => symbols.ModuleId(s) == m.Id)).ToArray()));
+            modules.Select(m => new object[] { m.Name }.Concat(types.Select(t => (object)objectsByModule[m.Id].Count(s => symbols.Object(s).ObjectType == t)))
+                .Append(objectsByModule[m.Id].Count()).ToArray()));
         Sheet(workbook, "Objects", [.. IndexReporting.ObjectHeaders, "File"],
             objects.Select(s => IndexReporting.ObjectColumns(symbols, s).Append(symbols.Object(s).FileStamp.Path.Name).ToArray()));
         using (var stream = FileLockedException.OpenWrite(options.Path))
