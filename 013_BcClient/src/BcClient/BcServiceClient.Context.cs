@@ -50,7 +50,7 @@ public static partial class BcServiceClient
 
         /// GETs the service's companies address with the credentials: Ok with them when the API answers.
         public FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>>> CheckApiAccess(BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials) =>
-            FSharpAsync.AwaitTask(checkApiAccessAsync(serviceInfo, credentials));
+            Vallavan.Workspace.AgentLoops.FromTask(() => checkApiAccessAsync(serviceInfo, credentials));
 
         async Task<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>>> checkApiAccessAsync(BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
         {
