@@ -1,8 +1,7 @@
-using System.Net;
-using System.Net.Sockets;
 using BcServer;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+using Vallavan.Net;
 using Vallavan.Prism.BcService;
 
 namespace Prism.Tests;
@@ -10,22 +9,13 @@ namespace Prism.Tests;
 /// The Business Central stand-in on a free localhost port, serving instance "BC" to ann / secret.
 public sealed class BcStandInFixture : IDisposable
 {
-  public int Port { get; } = FreePort();
+  public int Port { get; } = Network.tryFindRandomFreePort(Random.Shared).Value;
   public BcStandIn Service { get; }
 
   public BcStandInFixture()
   {
     Service = new BcStandIn(Port, "BC", "ann", "secret", "CRONUS");
     Service.Start();
-  }
-
-  public static int FreePort()
-  {
-    var probe = new TcpListener(IPAddress.Loopback, 0);
-    probe.Start();
-    var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-    probe.Stop();
-    return port;
   }
 
   public void Dispose() => Service.Dispose();
@@ -113,7 +103,7 @@ public class BcClientTests : IClassFixture<BcStandInFixture>
   [Fact]
   public void AccessCheckWhereNothingListensIsAConnectionError()
   {
-    var result = Authenticate(OnPremAt(BcStandInFixture.FreePort(), "BC"), Basic("ann", "secret"));
+    var result = Authenticate(OnPremAt(Network.tryFindRandomFreePort(Random.Shared).Value, "BC"), Basic("ann", "secret"));
     Assert.True(result.IsError);
     Assert.True(result.ErrorValue.Item2.IsConnectionError);
   }
