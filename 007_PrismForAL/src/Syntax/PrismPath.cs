@@ -9,12 +9,10 @@ public sealed class PrismPath : IEquatable<PrismPath>
 {
     internal readonly Uri uri;
     public PrismPath(Uri uri) { this.uri = uri; }
-    public Uri Uri => uri;
     public string CanonicalUriString => uri.IsAbsoluteUri ? uri.AbsoluteUri : uri.ToString();
     public bool Equals(PrismPath o) => o is not null && string.Equals(CanonicalUriString, o.CanonicalUriString, StringComparison.Ordinal);
     public override bool Equals(object obj) => obj is PrismPath p && Equals(p);
     public override int GetHashCode() => StringComparer.Ordinal.GetHashCode(CanonicalUriString);
-    public override string ToString() => CanonicalUriString;
 }
 
 public static class PrismPathModule
