@@ -94,8 +94,8 @@ public static class BuiltInFunction
 
     // One entry per type id; TemporaryRecord shares the name and the methods of Record.
     internal static readonly ImmutableArray<ALDataType> DataTypes = Enum.GetValues<TypeId>()
-        .Select(t => (t, entry: Catalog.GetValueOrDefault(Enum.Parse<TypeId>(TypeIdModule.typeName(t), true))))
-        .Select(x => new ALDataType(TypeIdModule.typeName(x.t), x.t, x.entry.instance ?? "", x.entry.@static ?? "", x.entry.members ?? ""))
+        .Select(t => (t, name: TypeIdModule.typeName(t), entry: Catalog.GetValueOrDefault(t == TypeId.TemporaryRecord ? TypeId.Record : t)))
+        .Select(x => new ALDataType(x.name, x.t, x.entry.instance ?? "", x.entry.@static ?? "", x.entry.members ?? ""))
         .ToImmutableArray();
 
     public static TypeDefinition ResolveTypeDefinition(string typeName)
