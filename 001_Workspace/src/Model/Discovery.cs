@@ -204,14 +204,35 @@ public sealed class WorkspaceDiscoveryAgent : IWorkspaceDiscoveryAgent, IAsyncDi
     /// A discovery agent over the context's workspace; it starts walking when started and completes once every dependency is resolved.
     public static IWorkspaceDiscoveryAgent New(WorkspaceDiscoveryAgentContext context) => new WorkspaceDiscoveryAgent(context);
 
+    // The discoveries list the sorted discoveries and the index were made from; they are made again only when it changes.
+    FSharpList<WorkspaceDiscovery> sortedFrom;
+    FSharpList<WorkspaceDiscovery> sortedDiscoveries;
+    Dictionary<WorkspaceDiscovery, int> discoveryIndex;
+
     /// The modules discovered, best candidates first: workspace modules, then higher versions.
     internal FSharpList<WorkspaceDiscovery> getSortedDiscoveries()
     {
+        var current = discoveries;
+        if (ReferenceEquals(current, sortedFrom))
+            return sortedDiscoveries;
         var order = 0;
-        return ListModule.OfSeq(discoveries.Reverse().Where(d => d.TryGetModule is not null)
+        sortedDiscoveries = ListModule.OfSeq(current.Reverse().Where(d => d.TryGetModule is not null)
             .OrderByDescending(d => d.IsWorkspaceModule)
             .ThenByDescending(d => Modules.TryParseVersion(d.TryGetModule.Value.version)?.Value)
             .ThenBy(d => Support.AgentOperations.ClassifyDiscovery(FuncConvert.FromFunc(() => order++), d)));
+        discoveryIndex = new Dictionary<WorkspaceDiscovery, int>();
+        var index = 0;
+        foreach (var discovery in ListModule.Reverse(current))
+            discoveryIndex.TryAdd(discovery, index++);
+        sortedFrom = current;
+        return sortedDiscoveries;
+    }
+
+    /// The place of the discovery in discovery order (the first equal one's).
+    internal int indexOfDiscovery(WorkspaceDiscovery discovery)
+    {
+        getSortedDiscoveries();
+        return discoveryIndex.TryGetValue(discovery, out var index) ? index : -1;
     }
 
     /// Whether a discovered module of the reference propagates its dependencies to the modules that depend on it.

@@ -303,7 +303,7 @@ internal static partial class AgentOperations
             if (!module.dependencies.Where(d => ModuleExtensions.GetDependencyVersionConstraint(d) is not null).All(check.Invoke))
                 return null;
             var timestamp = discovery is WorkspaceDiscovery.WorkspaceModule w ? w.Item3 : ((WorkspaceDiscovery.PackageModule)discovery).Item3;
-            return FSharpOption<ResolvedModule>.Some(new ResolvedModule(ListModule.Reverse(this0.discoveries).ToList().IndexOf(discovery), discovery.Path.Value, source, version.Value,
+            return FSharpOption<ResolvedModule>.Some(new ResolvedModule(this0.indexOfDiscovery(discovery), discovery.Path.Value, source, version.Value,
                 module, requiredModuleStatus.constraints, ListModule.OfSeq(requiredModuleStatus.constraints.Constraints.Select(c => ModuleRef.NewModuleId(c.SourceModule.id)).Distinct()),
                 timestamp, discovery, requiredModuleRef));
         }
