@@ -73,6 +73,7 @@ internal static partial class AgentOperations
             TransitionState(@this, WorkspaceDiscoveryAgentState.StartedDiscovery);
             var provider = @this.Context.FileProvider;
             var packages = new HashSet<FilePath>(keyComparer);
+            var packageFolders = new HashSet<FilePath>(keyComparer);
             var modules = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, @this.Context.SearchPath, PathRecursionDepth.Bottom,
                 FilePathPattern.HasLastName("app.json", FSharpOption<PathComparison>.Some(PathComparison.CaseInsensitive))).ToList();
             foreach (var appJson in modules)
@@ -80,7 +81,7 @@ internal static partial class AgentOperations
                 var settingResolution = @this.Context.PackagePathResolver.Invoke(appJson);
                 processModuleBlock.Post(Tuple.Create(appJson, settingResolution));
                 foreach (var packageFolder in settingResolution)
-                    if (provider.Exists(FileName.NewDirectory(packageFolder.path)))
+                    if (provider.Exists(FileName.NewDirectory(packageFolder.path)) && packageFolders.Add(packageFolder.path))
                         foreach (var package in Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, packageFolder.path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.PackageFilePathPattern))
                             if (packages.Add(package))
                                 processPackageBlock.Post(Tuple.Create(package, packageFolder));

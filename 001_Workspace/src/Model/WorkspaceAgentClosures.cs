@@ -243,7 +243,8 @@ internal static class WorkspaceAgentSupport
                 agent.files = FSharpList<WorkspaceFile>.Cons(moduleFile, agent.files);
                 agent.progress = agent.progress.Increment;
                 agent.fileUpdated.Trigger(moduleFile, null);
-                List<FilePath> Find(FilePathPattern pattern) => Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, directory, PathRecursionDepth.Bottom, pattern).ToList();
+                var listed = provider.List(directory, PathRecursionDepth.Bottom).Where(n => n.IsFile).ToList();
+                List<FilePath> Find(FilePathPattern pattern) => listed.Where(n => n.Matches(pattern)).Select(n => n.Path).ToList();
                 var units = Find(WorkspaceFilePatterns.CompilationUnitFilePathPattern);
                 if (units.Count == 0) units = Find(FilePathPattern.HasExtension(".prism-symbol"));
                 if (units.Count == 0) units = Find(FilePathPattern.HasLastName("SymbolReference.json", null));
