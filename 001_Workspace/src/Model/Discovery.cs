@@ -260,14 +260,12 @@ public static class WorkspaceFileProviderExtensions
         AgentLoops.FromTask(async () =>
         {
             var name = FileName.NewFile(path);
-            var info = provider.TryGet(name) is { Value: FileSystemInfo.File file } ? file.item : null;
-            var lastWrite = info?.lastWriteTime ?? DateTimeOffset.MinValue;
-            var localPath = info?.fullName;
+            var stamp = Vallavan.FileSystem.IFileProviderExtensions.GetFile(provider, path);
             string text = null;
             if (readNow is { Value: true })
                 using (var reader = new System.IO.StreamReader(provider.OpenRead(name)))
                     text = await reader.ReadToEndAsync();
-            return new SourceFileInfo(new FileStamp(path, lastWrite, localPath), moduleId, new SourceFileContent(() =>
+            return new SourceFileInfo(stamp, moduleId, new SourceFileContent(() =>
             {
                 if (text is not null) return text;
                 using var reader = new System.IO.StreamReader(provider.OpenRead(name));

@@ -74,8 +74,7 @@ internal static partial class AgentOperations
             var provider = @this.Context.FileProvider;
             var packages = new HashSet<FilePath>(keyComparer);
             var packageFolders = new HashSet<FilePath>(keyComparer);
-            var modules = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, @this.Context.SearchPath, PathRecursionDepth.Bottom,
-                FilePathPattern.HasLastName("app.json", FSharpOption<PathComparison>.Some(PathComparison.CaseInsensitive))).ToList();
+            var modules = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, @this.Context.SearchPath, PathRecursionDepth.Bottom, WorkspaceFilePatterns.ModuleFilePathPattern).ToList();
             foreach (var appJson in modules)
             {
                 var settingResolution = @this.Context.PackagePathResolver.Invoke(appJson);

@@ -299,9 +299,7 @@ public sealed partial class PackageCacheAgent
     /// Deletes the package's directory with all it holds.
     internal FSharpAsync<Unit> removeAgentDirectory(FilePath key) => AgentLoops.FromTask(() =>
     {
-        var directory = FileName.NewDirectory(key);
-        if (options.FileProvider.Exists(directory))
-            options.FileProvider.Delete(directory, PathRecursionDepth.Bottom);
+        Vallavan.FileSystem.IFileProviderExtensions.CleanDirectory(options.FileProvider, key, ".");
         return Task.CompletedTask;
     });
 }

@@ -101,5 +101,6 @@ public static class WorkspaceFilePatterns
     public static FilePathPattern XlfFilePathPattern { get; } = FilePathPattern.HasExtension(".xlf");
     public static FilePathPattern LZ4XlfFilePathPattern { get; } = FilePathPattern.HasExtension(".xlf.lz4");
     public static FilePathPattern PackageFilePathPattern { get; } = FilePathPattern.HasExtension(".app");
-    public static FilePathPattern GetModulePattern(ModuleFormats formats) => FilePathPattern.HasLastName("app.json", FSharpOption<PathComparison>.Some(PathComparison.CaseInsensitive));
+    public static FilePathPattern ModuleFilePathPattern { get; } = FilePathPattern.HasLastName("app.json", FSharpOption<PathComparison>.Some(PathComparison.CaseInsensitive));
+    public static FilePathPattern GetModulePattern(ModuleFormats formats) => ModuleFilePathPattern;
 }
