@@ -102,7 +102,7 @@ internal static partial class AsyncClosures
     internal static FSharpAsync<Unit> HandleStartFailure(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> replyChannel, Activity handleSpan, Exception x)
     {
         OpenTelemetryExtensions.RecordException(handleSpan, x);
-        ILoggerExtensions.__n53029882100f748671efe218(@this.options.Logger, x, "{agent:l} failed scanning the package cache", @this.agentDescriptor);
+        ILoggerExtensions.LogError(@this.options.Logger, x, "{agent:l} failed scanning the package cache", new object[] { @this.agentDescriptor });
         replyChannel.Reply(FSharpResult<Unit, Exception>.NewError(x));
         return Builder.Zero();
     }
@@ -111,7 +111,7 @@ internal static partial class AsyncClosures
         IFileAccessor packageAccessor, Activity handleSpan, Exception x)
     {
         OpenTelemetryExtensions.RecordException(handleSpan, x);
-        ILoggerExtensions.__n53029882100f748671efe218(@this.options.Logger, x, "{agent:l} failed adding package {package}", @this.agentDescriptor, packageAccessor.Path.Name);
+        ILoggerExtensions.LogError(@this.options.Logger, x, "{agent:l} failed adding package {package}", new object[] { @this.agentDescriptor, packageAccessor.Path.Name });
         replyChannel.Reply(FSharpResult<IPackageCacheModuleAgent, Exception>.NewError(x));
         return Builder.Zero();
     }
@@ -336,13 +336,13 @@ internal static partial class PackageCacheAgentSteps
 
     internal static FSharpAsync<Unit> PostErrorAndContinue(PackageCacheModuleAgent @this, Exception x)
     {
-        ILoggerExtensions.__n53029882100f748671efe218(@this.options.Logger, x, "{agent:l} failed loading the stored package", @this.agentDescriptor);
+        ILoggerExtensions.LogError(@this.options.Logger, x, "{agent:l} failed loading the stored package", new object[] { @this.agentDescriptor });
         return @this.updateWorkStateAsync(PackageCacheModuleAgentState.NewFailed(PackageCacheModuleAgentFailure.NewPackageCommitError(x)));
     }
 
     internal static FSharpAsync<Unit> HandleProcessingFailure(PackageCacheModuleAgent @this, Exception exception)
     {
-        ILoggerExtensions.__n53029882100f748671efe218(@this.options.Logger, exception, "{agent:l} failed storing package {package}", @this.agentDescriptor, @this.options.LocalPath.Name);
+        ILoggerExtensions.LogError(@this.options.Logger, exception, "{agent:l} failed storing package {package}", new object[] { @this.agentDescriptor, @this.options.LocalPath.Name });
         return @this.updateWorkStateAsync(PackageCacheModuleAgentState.NewFailed(PackageCacheModuleAgentFailure.NewOpenPackageError(exception)));
     }
 

@@ -68,7 +68,7 @@ internal static partial class AgentContinuations
             return Builder.TryWith(AgentLoops.FromTask(StartModulesAsync), FuncConvert.FromFunc<Exception, FSharpAsync<Unit>>(ex =>
             {
                 OpenTelemetryExtensions.RecordException(handleStartSpan, ex);
-                ILoggerExtensions.__n53029882100f748671efe218(@this.cro.crm, ex, "{agent:l} could not start its modules", @this.agentDescriptor);
+                ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} could not start its modules", new object[] { @this.agentDescriptor });
                 @this.fileTally.TrySetException(ex);
                 @this.completion.TrySetException(ex);
                 return Builder.Zero();
@@ -156,7 +156,7 @@ internal static partial class AgentContinuations
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
             OpenTelemetryExtensions.RecordException(handleModuleCompletedSpan, ex);
-            ILoggerExtensions.__n53029882100f748671efe218(@this.cro.crm, ex, "{agent:l} module {module:l} failed; the other modules are stopped", @this.agentDescriptor, completedModuleAgent.Descriptor);
+            ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} module {module:l} failed; the other modules are stopped", new object[] { @this.agentDescriptor, completedModuleAgent.Descriptor });
             return FSharpOption<FSharpAsync<Unit>>.Some(Builder.Bind(stopDependentModules, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
                 @this.completion.TrySetException(ex);
@@ -268,7 +268,7 @@ internal static class WorkspaceAgentSupport
         FSharpAsync<Unit> HandleStartError(Exception ex) => Builder.Bind(agent.fileUpdated.Cycle, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
         {
             agent.state = WorkspaceSourceModuleAgentState.NewError(ex);
-            ILoggerExtensions.__n53029882100f748671efe218(agent.options.logger, ex, "{agent:l} start error.", agent.agentDescriptor);
+            ILoggerExtensions.LogError(agent.options.logger, ex, "{agent:l} start error.", new object[] { agent.agentDescriptor });
             agent.fileTally.TrySetException(ex);
             agent.completion.TrySetException(ex);
             return Builder.Zero();

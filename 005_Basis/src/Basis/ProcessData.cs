@@ -119,7 +119,7 @@ namespace Vallavan.Basis
   {
     public static void LogError(Serilog.ILogger logger, Exception ex, string messageTemplate, object[] args) =>
       logger.Error(ex, messageTemplate, args);
-    public static void Error(Serilog.ILogger logger, Exception ex, string messageTemplate, object[] args) => logger.Error(ex, messageTemplate, args);
+    public static void Error(Serilog.ILogger logger, Exception ex, string messageTemplate, object[] args) => LogError(logger, ex, messageTemplate, args);
 
     /// Writes, when the level is enabled, what the body writes as one log event.
     public static void logAt(this Serilog.ILogger logger, Serilog.Events.LogEventLevel level, FSharpFunc<ILogCommitter, Unit> body)
