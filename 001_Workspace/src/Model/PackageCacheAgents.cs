@@ -327,7 +327,7 @@ public sealed class PackageCacheModuleAgent : IPackageCacheModuleAgent, IAsyncDi
         agentDescriptor = $"PackageCacheModuleAgent#{System.Threading.Interlocked.Increment(ref lastId)}[{options.LocalPath.Name}]";
         state = PackageCacheModuleAgentState.Initial;
         completion = new SafeTaskCompletionSource<PackageCommit>(options.Logger, agentDescriptor + ".completion.");
-        packageExtractionProgress = new ProgressIndex(0u, FSharpValueOption<uint>.ValueNone);
+        packageExtractionProgress = ProgressIndex.Zero;
         symbolPartitionProgress = FSharpValueOption<ProgressIndex>.ValueNone;
         usage = new Vallavan.Basis.Cleanup.AtomicUsageState<PackageCacheModuleAgent>();
         var packageCancellationTokenSource = new System.Threading.CancellationTokenSource();

@@ -211,7 +211,7 @@ public sealed class WorkspaceAgent : IWorkspaceAgent, IAsyncDisposable
     internal uint fileTallyAggregate;
     internal int fileTalliesCompleted;
     internal int modulesCompleted;
-    internal ProgressIndex aggregateProgress = new(0u, FSharpValueOption<uint>.ValueNone);
+    internal ProgressIndex aggregateProgress = ProgressIndex.Zero;
     internal FSharpList<IWorkspaceModuleAgent> modules = FSharpList<IWorkspaceModuleAgent>.Empty;
     internal FSharpList<WorkspaceFile> files = FSharpList<WorkspaceFile>.Empty;
     internal ImmutableDictionary<FilePath, WorkspaceFile> fileMap = ImmutableDictionary<FilePath, WorkspaceFile>.Empty;
@@ -352,7 +352,7 @@ public sealed class WorkspaceSourceModuleAgent : IWorkspaceModuleAgent, IWorkspa
     internal readonly SafeTaskCompletionSource<uint> fileTally;
     internal readonly EventAgent<WorkspaceFile> fileUpdated;
     internal FSharpList<WorkspaceFile> files = FSharpList<WorkspaceFile>.Empty;
-    internal ProgressIndex progress = new(0u, FSharpValueOption<uint>.ValueNone);
+    internal ProgressIndex progress = ProgressIndex.Zero;
     internal ImmutableArray<TranslationFileMetadata> translations = [];
     internal Task translationsTask = Task.CompletedTask;
     internal readonly Vallavan.Basis.Cleanup.AtomicUsageState<WorkspaceSourceModuleAgent> usage = new();
@@ -420,7 +420,7 @@ public sealed partial class WorkspacePackageCacheModuleAgent
         files = FSharpList<WorkspaceFile>.Empty;
         translations = [];
         translationsTask = Task.CompletedTask;
-        progress = new ProgressIndex(0u, FSharpValueOption<uint>.ValueNone);
+        progress = ProgressIndex.Zero;
         agent = FSharpMailboxProcessor<WorkspaceSourceModuleAgentMessage>.Start(new Support.WorkspaceAgentSupport.MailboxBody(this), null);
         InitializationLevel = 1;
     }

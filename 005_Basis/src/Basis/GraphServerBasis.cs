@@ -27,7 +27,7 @@ namespace Vallavan.Basis
   public sealed class ObservableProgressInfo
   {
     string title = "";
-    ProgressIndex progressIndex = new(0u, FSharpValueOption<uint>.ValueNone);
+    ProgressIndex progressIndex = ProgressIndex.Zero;
 
     public IProgress<ProgressInfo> Progress { get; set; }
 
