@@ -134,7 +134,6 @@ public sealed class InitialPackageDirectoryOptions(IFileProvider fileProvider, F
     FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor)
 {
     public IFileProvider FileProvider => fileProvider;
-    public FilePath PackageId => packageId;
     public FilePath PackageDirectory => packageDirectory;
     public ILogger Logger => logger;
     public FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> Reactor => reactor;

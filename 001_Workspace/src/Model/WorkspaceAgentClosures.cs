@@ -92,7 +92,7 @@ internal static partial class AgentContinuations
                     var signature = resolved.origin is WorkspaceDiscovery.PackageModule package ? package.Item5 : null;
                     var stored = await FSharpAsync.StartAsTask(packageCache.Value.GetOrAddAsync(new FileProviderFileAccessor(options.fileProvider, resolved.path),
                         FSharpOption<Module>.Some(resolved.module), signature), null, null);
-                    moduleAgent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(stored, required.Value, options.reactor, options.crm, @this.parser, options.crk));
+                    moduleAgent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(stored, required.Value, options.crm, @this.parser, options.crk));
                 }
                 else
                 {

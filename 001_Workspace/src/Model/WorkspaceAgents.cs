@@ -393,12 +393,11 @@ public sealed class WorkspaceSourceModuleAgent : IWorkspaceModuleAgent, IWorkspa
 
 // A package module's agent's settings: the package's cache agent (cqy), its module (cqz), and the same context a workspace module's agent has.
 [Serializable]
-public sealed class WorkspacePackageCacheModuleAgentOptions(IPackageCacheModuleAgent cqy, RequiredModuleStatus cqz, FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> publishEvent,
+public sealed class WorkspacePackageCacheModuleAgentOptions(IPackageCacheModuleAgent cqy, RequiredModuleStatus cqz,
     ILogger logger, ICompilationUnitParserAgent parser, bool keepCompilationUnitFiles)
 {
     internal readonly IPackageCacheModuleAgent cqy = cqy;
     internal readonly RequiredModuleStatus cqz = cqz;
-    internal readonly FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> publishEvent = publishEvent;
     internal readonly ILogger logger = logger;
     internal readonly ICompilationUnitParserAgent parser = parser;
     internal readonly bool keepCompilationUnitFiles = keepCompilationUnitFiles;
