@@ -73,14 +73,14 @@ internal static partial class AgentOperations
             TransitionState(@this, WorkspaceDiscoveryAgentState.StartedDiscovery);
             var provider = @this.Context.FileProvider;
             var packages = new HashSet<FilePath>(keyComparer);
-            var modules = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, @this.Context.SearchPath, PathRecursionDepth.Bottom,
-                FilePathPattern.HasLastName("app.json", FSharpOption<PathComparison>.Some(PathComparison.CaseInsensitive))).ToList();
+            var packageFolders = new HashSet<FilePath>(keyComparer);
+            var modules = Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, @this.Context.SearchPath, PathRecursionDepth.Bottom, WorkspaceFilePatterns.ModuleFilePathPattern).ToList();
             foreach (var appJson in modules)
             {
                 var settingResolution = @this.Context.PackagePathResolver.Invoke(appJson);
                 processModuleBlock.Post(Tuple.Create(appJson, settingResolution));
                 foreach (var packageFolder in settingResolution)
-                    if (provider.Exists(FileName.NewDirectory(packageFolder.path)))
+                    if (provider.Exists(FileName.NewDirectory(packageFolder.path)) && packageFolders.Add(packageFolder.path))
                         foreach (var package in Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, packageFolder.path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.PackageFilePathPattern))
                             if (packages.Add(package))
                                 processPackageBlock.Post(Tuple.Create(package, packageFolder));
@@ -303,7 +303,7 @@ internal static partial class AgentOperations
             if (!module.dependencies.Where(d => ModuleExtensions.GetDependencyVersionConstraint(d) is not null).All(check.Invoke))
                 return null;
             var timestamp = discovery is WorkspaceDiscovery.WorkspaceModule w ? w.Item3 : ((WorkspaceDiscovery.PackageModule)discovery).Item3;
-            return FSharpOption<ResolvedModule>.Some(new ResolvedModule(ListModule.Reverse(this0.discoveries).ToList().IndexOf(discovery), discovery.Path.Value, source, version.Value,
+            return FSharpOption<ResolvedModule>.Some(new ResolvedModule(this0.indexOfDiscovery(discovery), discovery.Path.Value, source, version.Value,
                 module, requiredModuleStatus.constraints, ListModule.OfSeq(requiredModuleStatus.constraints.Constraints.Select(c => ModuleRef.NewModuleId(c.SourceModule.id)).Distinct()),
                 timestamp, discovery, requiredModuleRef));
         }

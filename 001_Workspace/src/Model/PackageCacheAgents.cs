@@ -134,7 +134,6 @@ public sealed class InitialPackageDirectoryOptions(IFileProvider fileProvider, F
     FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor)
 {
     public IFileProvider FileProvider => fileProvider;
-    public FilePath PackageId => packageId;
     public FilePath PackageDirectory => packageDirectory;
     public ILogger Logger => logger;
     public FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> Reactor => reactor;
@@ -299,9 +298,7 @@ public sealed partial class PackageCacheAgent
     /// Deletes the package's directory with all it holds.
     internal FSharpAsync<Unit> removeAgentDirectory(FilePath key) => AgentLoops.FromTask(() =>
     {
-        var directory = FileName.NewDirectory(key);
-        if (options.FileProvider.Exists(directory))
-            options.FileProvider.Delete(directory, PathRecursionDepth.Bottom);
+        Vallavan.FileSystem.IFileProviderExtensions.CleanDirectory(options.FileProvider, key, ".");
         return Task.CompletedTask;
     });
 }
@@ -329,7 +326,7 @@ public sealed class PackageCacheModuleAgent : IPackageCacheModuleAgent, IAsyncDi
         agentDescriptor = $"PackageCacheModuleAgent#{System.Threading.Interlocked.Increment(ref lastId)}[{options.LocalPath.Name}]";
         state = PackageCacheModuleAgentState.Initial;
         completion = new SafeTaskCompletionSource<PackageCommit>(options.Logger, agentDescriptor + ".completion.");
-        packageExtractionProgress = new ProgressIndex(0u, FSharpValueOption<uint>.ValueNone);
+        packageExtractionProgress = ProgressIndex.Zero;
         symbolPartitionProgress = FSharpValueOption<ProgressIndex>.ValueNone;
         usage = new Vallavan.Basis.Cleanup.AtomicUsageState<PackageCacheModuleAgent>();
         var packageCancellationTokenSource = new System.Threading.CancellationTokenSource();

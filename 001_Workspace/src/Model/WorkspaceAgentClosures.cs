@@ -68,7 +68,7 @@ internal static partial class AgentContinuations
             return Builder.TryWith(AgentLoops.FromTask(StartModulesAsync), FuncConvert.FromFunc<Exception, FSharpAsync<Unit>>(ex =>
             {
                 OpenTelemetryExtensions.RecordException(handleStartSpan, ex);
-                ILoggerExtensions.__n53029882100f748671efe218(@this.cro.crm, ex, "{agent:l} could not start its modules", @this.agentDescriptor);
+                ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} could not start its modules", new object[] { @this.agentDescriptor });
                 @this.fileTally.TrySetException(ex);
                 @this.completion.TrySetException(ex);
                 return Builder.Zero();
@@ -92,7 +92,7 @@ internal static partial class AgentContinuations
                     var signature = resolved.origin is WorkspaceDiscovery.PackageModule package ? package.Item5 : null;
                     var stored = await FSharpAsync.StartAsTask(packageCache.Value.GetOrAddAsync(new FileProviderFileAccessor(options.fileProvider, resolved.path),
                         FSharpOption<Module>.Some(resolved.module), signature), null, null);
-                    moduleAgent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(stored, required.Value, options.reactor, options.crm, @this.parser, options.crk));
+                    moduleAgent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(stored, required.Value, options.crm, @this.parser, options.crk));
                 }
                 else
                 {
@@ -156,7 +156,7 @@ internal static partial class AgentContinuations
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
             OpenTelemetryExtensions.RecordException(handleModuleCompletedSpan, ex);
-            ILoggerExtensions.__n53029882100f748671efe218(@this.cro.crm, ex, "{agent:l} module {module:l} failed; the other modules are stopped", @this.agentDescriptor, completedModuleAgent.Descriptor);
+            ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} module {module:l} failed; the other modules are stopped", new object[] { @this.agentDescriptor, completedModuleAgent.Descriptor });
             return FSharpOption<FSharpAsync<Unit>>.Some(Builder.Bind(stopDependentModules, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
                 @this.completion.TrySetException(ex);
@@ -243,7 +243,8 @@ internal static class WorkspaceAgentSupport
                 agent.files = FSharpList<WorkspaceFile>.Cons(moduleFile, agent.files);
                 agent.progress = agent.progress.Increment;
                 agent.fileUpdated.Trigger(moduleFile, null);
-                List<FilePath> Find(FilePathPattern pattern) => Vallavan.FileSystem.IFileProviderExtensions.FindFiles(provider, directory, PathRecursionDepth.Bottom, pattern).ToList();
+                var listed = provider.List(directory, PathRecursionDepth.Bottom).Where(n => n.IsFile).ToList();
+                List<FilePath> Find(FilePathPattern pattern) => listed.Where(n => n.Matches(pattern)).Select(n => n.Path).ToList();
                 var units = Find(WorkspaceFilePatterns.CompilationUnitFilePathPattern);
                 if (units.Count == 0) units = Find(FilePathPattern.HasExtension(".prism-symbol"));
                 if (units.Count == 0) units = Find(FilePathPattern.HasLastName("SymbolReference.json", null));
@@ -267,7 +268,7 @@ internal static class WorkspaceAgentSupport
         FSharpAsync<Unit> HandleStartError(Exception ex) => Builder.Bind(agent.fileUpdated.Cycle, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
         {
             agent.state = WorkspaceSourceModuleAgentState.NewError(ex);
-            ILoggerExtensions.__n53029882100f748671efe218(agent.options.logger, ex, "{agent:l} start error.", agent.agentDescriptor);
+            ILoggerExtensions.LogError(agent.options.logger, ex, "{agent:l} start error.", new object[] { agent.agentDescriptor });
             agent.fileTally.TrySetException(ex);
             agent.completion.TrySetException(ex);
             return Builder.Zero();
