@@ -100,6 +100,7 @@ public class ReportCommandTests : IDisposable
 
     Assert.Equal((int)PrismCmdExit.Success, code);
     Assert.Equal(["Module,Object Type,Object Id,Object Name,File", "A,Codeunit,50103,Orphan,Orphan.Codeunit.al"], File.ReadAllLines(output));
+    Assert.Equal(File.ReadAllLines(output), File.ReadAllLines(Run(ReportKind.UnreferencedObjects, workspace: Workspace + IOPath.DirectorySeparatorChar).Output));
   }
 
   [Fact]
