@@ -87,27 +87,29 @@ public class SemanticAnalysisTests
 
   internal static readonly Guid Module = new("a0000000-0000-0000-0000-0000000000b0");
 
-  /// The index of the sources, and the objects parsed from them by name.
-  internal static (WorkspaceSymbolIndex Index, Dictionary<string, AlObject> Objects) Build()
+  /// The index of the sources (and of a package's symbol file, read as the workspace reads it), and the objects parsed from them by name.
+  internal static (WorkspaceSymbolIndex Index, Dictionary<string, AlObject> Objects) Build(IEnumerable<KeyValuePair<string, string>> sources, string symbolReference = null)
   {
     var provider = PhysicalFileProvider.New(new PhysicalFileProviderOptions(FilePath.New(System.IO.Path.GetTempPath()), Serilog.Events.LogEventLevel.Verbose, Serilog.Core.Logger.None,
       FileNameFilter.Accept, new AccessControlToken("test", SetModule.OfArray(Enum.GetValues<AccessControl>())), PathComparison.CaseSensitive, false, TimeSpan.Zero));
     var builder = new WorkspaceSymbolIndexBuilder(new WorkspaceSymbolIndexBuilderOptions(null, provider, Serilog.Core.Logger.None));
     var objects = new Dictionary<string, AlObject>();
-    foreach (var (path, text) in Sources)
+    SourceFileInfo Source(string path, string text) => new(new FileStamp(FilePath.New(path), DateTimeOffset.UnixEpoch, null), Module, new SourceFileContent(() => text));
+    foreach (var (path, text) in sources)
     {
-      var source = new SourceFileInfo(new FileStamp(FilePath.New(path), DateTimeOffset.UnixEpoch, null), Module, new SourceFileContent(() => text));
-      var unit = AlSourceParser.parse(source, SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty);
+      var unit = AlSourceParser.parse(Source(path, text), SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty);
       foreach (var info in unit.compilationUnitResult.ResultValue.objects) objects[info.nameReference.Reference.ToString()] = info.contextObject.Value;
       builder.AddAsync(WorkspaceFile.NewCompilationUnitFile(unit)).Wait();
     }
+    if (symbolReference is not null)
+      builder.AddAsync(WorkspaceFile.NewCompilationUnitFile(CompilationUnitParserAgent.ReadSymbols(Source("SymbolReference.json", symbolReference), CompilationUnitType.SymbolReference))).Wait();
     return (builder.ToImmutable(null), objects);
   }
 
-  readonly WorkspaceSymbolIndex index;
-  readonly Dictionary<string, AlObject> objects;
+  WorkspaceSymbolIndex index;
+  Dictionary<string, AlObject> objects;
 
-  public SemanticAnalysisTests() => (index, objects) = Build();
+  public SemanticAnalysisTests() => (index, objects) = Build(Sources);
 
   int Symbol(string name) => Enumerable.Range(0, index.ObjectCount).Single(s => index.Name(s) == name);
 
@@ -148,5 +150,36 @@ public class SemanticAnalysisTests
   {
     Assert.Equal(["Quantity: DataField of Sales Box", "Quantity: DataField of Sales Box"], Names("Sales Box"));
     Assert.Equal(["Colour: DataField of Sales Box Ext", "No.: DataField of Sales Box"], Names("Sales Box Ext"));
+  }
+
+  /// A package's symbols give its table's fields (with their types), its table extension's fields and its enum's values.
+  [Fact]
+  public void FieldsOfAPackageTableAndItsExtensionAndValuesOfAPackageEnumResolveToTheirDeclarations()
+  {
+    (index, objects) = Build(Sources.Append(new("Invoicing.Codeunit.al", """
+      codeunit 50120 Invoicing
+      {
+          procedure Bill(Box: Record "Sales Box")
+          var
+              Customer: Record "Base Customer";
+          begin
+              if Customer.Get(Box."No.") then
+                  Box."No." := Customer.Name.ToUpper();
+              if Customer.Kind = Customer.Kind::Small then
+                  Customer.Kind := "Base Kind"::Large;
+              Customer.Loyalty += 1;
+          end;
+      }
+      """)), """
+      { "Tables": [ { "Id": 70000, "Name": "Base Customer", "Fields": [ { "Id": 1, "Name": "No.", "TypeDefinition": { "Name": "Code[20]" } },
+          { "Id": 2, "Name": "Name", "TypeDefinition": { "Name": "Text[100]" } }, { "Id": 3, "Name": "Kind", "TypeDefinition": { "Name": "Enum", "Subtype": { "Name": "Base Kind" } } } ] } ],
+        "TableExtensions": [ { "Id": 70001, "Name": "Base Customer Ext", "TargetObject": "Base Customer", "Fields": [ { "Id": 50, "Name": "Loyalty", "TypeDefinition": { "Name": "Integer" } } ] } ],
+        "EnumTypes": [ { "Id": 70002, "Name": "Base Kind", "Values": [ { "Name": "Small", "Ordinal": 0 }, { "Name": "Large", "Ordinal": 1 } ] } ] }
+      """);
+
+    Assert.Equal([$"Get: BuiltIn Record.Get on {Symbol("Base Customer")}", "No.: DataField of Sales Box", "No.: DataField of Sales Box",
+      "Name: DataField of Base Customer", "ToUpper: BuiltIn Text.ToUpper", "Kind: DataField of Base Customer", "Kind: DataField of Base Customer",
+      "Small: DataConstant of Base Kind", "Kind: DataField of Base Customer", "Base Kind: object Base Kind", "Large: DataConstant of Base Kind",
+      "Loyalty: DataField of Base Customer Ext"], Names("Invoicing").Where(n => !n.EndsWith(" of Invoicing")));
   }
 }

@@ -278,9 +278,11 @@ namespace Vallavan.SymbolReference
         [Serializable] public sealed class Namespace(string item) : SymbolStructure { public string Item => item; public override int Tag => Tags.Namespace; }
     }
 
-    // The syntax tree that a symbol file gives of an object: for a codeunit, table or page its procedures (the "Methods"), each
-    // with its attributes ([Scope('OnPrem')]: their text arguments as string literals) and access; none for the other kinds.
-    // A symbol file holds no code and no positions: a procedure's name stands at its index among the object's procedures.
+    // The syntax tree that a symbol file gives of an object: for a codeunit, table, table extension or page its procedures (the
+    // "Methods"), each with its attributes ([Scope('OnPrem')]: their text arguments as string literals) and access; for a table or
+    // table extension its fields (number, name and type); for an enum or enum extension its values; none for the other kinds.
+    // A symbol file holds no code and no positions: a procedure's name stands at its index among the object's procedures, a field's
+    // after them, and an enum value's at its index among the values.
     public static class SymbolObjectTree
     {
         public static FSharpOption<AlObject> Of(SymbolReferenceObject symbolObject)
@@ -294,16 +296,47 @@ namespace Vallavan.SymbolReference
                     Name(method, index), FSharpList<Parameter>.Empty, FSharpOption<ReturnValue>.None, FSharpList<VariableDeclarations>.Empty,
                     Statement.NewBlock(FSharpList<Statement>.Empty, none), none)))), EventDeclaration.NewDeclarations(FSharpList<EventDeclaration>.Empty), none);
             var properties = Property.NewProperties(FSharpList<Property>.Empty);
+            var fields = new Fields(ListModule.OfSeq(Items(symbolObject.Element, "Fields").Select((field, index) => Field.NewDefinition(Tuple.Create(
+                field.TryGetProperty("Id", out var id) && id.TryGetInt32(out var no) ? no : 0, true, Name(field, methods.Count + index), Type(field)),
+                properties, ProcedureDeclaration.NewDeclarations(FSharpList<ProcedureDeclaration>.Empty), none))), none);
+            var tableParts = Tuple.Create(properties, fields, new Keys(FSharpList<Key>.Empty, none), FSharpOption<FieldGroups>.None, code);
+            var values = Tuple.Create(properties, ListModule.OfSeq(Items(symbolObject.Element, "Values").Select((value, index) =>
+                new EnumValue(value.TryGetProperty("Ordinal", out var ordinal) && ordinal.TryGetInt32(out var n) ? n : 0, Name(value, index), properties, none))));
+            var target = Reference.NewName(symbolObject.Element.TryGetProperty("TargetObject", out var extended) ? extended.GetString() : "");
             var tree = symbolObject.Type switch
             {
                 ObjectType.Codeunit => AlObject.NewCodeunit(symbolObject.Id, symbolObject.Name, FSharpList<ObjectReference>.Empty, Tuple.Create(properties, code), none),
-                ObjectType.Table => AlObject.NewTable(symbolObject.Id, symbolObject.Name, Tuple.Create(properties, new Fields(FSharpList<Field>.Empty, none),
-                    new Keys(FSharpList<Key>.Empty, none), FSharpOption<FieldGroups>.None, code), none),
+                ObjectType.Table => AlObject.NewTable(symbolObject.Id, symbolObject.Name, tableParts, none),
+                ObjectType.TableExtension => AlObject.NewTableExtension(symbolObject.Id, symbolObject.Name, new ObjectReference(ObjectType.Record, target), tableParts, none),
                 ObjectType.Page => AlObject.NewPage(symbolObject.Id, symbolObject.Name, Tuple.Create(properties, FSharpOption<PageLayout>.None, FSharpOption<PageActions>.None,
                     FSharpOption<PageViews>.None, code), none),
+                ObjectType.Enum => AlObject.NewEnum(symbolObject.Id, symbolObject.Name, FSharpList<ObjectReference>.Empty, values, none),
+                ObjectType.EnumExtension => AlObject.NewEnumExtension(symbolObject.Id, symbolObject.Name, new ObjectReference(ObjectType.Enum, target), values, none),
                 _ => null,
             };
             return tree is null ? null : FSharpOption<AlObject>.Some(tree);
+        }
+
+        // A field's type from its TypeDefinition: "Code[20]", "Text[100]", a simple type's name, or Record or Enum with the
+        // Subtype it names; an option's values are not in it, and a type the tree cannot say is a Variant.
+        static TypeDefinition Type(JsonElement field)
+        {
+            var none = System.Collections.Immutable.ImmutableArray<Position>.Empty;
+            var definition = field.TryGetProperty("TypeDefinition", out var d) && d.ValueKind == JsonValueKind.Object ? d : default;
+            var text = definition.ValueKind == JsonValueKind.Object && definition.TryGetProperty("Name", out var name) ? name.GetString() ?? "" : "";
+            var bracket = text.IndexOf('[');
+            var length = bracket >= 0 && int.TryParse(text[(bracket + 1)..].TrimEnd(']'), out var n) ? FSharpOption<int>.Some(n) : null;
+            ObjectReference Subtype(ObjectType type) => new(type, Reference.NewName(definition.TryGetProperty("Subtype", out var subtype) ? Name(subtype, 0).Name : ""));
+            return (bracket < 0 ? text : text[..bracket]).ToLowerInvariant() switch
+            {
+                "code" => TypeDefinition.NewTypeCode(length?.Value ?? 0, none),
+                "text" => TypeDefinition.NewTypeText(length, none),
+                "record" => TypeDefinition.NewTypeRecord(Subtype(ObjectType.Record), none),
+                "enum" => TypeDefinition.NewTypeEnum(Subtype(ObjectType.Enum), none),
+                "option" => TypeDefinition.NewTypeOption(FSharpList<FSharpOption<Identifier>>.Empty, none),
+                var word => Enum.TryParse<TypeId>(word, true, out var id) && Vallavan.Syntax.Extensions.ToTypeDefinition(id) is { IsSome: true } simple
+                    ? simple.Value : TypeDefinition.NewTypeVariant(none),
+            };
         }
 
         static IEnumerable<JsonElement> Items(JsonElement element, string name) =>
