@@ -31,7 +31,7 @@ public sealed partial class PhysicalFileProvider
     {
         this.options = options;
         usage = new AtomicUsageState<PhysicalFileProvider>();
-        root = options.Root.IsDirectory ? FilePath.NewFilePath(options.Root.item[..^1]) : options.Root;
+        root = options.Root.IsDirectory && options.Root.item.Length > 1 ? FilePath.NewFilePath(options.Root.item[..^1]) : options.Root;
         descriptor = "[file provider :type \"Physical\" :root \"" + root.item + "\"]";
         filter = options.Filter;
         accessToken = options.AccessToken;
