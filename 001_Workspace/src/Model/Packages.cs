@@ -322,8 +322,8 @@ namespace Vallavan.SymbolReference
         static TypeDefinition Type(JsonElement field)
         {
             var none = System.Collections.Immutable.ImmutableArray<Position>.Empty;
-            var definition = field.TryGetProperty("TypeDefinition", out var d) && d.ValueKind == JsonValueKind.Object ? d : default;
-            var text = definition.ValueKind == JsonValueKind.Object && definition.TryGetProperty("Name", out var name) ? name.GetString() ?? "" : "";
+            var text = field.TryGetProperty("TypeDefinition", out var definition) && definition.ValueKind == JsonValueKind.Object
+                && definition.TryGetProperty("Name", out var name) ? name.GetString() ?? "" : "";
             var bracket = text.IndexOf('[');
             var length = bracket >= 0 && int.TryParse(text[(bracket + 1)..].TrimEnd(']'), out var n) ? FSharpOption<int>.Some(n) : null;
             ObjectReference Subtype(ObjectType type) => new(type, Reference.NewName(definition.TryGetProperty("Subtype", out var subtype) ? Name(subtype, 0).Name : ""));
