@@ -159,6 +159,7 @@ internal static partial class AgentContinuations
             ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} module {module:l} failed; the other modules are stopped", new object[] { @this.agentDescriptor, completedModuleAgent.Descriptor });
             return FSharpOption<FSharpAsync<Unit>>.Some(Builder.Bind(stopDependentModules, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
+                @this.fileTally.TrySetException(ex);
                 @this.completion.TrySetException(ex);
                 return Builder.Zero();
             })));
