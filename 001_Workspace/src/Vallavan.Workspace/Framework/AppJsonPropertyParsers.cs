@@ -85,7 +85,7 @@ public static class AppJsonPropertyParsers
         };
 
     public static FSharpOption<string> parseCompatibilityId(AppPropertyMap<JsonElement> props, ImmutableDictionary<string, AppExpression> env) =>
-        props.TryFind(AppProperty.Publisher)?.Value switch
+        props.TryFind(AppProperty.CompatibilityId)?.Value switch
         {
             { } value => AppJsonPropertyValueModule.tryString(env, value) switch
             {
