@@ -32,7 +32,7 @@ namespace Vallavan.Workspace
             }
 
             var prim = (AppPropertyValue<JsonElement>.Element)value;
-            return FSharpValueOption<bool>.NewValueSome(prim.Item.GetBoolean());
+            return prim.Item.ValueKind is JsonValueKind.True or JsonValueKind.False ? FSharpValueOption<bool>.NewValueSome(prim.Item.GetBoolean()) : FSharpValueOption<bool>.ValueNone;
         }
 
         public static FSharpValueOption<Guid> tryGuid(ImmutableDictionary<string, AppExpression> env, AppPropertyValue<JsonElement> value)
