@@ -77,6 +77,11 @@ public class PackageAndAppJsonTests : IDisposable
     var file = Run(ModuleParser.parseAsync(new SourceFileInfo(new FileStamp(FilePath.New("app.json"), DateTimeOffset.UnixEpoch, onDisk), Guid.Empty,
       new SourceFileContent(() => AppJson))));
     Assert.Equal("Sales Premium", file.moduleResult.ResultValue.Name);
+
+    File.WriteAllText(IOPath.Combine(folder, ModuleParser.DirectoryAppPropsFileName), """{ "variables": """);
+    file = Run(ModuleParser.parseAsync(new SourceFileInfo(new FileStamp(FilePath.New("app.json"), DateTimeOffset.UnixEpoch, onDisk), Guid.Empty,
+      new SourceFileContent(() => AppJson))));
+    Assert.True(file.moduleResult.IsOk);
   }
 
   [Fact]

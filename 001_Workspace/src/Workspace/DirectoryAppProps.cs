@@ -65,6 +65,7 @@ public static partial class DirectoryAppPropsJsonParser {
         return new DirectoryAppProps(vars, props);
     }
     internal static FSharpAsync<DirectoryAppPropsFile> ErrorToFileAsync(Vallavan.FileSystem.FilePath filePath, Exception _arg4) {
+        if (_arg4 is AggregateException { InnerExceptions.Count: 1 } aggregate) _arg4 = aggregate.InnerException;
         switch (true)
         {
             case var _ when _arg4 is DirectoryAppPropsJsonParser.ParseException:
@@ -73,10 +74,10 @@ public static partial class DirectoryAppPropsJsonParser {
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidPropsFile(ex)), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new InvalidPropsFileResult(e));
                 }
-            case var _ when _arg4 is Vallavan.Basis.JsonParseException:
+            case var _ when _arg4 is JsonException:
                 {
-                    var ex = (Vallavan.Basis.JsonParseException)(object)_arg4;
-                    var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidJson(ex)), filePath);
+                    var ex = (JsonException)(object)_arg4;
+                    var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidJson(new Vallavan.Basis.JsonParseException(ex.Message, ex))), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new InvalidJsonFileResult(e));
                 }
             case var _ when _arg4 is System.IO.IOException:
