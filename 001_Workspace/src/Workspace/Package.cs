@@ -240,14 +240,11 @@ namespace Vallavan.Workspace
             return asyncBuilder.Delay(func((Unit unitVar) =>
                 asyncBuilder.Using(trace.Info("extractPackageManifestFromPackageZipArchiveAsync"), func((Activity _arg1) =>
                 {
-                    var archiveEntry = packageZipArchive.GetEntry("NavxManifest.xml");
-
-                    return asyncBuilder.Using(archiveEntry.Open(), func((Stream manifestStream) =>
-                        asyncBuilder.Bind(extractPackageManifestFromStreamAsync(manifestStream, progress), func((FSharpResult<Tuple<Module, string>, Exception> _arg3) =>
+                    return asyncBuilder.Bind(parsePackageManifestFromArchiveAsync(packageZipArchive, progress), func((FSharpResult<Tuple<Module, string>, Exception> _arg3) =>
                         {
                             var result = _arg3.IsOk ? FSharpResult<Module, Exception>.NewOk(_arg3.ResultValue.Item1) : FSharpResult<Module, Exception>.NewError(_arg3.ErrorValue);
                             return asyncBuilder.Return(result);
-                        }))));
+                        }));
                 }))));
         }
     }
