@@ -295,7 +295,7 @@ namespace Support
                     {
                         WorkspaceDiscovery.WorkspaceModule workspaceModule = (WorkspaceDiscovery.WorkspaceModule)workspaceDiscovery;
                         FSharpResult <Vallavan.Workspace.Module, Exception> item = workspaceModule.item5;
-                        if (!item.IsError)
+                        if (!item.IsError && workspaceModule.item2 == num)
                         {
                             this0.Context.Logger.Debug("{agent:l} found existing workspace discovery with a matching path last name and file length, so ignoring.", new object[]
                             {
@@ -303,12 +303,15 @@ namespace Support
                             });
                             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                         }
-                        Exception errorValue = item.ErrorValue;
-                        AgentOperations.ReportCriticalError(this.@this, cancelCts, inbox, errorValue);
-                        this0.Context.Logger.Debug("{agent:l} found existing workspace discovery with a matching path last name and file length but it had a parse error, so parsing new file.", new object[]
+                        if (item.IsError)
                         {
-                            this0.agentDescriptor
-                        });
+                            Exception errorValue = item.ErrorValue;
+                            AgentOperations.ReportCriticalError(this.@this, cancelCts, inbox, errorValue);
+                            this0.Context.Logger.Debug("{agent:l} found existing workspace discovery with a matching path last name and file length but it had a parse error, so parsing new file.", new object[]
+                            {
+                                this0.agentDescriptor
+                            });
+                        }
                         FSharpAsync<Unit> computation = AgentOperations.ProcessPackageFileAsync(this0, inbox, settingResolution, path, num, null);
                         FSharpFunc<Unit, FSharpAsync<Unit>> binder = ZeroAsyncFactory.Instance;
                         return AsyncPrimitives.MakeAsync(new AsyncBindUnit(computation, binder));
