@@ -100,7 +100,7 @@ namespace Vallavan.PrismCmd
                     break;
                 case NotSupportedTag:
                     Console.WriteLine($"{c} report is not supported from commandline yet...");
-                    break;
+                    return;
                 case ReferenceCountsTag:
                     Console.WriteLine($"Generating {c} report...");
                     await startAsync(NameResolutionReport.saveCsvFileAsync(
