@@ -75,7 +75,7 @@ namespace App.Serialization
 
     internal static int CompareMetricsWith(IComparer comp, TelemetryEventKindMetric a, TelemetryEventKindMetric b, int previous, Unit _)
     {
-      if (previous > 0)
+      if (previous != 0)
         return previous;
       int result = a.firstVersionTag.CompareTo((object)b.firstVersionTag, comp);
       if (result == 0)
