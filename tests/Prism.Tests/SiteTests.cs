@@ -81,7 +81,7 @@ public class SiteTests
     var feedback = new Feedback("Prism for AL", "4.1.0", "The graph view is great", ImmutableArray.Create((byte)'l'),
       null, ImmutableArray<byte>.Empty, "ann@example.org");
 
-    FSharpAsync.RunSynchronously(FeedbackClient.sendAsync(feedback, new Uri("urn:test"), new LogCapture().Logger), null, null);
+    FSharpAsync.RunSynchronously(FeedbackClient.sendAsync(feedback, VallavanSite.Current.FeedbackService, new LogCapture().Logger), null, null);
     var (path, body) = Assert.Single(fixture.Site.Kept, k => k.Path == "feedback/post.cshtml");
     Assert.Equal("The graph view is great", XElement.Parse(body).Element("description")?.Value);
 

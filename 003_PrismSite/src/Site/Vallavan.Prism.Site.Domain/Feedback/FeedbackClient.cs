@@ -134,7 +134,7 @@ namespace Vallavan.Prism.Site.Feedback
                     "application/xml");
 
                 var response =
-                    await client.PostAsync(Prism.Site.VallavanSite.Current.FeedbackService, requestContent);
+                    await client.PostAsync(resource, requestContent);
 
                 var responseStr =
                     await response.Content.ReadAsStringAsync(cancellationToken);
