@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Frozen;
 using System.Diagnostics;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Xml;
@@ -305,7 +306,7 @@ public static class XmlSchemaMetadata
       case 36:
         try
         {
-          return FSharpResult<object, string>.NewOk(TimeOnly.ParseExact(value, "o"));
+          return FSharpResult<object, string>.NewOk(TimeOnly.ParseExact(value, new[] { "o", "HH:mm:ss", "HH:mm:ss.FFFFFFF" }, CultureInfo.InvariantCulture, DateTimeStyles.None));
         }
         catch (global::System.Exception ex)
         {
