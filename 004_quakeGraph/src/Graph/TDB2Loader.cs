@@ -22,7 +22,7 @@ internal static class LineParser
 
         // Since `Add` or `Total` is always reported with a trailing number, we
         // overextend past `lineStr` to make the logic simpler.
-        if (numStartIndex >= line.Length - 1)
+        if (numStartIndex >= line.Length)
             return null;
 
         string numStr = line.Substring(numStartIndex);
