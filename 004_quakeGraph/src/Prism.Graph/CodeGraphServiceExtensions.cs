@@ -428,6 +428,11 @@ public static partial class CodeGraphServiceExtensions
 
                                                 if (revObjectIndex.TryGetValue(baseTable, out var baseTableId))
                                                 {
+                                                    if (baseTableId != baseObjectSymbol)
+                                                    {
+                                                        return AsyncSeq.empty<RimdAnalysisResult>();
+                                                    }
+
                                                     if (revObjectIndex.TryGetValue(declOwner, out var declOwnerId))
                                                     {
                                                         var rimd = new RimdAnalysisResult(declOwnerId, tempResult.Path, baseTableId, implRootLabel.Value);
