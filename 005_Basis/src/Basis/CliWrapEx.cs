@@ -115,6 +115,7 @@ namespace Vallavan.Basis
                 options.Logger.Debug("{Descriptor:l} starting process", options.Descriptor);
 
                 var processTask = Task.Run(() => RunJobAsync(options, cleanup, startupCompletion, startupDetector), options.CancellationTokenSource.Token);
+                _ = processTask.ContinueWith(_ => startupCompletion.TrySetCanceled(), CancellationToken.None, TaskContinuationOptions.OnlyOnCanceled, TaskScheduler.Default);
 
                 options.Logger.Write(options.DefaultLogLevel, "{Descriptor:l} awaiting process start", options.Descriptor);
 
