@@ -32,7 +32,7 @@ namespace Vallavan.Basis
         public static char? glyphCodeChar(ReadOnlySpan<char> hex)
         {
             int? codePoint = glyphCodeToCodePoint(hex);
-            if (codePoint.HasValue)
+            if (codePoint.HasValue && codePoint.Value >= char.MinValue && codePoint.Value <= char.MaxValue)
                 return Convert.ToChar(codePoint.Value);
             return null;
         }
