@@ -300,8 +300,7 @@ namespace App.SuspendableEvents
 
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unit)
             {
-                Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.ReceiveLoop<T>(this.@this, this.aggregate, this.inbox, this.isPaused, this.buffered, this._this));
-                return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.TryWithAsync(computation));
+                return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.ReceiveLoop<T>(this.@this, this.aggregate, this.inbox, this.isPaused, this.buffered, this._this));
             }
         }
 
@@ -315,7 +314,7 @@ namespace App.SuspendableEvents
 
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Control.FSharpMailboxProcessor<Vallavan.Basis.Msg<T>> inbox)
             {
-                return SuspendableEventAsync.RunEventLoop<T>(this.@this, this.aggregate, inbox, false, null);
+                return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.TryWithAsync(SuspendableEventAsync.RunEventLoop<T>(this.@this, this.aggregate, inbox, false, null)));
             }
         }
 
