@@ -14,7 +14,7 @@ public static partial class PathAliasing
     if (string.IsNullOrEmpty(aliasedFolder) || !pathToAlias.StartsWith(aliasedFolder, stringComparison))
       return null;
     var rest = pathToAlias[aliasedFolder.Length..];
-    if (rest.Length > 0 && rest[0] != System.IO.Path.DirectorySeparatorChar && rest[0] != System.IO.Path.AltDirectorySeparatorChar)
+    if (rest.Length > 0 && aliasedFolder[^1] != System.IO.Path.DirectorySeparatorChar && aliasedFolder[^1] != System.IO.Path.AltDirectorySeparatorChar && rest[0] != System.IO.Path.DirectorySeparatorChar && rest[0] != System.IO.Path.AltDirectorySeparatorChar)
       return null;
     return FSharpOption<PathAliasAnalysis>.Some(new PathAliasAnalysis(pathToAlias, alias, aliasedFolder, rest.TrimStart('/', '\\')));
   }
