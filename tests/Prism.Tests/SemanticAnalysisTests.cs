@@ -152,6 +152,28 @@ public class SemanticAnalysisTests
     Assert.Equal(["Colour: DataField of Sales Box Ext", "No.: DataField of Sales Box"], Names("Sales Box Ext"));
   }
 
+  /// A record function's field arguments are the record's fields: all of SetCurrentKey's, only the first of SetRange's, whose values
+  /// resolve by scope.
+  [Fact]
+  public void OnlyTheFieldArgumentsOfARecordFunctionResolveToTheRecordsFields()
+  {
+    (index, objects) = Build(Sources.Append(new("BoxFilter.Codeunit.al", """
+      codeunit 50121 "Box Filter"
+      {
+          procedure Filter(Box: Record "Sales Box"; Quantity: Integer)
+          begin
+              Box.SetCurrentKey("No.", Quantity);
+              Box.SetRange(Quantity, Quantity);
+          end;
+      }
+      """)));
+
+    Assert.Equal(["Box: ValueParameter of Box Filter", $"SetCurrentKey: BuiltIn Record.SetCurrentKey on {Symbol("Sales Box")}",
+      "No.: DataField of Sales Box", "Quantity: DataField of Sales Box", "Box: ValueParameter of Box Filter",
+      $"SetRange: BuiltIn Record.SetRange on {Symbol("Sales Box")}", "Quantity: DataField of Sales Box", "Quantity: ValueParameter of Box Filter"],
+      Names("Box Filter"));
+  }
+
   /// A package's symbols give its table's fields (with their types), its table extension's fields and its enum's values.
   [Fact]
   public void FieldsOfAPackageTableAndItsExtensionAndValuesOfAPackageEnumResolveToTheirDeclarations()

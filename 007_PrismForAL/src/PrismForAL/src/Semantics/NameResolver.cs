@@ -256,8 +256,11 @@ internal sealed class NameResolver(WorkspaceSymbolIndex symbols, int symbol, AlO
             {
                 var (value, table) = MemberAccess(receiver, method.Item);
                 var fieldArguments = table >= 0 && BuiltInFunction.FieldArgumentFunctions.ContainsKey(method.Item.Name);
+                var onlyFields = fieldArguments && BuiltInFunction.FieldArgumentFunctions[method.Item.Name] is FieldArgumentTableFunction.CALCFIELDS
+                    or FieldArgumentTableFunction.CALCSUMS or FieldArgumentTableFunction.SETAUTOCALCFIELDS or FieldArgumentTableFunction.SETCURRENTKEY;
+                var position = 0;
                 foreach (var argument in x.Item2)
-                    if (fieldArguments && argument is Expression.Identifier field && RecordMembers(table).TryGetValue(field.Item.Name, out var member)) Found(field.Item, member);
+                    if ((position++ == 0 || onlyFields) && fieldArguments && argument is Expression.Identifier field && RecordMembers(table).TryGetValue(field.Item.Name, out var member)) Found(field.Item, member);
                     else Eval(argument);
                 return value;
             }
