@@ -11,14 +11,19 @@ public sealed partial class NodePathViewModel : ViewModel
 {
     /// <summary> 探索起点のステップ </summary>
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(IsFullRoot))]
+    [NotifyPropertyChangedFor(nameof(IsCompactedRoot))]
+    [NotifyPropertyChangedFor(nameof(CompactedItems))]
     public partial NodePathStepViewModel? Root { get; set; }
 
     /// <summary> <see cref="CompactedRoot"/> の対として扱われる、単にフルの探索起点 </summary>
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ToggleExpansionCommand))]
     public partial NodePathStepViewModel? FullRoot { get; set; }
 
     /// <summary> 簡略化された探索起点 </summary>
     [ObservableProperty]
+    [NotifyCanExecuteChangedFor(nameof(ToggleExpansionCommand))]
     public partial NodePathStepViewModel? CompactedRoot { get; set; }
 
     /// <summary> ナビゲートされようとしている名前空間 </summary>
