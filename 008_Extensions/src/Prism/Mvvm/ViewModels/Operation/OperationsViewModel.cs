@@ -72,8 +72,8 @@ public sealed class OperationsViewModel
 
 	private IEnumerable<OperationViewModel> CancelAllSequence() => Running.Where(op => op.TryCancel());
 
-	public Boolean ContainsTag(Object tag) => Running.Contains<Object>(tag);
-	public Boolean TagExists(Predicate<Object> test) => Running.Any(x => test(x));
+	public Boolean ContainsTag(Object tag) => Running.Any(x => Equals(x.Tag, tag));
+	public Boolean TagExists(Predicate<Object> test) => Running.Any(x => test(x.Tag));
 
 	public ValueTask DisposeAsync() => usage.DisposeAsyncFunc(async () =>
 	{
