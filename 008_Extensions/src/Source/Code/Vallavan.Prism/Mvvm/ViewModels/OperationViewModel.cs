@@ -45,8 +45,8 @@ public partial class OperationViewModel : ViewModel, IDisposable
             (
                 _ =>
                 {
-                    OnPropertyChanged(nameof(SuspendCommand));
-                    OnPropertyChanged(nameof(ResumeCommand));
+                    SuspendCommand.NotifyCanExecuteChanged();
+                    ResumeCommand.NotifyCanExecuteChanged();
 
                     OnPropertyChanged(nameof(IsSuspended));
                 }
@@ -59,8 +59,8 @@ public partial class OperationViewModel : ViewModel, IDisposable
             (
                 _ =>
                 {
-                    OnPropertyChanged(nameof(SuspendCommand));
-                    OnPropertyChanged(nameof(ResumeCommand));
+                    SuspendCommand.NotifyCanExecuteChanged();
+                    ResumeCommand.NotifyCanExecuteChanged();
 
                     OnPropertyChanged(nameof(IsSuspended));
                 }
@@ -212,7 +212,10 @@ public partial class OperationViewModel : ViewModel, IDisposable
         {
             if (ExceptionChecks.isCancel(ex))
             {
-                await Application.Current.Dispatcher.InvokeAsync(TryCancel);
+                if (!await Application.Current.Dispatcher.InvokeAsync(TryCancel) && completion.TrySetCanceled())
+                {
+                    await Application.Current.Dispatcher.InvokeAsync(() => OnPropertyChanged(nameof(Completion)));
+                }
             }
             else
             {
