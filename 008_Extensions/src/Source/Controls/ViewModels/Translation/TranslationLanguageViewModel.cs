@@ -43,7 +43,15 @@ public sealed partial class TranslationLanguageViewModel :
 
     private string? GetFlag()
     {
-        var region = new RegionInfo(culture.Value.LCID);
+        RegionInfo region;
+        try
+        {
+            region = new RegionInfo(culture.Value.LCID);
+        }
+        catch (ArgumentException)
+        {
+            return null;
+        }
 
         var twoLetterIsoRegionName = string.IsNullOrEmpty(region.TwoLetterISORegionName)
             ? null
