@@ -7,6 +7,7 @@ namespace Vallavan.Prism.Mvvm.ViewModels;
 public sealed partial class DataLengthViewModel : ViewModel {
     public DataLengthViewModel(long lengthInBytes) {
         LengthInBytes = lengthInBytes;
+        OnLengthInBytesChanged(lengthInBytes);
     }
 
     [ObservableProperty] public partial long LengthInBytes { get; set; }
