@@ -163,7 +163,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>
     public static readonly OutlineNodeTypes AllExceptExtensionImportSet  = AllSet & ~ExtensionImport;
     public static readonly OutlineNodeTypes PageControlDeclarationSet    = PageControlGroup | PageControlArea | PageLabel | PagePart | PageField | PageChartPart | PageSystemPart | PageUserControl;
     public static       OutlineNodeTypes PageActionDeclarationSet        = PageActionArea | PageActionGroup | PageAction | PageActionSeparator | PageActionRef | PageCustomAction | PageSystemAction | PageFileUploadAction;
-    public static readonly OutlineNodeTypes ReportDataSetChangeSet       = PageActionArea | PageActionGroup | PageAction | PageActionRef | PageCustomAction | PageSystemAction | PageFileUploadAction | PageActionSeparator;
+    public static readonly OutlineNodeTypes ReportDataSetChangeSet       = ReportDataItemChange | ReportModifyDataItem | ReportAddColumns | ReportAddDataItems;
     public static readonly OutlineNodeTypes DataItemSet                  = ReportDataItem | QueryDataItem | XmlPortNode;
     public static readonly OutlineNodeTypes ColumnSet                    = ReportColumn | QueryColumn;
 
