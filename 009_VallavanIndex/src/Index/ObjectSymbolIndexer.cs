@@ -381,7 +381,7 @@ namespace Vallavan.Index
 
             public override IEnumerable<ObjectIndexSearchResult<SymbolContext>> Invoke(ImmutableArray<Vallavan.Syntax.Position> p)
             {
-                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewFieldGroupIndex(new FieldGroupIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(Parent.options.bqk), id, FSharpList<Vallavan.Syntax.Identifier>.Empty, FSharpList<PropertyIndexNode<SymbolContext>>.Empty)));
+                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewFieldGroupIndex(new FieldGroupIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(Parent.options.bqk), id, fieldsacc.Source, FSharpList<PropertyIndexNode<SymbolContext>>.Empty)));
             }
         }
 
