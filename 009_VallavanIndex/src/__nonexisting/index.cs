@@ -11,6 +11,7 @@ namespace ReportIndexHelpers
         {
             Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
             msg.Descriptor.LogErrorTo(agent.bcn.bcl, agent.agentDescriptor, ex);
+            agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
             agent.completion.SetException(ex);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -358,6 +359,21 @@ namespace ReportIndexHelpers
             }
         }
 
+        private sealed class SynchronousPhaseProgress : global::System.Progress<Vallavan.Index.WorkspaceSymbolIndexResolutionPhase>
+        {
+            private readonly Action<Vallavan.Index.WorkspaceSymbolIndexResolutionPhase> handler;
+
+            internal SynchronousPhaseProgress(Action<Vallavan.Index.WorkspaceSymbolIndexResolutionPhase> handler) : base(handler)
+            {
+                this.handler = handler;
+            }
+
+            protected override void OnReport(Vallavan.Index.WorkspaceSymbolIndexResolutionPhase value)
+            {
+                handler(value);
+            }
+        }
+
         [global::System.Serializable]
         internal sealed class CompleteIndexBuild : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
@@ -369,7 +385,7 @@ namespace ReportIndexHelpers
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 global::System.Progress<Vallavan.Index.WorkspaceSymbolIndexResolutionPhase> progress =
-                    new global::System.Progress<Vallavan.Index.WorkspaceSymbolIndexResolutionPhase>
+                    new SynchronousPhaseProgress
                         (new PhaseReporter { @this = @this }.Invoke);
                 Vallavan.Index.WorkspaceSymbolIndex index = indexBuilder.Value.ToImmutable(progress);
                 Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
