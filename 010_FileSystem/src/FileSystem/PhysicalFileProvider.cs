@@ -288,10 +288,16 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     {
         var comparisonType =
             comparison.IsCaseInsensitive
-                ? StringComparison.InvariantCultureIgnoreCase
-                : StringComparison.InvariantCulture;
+                ? StringComparison.OrdinalIgnoreCase
+                : StringComparison.Ordinal;
 
-        if (path.StartsWith(root.item, comparisonType))
+        static bool isSeparator(char c) =>
+            c == System.IO.Path.DirectorySeparatorChar || c == System.IO.Path.AltDirectorySeparatorChar;
+
+        if (path.StartsWith(root.item, comparisonType) &&
+            (path.Length == root.item.Length ||
+             isSeparator(path[root.item.Length]) ||
+             (root.item.Length > 0 && isSeparator(root.item[root.item.Length - 1]))))
         { }
         else
         {
