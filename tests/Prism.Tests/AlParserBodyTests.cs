@@ -287,6 +287,7 @@ public class AlParserBodyTests
         var query = Assert.IsType<AlObject.Query>(Single("""
             query 13 Amounts
             {
+                OrderBy = ascending(No, NameFilter), descending(Amount);
                 elements
                 {
                     dataitem(Customer; Customer)
@@ -302,6 +303,8 @@ public class AlParserBodyTests
                 }
             }
             """));
+        Assert.Equal(new[] { ("No", SortDirection.Ascending), ("NameFilter", SortDirection.Ascending), ("Amount", SortDirection.Descending) },
+            Assert.IsType<Property.OrderByProperty>(((Property.Properties)query.Item3.Item1).Item.Head).Item.Item2.Select(o => (o.Item1.Name, o.Item2)));
         var customer = Assert.IsType<QueryElement.DataItem>(Assert.Single(query.Item3.Item2));
         Assert.Equal(new[] { "Column", "Filter", "DataItem" }, customer.Item3.Select(e => e.GetType().Name));
         Assert.Equal("No.", ((QueryElement.Column)customer.Item3[0]).Item2.Name);

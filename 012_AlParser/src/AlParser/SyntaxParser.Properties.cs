@@ -121,7 +121,7 @@ internal sealed partial class SyntaxParser
         T.T_PROPERTYTYPE_FILTERS => Vallavan.Syntax.Property.NewFiltersProperty(Tuple.Create(name, Cur.Is("where") ? (FSharpList<Condition>)Where().Value : ConditionList())),
         T.T_PROPERTYTYPE_TABLEFILTER => Vallavan.Syntax.Property.NewTableFilterProperty(Tuple.Create(name, ConditionList())),
         T.T_PROPERTYTYPE_TABLEVIEW => Vallavan.Syntax.Property.NewTableViewProperty(Tuple.Create(name, TableView())),
-        T.T_PROPERTYTYPE_ORDERBY => Vallavan.Syntax.Property.NewOrderByProperty(Tuple.Create(name, Separated(OrderByItem))),
+        T.T_PROPERTYTYPE_ORDERBY => Vallavan.Syntax.Property.NewOrderByProperty(Tuple.Create(name, ListModule.OfSeq(Separated(OrderByItems).SelectMany(x => x)))),
         T.T_PROPERTYTYPE_PERMISSION => Vallavan.Syntax.Property.NewPermissionProperty(Tuple.Create(name, Separated(Permission))),
         _ => Vallavan.Syntax.Property.NewInterfaceImplementationsProperty(Tuple.Create(name, Separated(InterfaceImplementation))),
     };
@@ -194,11 +194,11 @@ internal sealed partial class SyntaxParser
     }
 
     // ascending(a, b) / descending(c): one entry a field.
-    Tuple<Identifier, SortDirection> OrderByItem()
+    FSharpList<Tuple<Identifier, SortDirection>> OrderByItems()
     {
         var direction = Accept("descending") ? SortDirection.Descending : Accept("ascending") ? SortDirection.Ascending : throw Fail("ascending or descending expected");
-        ExpectSym("("); var field = Name(); ExpectSym(")");
-        return Tuple.Create(field, direction);
+        ExpectSym("("); var fields = Names(","); ExpectSym(")");
+        return ListModule.OfSeq(fields.Select(f => Tuple.Create(f, direction)));
     }
 
     // [sorting(fields)] [order(ascending|descending)] [where(conditions)]
