@@ -1953,9 +1953,9 @@ public static class BcServiceInfo
 				BcCredentialManager.BasicCredentials basicCredentials;
 				if (uri.UserInfo.Contains(':'))
 				{
-					var array = uri.UserInfo.Split(":", StringSplitOptions.None);
+					var array = uri.UserInfo.Split(':', 2, StringSplitOptions.None);
 					basicCredentials = new BcCredentialManager.BasicCredentials(array[0],
-						array[1]);
+						Uri.UnescapeDataString(array[1]));
 				}
 				else
 				{
