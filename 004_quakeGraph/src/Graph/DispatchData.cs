@@ -1,4 +1,4 @@
-// 004 (issue 25): what the dispatch indices, the translation data and their writers call and no surviving file declares.
+// Code graph: what the dispatch indices, the translation data and their writers call and no surviving file declares.
 using System;
 using System.Collections;
 using System.Collections.Frozen;

@@ -1,4 +1,4 @@
-// Part of the AL syntax tree (issue 6): the built-in catalog that DataTypeIndex is built from.
+// Part of the AL syntax tree: the built-in catalog that DataTypeIndex is built from.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,4 +1,4 @@
-// Part of the AL syntax tree (issue 5); F# union/record shapes as the callers use them.
+// Part of the AL syntax tree; F# union/record shapes as the callers use them.
 using System;
 using System.Collections.Immutable;
 using System.Diagnostics;

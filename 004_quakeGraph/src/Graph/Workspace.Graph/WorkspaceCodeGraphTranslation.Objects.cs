@@ -1,4 +1,4 @@
-// 004 (issue 25): the translation of one object, its syntax then its name resolution (WorkspaceCodeGraphTranslator).
+// Code graph: the translation of one object, its syntax then its name resolution (WorkspaceCodeGraphTranslator).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

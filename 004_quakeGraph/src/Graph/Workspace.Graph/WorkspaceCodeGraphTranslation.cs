@@ -1,4 +1,4 @@
-// 004 (issue 25): the workspace code graph translator, whose helpers survive in WorkspaceCodeGraphTranslator.cs
+// Code graph: the workspace code graph translator, whose helpers survive in WorkspaceCodeGraphTranslator.cs
 // (DispatchSupport.TranslatorHelpers): it turns the indexed workspace into the code graph, written as Turtle files.
 using System;
 using System.Collections.Concurrent;

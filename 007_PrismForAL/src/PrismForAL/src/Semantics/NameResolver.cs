@@ -1,4 +1,4 @@
-// Vallavan.Semantics (issue 24): the resolver behind SemanticAnalysis.resolveNames.
+// Vallavan.Semantics: the resolver behind SemanticAnalysis.resolveNames.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

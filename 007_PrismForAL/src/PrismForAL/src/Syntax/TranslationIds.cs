@@ -1,4 +1,4 @@
-// Part of Vallavan.Syntax.Xliff (issue 6): XLIFF notes and translation ids ("Table 2328808854 - Field 1296262074 - Property 2879900210").
+// Part of Vallavan.Syntax.Xliff: XLIFF notes and translation ids ("Table 2328808854 - Field 1296262074 - Property 2879900210").
 using System;
 using System.Text;
 using Microsoft.Extensions.ObjectPool;

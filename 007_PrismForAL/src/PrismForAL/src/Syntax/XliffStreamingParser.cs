@@ -1,4 +1,4 @@
-// Part of Vallavan.Syntax.Xliff (issue 6): the streaming reader of XLIFF 1.2 files as Business Central writes them.
+// Part of Vallavan.Syntax.Xliff: the streaming reader of XLIFF 1.2 files as Business Central writes them.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
