@@ -208,7 +208,7 @@ namespace Vallavan.Workspace
                 int num = 0;
                 if (Tag == 5)
                 {
-                    ParsingPackageManifestResult _unique_ParsingPackageManifestResult = (ParsingPackageManifestResult)(object)this;
+                    ParsingPackageManifestResult _unique_ParsingPackageManifestResult = (ParsingPackageManifestResult)this;
                     num = 5;
                     return -1640531527 + (_unique_ParsingPackageManifestResult.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
                 }
@@ -232,8 +232,8 @@ namespace Vallavan.Workspace
                     {
                         if (Tag == 5)
                         {
-                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult = (ParsingPackageManifestResult)(object)this;
-                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult2 = (ParsingPackageManifestResult)(object)obj;
+                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult = (ParsingPackageManifestResult)this;
+                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult2 = (ParsingPackageManifestResult)obj;
                             return _unique_ParsingPackageManifestResult.item.Equals((object)_unique_ParsingPackageManifestResult2.item, comp);
                         }
 
@@ -288,7 +288,7 @@ namespace Vallavan.Workspace
                 }
                 case 5:
                 {
-                    var unique_ParsingPackageManifestResult0 = (ParsingPackageManifestResult)(object)this;
+                    var unique_ParsingPackageManifestResult0 = (ParsingPackageManifestResult)this;
                     var moduleValue = unique_ParsingPackageManifestResult0.item;
                     if (moduleValue.IsOk) {
                         Module module = moduleValue.ResultValue;
@@ -317,8 +317,8 @@ namespace Vallavan.Workspace
                     {
                         if (Tag == 5)
                         {
-                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult = (ParsingPackageManifestResult)(object)this;
-                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult2 = (ParsingPackageManifestResult)(object)obj;
+                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult = (ParsingPackageManifestResult)this;
+                            ParsingPackageManifestResult _unique_ParsingPackageManifestResult2 = (ParsingPackageManifestResult)obj;
                             return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpResult<Module, Exception>>(_unique_ParsingPackageManifestResult.item, _unique_ParsingPackageManifestResult2.item);
                         }
 

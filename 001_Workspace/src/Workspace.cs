@@ -98,19 +98,19 @@ public class CriticalModuleError :
         if (this is DuplicateModuleId)
         {
             int num = 0;
-            num = -1640531527 + (((DuplicateModuleId)(object)this)._files.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-            return -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, ((DuplicateModuleId)(object)this)._originModuleId) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (((DuplicateModuleId)this)._files.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+            return -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, ((DuplicateModuleId)this)._originModuleId) + ((num << 6) + (num >> 2)));
         }
         if (this is DependencyVersionConflict)
         {
             int num2 = 1;
-            num2 = -1640531527 + (((DependencyVersionConflict)(object)this)._conflict.GetHashCode(comp) + ((num2 << 6) + (num2 >> 2)));
-            return -1640531527 + (((DependencyVersionConflict)(object)this)._dependencyModuleId.GetHashCode(comp) + ((num2 << 6) + (num2 >> 2)));
+            num2 = -1640531527 + (((DependencyVersionConflict)this)._conflict.GetHashCode(comp) + ((num2 << 6) + (num2 >> 2)));
+            return -1640531527 + (((DependencyVersionConflict)this)._dependencyModuleId.GetHashCode(comp) + ((num2 << 6) + (num2 >> 2)));
         }
         if (this is UnusableWorkspace)
         {
             int num3 = 3;
-            return -1640531527 + (((UnusableWorkspace)(object)this).item.GetHashCode(comp) + ((num3 << 6) + (num3 >> 2)));
+            return -1640531527 + (((UnusableWorkspace)this).item.GetHashCode(comp) + ((num3 << 6) + (num3 >> 2)));
         }
         return _tag;
     }
@@ -136,28 +136,28 @@ public class CriticalModuleError :
         }
         if (this is DuplicateModuleId)
         {
-            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ((DuplicateModuleId)(object)this)._originModuleId, ((DuplicateModuleId)(object)obj)._originModuleId))
+            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ((DuplicateModuleId)this)._originModuleId, ((DuplicateModuleId)obj)._originModuleId))
             {
-                Microsoft.FSharp.Collections.FSharpList<WorkspaceDiscovery> files = ((DuplicateModuleId)(object)this)._files;
-                Microsoft.FSharp.Collections.FSharpList<WorkspaceDiscovery> files2 = ((DuplicateModuleId)(object)obj)._files;
+                Microsoft.FSharp.Collections.FSharpList<WorkspaceDiscovery> files = ((DuplicateModuleId)this)._files;
+                Microsoft.FSharp.Collections.FSharpList<WorkspaceDiscovery> files2 = ((DuplicateModuleId)obj)._files;
                 return files.Equals(files2, (global::System.Collections.IEqualityComparer)comp);
             }
             return false;
         }
         if (this is DependencyVersionConflict)
         {
-            if (((DependencyVersionConflict)(object)this)._dependencyModuleId.Equals(((DependencyVersionConflict)(object)obj)._dependencyModuleId, (global::System.Collections.IEqualityComparer)comp))
+            if (((DependencyVersionConflict)this)._dependencyModuleId.Equals(((DependencyVersionConflict)obj)._dependencyModuleId, (global::System.Collections.IEqualityComparer)comp))
             {
-                VersionConstraintsConflict conflict = ((DependencyVersionConflict)(object)this)._conflict;
-                VersionConstraintsConflict conflict2 = ((DependencyVersionConflict)(object)obj)._conflict;
+                VersionConstraintsConflict conflict = ((DependencyVersionConflict)this)._conflict;
+                VersionConstraintsConflict conflict2 = ((DependencyVersionConflict)obj)._conflict;
                 return conflict.Equals(conflict2, (global::System.Collections.IEqualityComparer)comp);
             }
             return false;
         }
         if (this is UnusableWorkspace)
         {
-            Microsoft.FSharp.Collections.FSharpList<global::System.Exception> item = ((UnusableWorkspace)(object)this).item;
-            Microsoft.FSharp.Collections.FSharpList<global::System.Exception> item2 = ((UnusableWorkspace)(object)obj).item;
+            Microsoft.FSharp.Collections.FSharpList<global::System.Exception> item = ((UnusableWorkspace)this).item;
+            Microsoft.FSharp.Collections.FSharpList<global::System.Exception> item2 = ((UnusableWorkspace)obj).item;
             return item.Equals(item2, (global::System.Collections.IEqualityComparer)comp);
         }
         return true;
@@ -175,8 +175,8 @@ public class CriticalModuleError :
         {
             if (that is DuplicateModuleId)
             {
-                global::System.Guid _originModuleId = ((DuplicateModuleId)(object)that)._originModuleId;
-                global::System.Guid originModuleId = ((DuplicateModuleId)(object)this)._originModuleId;
+                global::System.Guid _originModuleId = ((DuplicateModuleId)that)._originModuleId;
+                global::System.Guid originModuleId = ((DuplicateModuleId)this)._originModuleId;
                 return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(originModuleId, _originModuleId);
             }
         }
@@ -184,10 +184,10 @@ public class CriticalModuleError :
         {
             if (that is DependencyVersionConflict)
             {
-                ModuleRef _dependencyModuleId = ((DependencyVersionConflict)(object)that)._dependencyModuleId;
-                VersionConstraintsConflict _conflict = ((DependencyVersionConflict)(object)that)._conflict;
-                ModuleRef _dependencyModuleId2 = ((DependencyVersionConflict)(object)this)._dependencyModuleId;
-                VersionConstraintsConflict _conflict2 = ((DependencyVersionConflict)(object)this)._conflict;
+                ModuleRef _dependencyModuleId = ((DependencyVersionConflict)that)._dependencyModuleId;
+                VersionConstraintsConflict _conflict = ((DependencyVersionConflict)that)._conflict;
+                ModuleRef _dependencyModuleId2 = ((DependencyVersionConflict)this)._dependencyModuleId;
+                VersionConstraintsConflict _conflict2 = ((DependencyVersionConflict)this)._conflict;
                 if (_dependencyModuleId2.Equals(_dependencyModuleId, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
                 {
                     return _conflict2.Equals(_conflict, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
@@ -214,18 +214,18 @@ public class CriticalModuleError :
     {
         if (this is DuplicateModuleId)
         {
-            global::System.Guid _originModuleId = ((DuplicateModuleId)(object)this)._originModuleId;
+            global::System.Guid _originModuleId = ((DuplicateModuleId)this)._originModuleId;
             return global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<string>(new global::Microsoft.FSharp.Core.PrintfFormat<string, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Guid>("Duplicate module %P()", new object[] { _originModuleId }, null));
         }
 
         if (this is DependencyVersionConflict)
         {
-            ModuleRef _dependencyModuleId = ((DependencyVersionConflict)(object)this)._dependencyModuleId;
-            VersionConstraintsConflict _conflict = ((DependencyVersionConflict)(object)this)._conflict;
+            ModuleRef _dependencyModuleId = ((DependencyVersionConflict)this)._dependencyModuleId;
+            VersionConstraintsConflict _conflict = ((DependencyVersionConflict)this)._conflict;
             string item;
             if (_conflict is VersionConstraintsConflict.ExactVersionBelowTopMinimumVersion)
             {
-                VersionConstraintsConflict.ExactVersionBelowTopMinimumVersion exactVersionBelowTopMinimumVersion = (VersionConstraintsConflict.ExactVersionBelowTopMinimumVersion)(object)_conflict;
+                VersionConstraintsConflict.ExactVersionBelowTopMinimumVersion exactVersionBelowTopMinimumVersion = (VersionConstraintsConflict.ExactVersionBelowTopMinimumVersion)_conflict;
                 TraceableVersionConstraint min = exactVersionBelowTopMinimumVersion._min;
                 TraceableVersionConstraint exact = exactVersionBelowTopMinimumVersion._exact;
                 item = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<string>(new global::Microsoft.FSharp.Core.PrintfFormat<string, global::Microsoft.FSharp.Core.Unit, string, string, System.Tuple<TraceableVersionConstraint, TraceableVersionConstraint>>("Cannot add constraint for version %P() as it is below top minimum version %P()", new object[] { exact, min }, null));
@@ -244,7 +244,7 @@ public class CriticalModuleError :
             return "Workspace is empty - nothing to do";
         }
 
-        Microsoft.FSharp.Collections.FSharpList<global::System.Exception> item2 = ((UnusableWorkspace)(object)this).item;
+        Microsoft.FSharp.Collections.FSharpList<global::System.Exception> item2 = ((UnusableWorkspace)this).item;
         if (detailed)
         {
             global::System.Text.StringBuilder obj = new global::System.Text.StringBuilder();

@@ -38,7 +38,7 @@ public static partial class DirectoryAppPropsJsonParser {
             if (val is AppPropertyValue<JsonElement>.Element) {
                 continue;
             } else {
-                var e = (AppPropertyValue<JsonElement>.Expression)(object)val;
+                var e = (AppPropertyValue<JsonElement>.Expression)val;
                 var item = e.item;
                 kvs[property.Name] = item;
             }
@@ -70,19 +70,19 @@ public static partial class DirectoryAppPropsJsonParser {
         {
             case var _ when _arg4 is DirectoryAppPropsJsonParser.ParseException:
                 {
-                    var ex = (DirectoryAppPropsJsonParser.ParseException)(object)_arg4;
+                    var ex = (DirectoryAppPropsJsonParser.ParseException)_arg4;
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidPropsFile(ex)), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new InvalidPropsFileResult(e));
                 }
             case var _ when _arg4 is JsonException:
                 {
-                    var ex = (JsonException)(object)_arg4;
+                    var ex = (JsonException)_arg4;
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidJson(new Vallavan.Basis.JsonParseException(ex.Message, ex))), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new InvalidJsonFileResult(e));
                 }
             case var _ when _arg4 is System.IO.IOException:
                 {
-                    var ioEx = (System.IO.IOException)(object)_arg4;
+                    var ioEx = (System.IO.IOException)_arg4;
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewIOError(ioEx)), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new IoErrorFileResult(e));
                 }

@@ -15,10 +15,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
         {
             case 0:
                 {
-                    ObjectIndexSearchResult<c>.ProcedureIndex procedureIndex = (ObjectIndexSearchResult<c>.ProcedureIndex)(object)this;
+                    ObjectIndexSearchResult<c>.ProcedureIndex procedureIndex = (ObjectIndexSearchResult<c>.ProcedureIndex)this;
                     if (search.Tag == 2)
                     {
-                        ObjectIndexSearch.ProcedureSearch procedureSearch = (ObjectIndexSearch.ProcedureSearch)(object)search;
+                        ObjectIndexSearch.ProcedureSearch procedureSearch = (ObjectIndexSearch.ProcedureSearch)search;
                         string item = procedureSearch.item1;
                         ProcedureIndexNode<c> item2 = procedureIndex.item;
                         Identifier identifier = item2.identifier;
@@ -29,10 +29,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 5:
                 {
-                    ObjectIndexSearchResult<c>.VariableIndex variableIndex = (ObjectIndexSearchResult<c>.VariableIndex)(object)this;
+                    ObjectIndexSearchResult<c>.VariableIndex variableIndex = (ObjectIndexSearchResult<c>.VariableIndex)this;
                     if (search.Tag == 1)
                     {
-                        ObjectIndexSearch.VariableSearch variableSearch = (ObjectIndexSearch.VariableSearch)(object)search;
+                        ObjectIndexSearch.VariableSearch variableSearch = (ObjectIndexSearch.VariableSearch)search;
                         string item3 = variableSearch.item;
                         VariableIndexNode<c> item4 = variableIndex.item;
                         Identifier identifier = ((IDeclarationIndexNode<c>)item4).Identifier;
@@ -43,10 +43,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 10:
                 {
-                    ObjectIndexSearchResult<c>.TriggerIndex triggerIndex = (ObjectIndexSearchResult<c>.TriggerIndex)(object)this;
+                    ObjectIndexSearchResult<c>.TriggerIndex triggerIndex = (ObjectIndexSearchResult<c>.TriggerIndex)this;
                     if (search.Tag == 4)
                     {
-                        ObjectIndexSearch.TriggerSearch triggerSearch = (ObjectIndexSearch.TriggerSearch)(object)search;
+                        ObjectIndexSearch.TriggerSearch triggerSearch = (ObjectIndexSearch.TriggerSearch)search;
                         string item5 = triggerSearch.item;
                         TriggerIndexNode<c> item6 = triggerIndex.item;
                         Identifier identifier = item6.identifier;
@@ -57,12 +57,12 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 11:
                 {
-                    ObjectIndexSearchResult<c>.FieldIndex fieldIndex = (ObjectIndexSearchResult<c>.FieldIndex)(object)this;
+                    ObjectIndexSearchResult<c>.FieldIndex fieldIndex = (ObjectIndexSearchResult<c>.FieldIndex)this;
                     switch (search.Tag)
                     {
                         case 5:
                             {
-                                ObjectIndexSearch.FieldSearch fieldSearch = (ObjectIndexSearch.FieldSearch)(object)search;
+                                ObjectIndexSearch.FieldSearch fieldSearch = (ObjectIndexSearch.FieldSearch)search;
                                 string item9 = fieldSearch.item;
                                 FieldIndexNode<c> item10 = fieldIndex.item;
                                 Identifier identifier = ((IDeclarationIndexNode<c>)item10).Identifier;
@@ -70,7 +70,7 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                             }
                         case 6:
                             {
-                                ObjectIndexSearch.FieldNumberSearch fieldNumberSearch = (ObjectIndexSearch.FieldNumberSearch)(object)search;
+                                ObjectIndexSearch.FieldNumberSearch fieldNumberSearch = (ObjectIndexSearch.FieldNumberSearch)search;
                                 int item7 = fieldNumberSearch.item;
                                 FieldIndexNode<c> item8 = fieldIndex.item;
                                 return item8.index == item7;
@@ -81,10 +81,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 12:
                 {
-                    ObjectIndexSearchResult<c>.FieldModificationIndex fieldModificationIndex = (ObjectIndexSearchResult<c>.FieldModificationIndex)(object)this;
+                    ObjectIndexSearchResult<c>.FieldModificationIndex fieldModificationIndex = (ObjectIndexSearchResult<c>.FieldModificationIndex)this;
                     if (search.Tag == 5)
                     {
-                        ObjectIndexSearch.FieldSearch fieldSearch2 = (ObjectIndexSearch.FieldSearch)(object)search;
+                        ObjectIndexSearch.FieldSearch fieldSearch2 = (ObjectIndexSearch.FieldSearch)search;
                         string item11 = fieldSearch2.item;
                         FieldModificationIndexNode<c> item12 = fieldModificationIndex.item;
                         Identifier identifier = ((IDeclarationIndexNode<c>)item12).Identifier;
@@ -95,10 +95,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 15:
                 {
-                    ObjectIndexSearchResult<c>.KeyIndex keyIndex = (ObjectIndexSearchResult<c>.KeyIndex)(object)this;
+                    ObjectIndexSearchResult<c>.KeyIndex keyIndex = (ObjectIndexSearchResult<c>.KeyIndex)this;
                     if (search.Tag == 0)
                     {
-                        ObjectIndexSearch.KeySearch keySearch = (ObjectIndexSearch.KeySearch)(object)search;
+                        ObjectIndexSearch.KeySearch keySearch = (ObjectIndexSearch.KeySearch)search;
                         FSharpList<Identifier> item13 = keySearch.item;
                         KeyIndexNode<c> item14 = keyIndex.item;
                         FSharpFunc<Identifier, string> mapping = FSharpFunc<Identifier, string>.FromConverter(ReportIndexHelpers.ObjectIndex.CamlCaseIdentifier);
@@ -111,10 +111,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 7:
                 {
-                    ObjectIndexSearchResult<c>.PropertyIndex propertyIndex = (ObjectIndexSearchResult<c>.PropertyIndex)(object)this;
+                    ObjectIndexSearchResult<c>.PropertyIndex propertyIndex = (ObjectIndexSearchResult<c>.PropertyIndex)this;
                     if (search.Tag == 3)
                     {
-                        ObjectIndexSearch.PropertySearch propertySearch = (ObjectIndexSearch.PropertySearch)(object)search;
+                        ObjectIndexSearch.PropertySearch propertySearch = (ObjectIndexSearch.PropertySearch)search;
                         string item15 = propertySearch.item;
                         PropertyIndexNode<c> item16 = propertyIndex.item;
                         Identifier identifier = item16.identifier;
@@ -125,10 +125,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 19:
                 {
-                    ObjectIndexSearchResult<c>.PageControlIndex pageControlIndex = (ObjectIndexSearchResult<c>.PageControlIndex)(object)this;
+                    ObjectIndexSearchResult<c>.PageControlIndex pageControlIndex = (ObjectIndexSearchResult<c>.PageControlIndex)this;
                     if (search.Tag == 7)
                     {
-                        ObjectIndexSearch.PageControlSearch pageControlSearch = (ObjectIndexSearch.PageControlSearch)(object)search;
+                        ObjectIndexSearch.PageControlSearch pageControlSearch = (ObjectIndexSearch.PageControlSearch)search;
                         string item17 = pageControlSearch.item;
                         PageControlIndexNode<c> item18 = pageControlIndex.item;
                         Identifier identifier = ((IDeclarationIndexNode<c>)item18).Identifier;
@@ -139,10 +139,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 20:
                 {
-                    ObjectIndexSearchResult<c>.PageControlChangeIndex pageControlChangeIndex = (ObjectIndexSearchResult<c>.PageControlChangeIndex)(object)this;
+                    ObjectIndexSearchResult<c>.PageControlChangeIndex pageControlChangeIndex = (ObjectIndexSearchResult<c>.PageControlChangeIndex)this;
                     if (search.Tag == 8)
                     {
-                        ObjectIndexSearch.PageControlChangeSearch pageControlChangeSearch = (ObjectIndexSearch.PageControlChangeSearch)(object)search;
+                        ObjectIndexSearch.PageControlChangeSearch pageControlChangeSearch = (ObjectIndexSearch.PageControlChangeSearch)search;
                         string item19 = pageControlChangeSearch.item;
                         PageControlChangeIndexNode<c> item20 = pageControlChangeIndex.item;
                         Identifier identifier = ((IDeclarationIndexNode<c>)item20).Identifier;
@@ -153,10 +153,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 21:
                 {
-                    ObjectIndexSearchResult<c>.PageActionIndex pageActionIndex = (ObjectIndexSearchResult<c>.PageActionIndex)(object)this;
+                    ObjectIndexSearchResult<c>.PageActionIndex pageActionIndex = (ObjectIndexSearchResult<c>.PageActionIndex)this;
                     if (search.Tag == 9)
                     {
-                        ObjectIndexSearch.PageActionSearch pageActionSearch = (ObjectIndexSearch.PageActionSearch)(object)search;
+                        ObjectIndexSearch.PageActionSearch pageActionSearch = (ObjectIndexSearch.PageActionSearch)search;
                         string item21 = pageActionSearch.item;
                         PageActionIndexNode<c> item22 = pageActionIndex.item;
                         Identifier identifier = item22.Identifier;
@@ -167,10 +167,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 22:
                 {
-                    ObjectIndexSearchResult<c>.PageActionChangeIndex pageActionChangeIndex = (ObjectIndexSearchResult<c>.PageActionChangeIndex)(object)this;
+                    ObjectIndexSearchResult<c>.PageActionChangeIndex pageActionChangeIndex = (ObjectIndexSearchResult<c>.PageActionChangeIndex)this;
                     if (search.Tag == 10)
                     {
-                        ObjectIndexSearch.PageActionChangeSearch pageActionChangeSearch = (ObjectIndexSearch.PageActionChangeSearch)(object)search;
+                        ObjectIndexSearch.PageActionChangeSearch pageActionChangeSearch = (ObjectIndexSearch.PageActionChangeSearch)search;
                         string item23 = pageActionChangeSearch.item;
                         PageActionChangeIndexNode<c> item24 = pageActionChangeIndex.item;
                         Identifier identifier = ((IDeclarationIndexNode<c>)item24).Identifier;
@@ -188,10 +188,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 break;
             case 27:
                 {
-                    ObjectIndexSearchResult<c>.ReportDataItemIndex reportDataItemIndex = (ObjectIndexSearchResult<c>.ReportDataItemIndex)(object)this;
+                    ObjectIndexSearchResult<c>.ReportDataItemIndex reportDataItemIndex = (ObjectIndexSearchResult<c>.ReportDataItemIndex)this;
                     if (search.Tag == 12)
                     {
-                        ObjectIndexSearch.ReportDataItemSearch reportDataItemSearch = (ObjectIndexSearch.ReportDataItemSearch)(object)search;
+                        ObjectIndexSearch.ReportDataItemSearch reportDataItemSearch = (ObjectIndexSearch.ReportDataItemSearch)search;
                         string item25 = reportDataItemSearch.item;
                         ReportDataItemIndexNode<c> item26 = reportDataItemIndex.item;
                         Identifier identifier = item26.identifier;
@@ -202,10 +202,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 33:
                 {
-                    ObjectIndexSearchResult<c>.QueryColumnIndex queryColumnIndex = (ObjectIndexSearchResult<c>.QueryColumnIndex)(object)this;
+                    ObjectIndexSearchResult<c>.QueryColumnIndex queryColumnIndex = (ObjectIndexSearchResult<c>.QueryColumnIndex)this;
                     if (search.Tag == 13)
                     {
-                        ObjectIndexSearch.QueryColumnSearch queryColumnSearch = (ObjectIndexSearch.QueryColumnSearch)(object)search;
+                        ObjectIndexSearch.QueryColumnSearch queryColumnSearch = (ObjectIndexSearch.QueryColumnSearch)search;
                         string item27 = queryColumnSearch.item;
                         QueryColumnIndexNode<c> item28 = queryColumnIndex.item;
                         Identifier identifier = item28.identifier;
@@ -216,10 +216,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 34:
                 {
-                    ObjectIndexSearchResult<c>.QueryFilterIndex queryFilterIndex = (ObjectIndexSearchResult<c>.QueryFilterIndex)(object)this;
+                    ObjectIndexSearchResult<c>.QueryFilterIndex queryFilterIndex = (ObjectIndexSearchResult<c>.QueryFilterIndex)this;
                     if (search.Tag == 14)
                     {
-                        ObjectIndexSearch.QueryFilterSearch queryFilterSearch = (ObjectIndexSearch.QueryFilterSearch)(object)search;
+                        ObjectIndexSearch.QueryFilterSearch queryFilterSearch = (ObjectIndexSearch.QueryFilterSearch)search;
                         string item29 = queryFilterSearch.item;
                         QueryFilterIndexNode<c> item30 = queryFilterIndex.item;
                         Identifier identifier = item30.identifier;
@@ -230,10 +230,10 @@ public abstract partial class ObjectIndexSearchResult<c> : global::System.IEquat
                 }
             case 16:
                 {
-                    ObjectIndexSearchResult<c>.EnumValueIndex enumValueIndex = (ObjectIndexSearchResult<c>.EnumValueIndex)(object)this;
+                    ObjectIndexSearchResult<c>.EnumValueIndex enumValueIndex = (ObjectIndexSearchResult<c>.EnumValueIndex)this;
                     if (search.Tag == 15)
                     {
-                        ObjectIndexSearch.EnumValueSearch enumValueSearch = (ObjectIndexSearch.EnumValueSearch)(object)search;
+                        ObjectIndexSearch.EnumValueSearch enumValueSearch = (ObjectIndexSearch.EnumValueSearch)search;
                         string item31 = enumValueSearch.item;
                         EnumValueIndexNode<c> item32 = enumValueIndex.item;
                         Identifier identifier = item32.identifier;

@@ -80,7 +80,7 @@ public abstract class ImmediateInsight : IEquatable<ImmediateInsight>, IStructur
 
     public bool Equals(object obj, IEqualityComparer comp) => obj is ImmediateInsight other ? this.Equals(other, comp) : false;
 
-    public int NodeId => this is ImmediateInsight.EventPublisher ? ((ImmediateInsight.EventPublisher)(object)this).item : this is ImmediateInsight.Rimd ? ((ImmediateInsight.Rimd)(object)this).item : ((ImmediateInsight.UserAction)(object)this).item;
+    public int NodeId => this is ImmediateInsight.EventPublisher ? ((ImmediateInsight.EventPublisher)this).item : this is ImmediateInsight.Rimd ? ((ImmediateInsight.Rimd)this).item : ((ImmediateInsight.UserAction)this).item;
 
     public FlowDirection Direction => !(this is ImmediateInsight.EventPublisher) ? !(this is ImmediateInsight.Rimd) ? FlowDirection.Incoming : FlowDirection.Outgoing : FlowDirection.Outgoing;
 
