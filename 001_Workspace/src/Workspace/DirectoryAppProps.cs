@@ -49,16 +49,14 @@ public static partial class DirectoryAppPropsJsonParser {
         ImmutableDictionary<string, AppExpression> vars;
         var value = AppJsonProperties.TryFindJsonProperty(root, DirectoryAppPropsProperty.Variables);
         if (value != null) {
-            var x = value;
-            vars = parseVariables(x.Value);
+            vars = parseVariables(value.Value);
         } else {
             vars = ImmutableDictionary<string, AppExpression>.Empty.WithComparers(AppExpressionEvaluator.variableNameComparer);
         }
         AppPropertyMap<JsonElement> props;
         var value2 = AppJsonProperties.TryFindJsonProperty(root, DirectoryAppPropsProperty.Properties);
         if (value2 != null) {
-            var x2 = value2;
-            props = parseAppPropertyMap(x2.Value);
+            props = parseAppPropertyMap(value2.Value);
         } else {
             props = new AppPropertyMap<JsonElement>(FrozenDictionary<AppProperty, AppPropertyValue<JsonElement>>.Empty);
         }

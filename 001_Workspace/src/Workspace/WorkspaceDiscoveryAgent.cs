@@ -278,8 +278,7 @@ namespace Support
                 }
                 catch (Exception ex)
                 {
-                    Exception ex2 = ex;
-                    this0.Context.Logger.__n53029882100f748671efe218(ex2, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
+                    this0.Context.Logger.__n53029882100f748671efe218(ex, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
                     {
                         this0.agentDescriptor,
                         path.Name
