@@ -134,7 +134,7 @@ namespace Vallavan.Workspace
                     }
 
                     writer.Newline();
-                    ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new ModuleConstraintWriter(writer, entry));
+                    ILogWriterExtensions.Indented(writer, new ModuleConstraintWriter(writer, entry));
                     remaining = tail;
                     tail = remaining.TailOrNull;
                 }
@@ -165,7 +165,7 @@ namespace Vallavan.Workspace
             {
                 ResolvableVersionConstraints constraints = Entry.Value.constraints;
                 constraints.Write(writer);
-                ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, new LogInstr[] { LogVar.Eq("path", Module.path.Name) });
+                ILogWriterExtensions.WriteLine(writer, new LogInstr[] { LogVar.Eq("path", Module.path.Name) });
                 return null;
             }
         }
@@ -203,7 +203,7 @@ namespace Vallavan.Workspace
                     writer.Var("moduleId", module.id);
                     writer.Text(")");
                     writer.Newline();
-                    ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new ResolvedPathWriter(writer, entry, resolvedModule));
+                    ILogWriterExtensions.Indented(writer, new ResolvedPathWriter(writer, entry, resolvedModule));
                     remaining = tail;
                     tail = remaining.TailOrNull;
                 }
@@ -221,8 +221,8 @@ namespace Vallavan.Workspace
 
             public override Unit Invoke(Unit unitVar0)
             {
-                ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, "Discoveries");
-                ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new DiscoveryLogAction(this.@this, writer));
+                ILogWriterExtensions.WriteLine(writer, "Discoveries");
+                ILogWriterExtensions.Indented(writer, new DiscoveryLogAction(this.@this, writer));
                 FSharpMap<ModuleRef, RequiredModuleStatus> modules = this.@this.Modules;
                 FSharpList<KeyValuePair<ModuleRef, RequiredModuleStatus>> unresolved =
                     SeqModule.ToList(SeqModule.Filter(ResolvedModuleFilter.Instance, modules));
@@ -231,14 +231,14 @@ namespace Vallavan.Workspace
                     SeqModule.ToList(SeqModule.Filter(UnresolvedModuleFilter.Instance, modules));
                 if (unresolved.TailOrNull != null)
                 {
-                    ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, "Unresolved modules");
-                    ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new UnresolvedModulesWriter(writer, unresolved));
+                    ILogWriterExtensions.WriteLine(writer, "Unresolved modules");
+                    ILogWriterExtensions.Indented(writer, new UnresolvedModulesWriter(writer, unresolved));
                 }
 
                 if (resolved.TailOrNull != null)
                 {
-                    ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, "Resolved modules");
-                    ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new ResolvedModulesWriter(writer, resolved));
+                    ILogWriterExtensions.WriteLine(writer, "Resolved modules");
+                    ILogWriterExtensions.Indented(writer, new ResolvedModulesWriter(writer, resolved));
                 }
 
                 return null;
@@ -252,8 +252,8 @@ namespace Vallavan.Workspace
 
             public override Unit Invoke(ILogCommitter writer)
             {
-                ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer, new LogInstr[] { LogVar.Of("agent:l", ((IProcessAgent<Unit>)this.@this).Descriptor) });
-                ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer, new DiscoveriesWriter(this.@this, writer));
+                ILogWriterExtensions.WriteLine(writer, new LogInstr[] { LogVar.Of("agent:l", ((IProcessAgent<Unit>)this.@this).Descriptor) });
+                ILogWriterExtensions.Indented(writer, new DiscoveriesWriter(this.@this, writer));
                 return null;
             }
         }

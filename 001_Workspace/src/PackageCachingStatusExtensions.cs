@@ -42,7 +42,7 @@ namespace Vallavan.Workspace
             Module module = result.ResultValue;
             return String.Concat(
                 "Package manifest parsed: ",
-                ModuleExtensions.dsv(module));
+                ModuleExtensions.Describe(module));
         }
 
         [CompilationArgumentCounts(new int[] { 1, 0 })]

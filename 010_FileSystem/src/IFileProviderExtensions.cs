@@ -56,7 +56,7 @@ public static partial class IFileProviderExtensions
     FSharpAsync.AwaitTask(Task.Run(async () => { using var reader = new System.IO.StreamReader(provider.OpenRead(FileName.NewFile(path))); return await reader.ReadToEndAsync(); }));
 
   /// The file opened for writing, its folder created first when missing.
-  public static System.IO.Stream __n7d26ffa4ff560e32f177ed44(IFileProvider provider, FileName fileName)
+  public static System.IO.Stream OpenWriteCreatingFolder(IFileProvider provider, FileName fileName)
   {
     var parent = fileName.Path.Parent;
     if (!parent.IsEmpty && !provider.Exists(FileName.NewDirectory(parent))) provider.Create(FileName.NewDirectory(parent));
@@ -65,7 +65,7 @@ public static partial class IFileProviderExtensions
 
   /// The file opened for writing LZ4-compressed (at the given level), its folder created first when missing.
   public static System.IO.Stream OpenWriteLz4(this IFileProvider provider, FileName fileName, FSharpOption<K4os.Compression.LZ4.LZ4Level> level) =>
-    K4os.Compression.LZ4.Streams.LZ4Stream.Encode(__n7d26ffa4ff560e32f177ed44(provider, fileName), level is null ? K4os.Compression.LZ4.LZ4Level.L00_FAST : level.Value);
+    K4os.Compression.LZ4.Streams.LZ4Stream.Encode(OpenWriteCreatingFolder(provider, fileName), level is null ? K4os.Compression.LZ4.LZ4Level.L00_FAST : level.Value);
 }
 
 /// More helpers over <see cref="IFileProvider"/>.

@@ -149,7 +149,7 @@ public class AlParserTests
     {
         var text = "codeunit 1 A { }\n\ncodeunit 2 B\n{\n    procedure P()\n    begin\n    end;\n}\n";
         var second = Parse(text).Objects[1];
-        var positions = Vallavan.Syntax.Extensions.__n20bc25f99bdcea3bf02f27ca(second);
+        var positions = Vallavan.Syntax.Extensions.GetPositions(second);
         Assert.Equal((text.IndexOf("codeunit 2"), 3), (positions[0].StartIndex, positions[0].Line));
         Assert.Equal((text.LastIndexOf('}'), 8), (positions[1].StartIndex, positions[1].Line));
         var procedure = (ProcedureDeclaration.Procedure)((ProcedureDeclaration.Declarations)((AlObject.Codeunit)second).Item4.Item2.Item2).Item.Head;

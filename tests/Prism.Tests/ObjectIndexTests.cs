@@ -85,11 +85,11 @@ public class ObjectIndexTests
     var entry = (ReportDataItemIndexNode<SymbolContext>)Search(ObjectType.Report, "Contoso Customer Sales", new ObjectIndexSearch.ReportDataItemSearch("Entry")).Single().Node;
     Assert.Equal("Customer", Assert.IsType<ReportDataItemParentRef<SymbolContext>.DataItem>(entry.Parent).Item.Identifier.Name);
     var customer = ((ObjectIndexSearchResult<SymbolContext>.ReportDataItemIndex)Search(ObjectType.Report, "Contoso Customer Sales", new ObjectIndexSearch.ReportDataItemSearch("Customer")).Single()).Item;
-    Assert.Same(entry, Assert.Single(customer.avu));
+    Assert.Same(entry, Assert.Single(customer.dataItems));
     Assert.Same(ReportDataItemParentRef<SymbolContext>.Report, customer.Parent);
 
     var extension = index.TryObjectSymbol(new QualifiedObjectReference(Module, new ObjectReference(ObjectType.PageExtension, Reference.NewName("Contoso Card Ext")))).Value;
-    Assert.True(index.objects[extension].objectIndex.bcd.TryGetValue("persons", out var view));
+    Assert.True(index.objects[extension].objectIndex.pageViews.TryGetValue("persons", out var view));
     Assert.Equal(34, view.Identifier.Position.Line);
   }
 }

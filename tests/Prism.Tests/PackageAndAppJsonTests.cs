@@ -171,7 +171,7 @@ public class PackageAndAppJsonTests : IDisposable
     var found = Run(AsyncSeq.toListAsync(PackageCache.scanPackageCacheAsync(Physical("cache"), logger)));
     var result = Assert.Single(found);
     Assert.Equal((AppId, target), (result.Module.Id, result.PackageDirectory));
-    Assert.Equal(signature.Value, result.Commit.ResultValue.cnm);
+    Assert.Equal(signature.Value, result.Commit.ResultValue.signature);
     Assert.Equal(extractedAt, File.GetLastWriteTimeUtc(IOPath.Combine(directory, "NavxManifest.xml")));
   }
 }

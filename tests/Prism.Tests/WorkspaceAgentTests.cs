@@ -120,7 +120,7 @@ public class WorkspaceAgentTests : IDisposable
 
     var agent = Run(cache.GetOrAddAsync(Accessor(package), null, null));
     var commit = Await(agent.Completion);
-    Assert.Equal((SalesId, "1.2.3.4"), (commit.cnp, commit.cnq));
+    Assert.Equal((SalesId, "1.2.3.4"), (commit.moduleId, commit.moduleVersion));
     var directory = IOPath.Combine(folder, "cache", agent.LocalPath.Name);
     Assert.True(File.Exists(IOPath.Combine(directory, "SymbolReference.json")));
     Assert.Same(agent, Run(cache.GetOrAddAsync(Accessor(package), null, null)));
@@ -171,7 +171,7 @@ public class WorkspaceAgentTests : IDisposable
     Assert.True(corrupt.State.IsFailed && corrupt.State.Item.IsOpenPackageError);
 
     var good = Run(cache.GetOrAddAsync(Accessor(WritePackage("packages", BaseId, "Base", "24.0.0.0")), null, null));
-    Assert.Equal(BaseId, Await(good.Completion).cnp);
+    Assert.Equal(BaseId, Await(good.Completion).moduleId);
     Run(cache.StopAsync());
   }
 

@@ -85,7 +85,7 @@ internal static class BuiltInModuleCatalog
     internal static Module CreateArtificialModule()
     {
         const string description = "Artificial module used for as a placeholder for directory workspaces without any app.json files.";
-        Module template = ModuleExtensions.dtd();
+        Module template = ModuleExtensions.TemplateModule();
         Guid id = new Guid("054935ad-3a12-4346-9d37-4cb86a6b5c16");
         FSharpOption<string> brief = FSharpOption<string>.Some(description);
         FSharpOption<string> runtimeVersion = FSharpOption<string>.Some("0.0.0.0");

@@ -150,7 +150,7 @@ namespace Vallavan.Workspace
     public static partial class AppJsonSerializer
     {
         /// Writes a string array property, when it has items.
-        internal static void dqa(Module module, FSharpRef<Utf8JsonWriter> writer, string name, IEnumerable<string> items)
+        internal static void WriteStringArrayProperty(Module module, FSharpRef<Utf8JsonWriter> writer, string name, IEnumerable<string> items)
         {
             if (items is null || !items.Any()) return;
             writer.Value.WriteStartArray(name);

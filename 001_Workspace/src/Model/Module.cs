@@ -230,7 +230,7 @@ public static class ModuleTargets
 public static partial class ModuleExtensions
 {
     /// The template module: no id, names or properties.
-    public static Module dtd() => new(null, Guid.Empty, "", "", "", null, "0.0.0.0", null, null, null, null, null, SetModule.Empty<ModuleDependency>(), SetModule.Empty<string>(),
+    public static Module TemplateModule() => new(null, Guid.Empty, "", "", "", null, "0.0.0.0", null, null, null, null, null, SetModule.Empty<ModuleDependency>(), SetModule.Empty<string>(),
         null, SetModule.Empty<IdRange>(), null, null, null, null, null, SetModule.Empty<string>(), null, FSharpList<string>.Empty, SetModule.Empty<ModuleVisibility>(),
         null, null, null, SetModule.Empty<PreprocessorSymbol>(), null, null, SetModule.Empty<string>(), SetModule.Empty<string>(), null, null, null, null, null);
 

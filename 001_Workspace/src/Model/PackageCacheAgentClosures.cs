@@ -183,7 +183,7 @@ internal static partial class AsyncClosures
     }
 
     // TryFindPackages: hands on, as each becomes ready, the stored packages whose commit names the module.
-    internal sealed class anm(PackageCacheAgent @this, CancellationToken cancellationToken, Channel<IPackageCacheModuleAgent> found, ModuleRef moduleRef) : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed class TryFindPackagesSpanHandler(PackageCacheAgent @this, CancellationToken cancellationToken, Channel<IPackageCacheModuleAgent> found, ModuleRef moduleRef) : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public override FSharpAsync<Unit> Invoke(Activity _)
         {
@@ -195,7 +195,7 @@ internal static partial class AsyncClosures
                 {
                     try
                     {
-                        if ((await agent.Completion.WaitAsync(cancellationToken)).cnp == moduleId)
+                        if ((await agent.Completion.WaitAsync(cancellationToken)).moduleId == moduleId)
                             await found.Writer.WriteAsync(agent, cancellationToken);
                     }
                     catch (Exception) when (!agent.Completion.IsCompletedSuccessfully)
@@ -210,7 +210,7 @@ internal static partial class AsyncClosures
     }
 
     // TryGetPackage
-    internal sealed class ann(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpOption<IPackageCacheModuleAgent>> replyChannel, FilePath path) : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed class TryGetPackageSpanHandler(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpOption<IPackageCacheModuleAgent>> replyChannel, FilePath path) : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public override FSharpAsync<Unit> Invoke(Activity _)
         {
@@ -220,7 +220,7 @@ internal static partial class AsyncClosures
     }
 
     // Stop: stops every package's agent, then the cache agent.
-    internal sealed class anz(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> replyChannel) : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed class StopSpanHandler(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> replyChannel) : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public override FSharpAsync<Unit> Invoke(Activity _) => AsyncReply.DoAsync(replyChannel, Builder.Bind(
             FSharpAsync.Ignore(FSharpAsync.Parallel(Microsoft.FSharp.Collections.SeqModule.Map(FuncConvert.FromFunc<IPackageCacheModuleAgent, FSharpAsync<Unit>>(a => a.StopAsync()), @this.packageAgentsByFilePath.Values))),
@@ -233,7 +233,7 @@ internal static partial class AsyncClosures
     }
 
     // WipeCleanPackage
-    internal sealed class aqn(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> replyChannel, FilePath packagePath) : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed class WipeCleanPackageSpanHandler(PackageCacheAgent @this, FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> replyChannel, FilePath packagePath) : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public override FSharpAsync<Unit> Invoke(Activity handleSpan) => Builder.TryWith(Builder.Delay(new WipePackagePath(@this, replyChannel, packagePath)),
             FuncConvert.FromFunc<Exception, FSharpAsync<Unit>>(x =>
@@ -245,7 +245,7 @@ internal static partial class AsyncClosures
     }
 
     // WipeClean: stops and removes every package, one after the other; the errors are gathered.
-    internal sealed class aqz(PackageCacheAgent @this, List<Exception> errors) : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class WipeAllPackagesStep(PackageCacheAgent @this, List<Exception> errors) : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public override FSharpAsync<Unit> Invoke(Unit _)
         {
@@ -264,7 +264,7 @@ internal static partial class AsyncClosures
         }
     }
 
-    internal sealed class arb(PackageCacheAgent @this, Activity handleSpan, List<Exception> errors, FSharpAsync<Unit> computation) : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class TryWipeAllWrapper(PackageCacheAgent @this, Activity handleSpan, List<Exception> errors, FSharpAsync<Unit> computation) : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.TryWith(ctxt, computation, FuncConvert.FromFunc<Exception, FSharpOption<FSharpAsync<Unit>>>(x =>
         {

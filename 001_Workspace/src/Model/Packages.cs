@@ -29,17 +29,17 @@ namespace Vallavan.Workspace
 
     // A package stored in the package cache: the Prism version and package file it was extracted by and from, when, and the module it holds (F# record; `.prism-commit`).
     [Serializable]
-    public sealed class PackageCommit(global::System.Version cni, long cnj, DateTimeOffset cnk, DateTimeOffset cnl, PackageSignature cnm, string cnn, int cno, Guid cnp, string cnq)
+    public sealed class PackageCommit(global::System.Version prismVersion, long packageLength, DateTimeOffset commitTime, DateTimeOffset packageLastWrite, PackageSignature signature, string commitFileName, int entryCount, Guid moduleId, string moduleVersion)
         : IEquatable<PackageCommit>, IStructuralEquatable, IComparable<PackageCommit>, IComparable, IStructuralComparable
     {
-        internal readonly global::System.Version cni = cni;
-        internal readonly long cnj = cnj;
-        internal readonly DateTimeOffset cnk = cnk, cnl = cnl;
-        internal readonly PackageSignature cnm = cnm;
-        internal readonly string cnn = cnn;
-        internal readonly int cno = cno;
-        internal readonly Guid cnp = cnp;
-        internal readonly string cnq = cnq;
+        internal readonly global::System.Version prismVersion = prismVersion;
+        internal readonly long packageLength = packageLength;
+        internal readonly DateTimeOffset commitTime = commitTime, packageLastWrite = packageLastWrite;
+        internal readonly PackageSignature signature = signature;
+        internal readonly string commitFileName = commitFileName;
+        internal readonly int entryCount = entryCount;
+        internal readonly Guid moduleId = moduleId;
+        internal readonly string moduleVersion = moduleVersion;
         public int CompareTo(PackageCommit obj) => obj is null ? 1 : Support.GenericOperators.CompareCommits(this, obj, null);
         public int CompareTo(object obj) => CompareTo(obj as PackageCommit);
         public int CompareTo(object obj, IComparer comp) => obj is PackageCommit c ? Support.GenericOperators.CompareCommitsUsing(comp, this, c, null) : 1;
@@ -178,15 +178,15 @@ namespace Vallavan.Workspace
                 {
                     json.WriteStartObject();
                     json.WriteString("formatVersion", Support.GenericOperators.FormatVersion.ToString());
-                    json.WriteString("prismVersion", commit.cni.ToString());
-                    json.WriteNumber("packageLength", commit.cnj);
-                    json.WriteString("commitTime", commit.cnk);
-                    json.WriteString("packageLastWrite", commit.cnl);
-                    json.WriteString("signature", commit.cnm?.item);
-                    json.WriteString("commitFileName", commit.cnn);
-                    json.WriteNumber("entryCount", commit.cno);
-                    json.WriteString("moduleId", commit.cnp);
-                    json.WriteString("moduleVersion", commit.cnq);
+                    json.WriteString("prismVersion", commit.prismVersion.ToString());
+                    json.WriteNumber("packageLength", commit.packageLength);
+                    json.WriteString("commitTime", commit.commitTime);
+                    json.WriteString("packageLastWrite", commit.packageLastWrite);
+                    json.WriteString("signature", commit.signature?.item);
+                    json.WriteString("commitFileName", commit.commitFileName);
+                    json.WriteNumber("entryCount", commit.entryCount);
+                    json.WriteString("moduleId", commit.moduleId);
+                    json.WriteString("moduleVersion", commit.moduleVersion);
                     json.WriteEndObject();
                 }
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -400,13 +400,13 @@ namespace Vallavan.Workspace
     public static partial class ModuleExtensions
     {
         /// The module's identity for messages: publisher, name, version and id.
-        public static string dsv(Module module) => module.ToString();
+        public static string Describe(Module module) => module.ToString();
     }
 
     public static partial class PackageCache
     {
         /// Logs a commit that could not be loaded and returns it as the error.
-        internal static FSharpAsync<FSharpResult<PackageCommit, Exception>> dlg(ILogger logger, Activity span, Exception ex)
+        internal static FSharpAsync<FSharpResult<PackageCommit, Exception>> LogCommitLoadError(ILogger logger, Activity span, Exception ex)
         {
             OpenTelemetryExtensions.recordExceptionEx(span, ex);
             logger.Warning(ex, "Could not load package commit.");
@@ -414,7 +414,7 @@ namespace Vallavan.Workspace
         }
 
         /// Logs a failed rollback of a commit (removing its commit file) that followed a failed commit.
-        internal static FSharpAsync<Unit> dlh(CommitOptions options, FileName commitFileName, Exception commitError, Exception rollbackError)
+        internal static FSharpAsync<Unit> LogRollbackError(CommitOptions options, FileName commitFileName, Exception commitError, Exception rollbackError)
         {
             options.Logger.Error(rollbackError, "Could not roll back package commit {file} after {error}", commitFileName.Name, commitError.Message);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -426,7 +426,7 @@ namespace Vallavan.Workspace
         {
             public override FSharpAsync<FSharpResult<PackageCommit, Exception>> Invoke(PackageCommit commit)
             {
-                logger.Verbose("Loaded package commit of module {id} {version}", commit.cnp, commit.cnq);
+                logger.Verbose("Loaded package commit of module {id} {version}", commit.moduleId, commit.moduleVersion);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(FSharpResult<PackageCommit, Exception>.NewOk(commit));
             }
         }

@@ -68,7 +68,7 @@ internal static partial class AgentContinuations
             return Builder.TryWith(AgentLoops.FromTask(StartModulesAsync), FuncConvert.FromFunc<Exception, FSharpAsync<Unit>>(ex =>
             {
                 OpenTelemetryExtensions.RecordException(handleStartSpan, ex);
-                ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} could not start its modules", new object[] { @this.agentDescriptor });
+                ILoggerExtensions.LogError(@this.agentOptions.logger, ex, "{agent:l} could not start its modules", new object[] { @this.agentDescriptor });
                 @this.fileTally.TrySetException(ex);
                 @this.completion.TrySetException(ex);
                 return Builder.Zero();
@@ -77,7 +77,7 @@ internal static partial class AgentContinuations
 
         async Task StartModulesAsync()
         {
-            var options = @this.cro;
+            var options = @this.agentOptions;
             var discovery = options.discovery;
             await FSharpAsync.StartAsTask(discovery.StartAsync(), null, null);
             await discovery.Completion;
@@ -86,23 +86,23 @@ internal static partial class AgentContinuations
                 var resolved = required.Value.resolution.Item;
                 IWorkspaceModuleAgent moduleAgent;
                 if (resolved.source == ModuleSource.Workspace)
-                    moduleAgent = new WorkspaceSourceModuleAgent(new WorkspaceSourceModuleAgentContext(options.reactor, resolved.path.Parent, required.Value, options.crm, options.fileProvider, @this.parser, options.crk));
+                    moduleAgent = new WorkspaceSourceModuleAgent(new WorkspaceSourceModuleAgentContext(options.reactor, resolved.path.Parent, required.Value, options.logger, options.fileProvider, @this.parser, options.keepCompilationUnitFiles));
                 else if (options.packageCache is { } packageCache)
                 {
                     var signature = resolved.origin is WorkspaceDiscovery.PackageModule package ? package.Item5 : null;
                     var stored = await FSharpAsync.StartAsTask(packageCache.Value.GetOrAddAsync(new FileProviderFileAccessor(options.fileProvider, resolved.path),
                         FSharpOption<Module>.Some(resolved.module), signature), null, null);
-                    moduleAgent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(stored, required.Value, options.crm, @this.parser, options.crk));
+                    moduleAgent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(stored, required.Value, options.logger, @this.parser, options.keepCompilationUnitFiles));
                 }
                 else
                 {
-                    options.crm.Warning("{agent:l} has no package cache to load the package {path} from", @this.agentDescriptor, resolved.path.Name);
+                    options.logger.Warning("{agent:l} has no package cache to load the package {path} from", @this.agentDescriptor, resolved.path.Name);
                     continue;
                 }
                 moduleAgents[resolved.path] = moduleAgent;
             }
             @this.modules = ListModule.OfSeq(moduleAgents.Values.ToList());
-            options.crm.Information("{agent:l} loading {count} modules", @this.agentDescriptor, moduleAgents.Count);
+            options.logger.Information("{agent:l} loading {count} modules", @this.agentDescriptor, moduleAgents.Count);
             if (moduleAgents.Count == 0)
             {
                 @this.fileTally.TrySetResult(0u);
@@ -128,7 +128,7 @@ internal static partial class AgentContinuations
                 && WorkspaceFilePatterns.CompilationUnitFilePathPattern.IsMatch(e.Path.Value))
             .Subscribe(e => ((ICompilationUnitParserAgent)@this.parser).Parse(new CompilationUnitParseRequest(scope.FileProvider, e.Path.Value, moduleAgent.Id, moduleAgent.Module.resolution.Item.module.property28,
                 FuncConvert.FromAction<CompilationUnitFile>(file => inbox.Post(WorkspaceAgentMessage.NewFileUpdated(WorkspaceFile.NewCompilationUnitFile(file)))))),
-                ex => @this.cro.crm.Warning(ex, "{agent:l} stopped watching {path}", @this.agentDescriptor, scope.Path.Name));
+                ex => @this.agentOptions.logger.Warning(ex, "{agent:l} stopped watching {path}", @this.agentDescriptor, scope.Path.Name));
     }
 
     // ModuleCompletion: once every module has completed, the workspace has; a module that failed fails it.
@@ -143,7 +143,7 @@ internal static partial class AgentContinuations
                 throw failed.Completion.Exception?.InnerException ?? new OperationCanceledException($"{failed.Descriptor} was stopped");
             return Builder.Bind(@this.fileUpdated.Cycle, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
-                @this.cro.crm.Information("{agent:l} loaded {files} files of {modules} modules", @this.agentDescriptor, @this.fileMap.Count, @this.modules.Length);
+                @this.agentOptions.logger.Information("{agent:l} loaded {files} files of {modules} modules", @this.agentDescriptor, @this.fileMap.Count, @this.modules.Length);
                 @this.completion.TrySetResult(null);
                 return Builder.Zero();
             }));
@@ -156,7 +156,7 @@ internal static partial class AgentContinuations
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
             OpenTelemetryExtensions.RecordException(handleModuleCompletedSpan, ex);
-            ILoggerExtensions.LogError(@this.cro.crm, ex, "{agent:l} module {module:l} failed; the other modules are stopped", new object[] { @this.agentDescriptor, completedModuleAgent.Descriptor });
+            ILoggerExtensions.LogError(@this.agentOptions.logger, ex, "{agent:l} module {module:l} failed; the other modules are stopped", new object[] { @this.agentDescriptor, completedModuleAgent.Descriptor });
             return FSharpOption<FSharpAsync<Unit>>.Some(Builder.Bind(stopDependentModules, FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
                 @this.fileTally.TrySetException(ex);
@@ -174,7 +174,7 @@ internal static partial class AgentContinuations
             @this.state = WorkspaceAgentState.Stopped;
             @this.fileTally.TrySetCanceled();
             @this.completion.TrySetCanceled();
-            @this.cro.crm.Information("{agent:l} stopped", @this.agentDescriptor);
+            @this.agentOptions.logger.Information("{agent:l} stopped", @this.agentDescriptor);
             return Builder.Zero();
         })));
     }
@@ -234,11 +234,11 @@ internal static class WorkspaceAgentSupport
         FSharpAsync<Unit> HandleStart(ReplyChannel replyChannel)
         {
             replyChannel.Reply(FSharpResult<Unit, Exception>.NewOk(null));
-            return Builder.Bind(FSharpAsync.AwaitTask(agent.options.cqy.Completion), FuncConvert.FromFunc<PackageCommit, FSharpAsync<Unit>>(commit =>
+            return Builder.Bind(FSharpAsync.AwaitTask(agent.options.packageAgent.Completion), FuncConvert.FromFunc<PackageCommit, FSharpAsync<Unit>>(commit =>
             {
-                var provider = agent.options.cqy.FileProvider;
-                var directory = agent.options.cqy.LocalPath;
-                var resolution = agent.options.cqz.resolution.Item;
+                var provider = agent.options.packageAgent.FileProvider;
+                var directory = agent.options.packageAgent.LocalPath;
+                var resolution = agent.options.moduleSource.resolution.Item;
                 var moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.FileSystem.IFileProviderExtensions.GetFile(provider, directory.Combine("NavxManifest.xml")),
                     FSharpResult<Module, Exception>.NewOk(resolution.module)));
                 agent.files = FSharpList<WorkspaceFile>.Cons(moduleFile, agent.files);

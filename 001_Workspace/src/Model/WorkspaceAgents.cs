@@ -145,7 +145,7 @@ public static class IWorkspaceAgentExtensions
             if (lookupAction == ObjectLookupAction.FromMemory && Find(info).contextObject is { } kept)
                 return new ModuleItem<AlObject>(file.id, kept.Value);
             var symbols = workspace.Modules.FirstOrDefault(m => m.Id == file.id)?.Module.resolution is { IsSome: true } r ? r.Item.module.property28 : SetModule.Empty<PreprocessorSymbol>();
-            var parsed = file.Type.Equals(CompilationUnitType.Al) ? ((WorkspaceAgent)workspace).cro.parser.Invoke(Tuple.Create(info.source, symbols, FSharpList<CompilerDirective>.Empty))
+            var parsed = file.Type.Equals(CompilationUnitType.Al) ? ((WorkspaceAgent)workspace).agentOptions.parser.Invoke(Tuple.Create(info.source, symbols, FSharpList<CompilerDirective>.Empty))
                 : CompilationUnitParserAgent.ReadSymbols(info.source, file.Type);
             return Find(parsed.compilationUnitResult.ResultValue).contextObject is { } tree ? new ModuleItem<AlObject>(file.id, tree.Value) : null;
         }));
@@ -161,8 +161,8 @@ public sealed class WorkspaceAgentOptions(IWorkspaceDiscoveryAgent discovery, FS
     internal readonly FSharpOption<IPackageCacheAgent> packageCache = packageCache;
     internal readonly IFileProvider fileProvider = fileProvider;
     internal readonly FSharpFunc<Tuple<SourceFileInfo, FSharpSet<PreprocessorSymbol>, FSharpList<CompilerDirective>>, CompilationUnitFile> parser = parser;
-    internal readonly bool crk = keepCompilationUnitFiles;
-    internal readonly ILogger crm = logger;
+    internal readonly bool keepCompilationUnitFiles = keepCompilationUnitFiles;
+    internal readonly ILogger logger = logger;
     internal readonly FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor = reactor;
 }
 
@@ -203,7 +203,7 @@ public sealed class WorkspaceAgent : IWorkspaceAgent, IAsyncDisposable
     internal static Trace<WorkspaceAgent> trace = new(PrismActivitySources.activitySource);
     static int lastId;
 
-    internal readonly WorkspaceAgentOptions cro;
+    internal readonly WorkspaceAgentOptions agentOptions;
     internal readonly string agentDescriptor;
     internal WorkspaceAgentState state = WorkspaceAgentState.Initial;
     internal readonly SafeTaskCompletionSource<Unit> completion;
@@ -225,12 +225,12 @@ public sealed class WorkspaceAgent : IWorkspaceAgent, IAsyncDisposable
 
     internal WorkspaceAgent(WorkspaceAgentOptions options)
     {
-        cro = options;
+        agentOptions = options;
         agentDescriptor = $"WorkspaceAgent#{Interlocked.Increment(ref lastId)}";
-        completion = new SafeTaskCompletionSource<Unit>(options.crm, agentDescriptor + ".completion.");
-        fileTally = new SafeTaskCompletionSource<uint>(options.crm, agentDescriptor + ".fileTally.");
-        fileUpdated = new EventAgent<WorkspaceFile>(new EventAgentOptions(agentDescriptor + ".FileUpdated", options.crm));
-        parser = new CompilationUnitParserAgent(options.parser, options.crm);
+        completion = new SafeTaskCompletionSource<Unit>(options.logger, agentDescriptor + ".completion.");
+        fileTally = new SafeTaskCompletionSource<uint>(options.logger, agentDescriptor + ".fileTally.");
+        fileUpdated = new EventAgent<WorkspaceFile>(new EventAgentOptions(agentDescriptor + ".FileUpdated", options.logger));
+        parser = new CompilationUnitParserAgent(options.parser, options.logger);
         agent = FSharpMailboxProcessor<WorkspaceAgentMessage>.Start(FuncConvert.FromFunc<FSharpMailboxProcessor<WorkspaceAgentMessage>, FSharpAsync<Unit>>(inbox =>
         {
             var moduleAgents = new Dictionary<FilePath, IWorkspaceModuleAgent>();
@@ -246,9 +246,9 @@ public sealed class WorkspaceAgent : IWorkspaceAgent, IAsyncDisposable
     /// A workspace agent over the discovery's modules; it starts the discovery if nobody has.
     public static IWorkspaceAgent New(WorkspaceAgentOptions options) => new WorkspaceAgent(options);
 
-    ILogger IWorkspaceAgent.Logger => cro.crm;
+    ILogger IWorkspaceAgent.Logger => agentOptions.logger;
     ICompilationUnitParserAgent IWorkspaceAgent.Parser => parser;
-    IWorkspaceDiscoveryAgent IWorkspaceAgent.Discovery => cro.discovery;
+    IWorkspaceDiscoveryAgent IWorkspaceAgent.Discovery => agentOptions.discovery;
     FSharpList<IWorkspaceModuleAgent> IWorkspaceAgent.Modules => modules;
     FSharpList<WorkspaceFile> IWorkspaceAgent.Files => ListModule.Reverse(files);
     IEventAgent<WorkspaceFile> IWorkspaceAgent.FileUpdated => fileUpdated;
@@ -391,13 +391,13 @@ public sealed class WorkspaceSourceModuleAgent : IWorkspaceModuleAgent, IWorkspa
         FSharpAsync.StartAsTask(Support.AgentErrorHandlers.StopAsync(this), null, null).ContinueWith(_ => fileUpdated.StopAsync().AsTask()).Unwrap()), null);
 }
 
-// A package module's agent's settings: the package's cache agent (cqy), its module (cqz), and the same context a workspace module's agent has.
+// A package module's agent's settings: the package's cache agent (packageAgent), its module (moduleSource), and the same context a workspace module's agent has.
 [Serializable]
-public sealed class WorkspacePackageCacheModuleAgentOptions(IPackageCacheModuleAgent cqy, RequiredModuleStatus cqz,
+public sealed class WorkspacePackageCacheModuleAgentOptions(IPackageCacheModuleAgent packageAgent, RequiredModuleStatus moduleSource,
     ILogger logger, ICompilationUnitParserAgent parser, bool keepCompilationUnitFiles)
 {
-    internal readonly IPackageCacheModuleAgent cqy = cqy;
-    internal readonly RequiredModuleStatus cqz = cqz;
+    internal readonly IPackageCacheModuleAgent packageAgent = packageAgent;
+    internal readonly RequiredModuleStatus moduleSource = moduleSource;
     internal readonly ILogger logger = logger;
     internal readonly ICompilationUnitParserAgent parser = parser;
     internal readonly bool keepCompilationUnitFiles = keepCompilationUnitFiles;
@@ -408,7 +408,7 @@ public sealed partial class WorkspacePackageCacheModuleAgent
     internal WorkspacePackageCacheModuleAgent(WorkspacePackageCacheModuleAgentOptions options)
     {
         this.options = options;
-        var module = options.cqz.resolution.Item.module;
+        var module = options.moduleSource.resolution.Item.module;
         moduleId = module.id;
         agentDescriptor = $"WorkspacePackageCacheModuleAgent#{Interlocked.Increment(ref CreationCounter)}[{module.name}]";
         usage = new Vallavan.Basis.Cleanup.AtomicUsageState<WorkspacePackageCacheModuleAgent>();

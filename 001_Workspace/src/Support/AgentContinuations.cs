@@ -144,7 +144,7 @@ namespace Support
         WorkspaceAgent workspaceAgent = this.@this;
         FSharpList<IWorkspaceModuleAgent> x = this.@this.modules;
         workspaceAgent.aggregateProgress = ProgressIndex.Sum(SeqModule.Map(AgentContinuations.ProgressSelector.Instance, x));
-        WorkspaceFile liftedWorkspaceFile = this.@this.cro.crk ? workspaceFile : WorkspaceFileExtensions.MapCompilationUnitFile(workspaceFile);
+        WorkspaceFile liftedWorkspaceFile = this.@this.agentOptions.keepCompilationUnitFiles ? workspaceFile : WorkspaceFileExtensions.MapCompilationUnitFile(workspaceFile);
         this.@this.files = FSharpList<WorkspaceFile>.Cons(liftedWorkspaceFile, this.@this.files);
         this.@this.fileMap = this.@this.fileMap.SetItem(WorkspaceFileExtensions.GetFileStamp(workspaceFile).filePath, liftedWorkspaceFile);
         WorkspaceFile workspaceFile0 = liftedWorkspaceFile;
@@ -259,9 +259,9 @@ namespace Support
       public FSharpAsync<Unit> stopDependentModules;
       public override FSharpAsync<Unit> Invoke(WorkspaceAgentMessage msg)
       {
-        OpenTelemetryExtensions.__n698f070a215d092f4fa47553(Activity.Current, "MessageLoop");
+        OpenTelemetryExtensions.AddSpanEvent(Activity.Current, "MessageLoop");
         bool canProcessMessage = this.@this.state.CanProcess(msg);
-        msg.Descriptor.LogTo(this.@this.cro.crm, this.@this.agentDescriptor, canProcessMessage);
+        msg.Descriptor.LogTo(this.@this.agentOptions.logger, this.@this.agentDescriptor, canProcessMessage);
         if (!canProcessMessage)
           msg.ReplyDroppedMessage();
         FSharpAsync<Unit> initialAction = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

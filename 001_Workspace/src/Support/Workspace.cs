@@ -23,7 +23,7 @@ namespace Support
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity exceptionHandlerSpan)
             {
-                global::Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(this0.Context.Logger, Error, "{agent:l} resolution error.", new object[] { this0.agentDescriptor });
+                global::Vallavan.Basis.ILoggerExtensions.LogErrorWithException(this0.Context.Logger, Error, "{agent:l} resolution error.", new object[] { this0.agentDescriptor });
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> errorStep;
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> delayed = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new CausalChainDelay(createCausalChain, determineUsedDiscoveries, this0));
                 errorStep = AsyncUtil.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new ResolutionErrorAsync(this0, exceptionHandlerSpan, delayed));
@@ -267,7 +267,7 @@ namespace Support
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage msg)
             {
-                Vallavan.Basis.OpenTelemetryExtensions.__n698f070a215d092f4fa47553(global::System.Diagnostics.Activity.Current, "MessageLoop");
+                Vallavan.Basis.OpenTelemetryExtensions.AddSpanEvent(global::System.Diagnostics.Activity.Current, "MessageLoop");
                 bool canProcess = this.@this.state.CanProcess(msg);
                 msg.Descriptor.LogTo(this.@this.Context.Logger, this.@this.agentDescriptor, canProcess);
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> preamble = canProcess ? Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero() : Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

@@ -68,7 +68,7 @@ internal static partial class AgentOperations
     {
         WorkspaceDiscoveryAgent @this3 = @this;
         HandlePackageException(@this, cancelCts, inbox, ex);
-        ILoggerExtensions.__n53029882100f748671efe218(
+        ILoggerExtensions.LogErrorWithException(
             @this3.Context.Logger,
             ex,
             "{agent:l} failed processing package file: {path}.",
@@ -147,7 +147,7 @@ internal static partial class AgentOperations
     {
         WorkspaceDiscoveryAgent @this3 = @this;
         OpenTelemetryExtensions.RecordException(handleStartSpan, ex);
-        ILoggerExtensions.__n53029882100f748671efe218(
+        ILoggerExtensions.LogErrorWithException(
             @this3.Context.Logger,
             ex,
             "{agent:l} completion with exception.",
@@ -220,7 +220,7 @@ internal static partial class AgentOperations
     {
         WorkspaceDiscoveryAgent @this2 = @this;
         OpenTelemetryExtensions.RecordException(exceptionHandlerSpan, ex);
-        ILoggerExtensions.__n53029882100f748671efe218(
+        ILoggerExtensions.LogErrorWithException(
             @this2.Context.Logger,
             ex,
             "Internal error during discovery error handling.",

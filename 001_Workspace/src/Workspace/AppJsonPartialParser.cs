@@ -81,12 +81,12 @@ public static partial class AppJsonPartialParser
     {
         if (element.ValueKind is JsonValueKind.Array)
         {
-            var values = Json.__nc03b38e68d9cf793f6210e72<FSharpValueOption<string>>(element, FSharpFunc<JsonElement, FSharpValueOption<string>>.FromConverter(static e => Json.__n25c6c1576c5a8af87a8bd606(e)));
+            var values = Json.mapArray<FSharpValueOption<string>>(element, FSharpFunc<JsonElement, FSharpValueOption<string>>.FromConverter(static e => Json.tryStringValue(e)));
             return new FSharpSet<PreprocessorSymbol>(from sym in values
                                                      where sym.IsSome
                                                      select NewName(AppPropertyHelpers.evaluateString(env, sym.Item)));
         }
-        else if (Json.__n25c6c1576c5a8af87a8bd606(element) is { IsSome: true } str)
+        else if (Json.tryStringValue(element) is { IsSome: true } str)
         {
             return SetModule.Singleton(NewName(AppPropertyHelpers.evaluateString(env, str.Item)));
         }

@@ -20,56 +20,56 @@ namespace Support {
     internal static int CompareCommits(PackageCommit _this, PackageCommit obj, Unit unitVar) {
       int signatureResult;
       IComparer comparer = LanguagePrimitives.GenericComparer;
-      PackageSignature thisSignature = _this.cnm;
-      PackageSignature otherSignature = obj.cnm;
+      PackageSignature thisSignature = _this.signature;
+      PackageSignature otherSignature = obj.signature;
       signatureResult = thisSignature.CompareTo((object) otherSignature, comparer);
       if (signatureResult < 0)
         return signatureResult;
       if (signatureResult > 0)
         return signatureResult;
-      int nameResult = string.CompareOrdinal(_this.cnn, obj.cnn);
+      int nameResult = string.CompareOrdinal(_this.commitFileName, obj.commitFileName);
       if (nameResult < 0)
         return nameResult;
       if (nameResult > 0)
         return nameResult;
       int numberResult;
       {
-        int thisNumber = _this.cno;
-        int otherNumber = obj.cno;
+        int thisNumber = _this.entryCount;
+        int otherNumber = obj.entryCount;
         numberResult = (thisNumber > otherNumber ? 1 : 0) - (thisNumber < otherNumber ? 1 : 0);
       }
       if (numberResult < 0)
         return numberResult;
       if (numberResult > 0)
         return numberResult;
-      int idResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Guid>(LanguagePrimitives.GenericComparer, _this.cnp, obj.cnp);
+      int idResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Guid>(LanguagePrimitives.GenericComparer, _this.moduleId, obj.moduleId);
       if (idResult < 0)
         return idResult;
       if (idResult > 0)
         return idResult;
-      return string.CompareOrdinal(_this.cnq, obj.cnq);
+      return string.CompareOrdinal(_this.moduleVersion, obj.moduleVersion);
     }
 
     internal static int CompareCommitsByVersion(PackageCommit _this, PackageCommit obj, Unit unitVar) {
-      int versionResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Version>(LanguagePrimitives.GenericComparer, _this.cni, obj.cni);
+      int versionResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Version>(LanguagePrimitives.GenericComparer, _this.prismVersion, obj.prismVersion);
       if (versionResult < 0)
         return versionResult;
       if (versionResult > 0)
         return versionResult;
       int sequenceResult;
-      long thisSequence = _this.cnj;
-      long otherSequence = obj.cnj;
+      long thisSequence = _this.packageLength;
+      long otherSequence = obj.packageLength;
       sequenceResult = (thisSequence > otherSequence ? 1 : 0) - (thisSequence < otherSequence ? 1 : 0);
       if (sequenceResult < 0)
         return sequenceResult;
       if (sequenceResult > 0)
         return sequenceResult;
-      int firstTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(LanguagePrimitives.GenericComparer, _this.cnk, obj.cnk);
+      int firstTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(LanguagePrimitives.GenericComparer, _this.commitTime, obj.commitTime);
       if (firstTimeResult < 0)
         return firstTimeResult;
       if (firstTimeResult > 0)
         return firstTimeResult;
-      int secondTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(LanguagePrimitives.GenericComparer, _this.cnl, obj.cnl);
+      int secondTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(LanguagePrimitives.GenericComparer, _this.packageLastWrite, obj.packageLastWrite);
       if (secondTimeResult < 0)
         return secondTimeResult;
       if (secondTimeResult > 0)
@@ -79,58 +79,58 @@ namespace Support {
 
     internal static int CompareCommitsUsing(IComparer comp, PackageCommit _this, PackageCommit objTemp, Unit unitVar) {
       int signatureResult;
-      PackageSignature thisSignature = _this.cnm;
-      PackageSignature otherSignature = objTemp.cnm;
+      PackageSignature thisSignature = _this.signature;
+      PackageSignature otherSignature = objTemp.signature;
       signatureResult = thisSignature.CompareTo((object) otherSignature, comp);
       if (signatureResult < 0)
         return signatureResult;
       if (signatureResult > 0)
         return signatureResult;
-      int nameResult = string.CompareOrdinal(_this.cnn, objTemp.cnn);
+      int nameResult = string.CompareOrdinal(_this.commitFileName, objTemp.commitFileName);
       if (nameResult < 0)
         return nameResult;
       if (nameResult > 0)
         return nameResult;
       int numberResult;
       {
-        int thisNumber = _this.cno;
-        int otherNumber = objTemp.cno;
+        int thisNumber = _this.entryCount;
+        int otherNumber = objTemp.entryCount;
         numberResult = (thisNumber > otherNumber ? 1 : 0) - (thisNumber < otherNumber ? 1 : 0);
       }
       if (numberResult < 0)
         return numberResult;
       if (numberResult > 0)
         return numberResult;
-      int idResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Guid>(comp, _this.cnp, objTemp.cnp);
+      int idResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Guid>(comp, _this.moduleId, objTemp.moduleId);
       if (idResult < 0)
         return idResult;
       if (idResult > 0)
         return idResult;
-      return string.CompareOrdinal(_this.cnq, objTemp.cnq);
+      return string.CompareOrdinal(_this.moduleVersion, objTemp.moduleVersion);
     }
 
     internal static int CompareCommitsByVersionUsing(IComparer comp, PackageCommit _this, PackageCommit objTemp, Unit unitVar) {
-      int versionResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Version>(comp, _this.cni, objTemp.cni);
+      int versionResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<Version>(comp, _this.prismVersion, objTemp.prismVersion);
       if (versionResult < 0)
         return versionResult;
       if (versionResult > 0)
         return versionResult;
       int sequenceResult;
       {
-        long thisSequence = _this.cnj;
-        long otherSequence = objTemp.cnj;
+        long thisSequence = _this.packageLength;
+        long otherSequence = objTemp.packageLength;
         sequenceResult = (thisSequence > otherSequence ? 1 : 0) - (thisSequence < otherSequence ? 1 : 0);
       }
       if (sequenceResult < 0)
         return sequenceResult;
       if (sequenceResult > 0)
         return sequenceResult;
-      int firstTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(comp, _this.cnk, objTemp.cnk);
+      int firstTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(comp, _this.commitTime, objTemp.commitTime);
       if (firstTimeResult < 0)
         return firstTimeResult;
       if (firstTimeResult > 0)
         return firstTimeResult;
-      int secondTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(comp, _this.cnl, objTemp.cnl);
+      int secondTimeResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<DateTimeOffset>(comp, _this.packageLastWrite, objTemp.packageLastWrite);
       if (secondTimeResult < 0)
         return secondTimeResult;
       if (secondTimeResult > 0)
@@ -141,17 +141,17 @@ namespace Support {
     internal static int GetCommitHashCode(IEqualityComparer comp, PackageCommit _this, Unit unitVar) {
       int hash = 0;
       int seed = -1640531527;
-      string text = _this.cnq;
+      string text = _this.moduleVersion;
       int textHash;
       if (text == null)
         textHash = 0;
       else
         textHash = text.GetHashCode();
       hash = seed + (textHash + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Guid>(comp, _this.cnp) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (_this.cno + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Guid>(comp, _this.moduleId) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (_this.entryCount + ((hash << 6) + (hash >> 2)));
       int nameSeed = -1640531527;
-      text = _this.cnn;
+      text = _this.commitFileName;
       int nameHash;
       if (text == null)
         nameHash = 0;
@@ -159,37 +159,37 @@ namespace Support {
         nameHash = text.GetHashCode();
       hash = nameSeed + (nameHash + ((hash << 6) + (hash >> 2)));
       int signatureSeed = -1640531527;
-      PackageSignature signature = _this.cnm;
+      PackageSignature signature = _this.signature;
       hash = signatureSeed + (signature.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTimeOffset>(comp, _this.cnl) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTimeOffset>(comp, _this.cnk) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTimeOffset>(comp, _this.packageLastWrite) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTimeOffset>(comp, _this.commitTime) + ((hash << 6) + (hash >> 2)));
       int sequenceSeed = -1640531527;
-      long sequence = _this.cnj;
+      long sequence = _this.packageLength;
       int sequenceHash = (int) sequence ^ (int) (sequence >> 32);
       hash = sequenceSeed + (sequenceHash + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Version>(comp, _this.cni) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Version>(comp, _this.prismVersion) + ((hash << 6) + (hash >> 2)));
       return hash;
     }
 
     internal static bool CommitsEqualUsing(PackageCommit _this, PackageCommit obj, IEqualityComparer comp, Unit unitVar) {
-      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Version>(comp, _this.cni, obj.cni) && _this.cnj == obj.cnj && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<DateTimeOffset>(comp, _this.cnk, obj.cnk) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<DateTimeOffset>(comp, _this.cnl, obj.cnl)) {
-        PackageSignature thisSignature = _this.cnm;
+      if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Version>(comp, _this.prismVersion, obj.prismVersion) && _this.packageLength == obj.packageLength && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<DateTimeOffset>(comp, _this.commitTime, obj.commitTime) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<DateTimeOffset>(comp, _this.packageLastWrite, obj.packageLastWrite)) {
+        PackageSignature thisSignature = _this.signature;
         string item = thisSignature.item;
-        PackageSignature otherSignature = obj.cnm;
-        if (string.Equals(item, otherSignature.item) && string.Equals(_this.cnn, obj.cnn) && _this.cno == obj.cno && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Guid>(comp, _this.cnp, obj.cnp))
-          return string.Equals(_this.cnq, obj.cnq);
+        PackageSignature otherSignature = obj.signature;
+        if (string.Equals(item, otherSignature.item) && string.Equals(_this.commitFileName, obj.commitFileName) && _this.entryCount == obj.entryCount && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Guid>(comp, _this.moduleId, obj.moduleId))
+          return string.Equals(_this.moduleVersion, obj.moduleVersion);
         return false;
       }
       return false;
     }
 
     internal static bool CommitsEqual(PackageCommit _this, PackageCommit obj, Unit unitVar) {
-      if (obj != null && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Version>(_this.cni, obj.cni) && _this.cnj == obj.cnj && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<DateTimeOffset>(_this.cnk, obj.cnk) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<DateTimeOffset>(_this.cnl, obj.cnl)) {
-        PackageSignature thisSignature = _this.cnm;
+      if (obj != null && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Version>(_this.prismVersion, obj.prismVersion) && _this.packageLength == obj.packageLength && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<DateTimeOffset>(_this.commitTime, obj.commitTime) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<DateTimeOffset>(_this.packageLastWrite, obj.packageLastWrite)) {
+        PackageSignature thisSignature = _this.signature;
         string item = thisSignature.item;
-        PackageSignature otherSignature = obj.cnm;
-        if (string.Equals(item, otherSignature.item) && string.Equals(_this.cnn, obj.cnn) && _this.cno == obj.cno && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Guid>(_this.cnp, obj.cnp))
-          return string.Equals(_this.cnq, obj.cnq);
+        PackageSignature otherSignature = obj.signature;
+        if (string.Equals(item, otherSignature.item) && string.Equals(_this.commitFileName, obj.commitFileName) && _this.entryCount == obj.entryCount && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Guid>(_this.moduleId, obj.moduleId))
+          return string.Equals(_this.moduleVersion, obj.moduleVersion);
         return false;
       }
       return false;

@@ -278,7 +278,7 @@ namespace Support
                 }
                 catch (Exception ex)
                 {
-                    this0.Context.Logger.__n53029882100f748671efe218(ex, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
+                    this0.Context.Logger.LogErrorWithException(ex, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
                     {
                         this0.agentDescriptor,
                         path.Name
@@ -401,7 +401,7 @@ namespace Support
                 }
                 Exception exception = manifestResult.ErrorValue;
                 AgentOperations.ReportCriticalError(this.@this, cancelCts, inbox, exception);
-                this0.Context.Logger.__n53029882100f748671efe218(exception, "{agent:l} package manifest extraction failed from package file: {path}.", new object[]
+                this0.Context.Logger.LogErrorWithException(exception, "{agent:l} package manifest extraction failed from package file: {path}.", new object[]
                 {
                     this0.agentDescriptor,
                     path.Name

@@ -204,7 +204,7 @@ internal static class AgentErrorHandlers
 		ResolvedModule resolution,
 		WorkspaceSourceModuleAgentMessage msg)
 	{
-		OpenTelemetryExtensions.__n698f070a215d092f4fa47553(Activity.Current, "MessageLoop");
+		OpenTelemetryExtensions.AddSpanEvent(Activity.Current, "MessageLoop");
 
 		var canProcessMessage = @this.state.CanProcess(msg);
 		msg.Descriptor.LogTo(@this.context.logger, @this.agentDescriptor, canProcessMessage);

@@ -208,8 +208,8 @@ namespace Vallavan.Workspace
         }
         public static void WriteDependencyLog(ModuleDependency @this,Vallavan.Basis.ILogWriter writer)
         {
-            Vallavan.Basis.ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer,"Module dependency");
-            Vallavan.Basis.ILogWriterExtensions.__ndc2204ae12ac5c7603b78f32(writer,ModuleExtensions.DependencyLogAction.New(@this,writer));
+            Vallavan.Basis.ILogWriterExtensions.WriteLine(writer,"Module dependency");
+            Vallavan.Basis.ILogWriterExtensions.Indented(writer,ModuleExtensions.DependencyLogAction.New(@this,writer));
         }
         public static Boolean IsActiveDependency(ModuleDependency dependency)
         {
@@ -313,7 +313,7 @@ namespace Vallavan.Workspace
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit)
             {
                 WriteDependency(@this,writer,FSharpOption<Boolean>.Some(true));
-                Vallavan.Basis.ILogWriterExtensions.__n78acb6a3620f13e846893f4c(writer,global::System.Array.Empty<Vallavan.Basis.LogInstr>());
+                Vallavan.Basis.ILogWriterExtensions.WriteLine(writer,global::System.Array.Empty<Vallavan.Basis.LogInstr>());
                 var magic=@this.magicScope;
                 if((magic)!=null)
                 {

@@ -229,7 +229,7 @@ public static partial class TDB2Loader
 
         public override Unit Invoke(Unit unit)
         {
-            OpenTelemetryExtensions.__n698f070a215d092f4fa47553(span, "Canceled");
+            OpenTelemetryExtensions.AddSpanEvent(span, "Canceled");
             return null;
         }
 
@@ -474,7 +474,7 @@ public static partial class TDB2Loader
             if (IOExtensions.__n102e62382d340a66011f1829(options.triplesDataPath))
             {
                 Tbd2LoaderException tbd2LoaderException = new Tbd2LoaderException("Database import triples directory is empty");
-                OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(span, tbd2LoaderException);
+                OpenTelemetryExtensions.RecordSpanException(span, tbd2LoaderException);
                 throw tbd2LoaderException;
             }
             else
@@ -545,7 +545,7 @@ public static partial class TDB2Loader
             if (!Directory.Exists(options.triplesDataPath))
             {
                 Tbd2LoaderException tbd2LoaderException = new Tbd2LoaderException("Database import directory not found");
-                OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(span, tbd2LoaderException);
+                OpenTelemetryExtensions.RecordSpanException(span, tbd2LoaderException);
                 throw tbd2LoaderException;
             }
             else
@@ -612,10 +612,10 @@ public static partial class TDB2Loader
 
         public override FSharpAsync<Unit> Invoke(Activity span)
         {
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "java.exe", options.javaExe);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "app_data.path", options.appDataPath);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "graph_server.path", options.graphServerPath);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "triples_data.path", options.triplesDataPath);
+            OpenTelemetryExtensions.SetSpanTag(span, "java.exe", options.javaExe);
+            OpenTelemetryExtensions.SetSpanTag(span, "app_data.path", options.appDataPath);
+            OpenTelemetryExtensions.SetSpanTag(span, "graph_server.path", options.graphServerPath);
+            OpenTelemetryExtensions.SetSpanTag(span, "triples_data.path", options.triplesDataPath);
             FSharpAsync<IDisposable> computation = FSharpAsync.OnCancel(new CancelSpanHandler(span));
             FSharpFunc<IDisposable, FSharpAsync<Unit>> binder = new DisposeScope(options, span);
             return AsyncPrimitives.MakeAsync<Unit>(new BindDisposable(computation, binder));

@@ -27,7 +27,7 @@ internal static partial class AsyncClosures
     internal static FSharpAsync<global::Microsoft.FSharp.Core.Unit>
     FailSparqlRequest(Activity span, string responseMessageString, Exception ex)
     {
-        OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(span, ex);
+        OpenTelemetryExtensions.RecordSpanException(span, ex);
         throw new Vallavan.Graph.Server.SparqlHttpClientException(responseMessageString, ex);
     }
 

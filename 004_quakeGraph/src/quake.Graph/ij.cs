@@ -39,7 +39,7 @@ internal static partial class AsyncClosures
         public override FSharpAsync<Vallavan.Graph.SparqlResultsStream>
         Invoke(global::System.Net.Http.HttpResponseMessage responseMessage)
         {
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "response.status.code", responseMessage.StatusCode);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "response.status.code", responseMessage.StatusCode);
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
             FSharpAsync<global::Microsoft.FSharp.Core.Unit> statusCheck;
             if (responseMessage.IsSuccessStatusCode)

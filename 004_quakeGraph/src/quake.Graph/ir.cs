@@ -41,8 +41,8 @@ internal static partial class AsyncClosures
         public override FSharpAsync<Vallavan.Graph.SparqlResultsStream>
         Invoke(global::System.Diagnostics.Activity span)
         {
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "query.sparql", this.query);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "response.accepts", this.accepts);
+            OpenTelemetryExtensions.SetSpanTag(span, "query.sparql", this.query);
+            OpenTelemetryExtensions.SetSpanTag(span, "response.accepts", this.accepts);
 
             FSharpAsync<global::System.Threading.CancellationToken> computation = global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken;
             FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<Vallavan.Graph.SparqlResultsStream>> binder = new QueryRequestBuilder(this.Client, this.query, this.accepts, span);

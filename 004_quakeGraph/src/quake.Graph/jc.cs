@@ -43,7 +43,7 @@ internal static partial class AsyncClosures
         Invoke(global::System.Diagnostics.Activity span)
         {
             this.Client.addServerInfoTags(span);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "node.id", this.nodeId);
+            OpenTelemetryExtensions.SetSpanTag(span, "node.id", this.nodeId);
 
             FSharpAsync<global::System.Threading.CancellationToken> computation = global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken;
             FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<Vallavan.Graph.GraphNodePath>> binder = new GraphNodePathRequest(this.Client, this.nodeId, this.isFlowNode);

@@ -30,7 +30,7 @@ internal static partial class AsyncClosures
         public override global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.GraphNodePath>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "results.path.count", this.counter.contents);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "results.path.count", this.counter.contents);
             return global::FSharp.Control.AsyncSeq.empty<Vallavan.Graph.GraphNodePath>();
         }
     }

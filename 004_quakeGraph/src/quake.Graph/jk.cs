@@ -37,7 +37,7 @@ internal static partial class AsyncClosures
         Invoke(global::System.Threading.CancellationToken cancellationToken)
         {
             global::System.Collections.Generic.HashSet<int> nodeIdSet = new global::System.Collections.Generic.HashSet<int>(global::System.Linq.Enumerable.AsEnumerable<int>(this.nodeIds));
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "node_ids_set.count", nodeIdSet.Count);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "node_ids_set.count", nodeIdSet.Count);
 
             byte[] requestBytes = global::System.Text.Json.JsonSerializer.SerializeToUtf8Bytes<global::System.Collections.Immutable.ImmutableArray<int>>(this.nodeIds, (global::System.Text.Json.JsonSerializerOptions)null);
             if (this.Client.Logger.IsEnabled(LogEventLevel.Verbose))

@@ -30,7 +30,7 @@ internal static partial class AsyncClosures
         Invoke(global::System.Diagnostics.Activity span)
         {
             this.Client.addServerInfoTags(span);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "node_ids.count", this.nodeIds.Length);
+            OpenTelemetryExtensions.SetSpanTag(span, "node_ids.count", this.nodeIds.Length);
 
             return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::System.Threading.CancellationToken, global::Vallavan.Graph.GraphNodePath>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, (global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, global::FSharp.Control.IAsyncEnumerable<Vallavan.Graph.GraphNodePath>>)new GraphNodePathsPoster(this.Client, this.nodeIds, span));
         }

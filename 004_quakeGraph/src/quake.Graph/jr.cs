@@ -38,9 +38,9 @@ internal static partial class AsyncClosures
         Invoke(global::System.Diagnostics.Activity span)
         {
             this.Client.addServerInfoTags(span);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "source.id", this.sourceId);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "target.id", this.targetId);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "flow_detail", this.flowDetail);
+            OpenTelemetryExtensions.SetSpanTag(span, "source.id", this.sourceId);
+            OpenTelemetryExtensions.SetSpanTag(span, "target.id", this.targetId);
+            OpenTelemetryExtensions.SetSpanTag(span, "flow_detail", this.flowDetail);
             return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::System.Threading.CancellationToken, int>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, (global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, global::FSharp.Control.IAsyncEnumerable<int>>)new ShortestPathRequest(this.Client, this.sourceId, this.targetId, this.flowDetail));
         }
     }

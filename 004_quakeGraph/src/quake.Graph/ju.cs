@@ -74,7 +74,7 @@ internal static partial class AsyncClosures
                 }
             }
 
-            OpenTelemetryExtensions.__n698f070a215d092f4fa47553(this.span, "UnknownJsonShape");
+            OpenTelemetryExtensions.AddSpanEvent(this.span, "UnknownJsonShape");
             return global::FSharp.Control.AsyncSeq.empty<ProceduralGraphSearchResult>();
         }
     }

@@ -39,8 +39,8 @@ internal static partial class AsyncClosures
         Invoke(global::System.Diagnostics.Activity span)
         {
             this.Client.addServerInfoTags(span);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "origin.id", this.originNode);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "direction", this.direction);
+            OpenTelemetryExtensions.SetSpanTag(span, "origin.id", this.originNode);
+            OpenTelemetryExtensions.SetSpanTag(span, "direction", this.direction);
             OpenTelemetryExtensions.__n12c31c8c05cd15b2811c98bf<int>(span, "limit", this.limit);
 
             return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::System.Threading.CancellationToken, global::Vallavan.Graph.ProceduralGraphSearchResult>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, (global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, global::FSharp.Control.IAsyncEnumerable<Vallavan.Graph.ProceduralGraphSearchResult>>)new ExploreRequest(this.Client, this.originNode, this.direction, this.limit, span));

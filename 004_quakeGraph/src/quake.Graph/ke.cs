@@ -43,8 +43,8 @@ internal static partial class AsyncClosures
         {
             global::System.Collections.Frozen.FrozenDictionary<int, global::System.Collections.Frozen.FrozenSet<Vallavan.Graph.ImmediateInsight>> frozenDictionary = global::System.Collections.Frozen.FrozenDictionary.ToFrozenDictionary<int, global::System.Collections.Frozen.FrozenSet<Vallavan.Graph.ImmediateInsight>>((global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<int, global::System.Collections.Frozen.FrozenSet<Vallavan.Graph.ImmediateInsight>>>)this.propagated, (global::System.Collections.Generic.IEqualityComparer<int>)null);
             global::System.Collections.Frozen.FrozenSet<int> frozenSet = global::System.Collections.Frozen.FrozenSet.ToFrozenSet<int>((global::System.Collections.Generic.IEnumerable<int>)this.nodeIds, (global::System.Collections.Generic.IEqualityComparer<int>)null);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "total_node_count", frozenSet.Count);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "procedural_node_count", frozenDictionary.Count);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "total_node_count", frozenSet.Count);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "procedural_node_count", frozenDictionary.Count);
 
             global::Vallavan.Graph.ContextFreeImmediateInsights result = new global::Vallavan.Graph.ContextFreeImmediateInsights(frozenDictionary, frozenSet);
             return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Graph.ContextFreeImmediateInsights>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Graph.ContextFreeImmediateInsights>, global::Microsoft.FSharp.Control.AsyncReturn>)new InsightsReturn(result));

@@ -33,8 +33,8 @@ internal static partial class AsyncClosures
         public override FSharpAsync<Vallavan.Graph.ContextFreeImmediateInsights>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "initial_insights", this.rawInsights.synopsis.Length);
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "propagated_insights", this.rawInsights.syntheticRimds.Length);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "initial_insights", this.rawInsights.synopsis.Length);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "propagated_insights", this.rawInsights.syntheticRimds.Length);
 
             global::System.Collections.Generic.HashSet<int> nodeIds = new global::System.Collections.Generic.HashSet<int>();
             global::System.Collections.Generic.Dictionary<int, Vallavan.Graph.ImmediateInsight> initial = new global::System.Collections.Generic.Dictionary<int, Vallavan.Graph.ImmediateInsight>();

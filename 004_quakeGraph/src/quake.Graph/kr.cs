@@ -55,7 +55,7 @@ internal static partial class AsyncClosures
             }
 
             requestUri = uri1;
-            OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(this.span, "request_uri", requestUri);
+            OpenTelemetryExtensions.SetSpanTag(this.span, "request_uri", requestUri);
 
             FSharpAsync<global::System.IO.Stream> computation = this.Client.httpGetAsync(requestUri);
             FSharpFunc<global::System.IO.Stream, FSharpAsync<Vallavan.Graph.ContextFreeImmediateInsights>> binder = new InsightsStreamParser(this.span, cancellationToken);

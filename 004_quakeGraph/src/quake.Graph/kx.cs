@@ -42,7 +42,7 @@ internal static partial class AsyncClosures
             {
                 global::Microsoft.FSharp.Core.FSharpOption<int> objectNodeId = this.objectNodeId;
                 int objectNodeId_1 = objectNodeId.Value;
-                OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(span, "object.node_id", objectNodeId_1);
+                OpenTelemetryExtensions.SetSpanTag(span, "object.node_id", objectNodeId_1);
                 computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
             else computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

@@ -21,7 +21,7 @@ public static class SerilogExtensions
   }
 
   /// Logs at the level the message that the writer function writes: its text, and each variable as a property of the event.
-  public static void __n098182417a49f9015eba9af5(this ILogger logger, LogEventLevel level, Exception exception, FSharpFunc<ILogWriter, Unit> write)
+  public static void LogWithWriter(this ILogger logger, LogEventLevel level, Exception exception, FSharpFunc<ILogWriter, Unit> write)
   {
     if (!logger.IsEnabled(level))
       return;

@@ -76,7 +76,7 @@ public static class LogVar
 public static partial class ILoggerExtensions
 {
   /// Logs an error with its exception.
-  public static void __n53029882100f748671efe218(this ILogger logger, Exception ex, string messageTemplate, params object[] args) => LogError(logger, ex, messageTemplate, args);
+  public static void LogErrorWithException(this ILogger logger, Exception ex, string messageTemplate, params object[] args) => LogError(logger, ex, messageTemplate, args);
 }
 
 public sealed partial class SafeTaskCompletionSource<T>

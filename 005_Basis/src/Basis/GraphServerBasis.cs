@@ -145,7 +145,7 @@ namespace Vallavan.Basis
   public static partial class OpenTelemetryExtensions
   {
     /// Sets the tag.
-    public static void __n5a18ca65d12c178aa19b61fa<T>(Activity span, string name, T value) => SetTagValue(span, name, value);
+    public static void SetSpanTag<T>(Activity span, string name, T value) => SetTagValue(span, name, value);
     public static void setTag<T>(Activity span, string name, T value) => SetTagValue(span, name, value);
     public static void SetTagSafe<T>(Activity span, string name, T value) => SetTagValue(span, name, value);
     public static void AddTag<T>(Activity span, string name, T value) => span?.AddTag(name, value);
@@ -158,11 +158,11 @@ namespace Vallavan.Basis
     public static void __n12c31c8c05cd15b2811c98bf<T>(Activity span, string name, FSharpOption<T> value) => SetTagSafe<T>(span, name, value);
 
     /// Adds the event.
-    public static void __n698f070a215d092f4fa47553(Activity span, string name) => span?.AddEvent(new ActivityEvent(name));
+    public static void AddSpanEvent(Activity span, string name) => span?.AddEvent(new ActivityEvent(name));
 
     public static void Tag<T>(this Activity span, string name, T value) => SetTagValue(span, name, value);
     public static void addTag<T>(this Activity span, string name, T value) => AddTag(span, name, value);
-    public static void Event(this Activity span, string name) => __n698f070a215d092f4fa47553(span, name);
+    public static void Event(this Activity span, string name) => AddSpanEvent(span, name);
     public static void Event<T>(this Activity span, string name, IEnumerable<Tuple<string, T>> tags) => span?.AddEventWithTags(name, tags);
     public static void TagException(this Activity span, Exception ex) => RecordException(span, ex);
   }
@@ -171,10 +171,10 @@ namespace Vallavan.Basis
   {
     /// The named property of an object.
     public static FSharpValueOption<JsonElement> __n06f61b6fa5afbf76684ab855(string name, JsonElement element) =>
-      Vallavan.Basis.Json.JsonExtensions.__n484999f12d0d329c109c27ca(element, name);
+      Vallavan.Basis.Json.JsonExtensions.tryProperty(element, name);
 
     /// The int value of a number.
-    public static FSharpValueOption<int> __n4a3ec64073af864db0330b5a(JsonElement element) => Vallavan.Basis.Json.JsonExtensions.__nd72d6a52feda7b09be61c761(element);
+    public static FSharpValueOption<int> __n4a3ec64073af864db0330b5a(JsonElement element) => Vallavan.Basis.Json.JsonExtensions.tryInt32(element);
   }
 
   public abstract partial class ProcessDataLine

@@ -61,7 +61,7 @@ public class Reference : IEquatable<Reference>, IComparable<Reference>, ICompara
 public static class ReferenceExtensions
 {
     // The name of a by-name reference.
-    public static FSharpValueOption<string> __n75a1764ce15a993845c6235f(Reference r) =>
+    public static FSharpValueOption<string> TryGetReferenceName(Reference r) =>
         r is Reference.Name n ? FSharpValueOption<string>.NewValueSome(n.Item) : FSharpValueOption<string>.ValueNone;
 }
 
@@ -125,7 +125,7 @@ public static class AlPositions
 public static partial class Extensions
 {
     // The positions of an object (first and last token).
-    public static ImmutableArray<Position> __n20bc25f99bdcea3bf02f27ca(AlObject o) => o.positions;
+    public static ImmutableArray<Position> GetPositions(AlObject o) => o.positions;
 
     // The type of a variable that holds an object of this kind.
     public static FSharpValueOption<TypeId> ToTypeId(ObjectType t) => t switch

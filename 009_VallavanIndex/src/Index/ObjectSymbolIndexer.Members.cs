@@ -25,14 +25,14 @@ namespace Vallavan.Index
         [Serializable]
         public sealed class Options(SymbolContext context)
         {
-            internal readonly SymbolContext bqk = context;
+            internal readonly SymbolContext context = context;
         }
 
         /// The type among the folded parts of an element.
-        internal static TypeDefinitionIndexNode<SymbolContext> bqh(IEnumerable<R> results) => results.OfType<R.TypeDefinitionIndex>().First().item;
+        internal static TypeDefinitionIndexNode<SymbolContext> FoldedTypeDefinition(IEnumerable<R> results) => results.OfType<R.TypeDefinitionIndex>().First().item;
 
         /// The properties of a name among the folded parts of an element.
-        internal static FSharpFunc<IEnumerable<R>, FSharpList<PropertyIndexNode<SymbolContext>>> bqe(string name) =>
+        internal static FSharpFunc<IEnumerable<R>, FSharpList<PropertyIndexNode<SymbolContext>>> FoldedPropertiesNamed(string name) =>
             FSharpFunc<IEnumerable<R>, FSharpList<PropertyIndexNode<SymbolContext>>>.FromConverter(results => ListModule.OfSeq(
                 results.OfType<R.PropertyIndex>().Select(p => p.item).Where(p => string.Equals(p.identifier.Name, name, StringComparison.OrdinalIgnoreCase))));
 
@@ -52,7 +52,7 @@ namespace Vallavan.Index
 
         sealed class Walker(Options options)
         {
-            readonly FSharpOption<SymbolContext> ctx = FSharpOption<SymbolContext>.Some(options.bqk);
+            readonly FSharpOption<SymbolContext> ctx = FSharpOption<SymbolContext>.Some(options.context);
 
             static Folded<TSource, IEnumerable<R>> Fold<TSource>(TSource source, IEnumerable<R> results) => new(source, results);
 
@@ -348,7 +348,7 @@ namespace Vallavan.Index
                         var dataItems = rdieacc.Result.OfType<R.ReportDataItemIndex>().Select(d => d.item).Where(d => own.Contains(d.identifier));
                         var properties = pacc.Result.OfType<R.PropertyIndex>().Select(p => p.item);
                         State = 1;
-                        current = new R.ReportDataItemIndex(new ReportDataItemIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.bqk), ItemName, tref,
+                        current = new R.ReportDataItemIndex(new ReportDataItemIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.context), ItemName, tref,
                             ListModule.OfSeq(dataItems), ListModule.OfSeq(properties)));
                         return 1;
                     case 1:
@@ -378,7 +378,7 @@ namespace Vallavan.Index
                 {
                     case 0:
                         State = 1;
-                        current = new R.QueryDataItemIndex(new DeclarationIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.bqk), ItemName));
+                        current = new R.QueryDataItemIndex(new DeclarationIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.context), ItemName));
                         return 1;
                     case 1:
                         State = 2;

@@ -137,7 +137,7 @@ namespace Vallavan.Index
                 {
                     default:
                         State = 1;
-                        current = ObjectIndexSearchResult<SymbolContext>.NewReportColumnIndex(new ReportColumnIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.bqk), ColumnName, FSharpList<PropertyIndexNode<SymbolContext>>.Empty, eacc.Source, SourcePosition));
+                        current = ObjectIndexSearchResult<SymbolContext>.NewReportColumnIndex(new ReportColumnIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.context), ColumnName, FSharpList<PropertyIndexNode<SymbolContext>>.Empty, eacc.Source, SourcePosition));
                         return 1;
 
                     case 0:
@@ -293,7 +293,7 @@ namespace Vallavan.Index
 
             public override IEnumerable<ObjectIndexSearchResult<SymbolContext>> Invoke(ImmutableArray<Vallavan.Syntax.Position> p)
             {
-                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewKeyIndex(new KeyIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(Parent.options.bqk), id, fieldsacc.Source, FSharpList<PropertyIndexNode<SymbolContext>>.Empty, null, enabled)));
+                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewKeyIndex(new KeyIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(Parent.options.context), id, fieldsacc.Source, FSharpList<PropertyIndexNode<SymbolContext>>.Empty, null, enabled)));
             }
         }
 
@@ -313,21 +313,21 @@ namespace Vallavan.Index
                 Vallavan.Syntax.Identifier fieldName = field.Item3;
                 int fieldNo = field.Item1;
                 bool enabled = field.Item2;
-                TypeDefinitionIndexNode<SymbolContext> typeDefinitionIndexNode = ObjectSymbolIndexer.bqh(tdacc.Result);
-                FSharpList<PropertyIndexNode<SymbolContext>> propIndexNode = ObjectSymbolIndexer.bqe("ObsoleteState").Invoke(pacc.Result);
+                TypeDefinitionIndexNode<SymbolContext> typeDefinitionIndexNode = ObjectSymbolIndexer.FoldedTypeDefinition(tdacc.Result);
+                FSharpList<PropertyIndexNode<SymbolContext>> propIndexNode = ObjectSymbolIndexer.FoldedPropertiesNamed("ObsoleteState").Invoke(pacc.Result);
                 TypeDefinitionIndexNode<SymbolContext> tdin = typeDefinitionIndexNode;
                 if (typeDefinitionIndexNode.td is TypeDefinition.TypeOption typeOption)
                 {
                     ImmutableArray<Vallavan.Syntax.Position> optionPositions = typeOption.Item2;
-                    FSharpOption<PropertyIndexNode<SymbolContext>> optionMembers = ListModule.TryHead<PropertyIndexNode<SymbolContext>>(ObjectSymbolIndexer.bqe("OptionMembers").Invoke(pacc.Result));
+                    FSharpOption<PropertyIndexNode<SymbolContext>> optionMembers = ListModule.TryHead<PropertyIndexNode<SymbolContext>>(ObjectSymbolIndexer.FoldedPropertiesNamed("OptionMembers").Invoke(pacc.Result));
                     if (optionMembers != null && optionMembers.Value.node is Vallavan.Syntax.Property.OptionValuesProperty optionValuesProperty)
                     {
                         FSharpList<FSharpOption<Vallavan.Syntax.Identifier>> optionValues = optionValuesProperty.Item.Item2;
                         TypeDefinition node = TypeDefinition.NewTypeOption(optionValues, optionPositions);
-                        tdin = new TypeDefinitionIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.bqk), node, FSharpList<TypeDefinitionIndexNode<SymbolContext>>.Empty);
+                        tdin = new TypeDefinitionIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.context), node, FSharpList<TypeDefinitionIndexNode<SymbolContext>>.Empty);
                     }
                 }
-                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewFieldIndex(new FieldIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.bqk), fieldName, tdin, propIndexNode, FSharpList<TriggerIndexNode<SymbolContext>>.Empty, null, enabled, fieldNo)));
+                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewFieldIndex(new FieldIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(options.context), fieldName, tdin, propIndexNode, FSharpList<TriggerIndexNode<SymbolContext>>.Empty, null, enabled, fieldNo)));
             }
         }
 
@@ -381,7 +381,7 @@ namespace Vallavan.Index
 
             public override IEnumerable<ObjectIndexSearchResult<SymbolContext>> Invoke(ImmutableArray<Vallavan.Syntax.Position> p)
             {
-                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewFieldGroupIndex(new FieldGroupIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(Parent.options.bqk), id, fieldsacc.Source, FSharpList<PropertyIndexNode<SymbolContext>>.Empty)));
+                return SeqModule.Singleton<ObjectIndexSearchResult<SymbolContext>>(ObjectIndexSearchResult<SymbolContext>.NewFieldGroupIndex(new FieldGroupIndexNode<SymbolContext>(FSharpOption<SymbolContext>.Some(Parent.options.context), id, fieldsacc.Source, FSharpList<PropertyIndexNode<SymbolContext>>.Empty)));
             }
         }
 

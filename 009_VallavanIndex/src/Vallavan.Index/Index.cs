@@ -77,7 +77,7 @@ namespace Vallavan.Index
 
         public void AddNamespace(global::Vallavan.Syntax.NamespaceName namespaceName)
         {
-            global::ReportIndexHelpers.NamespaceIndexHelpers.cbh(this, namespaceName);
+            global::ReportIndexHelpers.NamespaceIndexHelpers.AddNamespace(this, namespaceName);
         }
 
         public bool Contains(int @object)

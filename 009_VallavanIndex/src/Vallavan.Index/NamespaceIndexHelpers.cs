@@ -19,7 +19,7 @@ internal static class NamespaceIndexHelpers
     };
 
     /// Adds a namespace and each namespace above it, each the child of the one above.
-    internal static void cbh(NamespaceSymbolIndexBuilder builder, NamespaceName namespaceName)
+    internal static void AddNamespace(NamespaceSymbolIndexBuilder builder, NamespaceName namespaceName)
     {
         var segments = namespaceName.Segments;
         for (int length = 1; length <= segments.Length; length++)

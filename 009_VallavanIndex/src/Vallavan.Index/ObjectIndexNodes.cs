@@ -141,13 +141,13 @@ namespace Vallavan.Index
         internal readonly FSharpList<PageViewIndexNode<c>> controls = controls;
     }
 
-    /// A report data item: its table, the data items inside it (avu), its properties and, once indexed, the data item it is in.
+    /// A report data item: its table, the data items inside it (dataItems), its properties and, once indexed, the data item it is in.
     [Serializable]
-    public sealed class ReportDataItemIndexNode<c>(FSharpOption<c> context, Identifier identifier, ObjectReference table, FSharpList<ReportDataItemIndexNode<c>> avu,
+    public sealed class ReportDataItemIndexNode<c>(FSharpOption<c> context, Identifier identifier, ObjectReference table, FSharpList<ReportDataItemIndexNode<c>> dataItems,
         FSharpList<PropertyIndexNode<c>> properties) : AbstractDeclarationIndexNode<c>(context, identifier)
     {
         internal readonly ObjectReference table = table;
-        internal readonly FSharpList<ReportDataItemIndexNode<c>> avu = avu;
+        internal readonly FSharpList<ReportDataItemIndexNode<c>> dataItems = dataItems;
         internal readonly FSharpList<PropertyIndexNode<c>> properties = properties;
         public ReportDataItemParentRef<c> Parent { get; set; } = ReportDataItemParentRef<c>.Report;
     }
@@ -324,9 +324,9 @@ namespace Vallavan.Index
     {
         internal readonly ImmutableArray<ObjectIndexSearchResult<c>> results = results;
         /// The page views, by name.
-        internal readonly NamedIndexNodes<PageViewIndexNode<c>> bcd = new();
+        internal readonly NamedIndexNodes<PageViewIndexNode<c>> pageViews = new();
         /// The report data items at every level, by name.
-        internal readonly NamedIndexNodes<ReportDataItemIndexNode<c>> bcf = new();
+        internal readonly NamedIndexNodes<ReportDataItemIndexNode<c>> reportDataItems = new();
 
         /// The members that match a search, in the order the object declares them.
         public ImmutableArray<ObjectIndexSearchResult<c>> Search(ObjectIndexSearch search) => [.. results.Where(r => r.Matches(search))];
@@ -355,7 +355,7 @@ namespace Vallavan.Index
             foreach (var result in results)
                 switch (result)
                 {
-                    case ObjectIndexSearchResult<c>.PageViewIndex view: node.bcd.Unsafe.Add(view.item.identifier.Name, view.item); break;
+                    case ObjectIndexSearchResult<c>.PageViewIndex view: node.pageViews.Unsafe.Add(view.item.identifier.Name, view.item); break;
                     case ObjectIndexSearchResult<c>.PageViewChangeIndex { item: AddViewChangeIndexNode<c> added }: ReportIndexHelpers.ObjectSnapshotIndexExtensions.AddPageViewsToIndex(node, added, null); break;
                 }
             return node;

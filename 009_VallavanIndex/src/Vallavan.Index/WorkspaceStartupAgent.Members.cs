@@ -152,14 +152,14 @@ namespace ReportIndexHelpers
         static FSharpAsyncBuilder Builder => ExtraTopLevelOperators.DefaultAsyncBuilder;
 
         /// The agent's next state, logged.
-        internal static void bin(WorkspaceStartupAgent @this, WorkspaceStartupAgentState state)
+        internal static void SetState(WorkspaceStartupAgent @this, WorkspaceStartupAgentState state)
         {
             @this.options.logger.Debug("{agent:l} {from:l} -> {to:l}", @this.agentDescriptor, @this.state.ToString(), state.ToString());
             @this.state = state;
         }
 
         /// A message that failed: logged, and the agent stopped with the error.
-        internal static FSharpAsync<Unit> bit(WorkspaceStartupAgent @this, WorkspaceStartupAgentMessage msg, Exception ex)
+        internal static FSharpAsync<Unit> LogAndFailCompletion(WorkspaceStartupAgent @this, WorkspaceStartupAgentMessage msg, Exception ex)
         {
             msg.Descriptor.LogErrorTo(@this.options.logger, @this.agentDescriptor, ex);
             return new InternalErrorHandler(@this, msg, FSharpOption<Exception>.Some(ex)).Invoke(null);
@@ -171,13 +171,13 @@ namespace ReportIndexHelpers
             AsyncPrimitives.MakeAsync(new ProtectedMessageHandler(@this, msg, AgentLoops.FromTask(body)));
 
         // Start: the discovery agent; once it completes, indexing starts.
-        internal sealed class mv(WorkspaceStartupAgent @this, FSharpMailboxProcessor<WorkspaceStartupAgentMessage> inbox, WorkspaceStartupAgentMessage msg, ReplyChannel replyChannel)
+        internal sealed class StartMessageHandler(WorkspaceStartupAgent @this, FSharpMailboxProcessor<WorkspaceStartupAgentMessage> inbox, WorkspaceStartupAgentMessage msg, ReplyChannel replyChannel)
             : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
             public override FSharpAsync<Unit> Invoke(Activity span) => Protected(@this, msg, async () =>
             {
                 replyChannel.Reply(FSharpResult<Unit, Exception>.NewOk(null));
-                bin(@this, WorkspaceStartupAgentState.Discovery);
+                SetState(@this, WorkspaceStartupAgentState.Discovery);
                 var options = @this.options;
                 var discovery = WorkspaceDiscoveryAgent.New(new WorkspaceDiscoveryAgentContext(options.fileProvider, FSharpOption<WorkspaceSourceRef>.Some(options.sourceRef),
                     FilePath.Empty, options.packageCachePathResolver, options.logger));
@@ -190,7 +190,7 @@ namespace ReportIndexHelpers
         }
 
         // StartIndexing: the workspace agent loads the discovered modules and hands each file to the symbols agent; the symbols agent's index completes the start.
-        internal sealed class nv(WorkspaceStartupAgent @this, FSharpMailboxProcessor<WorkspaceStartupAgentMessage> inbox, WorkspaceStartupAgentMessage msg)
+        internal sealed class StartIndexingMessageHandler(WorkspaceStartupAgent @this, FSharpMailboxProcessor<WorkspaceStartupAgentMessage> inbox, WorkspaceStartupAgentMessage msg)
             : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
             public override FSharpAsync<Unit> Invoke(Activity span) => Protected(@this, msg, async () =>
@@ -204,7 +204,7 @@ namespace ReportIndexHelpers
                 var symbols = WorkspaceSymbolsAgent.New(new WorkspaceSymbolsAgentOptions(workspace, options.fileProvider, options.logger, options.reactor));
                 @this.workspaceSymbolsAgent = ResetRef<IWorkspaceSymbolsAgent>.Of(symbols);
                 @this.cleanup.Add(new TaggedDisposeAction<string>("symbols", DisposeAction.NewAsyncDisposable((IAsyncDisposable)symbols), null));
-                bin(@this, WorkspaceStartupAgentState.Indexing);
+                SetState(@this, WorkspaceStartupAgentState.Indexing);
                 _ = symbols.Completion.ContinueWith(done => inbox.Post(done.IsCompletedSuccessfully ? WorkspaceStartupAgentMessage.NewComplete(done.Result)
                     : WorkspaceStartupAgentMessage.NewInternalStop(Failure(done))), TaskScheduler.Default);
                 await FSharpAsync.StartAsTask(symbols.StartAsync(), null, null);
@@ -226,11 +226,11 @@ namespace ReportIndexHelpers
         }
 
         // Complete: the index is the agent's completion.
-        internal sealed class nz(WorkspaceStartupAgent @this, WorkspaceStartupAgentMessage msg, ResetRef<WorkspaceSymbolIndex> state0) : FSharpFunc<Activity, FSharpAsync<Unit>>
+        internal sealed class CompleteMessageHandler(WorkspaceStartupAgent @this, WorkspaceStartupAgentMessage msg, ResetRef<WorkspaceSymbolIndex> state0) : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
             public override FSharpAsync<Unit> Invoke(Activity span) => Protected(@this, msg, () =>
             {
-                bin(@this, WorkspaceStartupAgentState.Completed);
+                SetState(@this, WorkspaceStartupAgentState.Completed);
                 @this.completion.SetResult(state0);
                 @this.options.logger.Information("{agent:l} completed", @this.agentDescriptor);
                 return Task.CompletedTask;
@@ -238,7 +238,7 @@ namespace ReportIndexHelpers
         }
 
         // An internal stop: the completion fails with the error, or is cancelled without one.
-        internal sealed class oa(WorkspaceStartupAgent @this, FSharpOption<Exception> errorOpt) : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed class FailOrCancelCompletion(WorkspaceStartupAgent @this, FSharpOption<Exception> errorOpt) : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public override FSharpAsync<Unit> Invoke(Unit _)
             {
@@ -253,7 +253,7 @@ namespace ReportIndexHelpers
             }
         }
 
-        internal sealed class oc(WorkspaceStartupAgent @this, WorkspaceStartupAgentMessage msg, FSharpAsync<Unit> computation) : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed class ErrorLoggingTryWith(WorkspaceStartupAgent @this, WorkspaceStartupAgentMessage msg, FSharpAsync<Unit> computation) : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.TryWith(ctxt, computation,
                 FuncConvert.FromFunc<Exception, FSharpOption<FSharpAsync<Unit>>>(ex =>
@@ -263,7 +263,7 @@ namespace ReportIndexHelpers
                 }));
         }
 
-        internal sealed class mc(WorkspaceStartupAgent @this) : FSharpFunc<Unit, bool>
+        internal sealed class NotStoppedCondition(WorkspaceStartupAgent @this) : FSharpFunc<Unit, bool>
         {
             public override bool Invoke(Unit _) => !@this.state.Equals(WorkspaceStartupAgentState.Stopped);
         }

@@ -22,14 +22,14 @@ public interface IWorkspaceSymbolsAgent : IProcessAgent<ResetRef<WorkspaceSymbol
     void FileUpdatesCompleted();
 }
 
-// What the symbols agent works with: the workspace (bcj), its files (bck), where it logs (bcl) and whom it tells of its start (bcm).
+// What the symbols agent works with: the workspace (workspace), its files (fileProvider), where it logs (logger) and whom it tells of its start (reactor).
 [Serializable]
-public sealed class WorkspaceSymbolsAgentOptions(IWorkspaceAgent bcj, IFileProvider bck, ILogger bcl, FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> bcm)
+public sealed class WorkspaceSymbolsAgentOptions(IWorkspaceAgent workspace, IFileProvider fileProvider, ILogger logger, FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor)
 {
-    internal readonly IWorkspaceAgent bcj = bcj;
-    internal readonly IFileProvider bck = bck;
-    internal readonly ILogger bcl = bcl;
-    internal readonly FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> bcm = bcm;
+    internal readonly IWorkspaceAgent workspace = workspace;
+    internal readonly IFileProvider fileProvider = fileProvider;
+    internal readonly ILogger logger = logger;
+    internal readonly FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> reactor = reactor;
 }
 
 // The symbols agent's state (F# union): files are taken while Started; Resolve while the index freezes.
@@ -95,10 +95,10 @@ public abstract class WorkspaceSymbolsAgentMessage
 public sealed class WorkspaceSymbolsAgent : IWorkspaceSymbolsAgent, IAsyncDisposable
 {
     internal static Trace<WorkspaceSymbolsAgent> trace;
-    internal static int bco;
+    internal static int initializationFlag;
     internal static int lastId;
 
-    internal readonly WorkspaceSymbolsAgentOptions bcn;
+    internal readonly WorkspaceSymbolsAgentOptions agentOptions;
     internal readonly string agentDescriptor;
     internal readonly SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>> completion;
     internal WorkspaceSymbolsAgentState state = WorkspaceSymbolsAgentState.Initial;
@@ -111,9 +111,9 @@ public sealed class WorkspaceSymbolsAgent : IWorkspaceSymbolsAgent, IAsyncDispos
 
     WorkspaceSymbolsAgent(WorkspaceSymbolsAgentOptions options)
     {
-        bcn = options;
+        agentOptions = options;
         agentDescriptor = $"WorkspaceSymbolsAgent#{Interlocked.Increment(ref lastId)}";
-        completion = new SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>>(options.bcl, agentDescriptor + ".completion.");
+        completion = new SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>>(options.logger, agentDescriptor + ".completion.");
         agent = FSharpMailboxProcessor<WorkspaceSymbolsAgentMessage>.Start(new ReportIndexHelpers.WorkspaceSymbolsAgentWorkflows.MailboxBodyFactory { @this = this }, null);
     }
 

@@ -10,7 +10,7 @@ namespace ReportIndexHelpers
         internal static FSharpAsync<Unit> LogAndFailCompletion(Vallavan.Index.WorkspaceSymbolsAgent @this, Vallavan.Index.WorkspaceSymbolsAgentMessage msg, Exception ex)
         {
             Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
-            msg.Descriptor.LogErrorTo(agent.bcn.bcl, agent.agentDescriptor, ex);
+            msg.Descriptor.LogErrorTo(agent.agentOptions.logger, agent.agentDescriptor, ex);
             agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
             agent.completion.SetException(ex);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -27,7 +27,7 @@ namespace ReportIndexHelpers
                 int position = parseError.Position();
 
                 string message;
-                if (agent.bcn.bcl.IsEnabled(Serilog.Events.LogEventLevel.Verbose))
+                if (agent.agentOptions.logger.IsEnabled(Serilog.Events.LogEventLevel.Verbose))
                 {
                     message = parseError.LongMessage("Compilation unit error.");
                 }
@@ -38,7 +38,7 @@ namespace ReportIndexHelpers
 
                 Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.GetFileStamp(workspaceFile).Path;
 
-                agent.bcn.bcl.Warning(parseException,
+                agent.agentOptions.logger.Warning(parseException,
                     "{agent:l} experienced error in compilation unit {fileUri}: {message}\n\nPosition = {pos}",
                     new object[] { agent.agentDescriptor, path.FileUri, message, position });
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -53,20 +53,20 @@ namespace ReportIndexHelpers
         {
             Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
 
-            Vallavan.Basis.OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(handleFileUpdatedSpan, ex);
+            Vallavan.Basis.OpenTelemetryExtensions.RecordSpanException(handleFileUpdatedSpan, ex);
             agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
             agent.completion.SetException(ex);
 
             if (ex is Vallavan.Index.SymbolIndexingException indexingException)
             {
-                Vallavan.Basis.SerilogExtensions.__n098182417a49f9015eba9af5(agent.bcn.bcl, Serilog.Events.LogEventLevel.Error, indexingException,
+                Vallavan.Basis.SerilogExtensions.LogWithWriter(agent.agentOptions.logger, Serilog.Events.LogEventLevel.Error, indexingException,
                     new CriticalFileErrorLogWriter { @this = agent });
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
 
             Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.GetFileStamp(workspaceFile).Path;
 
-            Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(agent.bcn.bcl, ex, "{agent:l} experienced error processing file {file}.",
+            Vallavan.Basis.ILoggerExtensions.LogErrorWithException(agent.agentOptions.logger, ex, "{agent:l} experienced error processing file {file}.",
                 new object[] { agent.agentDescriptor, path.Name });
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -78,9 +78,9 @@ namespace ReportIndexHelpers
         {
             Vallavan.Index.WorkspaceSymbolsAgent.trace = new Vallavan.Basis.Trace<Vallavan.Index.WorkspaceSymbolsAgent>(
                 Vallavan.Basis.PrismActivitySources.activitySource);
-            Vallavan.Index.WorkspaceSymbolsAgent.bco = 2;
+            Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag = 2;
             Vallavan.Index.WorkspaceSymbolsAgent.lastId = 0;
-            Vallavan.Index.WorkspaceSymbolsAgent.bco = 3;
+            Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag = 3;
         }
 
         [global::System.Serializable]
@@ -171,8 +171,8 @@ namespace ReportIndexHelpers
 
             internal void Invoke(Exception ex)
             {
-                Vallavan.Basis.OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(mailboxProcessorSpan, ex);
-                Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(@this.bcn.bcl, ex,
+                Vallavan.Basis.OpenTelemetryExtensions.RecordSpanException(mailboxProcessorSpan, ex);
+                Vallavan.Basis.ILoggerExtensions.LogErrorWithException(@this.agentOptions.logger, ex,
                     "{Descriptor:l} experienced possibly critical internal error", new object[] { @this.agentDescriptor });
             }
         }
@@ -185,7 +185,7 @@ namespace ReportIndexHelpers
 
             public override Unit Invoke(Unit unitVar0)
             {
-                @this.bcn.bcl.Debug("{agent:l} canceled", @this.agentDescriptor);
+                @this.agentOptions.logger.Debug("{agent:l} canceled", @this.agentDescriptor);
                 return null;
             }
         }
@@ -212,7 +212,7 @@ namespace ReportIndexHelpers
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 @this.state = Vallavan.Index.WorkspaceSymbolsAgentState.Started;
-                @this.bcn.bcl.Information("{agent:l} started.", @this.agentDescriptor);
+                @this.agentOptions.logger.Information("{agent:l} started.", @this.agentDescriptor);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -303,7 +303,7 @@ namespace ReportIndexHelpers
             {
                 @this.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
                 @this.completion.SetCanceled();
-                @this.bcn.bcl.Information("{agent:l} stopped (cancelled).", @this.agentDescriptor);
+                @this.agentOptions.logger.Information("{agent:l} stopped (cancelled).", @this.agentDescriptor);
                 return null;
             }
         }
@@ -391,7 +391,7 @@ namespace ReportIndexHelpers
                 Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
                 agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
                 agent.completion.SetResult(Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndex>.Of(index));
-                @this.bcn.bcl.Information("{agent:l} stopped (completed).", @this.agentDescriptor);
+                @this.agentOptions.logger.Information("{agent:l} stopped (completed).", @this.agentDescriptor);
                 index.LogStatistics();
 
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -744,7 +744,7 @@ namespace ReportIndexHelpers
                     switch (msg)
                     {
                         case Vallavan.Index.WorkspaceSymbolsAgentMessage.Start start:
-                            if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                            if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                             {
                                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                             }
@@ -754,7 +754,7 @@ namespace ReportIndexHelpers
                                 new StartReplyWorkflow { @this = @this, replyChannel = start.Item });
 
                         case Vallavan.Index.WorkspaceSymbolsAgentMessage.Stop stop:
-                            if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                            if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                             {
                                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                             }
@@ -764,7 +764,7 @@ namespace ReportIndexHelpers
                                 new StopReplyWorkflow { @this = @this, replyChannel = stop.Item });
 
                         case Vallavan.Index.WorkspaceSymbolsAgentMessage.HandleFileTotal handleFileTotal:
-                            if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                            if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                             {
                                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                             }
@@ -774,7 +774,7 @@ namespace ReportIndexHelpers
                                 new HandleFileTotalWorkflow { @this = @this, total = handleFileTotal.Item });
 
                         case Vallavan.Index.WorkspaceSymbolsAgentMessage.HandleFileUpdated handleFileUpdated:
-                            if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                            if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                             {
                                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                             }
@@ -784,7 +784,7 @@ namespace ReportIndexHelpers
                                 new HandleFileUpdatedWorkflow { @this = @this, indexBuilder = indexBuilder, workspaceFile = handleFileUpdated.Item });
 
                         default:
-                            if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                            if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                             {
                                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                             }
@@ -850,10 +850,10 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Vallavan.Index.WorkspaceSymbolsAgentMessage msg)
             {
-                Vallavan.Basis.OpenTelemetryExtensions.__n698f070a215d092f4fa47553(Activity.Current, "MessageLoop");
+                Vallavan.Basis.OpenTelemetryExtensions.AddSpanEvent(Activity.Current, "MessageLoop");
                 bool canProcessMessage = @this.state.CanProcess(msg);
 
-                msg.Descriptor.LogTo(@this.bcn.bcl, @this.agentDescriptor, canProcessMessage);
+                msg.Descriptor.LogTo(@this.agentOptions.logger, @this.agentDescriptor, canProcessMessage);
                 FSharpAsync<Unit> current;
                 if (canProcessMessage)
                 {
@@ -933,7 +933,7 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                @this.bcn.bcl.Debug("{agent:l} exited", @this.agentDescriptor);
+                @this.agentOptions.logger.Debug("{agent:l} exited", @this.agentDescriptor);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -1019,8 +1019,8 @@ namespace ReportIndexHelpers
                 Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndexBuilder> indexBuilder =
                     Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndexBuilder>.Of
                         (new Vallavan.Index.WorkspaceSymbolIndexBuilder(new
-                            Vallavan.Index.WorkspaceSymbolIndexBuilderOptions(@this.bcn.bcj,
-                            @this.bcn.bck, @this.bcn.bcl)));
+                            Vallavan.Index.WorkspaceSymbolIndexBuilderOptions(@this.agentOptions.workspace,
+                            @this.agentOptions.fileProvider, @this.agentOptions.logger)));
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IDisposable, Unit>
                     (indexBuilder.ClearOnDispose(), new ProcessLoopWorkflow
                         { @this = @this, inbox = inbox, indexBuilder = indexBuilder });
@@ -1162,15 +1162,15 @@ namespace ReportIndexHelpers
             {
                 FSharpAsync<Unit> part1;
                 FSharpOption<Vallavan.Workspace.WorkspaceSourceRef> sourceRef =
-                    @this.bcn.bcj.Discovery.SourceRef;
+                    @this.agentOptions.workspace.Discovery.SourceRef;
 
                 if (sourceRef != null)
                 {
                     Vallavan.Workspace.WorkspaceSourceRef source = sourceRef.Value;
-                    Vallavan.Basis.OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(mailboxProcessorSpan,
+                    Vallavan.Basis.OpenTelemetryExtensions.SetSpanTag(mailboxProcessorSpan,
                         "source.type", source.Type);
 
-                    Vallavan.Basis.OpenTelemetryExtensions.__n5a18ca65d12c178aa19b61fa(mailboxProcessorSpan,
+                    Vallavan.Basis.OpenTelemetryExtensions.SetSpanTag(mailboxProcessorSpan,
                         "source.name", source.Name);
                     part1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
@@ -1201,7 +1201,7 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                 {
                     LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                 }
@@ -1406,7 +1406,7 @@ namespace ReportIndexHelpers
                 Vallavan.Index.WorkspaceSymbolsAgent agent = Agent;
 
                 FSharpAsync<Unit> computation =
-                    agent.bcn.bcm.Invoke(Vallavan.Basis.Operation<Vallavan.Basis.PrismEvent>.NewStarted(Vallavan.Basis.PrismEvent.SymbolIndexBuilderAgent));
+                    agent.agentOptions.reactor.Invoke(Vallavan.Basis.Operation<Vallavan.Basis.PrismEvent>.NewStarted(Vallavan.Basis.PrismEvent.SymbolIndexBuilderAgent));
                 FSharpFunc<Unit, FSharpAsync<Unit>> binder = new StartIfInitial(agent);
                 return AsyncPrimitives.MakeAsync<Unit>(new BindStartedComputation(computation,
                     binder));
@@ -1428,7 +1428,7 @@ namespace ReportIndexHelpers
             {
                 Agent.usage.Guard(FSharpOption<string>.Some(Agent.agentDescriptor));
 
-                if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                 {
                     LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                 }
@@ -1518,7 +1518,7 @@ namespace ReportIndexHelpers
             {
                 @this.usage.Guard(FSharpOption<string>.Some(@this.agentDescriptor));
 
-                if (Vallavan.Index.WorkspaceSymbolsAgent.bco < 2)
+                if (Vallavan.Index.WorkspaceSymbolsAgent.initializationFlag < 2)
                 {
                     LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                 }

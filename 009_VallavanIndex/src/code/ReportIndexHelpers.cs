@@ -10,9 +10,9 @@ namespace ReportIndexHelpers {
         if (this.@this.state.Equals(global::Vallavan.Index.WorkspaceStartupAgentState.Stopped, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer)) {
           return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
-        AgentFactories.bin(this.@this, global::Vallavan.Index.WorkspaceStartupAgentState.Stopped);
-        global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.oa(this.@this, this.errorOpt));
-        return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.oc(this.@this, this.msg, computation));
+        AgentFactories.SetState(this.@this, global::Vallavan.Index.WorkspaceStartupAgentState.Stopped);
+        global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.FailOrCancelCompletion(this.@this, this.errorOpt));
+        return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.ErrorLoggingTryWith(this.@this, this.msg, computation));
       }
     }
     [global::System.Serializable]
@@ -23,7 +23,7 @@ namespace ReportIndexHelpers {
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
         this.replyChannel.Reply(global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Core.Unit, global::System.Exception>.NewOk(((global::Microsoft.FSharp.Core.Unit)null)));
         this.@this.completion.SetCanceled();
-        AgentFactories.bin(this.@this, global::Vallavan.Index.WorkspaceStartupAgentState.Stopped);
+        AgentFactories.SetState(this.@this, global::Vallavan.Index.WorkspaceStartupAgentState.Stopped);
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }
@@ -33,7 +33,7 @@ namespace ReportIndexHelpers {
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Vallavan.Index.WorkspaceStartupAgentMessage msg;
       public override global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> Invoke(global::System.Exception x) {
-        return global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>.Some(AgentFactories.bit(this.@this, msg, x));
+        return global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>.Some(AgentFactories.LogAndFailCompletion(this.@this, msg, x));
       }
     }
     [global::System.Serializable]
@@ -77,14 +77,14 @@ namespace ReportIndexHelpers {
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
-              return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Start"), new AgentFactories.mv(this.@this, this.inbox, this.msg, replyChannel0));
+              return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Start"), new AgentFactories.StartMessageHandler(this.@this, this.inbox, this.msg, replyChannel0));
             }
             case 1: {
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
-              return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.StartIndexing"), new AgentFactories.nv(this.@this, this.inbox, this.msg));
+              return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.StartIndexing"), new AgentFactories.StartIndexingMessageHandler(this.@this, this.inbox, this.msg));
             }
             case 2: {
               global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete msg1 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete;
@@ -93,7 +93,7 @@ namespace ReportIndexHelpers {
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               }
-              return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Complete"), new AgentFactories.nz(this.@this, this.msg, state0));
+              return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Complete"), new AgentFactories.CompleteMessageHandler(this.@this, this.msg, state0));
             }
             case 3: {
               global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop msg2 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop;
@@ -151,7 +151,7 @@ namespace ReportIndexHelpers {
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Microsoft.FSharp.Control.FSharpMailboxProcessor<global::Vallavan.Index.WorkspaceStartupAgentMessage> inbox;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Index.WorkspaceStartupAgentMessage msg) {
-        global::Vallavan.Basis.OpenTelemetryExtensions.__n698f070a215d092f4fa47553(global::System.Diagnostics.Activity.Current, "MessageLoop");
+        global::Vallavan.Basis.OpenTelemetryExtensions.AddSpanEvent(global::System.Diagnostics.Activity.Current, "MessageLoop");
         bool a = this.@this.state.CanProcess(msg);
         msg.Descriptor.LogTo(this.@this.options.logger, this.@this.agentDescriptor, a);
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
@@ -235,7 +235,7 @@ namespace ReportIndexHelpers {
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Microsoft.FSharp.Control.FSharpMailboxProcessor<global::Vallavan.Index.WorkspaceStartupAgentMessage> inbox;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Basis.Cleanup.CleanupQueue<string> _arg5) {
-        global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.While(new AgentFactories.mc(this.@this), global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.ReceiveLoop(this.@this, this.inbox)));
+        global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.While(new AgentFactories.NotStoppedCondition(this.@this), global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.ReceiveLoop(this.@this, this.inbox)));
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation0 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.ExitLogger(this.@this));
         global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part2 = new AgentFactories.ResultThunk(computation0);
         return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.CleanupBind(computation, part2));

@@ -49,7 +49,7 @@ public static class AlSourceParser
         try
         {
             var parsed = parseText(source.Content.ReadText(), symbols, directives);
-            var objects = parsed.Objects.Select(o => Extensions.__n20bc25f99bdcea3bf02f27ca(o) is var at
+            var objects = parsed.Objects.Select(o => Extensions.GetPositions(o) is var at
                 ? new AlObjectInfo(o.IdReference, o.NameReference, source.Id, at[0], at[^1], FSharpOption<AlObject>.Some(o)) : null);
             var namespaces = parsed.Namespace.IsGlobal ? FSharpList<NamespaceName>.Empty : ListModule.Singleton(parsed.Namespace);
             var errors = parsed.Error is { } error ? ListModule.Singleton<Exception>(error.Value) : FSharpList<Exception>.Empty;

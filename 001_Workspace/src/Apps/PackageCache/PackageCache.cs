@@ -346,7 +346,7 @@ public static partial class PackageCache
             if (openResult.IsError)
             {
                 Exception error = openResult.ErrorValue;
-                OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(span, error);
+                OpenTelemetryExtensions.RecordSpanException(span, error);
                 throw new Exception("Could not open package archive.", error);
             }
             PackageArchive archive = openResult.ResultValue;

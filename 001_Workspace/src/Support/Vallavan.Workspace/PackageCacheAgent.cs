@@ -177,8 +177,8 @@ internal static partial class AsyncClosures
     {
       List<Exception> errors = new List<Exception>();
       FSharpAsync<Unit> val;
-      FSharpAsync<Unit> val2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new aqz(@this, errors));
-      val = AsyncPrimitives.MakeAsync<Unit>(new arb(@this, handleSpan, errors, val2));
+      FSharpAsync<Unit> val2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new WipeAllPackagesStep(@this, errors));
+      val = AsyncPrimitives.MakeAsync<Unit>(new TryWipeAllWrapper(@this, handleSpan, errors, val2));
       val2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ReplyWithErrors(@this, replyChannel, errors));
       FSharpFunc<Unit, FSharpAsync<Unit>> val3 = new ReturnComputation2(val2);
       return AsyncPrimitives.MakeAsync<Unit>(new AsyncSequenceStep(val, val3));
@@ -209,20 +209,20 @@ internal static partial class AsyncClosures
         Channel<IPackageCacheModuleAgent> item = tryFindPackages.item2;
         ModuleRef item2 = tryFindPackages.item1;
         FSharpAsyncBuilder defaultAsyncBuilder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-        return defaultAsyncBuilder.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.TryFindPackages"), new anm(@this, cancellationToken, item, item2));
+        return defaultAsyncBuilder.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.TryFindPackages"), new TryFindPackagesSpanHandler(@this, cancellationToken, item, item2));
       }
       if (msg is PackageCacheAgentMessage.TryGetPackage tryGetPackage)
       {
         FSharpAsyncReplyChannel<FSharpOption<IPackageCacheModuleAgent>> item3 = tryGetPackage.item2;
         FilePath item4 = tryGetPackage.item1;
         FSharpAsyncBuilder defaultAsyncBuilder2 = ExtraTopLevelOperators.DefaultAsyncBuilder;
-        return defaultAsyncBuilder2.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.TryGetPackage"), new ann(@this, item3, item4));
+        return defaultAsyncBuilder2.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.TryGetPackage"), new TryGetPackageSpanHandler(@this, item3, item4));
       }
       if (msg is PackageCacheAgentMessage.Stop stop)
       {
         FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> item5 = stop.item;
         FSharpAsyncBuilder defaultAsyncBuilder3 = ExtraTopLevelOperators.DefaultAsyncBuilder;
-        return defaultAsyncBuilder3.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.Stop"), new anz(@this, item5));
+        return defaultAsyncBuilder3.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.Stop"), new StopSpanHandler(@this, item5));
       }
       if (msg is PackageCacheAgentMessage.Start start)
       {
@@ -244,7 +244,7 @@ internal static partial class AsyncClosures
         FSharpAsyncReplyChannel<FSharpResult<Unit, Exception>> item10 = wipeCleanPackage.item2;
         FilePath item11 = wipeCleanPackage.item1;
         FSharpAsyncBuilder defaultAsyncBuilder6 = ExtraTopLevelOperators.DefaultAsyncBuilder;
-        return defaultAsyncBuilder6.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.WipeCleanPackage"), new aqn(@this, item10, item11));
+        return defaultAsyncBuilder6.Using<Activity, Unit>(PackageCacheAgent.trace.Info("HandleMessage.WipeCleanPackage"), new WipeCleanPackageSpanHandler(@this, item10, item11));
       }
       if (msg is PackageCacheAgentMessage.WipeClean wipeClean)
       {
@@ -305,7 +305,7 @@ internal static partial class AsyncClosures
 
     public override FSharpAsync<Unit> Invoke(PackageCacheAgentMessage msg)
     {
-      OpenTelemetryExtensions.__n698f070a215d092f4fa47553(Activity.Current, "MessageLoop");
+      OpenTelemetryExtensions.AddSpanEvent(Activity.Current, "MessageLoop");
       bool flag = @this.state.CanProcess(msg);
       msg.Descriptor.LogTo(@this.options.Logger, @this.agentDescriptor, flag);
       FSharpAsync<Unit> val;

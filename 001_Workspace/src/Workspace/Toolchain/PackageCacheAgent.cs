@@ -115,7 +115,7 @@ internal static partial class PackageCacheAgentSteps
             if (openResult.IsError)
             {
                 System.Exception error = openResult.ErrorValue;
-                ILoggerExtensions.__n53029882100f748671efe218(
+                ILoggerExtensions.LogErrorWithException(
                     this.@this.options.Logger,
                     error,
                     "{agent:l} failed opening package zip archive for package file {package}...",

@@ -85,7 +85,7 @@ public sealed partial class WorkspacePackageCacheModuleAgent :
       if (InitializationLevel < 1)
         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
 
-      return this.options.cqy.FileProvider;
+      return this.options.packageAgent.FileProvider;
     }
   }
 
@@ -96,7 +96,7 @@ public sealed partial class WorkspacePackageCacheModuleAgent :
       if (InitializationLevel < 1)
         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
 
-      return this.options.cqy.LocalPath;
+      return this.options.packageAgent.LocalPath;
     }
   }
 
@@ -167,7 +167,7 @@ public sealed partial class WorkspacePackageCacheModuleAgent :
       if (InitializationLevel < 1)
         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
 
-      return this.options.cqz;
+      return this.options.moduleSource;
     }
   }
 
@@ -178,7 +178,7 @@ public sealed partial class WorkspacePackageCacheModuleAgent :
       if (InitializationLevel < 1)
         Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
 
-      return Microsoft.FSharp.Core.FSharpOption<IPackageCacheModuleAgent>.Some(this.options.cqy);
+      return Microsoft.FSharp.Core.FSharpOption<IPackageCacheModuleAgent>.Some(this.options.packageAgent);
     }
   }
 

@@ -160,7 +160,7 @@ namespace Vallavan.Graph.Server
 
         internal FSharpAsync<ICodeGraphService> HandleStartServiceError(Activity span, Exception ex)
         {
-            OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(span, ex);
+            OpenTelemetryExtensions.RecordSpanException(span, ex);
             this.Logger.Error(ex, "{Descriptor:l} failed to start a code graph service", this.Descriptor);
             ExceptionDispatchInfo.Capture(ex).Throw();
             throw new UnreachableException();
@@ -376,7 +376,7 @@ namespace DispatchSupport
 
         internal static FSharpAsync<Unit> HandleSpanException(GraphServerCodeGraphService service, Activity span, Exception ex)
         {
-            OpenTelemetryExtensions.__n0528a9c32b84fefe4e64c61f(span, ex);
+            OpenTelemetryExtensions.RecordSpanException(span, ex);
             service.Logger.Error(ex, "{Descriptor:l} failed to stop", service.Descriptor);
             ExceptionDispatchInfo.Capture(ex).Throw();
             throw new UnreachableException();

@@ -110,7 +110,7 @@ namespace Vallavan.Basis
     public static void SetTag(Activity span, string name, object value) => span?.SetTag(name, value);
     public static void SetTagValue<T>(Activity span, string name, T value) => span?.SetTag(name, value);
     public static void recordExceptionEx(Activity span, Exception ex) => RecordException(span, ex);
-    public static void __n0528a9c32b84fefe4e64c61f(Activity span, Exception ex) => RecordException(span, ex);
+    public static void RecordSpanException(Activity span, Exception ex) => RecordException(span, ex);
   }
 }
 
@@ -124,18 +124,18 @@ namespace Vallavan.Basis.Json
     public static FSharpValueOption<Uri> tryUri(JsonElement e) => tryString(e) is { IsSome: true } s ? PrimitiveTypeParsers.tryNonEmptyUri(s.Item) : FSharpValueOption<Uri>.ValueNone;
 
     /// The named property's value.
-    public static FSharpValueOption<JsonElement> __n484999f12d0d329c109c27ca(JsonElement e, string name) =>
+    public static FSharpValueOption<JsonElement> tryProperty(JsonElement e, string name) =>
       e.ValueKind == JsonValueKind.Object && name is not null && e.TryGetProperty(name, out var v) ? FSharpValueOption<JsonElement>.NewValueSome(v) : FSharpValueOption<JsonElement>.ValueNone;
     /// The string value.
-    public static FSharpValueOption<string> __n25c6c1576c5a8af87a8bd606(JsonElement e) => tryString(e);
+    public static FSharpValueOption<string> tryStringValue(JsonElement e) => tryString(e);
     /// The int value.
-    public static FSharpValueOption<int> __nd72d6a52feda7b09be61c761(JsonElement e) => e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out var v) ? FSharpValueOption<int>.NewValueSome(v) : FSharpValueOption<int>.ValueNone;
+    public static FSharpValueOption<int> tryInt32(JsonElement e) => e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out var v) ? FSharpValueOption<int>.NewValueSome(v) : FSharpValueOption<int>.ValueNone;
     /// The boolean value.
-    public static FSharpValueOption<bool> __nc6150be4fecd4a956cee9d86(JsonElement e) => e.ValueKind is JsonValueKind.True or JsonValueKind.False ? FSharpValueOption<bool>.NewValueSome(e.GetBoolean()) : FSharpValueOption<bool>.ValueNone;
+    public static FSharpValueOption<bool> tryBool(JsonElement e) => e.ValueKind is JsonValueKind.True or JsonValueKind.False ? FSharpValueOption<bool>.NewValueSome(e.GetBoolean()) : FSharpValueOption<bool>.ValueNone;
     /// The Guid value.
-    public static FSharpValueOption<Guid> __n24cd1ca6de4ae1204d7b8399(JsonElement e) => tryGuid(e);
+    public static FSharpValueOption<Guid> tryGuidValue(JsonElement e) => tryGuid(e);
     /// The array's items mapped.
-    public static ImmutableArray<T> __nc03b38e68d9cf793f6210e72<T>(JsonElement e, FSharpFunc<JsonElement, T> map) => [.. e.EnumerateArray().Select(map.Invoke)];
+    public static ImmutableArray<T> mapArray<T>(JsonElement e, FSharpFunc<JsonElement, T> map) => [.. e.EnumerateArray().Select(map.Invoke)];
   }
 }
 

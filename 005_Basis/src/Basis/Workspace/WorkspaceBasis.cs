@@ -8,13 +8,13 @@ namespace Vallavan.Basis;
 public static class ILogWriterExtensions
 {
   /// Writes the text as a line of its own.
-  public static void __n78acb6a3620f13e846893f4c(this ILogWriter writer, string text) { writer.Text(text); writer.Newline(); }
+  public static void WriteLine(this ILogWriter writer, string text) { writer.Text(text); writer.Newline(); }
 
   /// Writes the instructions as a line of their own.
-  public static void __n78acb6a3620f13e846893f4c(this ILogWriter writer, params LogInstr[] instructions) { writer.Write(instructions); writer.Newline(); }
+  public static void WriteLine(this ILogWriter writer, params LogInstr[] instructions) { writer.Write(instructions); writer.Newline(); }
 
   /// Runs the body one indent deeper.
-  public static void __ndc2204ae12ac5c7603b78f32(this ILogWriter writer, FSharpFunc<Unit, Unit> body) => Indent(writer, body);
+  public static void Indented(this ILogWriter writer, FSharpFunc<Unit, Unit> body) => Indent(writer, body);
 
   /// Runs the body one indent deeper.
   public static void Indent(this ILogWriter writer, FSharpFunc<Unit, Unit> body)
@@ -24,10 +24,10 @@ public static class ILogWriterExtensions
   }
 
   /// Writes an information line.
-  public static void AtInformation(this ILogWriter writer, string text) => __n78acb6a3620f13e846893f4c(writer, text);
+  public static void AtInformation(this ILogWriter writer, string text) => WriteLine(writer, text);
 
   /// Writes a value as a line of its own.
-  public static void Atom(this ILogWriter writer, string text) => __n78acb6a3620f13e846893f4c(writer, text);
+  public static void Atom(this ILogWriter writer, string text) => WriteLine(writer, text);
 }
 
 // Functions over immutable arrays (F# Block module).

@@ -22,15 +22,15 @@ internal static class ObjectSnapshotIndexExtensions
     for (FSharpList<PageViewIndexNode<c>> fsharpList2 = fsharpList1.TailOrNull; fsharpList2 != null; fsharpList2 = fsharpList2.TailOrNull)
     {
       PageViewIndexNode<c> headOrDefault = fsharpList1.HeadOrDefault;
-      @this.bcd.Unsafe.Add(headOrDefault.identifier.Name, headOrDefault);
+      @this.pageViews.Unsafe.Add(headOrDefault.identifier.Name, headOrDefault);
       fsharpList1 = fsharpList2;
     }
   }
 
   internal static void IndexObjectDataItems<c>(ObjectSnapshotIndexNode<c> @this, ReportDataItemIndexNode<c> dataItem)
   {
-    @this.bcf.Unsafe.TryAdd(dataItem.identifier.Name, dataItem);
-    FSharpList<ReportDataItemIndexNode<c>> fsharpList1 = SeqModule.ToList<ReportDataItemIndexNode<c>>((IEnumerable<ReportDataItemIndexNode<c>>) dataItem.avu);
+    @this.reportDataItems.Unsafe.TryAdd(dataItem.identifier.Name, dataItem);
+    FSharpList<ReportDataItemIndexNode<c>> fsharpList1 = SeqModule.ToList<ReportDataItemIndexNode<c>>((IEnumerable<ReportDataItemIndexNode<c>>) dataItem.dataItems);
     for (FSharpList<ReportDataItemIndexNode<c>> fsharpList2 = fsharpList1.TailOrNull; fsharpList2 != null; fsharpList2 = fsharpList2.TailOrNull)
     {
       ReportDataItemIndexNode<c> headOrDefault = fsharpList1.HeadOrDefault;

@@ -21,7 +21,7 @@ namespace Support
                 if (commitResult.IsError)
                 {
                     var err = commitResult.ErrorValue;
-                    @this.options.Logger.__n53029882100f748671efe218(err, "{agent:l} error reading package commit file", @this.agentDescriptor);
+                    @this.options.Logger.LogErrorWithException(err, "{agent:l} error reading package commit file", @this.agentDescriptor);
 
                     var failure = PackageCacheModuleAgentFailure.NewPackageCommitError(err);
                     var computation2 = @this.updateWorkStateAsync(NewFailed(failure));

@@ -16,7 +16,7 @@ public static class JsonEnvTypeExtensions
   [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 2 })]
   public static FSharpValueOption<string> TryGetString(global::System.Text.Json.JsonElement json, string name, ImmutableDictionary<string, AppExpression> env)
   {
-    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.__n484999f12d0d329c109c27ca(json, name);
+    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.tryProperty(json, name);
     if (propertyValue1.Tag != 0)
     {
       JsonElement propertyValue2 = propertyValue1.Item;
@@ -24,13 +24,13 @@ public static class JsonEnvTypeExtensions
       if (appPropertyValue is AppPropertyValue<JsonElement>.Expression)
       {
         AppPropertyValue<JsonElement>.Expression expression = (AppPropertyValue<JsonElement>.Expression) appPropertyValue;
-        AppExpression eEL = expression.item;
-        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(eEL, env);
+        AppExpression propertyExpression = expression.item;
+        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(propertyExpression, env);
         return FSharpValueOption<string>.NewValueSome(appExpression.ToEvaluatedString());
       }
       AppPropertyValue<JsonElement>.Element element = (AppPropertyValue<JsonElement>.Element) appPropertyValue;
       JsonElement jsonElement = element.item;
-      return JsonExtensions.__n25c6c1576c5a8af87a8bd606(jsonElement);
+      return JsonExtensions.tryStringValue(jsonElement);
     }
     return FSharpValueOption<string>.ValueNone;
   }
@@ -54,7 +54,7 @@ public static class JsonEnvTypeExtensions
   [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 2 })]
   public static FSharpValueOption<int> TryGetInt32(global::System.Text.Json.JsonElement json, string name, ImmutableDictionary<string, AppExpression> env)
   {
-    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.__n484999f12d0d329c109c27ca(json, name);
+    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.tryProperty(json, name);
     if (propertyValue1.Tag != 0)
     {
       JsonElement propertyValue2 = propertyValue1.Item;
@@ -62,13 +62,13 @@ public static class JsonEnvTypeExtensions
       if (appPropertyValue is AppPropertyValue<JsonElement>.Expression)
       {
         AppPropertyValue<JsonElement>.Expression expression = (AppPropertyValue<JsonElement>.Expression) appPropertyValue;
-        AppExpression eEL = expression.item;
-        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(eEL, env);
+        AppExpression propertyExpression = expression.item;
+        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(propertyExpression, env);
         return PrimitiveTypeParsers.tryInt32(appExpression.ToEvaluatedString().AsSpan());
       }
       AppPropertyValue<JsonElement>.Element element = (AppPropertyValue<JsonElement>.Element) appPropertyValue;
       JsonElement jsonElement = element.item;
-      return JsonExtensions.__nd72d6a52feda7b09be61c761(jsonElement);
+      return JsonExtensions.tryInt32(jsonElement);
     }
     return FSharpValueOption<int>.ValueNone;
   }
@@ -76,7 +76,7 @@ public static class JsonEnvTypeExtensions
   [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 2 })]
   public static FSharpValueOption<bool> TryGetBoolean(global::System.Text.Json.JsonElement json, string name, ImmutableDictionary<string, AppExpression> env)
   {
-    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.__n484999f12d0d329c109c27ca(json, name);
+    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.tryProperty(json, name);
     if (propertyValue1.Tag != 0)
     {
       JsonElement propertyValue2 = propertyValue1.Item;
@@ -84,13 +84,13 @@ public static class JsonEnvTypeExtensions
       if (appPropertyValue is AppPropertyValue<JsonElement>.Expression)
       {
         AppPropertyValue<JsonElement>.Expression expression = (AppPropertyValue<JsonElement>.Expression) appPropertyValue;
-        AppExpression eEL = expression.item;
-        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(eEL, env);
+        AppExpression propertyExpression = expression.item;
+        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(propertyExpression, env);
         return PrimitiveTypeParsers.tryBoolean(appExpression.ToEvaluatedString().AsSpan());
       }
       AppPropertyValue<JsonElement>.Element element = (AppPropertyValue<JsonElement>.Element) appPropertyValue;
       JsonElement jsonElement = element.item;
-      return JsonExtensions.__nc6150be4fecd4a956cee9d86(jsonElement);
+      return JsonExtensions.tryBool(jsonElement);
     }
     return FSharpValueOption<bool>.ValueNone;
   }
@@ -114,7 +114,7 @@ public static class JsonEnvTypeExtensions
   [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 2 })]
   public static FSharpValueOption<Guid> TryGetGuid(global::System.Text.Json.JsonElement json, string name, ImmutableDictionary<string, AppExpression> env)
   {
-    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.__n484999f12d0d329c109c27ca(json, name);
+    FSharpValueOption<JsonElement> propertyValue1 = JsonExtensions.tryProperty(json, name);
     if (propertyValue1.Tag != 0)
     {
       JsonElement propertyValue2 = propertyValue1.Item;
@@ -122,13 +122,13 @@ public static class JsonEnvTypeExtensions
       if (appPropertyValue is AppPropertyValue<JsonElement>.Expression)
       {
         AppPropertyValue<JsonElement>.Expression expression = (AppPropertyValue<JsonElement>.Expression) appPropertyValue;
-        AppExpression eEL = expression.item;
-        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(eEL, env);
+        AppExpression propertyExpression = expression.item;
+        AppExpression appExpression = AppExpressionEvaluator.evaluatePropertyExpression(propertyExpression, env);
         return PrimitiveTypeParsers.tryGuid(appExpression.ToEvaluatedString().AsSpan());
       }
       AppPropertyValue<JsonElement>.Element element = (AppPropertyValue<JsonElement>.Element) appPropertyValue;
       JsonElement jsonElement = element.item;
-      return JsonExtensions.__n24cd1ca6de4ae1204d7b8399(jsonElement);
+      return JsonExtensions.tryGuidValue(jsonElement);
     }
     return FSharpValueOption<Guid>.ValueNone;
   }

@@ -44,7 +44,7 @@ static class ObjectPredicates {
 
     public override bool Invoke(global::Vallavan.Workspace.AlObjectInfo o) {
       if (o.nameReference.Type==objType) {
-        Microsoft.FSharp.Core.FSharpValueOption<string> x = global::Vallavan.Syntax.ReferenceExtensions.__n75a1764ce15a993845c6235f(o.nameReference.Reference);
+        Microsoft.FSharp.Core.FSharpValueOption<string> x = global::Vallavan.Syntax.ReferenceExtensions.TryGetReferenceName(o.nameReference.Reference);
         global::Microsoft.FSharp.Core.FSharpValueOption<string> y = Microsoft.FSharp.Core.FSharpValueOption<string>.NewValueSome(name);
         return Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer.Equals(x, y);
       }

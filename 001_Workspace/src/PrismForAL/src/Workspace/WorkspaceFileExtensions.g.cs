@@ -260,7 +260,7 @@ public static partial class WorkspaceFileExtensions
   [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1 })]
   public static AlObjectInfo ToAlObjectInfo(AlObject this1, FileStamp fileStamp)
   {
-    ImmutableArray<Vallavan.Syntax.Position> positions = Vallavan.Syntax.Extensions.__n20bc25f99bdcea3bf02f27ca(this1);
+    ImmutableArray<Vallavan.Syntax.Position> positions = Vallavan.Syntax.Extensions.GetPositions(this1);
 
     FSharpOption<Vallavan.Syntax.Position> first = Block.tryHead<Vallavan.Syntax.Position>(positions);
     Vallavan.Syntax.Position position1;

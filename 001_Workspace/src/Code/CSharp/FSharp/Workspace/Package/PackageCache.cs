@@ -95,7 +95,7 @@ public static partial class PackageCache
         public override FSharpOption<FSharpAsync<FSharpResult<PackageCommit, Exception>>> Invoke(Exception x)
         {
             return FSharpOption<FSharpAsync<FSharpResult<PackageCommit, Exception>>>.Some(
-                PackageCache.dlg(logger, span, x));
+                PackageCache.LogCommitLoadError(logger, span, x));
         }
     }
 
@@ -317,7 +317,7 @@ public static partial class PackageCache
                 options.fileLastWrite, options.fileSignature, commitFileName.Name, options.entries,
                 options.manifestModule.id, options.manifestModule.version);
             return DefaultAsyncBuilder.Using<Stream, bool>(
-                IFileProviderExtensions.__n7d26ffa4ff560e32f177ed44(options.targetProvider, commitFileName),
+                IFileProviderExtensions.OpenWriteCreatingFolder(options.targetProvider, commitFileName),
                 new PackageCache.SaveCommitToStream(options, commit));
         }
     }
@@ -365,7 +365,7 @@ public static partial class PackageCache
 
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception x)
         {
-            return FSharpOption<FSharpAsync<Unit>>.Some(PackageCache.dlh(options, commitFileName, ex, x));
+            return FSharpOption<FSharpAsync<Unit>>.Some(PackageCache.LogRollbackError(options, commitFileName, ex, x));
         }
     }
 

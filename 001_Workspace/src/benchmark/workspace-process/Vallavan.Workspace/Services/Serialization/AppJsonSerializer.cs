@@ -22,7 +22,7 @@ public static partial class AppJsonSerializer {
       this.writer = writer;
     }
     public override Unit Invoke(string name,IEnumerable<string> items) {
-      AppJsonSerializer.dqa(ModuleContext,writer,name,items);
+      AppJsonSerializer.WriteStringArrayProperty(ModuleContext,writer,name,items);
       return (Unit)null;
     }
   }
