@@ -58,7 +58,7 @@ namespace Vallavan.Graph {
                         _ => 0,
                     };
                     if (num == num2) {
-                        return DispatchSupport.qg.bmr(this, obj, null);
+                        return DispatchSupport.ProceduralGraphSearchResultComparison.CompareSameCase(this, obj, null);
                     }
 
                     return num - num2;
@@ -91,7 +91,7 @@ namespace Vallavan.Graph {
                         _ => 0,
                     };
                     if (obj2 == num2) {
-                        return DispatchSupport.qg.bms(this, other, null);
+                        return DispatchSupport.ProceduralGraphSearchResultComparison.CompareSameCaseFields(this, other, null);
                     }
 
                     return obj2 - num2;

@@ -29,7 +29,7 @@ public static partial class PathAliasing {
             var matchValue_8 = rewritePathWithSpecialFolderAlias(pathToAlias, Environment.SpecialFolder.ApplicationData, stringComparison);
             if (matchValue_8 == null) {
               FSharpOption<PathAliasAnalysis> matchValue_9;
-              var matchValue_10 = rewritePathWithPatternAlias(pathToAlias, "Temp", System.IO.Path.GetTempPath () is var ph7 && System.IO.Path.DirectorySeparatorChar == ph7[ph7.Length - 1] ? ph7[..^1] : ph7, stringComparison);
+              var matchValue_10 = rewritePathWithPatternAlias(pathToAlias, "Temp", System.IO.Path.GetTempPath () is var tempPath && System.IO.Path.DirectorySeparatorChar == tempPath[tempPath.Length - 1] ? tempPath[..^1] : tempPath, stringComparison);
               if (matchValue_10 == null) {
                 return FSharpResult<PathAliasAnalysis, string>.NewError(pathToAlias);
               } else {

@@ -76,10 +76,10 @@ public static partial class IFileProviderExtensions2
     K4os.Compression.LZ4.Streams.LZ4Stream.Decode(provider.OpenRead(fileName));
 
   /// The provider's folder at <paramref name="path"/> as a provider of its own.
-  public static IFileProvider om(IFileProvider provider, FilePath path) => new DownFileProvider(provider, path);
+  public static IFileProvider DownProvider(IFileProvider provider, FilePath path) => new DownFileProvider(provider, path);
 
   /// The provider's folder at <paramref name="path"/> as a provider of its own.
-  public static IFileProvider ForDirectory(IFileProvider provider, FilePath path) => om(provider, path);
+  public static IFileProvider ForDirectory(IFileProvider provider, FilePath path) => DownProvider(provider, path);
 
   /// The provider's files seen as the content of the folder <paramref name="path"/>.
   public static IFileProvider SubdirectoryAsync(IFileProvider provider, FilePath path) => UpFileProvider.New(provider, path);

@@ -111,10 +111,10 @@ public class TranslationIdTests
         while (parts.MoveNext())
         {
             var node = TranslationNodeIdParser.parseRef(parts.CurrentSpan);
-            nodes.Add(new TranslationNodeId(node.aeu, node.aev.ToString()));
+            nodes.Add(new TranslationNodeId(node.Kind, node.Name.ToString()));
         }
-        Assert.Equal([TranslationNodeKind.Table, TranslationNodeKind.Field, TranslationNodeKind.Property], nodes.Select(n => n.aew));
-        Assert.Equal(["2328808854", "1296262074", "2879900210"], nodes.Select(n => n.aex));
+        Assert.Equal([TranslationNodeKind.Table, TranslationNodeKind.Field, TranslationNodeKind.Property], nodes.Select(n => n.Kind));
+        Assert.Equal(["2328808854", "1296262074", "2879900210"], nodes.Select(n => n.Name));
 
         var pool = TranslationIdBuilderExtensions.CreateIdBuilderPool();
         var builder = pool.Get();
@@ -128,9 +128,9 @@ public class TranslationIdTests
     public void First_node_and_exactly_one_node()
     {
         var first = TranslationIdParser.parseFirstNode(FieldCaptionId);
-        Assert.Equal((TranslationNodeKind.Table, "2328808854"), (first.aew, first.aex));
-        Assert.Equal("2328808854", TranslationIdParser.parseFirstNodeU8(System.Text.Encoding.UTF8.GetBytes(FieldCaptionId)).aex);
-        Assert.Equal(TranslationNodeKind.Codeunit, TranslationIdParser.parseExactlyOneNode("Codeunit 42").aew);
+        Assert.Equal((TranslationNodeKind.Table, "2328808854"), (first.Kind, first.Name));
+        Assert.Equal("2328808854", TranslationIdParser.parseFirstNodeU8(System.Text.Encoding.UTF8.GetBytes(FieldCaptionId)).Name);
+        Assert.Equal(TranslationNodeKind.Codeunit, TranslationIdParser.parseExactlyOneNode("Codeunit 42").Kind);
         Assert.ThrowsAny<Exception>(() => TranslationIdParser.parseExactlyOneNode(FieldCaptionId));
         Assert.ThrowsAny<Exception>(() => TranslationIdParser.parseFirstNode("Table"));
     }
@@ -141,7 +141,7 @@ public class TranslationIdTests
         Assert.Equal("2879900210", TranslationNodeHash.ofSpan("Caption"));
         Assert.Equal("1295455071", TranslationNodeHash.ofSpan("ToolTip"));
         var node = TranslationNodeId.TryFromNameRef(new ObjectReference(ObjectType.Table, Reference.NewName("Caption"))).Value;
-        Assert.Equal((TranslationNodeKind.Table, "2879900210"), (node.aew, node.aex));
+        Assert.Equal((TranslationNodeKind.Table, "2879900210"), (node.Kind, node.Name));
         Assert.Equal("2879900210", TranslationObjectReferenceExtensions.TryGetNodeName(new ObjectReference(ObjectType.Table, Reference.NewName("Caption"))).Value);
         Assert.True(TranslationNodeId.TryFromNameRef(new ObjectReference(ObjectType.Table, Reference.NewId(18))).IsNone);
         Assert.True(TranslationNodeId.TryFromNameRef(new ObjectReference(ObjectType.Interface, Reference.NewName("Caption"))).IsNone);
@@ -214,8 +214,8 @@ public class XliffStreamingParserTests
         Assert.Equal("Debitor & Kreditor", first.Target.Value);
         Assert.Equal(2, first.Notes.Length);
         Assert.Equal(("Xliff Generator", 3, "general", "Table Customer - Property Caption"),
-            (first.Notes[1].afk.Value, first.Notes[1].afl.Value, first.Notes[1].afm.Value, first.Notes[1].afn.Value));
-        Assert.True(first.Notes[0].afn.IsNone);
+            (first.Notes[1].From.Value, first.Notes[1].Priority.Value, first.Notes[1].Annotates.Value, first.Notes[1].Text.Value));
+        Assert.True(first.Notes[0].Text.IsNone);
 
         var malformed = Assert.IsType<XliffTranslationUnitParseResult.Malformed>(units[1]);
         Assert.Equal("Codeunit 1 - Method 2 - NamedType 3", malformed.Id.Value);

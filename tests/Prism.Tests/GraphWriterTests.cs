@@ -206,8 +206,8 @@ public class GraphWriterTests : IDisposable
         Assert.Equal(42, RdfUriActivePatterns.TryParseNodeId(Node + "42").Value);
         Assert.True(RdfUriActivePatterns.TryParseNodeId(Core + "42").IsNone);
         Assert.Equal(NodeLabel.module, RdfUriActivePatterns.TryParseNodeLabel(Core + "module").Value);
-        Assert.Equal(Vallavan.Syntax.ObjectType.XmlPort, NodeLabelActivePatterns.cws(NodeLabel.XmlPort).Value);
-        Assert.True(NodeLabelActivePatterns.cws(NodeLabel.Procedure).IsNone);
+        Assert.Equal(Vallavan.Syntax.ObjectType.XmlPort, NodeLabelActivePatterns.TryObjectType(NodeLabel.XmlPort).Value);
+        Assert.True(NodeLabelActivePatterns.TryObjectType(NodeLabel.Procedure).IsNone);
     }
 
     [Fact]

@@ -185,10 +185,10 @@ public static partial class CodeGraphWriterExtensions
     return @this.StopWriteNode();
   }
 
-  public static int WriteMoveControlNode(this ICodeGraphWriter @this, Positioning psng, Identifier id)
+  public static int WriteMoveControlNode(this ICodeGraphWriter @this, Positioning positioning, Identifier id)
   {
     @this.StartWriteNode(NodeLabel.MoveControl);
-    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(psng));
+    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(positioning));
     @this.WriteProperty(NodePropertyName.Position, id.Position.StartIndex);
     return @this.StopWriteNode();
   }
@@ -207,18 +207,18 @@ public static partial class CodeGraphWriterExtensions
     return @this.StopWriteNode();
   }
 
-  public static int WriteMoveActionNode(this ICodeGraphWriter @this, Positioning psng, Identifier id)
+  public static int WriteMoveActionNode(this ICodeGraphWriter @this, Positioning positioning, Identifier id)
   {
     @this.StartWriteNode(NodeLabel.MoveAction);
-    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(psng));
+    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(positioning));
     @this.WriteProperty(NodePropertyName.Position, id.Position.StartIndex);
     return @this.StopWriteNode();
   }
 
-  public static int WriteAddActionsNode(this ICodeGraphWriter @this, Positioning psng, Identifier id)
+  public static int WriteAddActionsNode(this ICodeGraphWriter @this, Positioning positioning, Identifier id)
   {
     @this.StartWriteNode(NodeLabel.AddActions);
-    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(psng));
+    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(positioning));
     @this.WriteProperty(NodePropertyName.Position, id.Position.StartIndex);
     return @this.StopWriteNode();
   }
@@ -230,7 +230,7 @@ public static partial class CodeGraphWriterExtensions
     return @this.StopWriteNode();
   }
 
-  public static int WriteAddViewsNode(this ICodeGraphWriter @this, Positioning psng, FSharpOption<Identifier> idOpt, Identifier keywordId)
+  public static int WriteAddViewsNode(this ICodeGraphWriter @this, Positioning positioning, FSharpOption<Identifier> idOpt, Identifier keywordId)
   {
     @this.StartWriteNode(NodeLabel.AddViews);
     if (idOpt != null)
@@ -242,11 +242,11 @@ public static partial class CodeGraphWriterExtensions
     {
       @this.WriteProperty(NodePropertyName.Position, keywordId.Position.StartIndex);
     }
-    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(psng));
+    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(positioning));
     return @this.StopWriteNode();
   }
 
-  public static int WriteMoveViewNode(this ICodeGraphWriter @this, Positioning psng, FSharpOption<Identifier> idOpt, Identifier keywordId)
+  public static int WriteMoveViewNode(this ICodeGraphWriter @this, Positioning positioning, FSharpOption<Identifier> idOpt, Identifier keywordId)
   {
     @this.StartWriteNode(NodeLabel.MoveView);
     if (idOpt != null)
@@ -258,7 +258,7 @@ public static partial class CodeGraphWriterExtensions
     {
       @this.WriteProperty(NodePropertyName.Position, keywordId.Position.StartIndex);
     }
-    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(psng));
+    @this.WriteProperty(NodePropertyName.Positioning, NodePropertyValues.Positioning.toSemanticString(positioning));
     return @this.StopWriteNode();
   }
 

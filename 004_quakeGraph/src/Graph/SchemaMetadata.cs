@@ -14,31 +14,31 @@ namespace Vallavan.Graph.Sparql;
 public static class XmlSchemaMetadata
 {
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static global::System.Collections.Frozen.FrozenSet<XsType> types => XmlSchemaData.bnv;
+  public static global::System.Collections.Frozen.FrozenSet<XsType> types => XmlSchemaData.Types;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static global::System.Collections.Frozen.FrozenSet<string> standardNames => XmlSchemaData.bnw;
+  public static global::System.Collections.Frozen.FrozenSet<string> standardNames => XmlSchemaData.StandardNames;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  internal static global::Microsoft.FSharp.Core.FSharpFunc<XsType, string> StandardNameFunction => XmlSchemaData.bnx;
+  internal static global::Microsoft.FSharp.Core.FSharpFunc<XsType, string> StandardNameFunction => XmlSchemaData.StandardNameFunction;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  internal static global::System.Collections.Frozen.FrozenSet<XsType> KnownXsTypes => XmlSchemaData.bny;
+  internal static global::System.Collections.Frozen.FrozenSet<XsType> KnownXsTypes => XmlSchemaData.KnownXsTypes;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static global::System.Collections.Frozen.FrozenSet<string> standardQNames => XmlSchemaData.bnz;
+  public static global::System.Collections.Frozen.FrozenSet<string> standardQNames => XmlSchemaData.StandardQNames;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  internal static global::Microsoft.FSharp.Core.FSharpFunc<XsType, string> QNameFunction => XmlSchemaData.boa;
+  internal static global::Microsoft.FSharp.Core.FSharpFunc<XsType, string> QNameFunction => XmlSchemaData.QNameFunction;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  internal static global::System.Collections.Frozen.FrozenSet<XsType> AllXsTypes => XmlSchemaData.bob;
+  internal static global::System.Collections.Frozen.FrozenSet<XsType> AllXsTypes => XmlSchemaData.AllXsTypes;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static global::System.Collections.Frozen.FrozenDictionary<string, XsType> standardQNameMap => XmlSchemaData.boc;
+  public static global::System.Collections.Frozen.FrozenDictionary<string, XsType> standardQNameMap => XmlSchemaData.StandardQNameMap;
 
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static global::System.Collections.Frozen.FrozenDictionary<string, XsType> standardUriMap => XmlSchemaData.bod;
+  public static global::System.Collections.Frozen.FrozenDictionary<string, XsType> standardUriMap => XmlSchemaData.StandardUriMap;
 
   public static FSharpValueOption<XsType> tryParseXsQName(string xsQName)
   {

@@ -44,16 +44,16 @@ namespace DispatchSupport
   /// The tables behind XmlSchemaMetadata: the types, their names, qualified names (`xs:int`) and URIs.
   internal static class XmlSchemaData
   {
-    internal static readonly FrozenSet<XsType> bob = XsType.all.ToFrozenSet();
-    internal static readonly FrozenSet<XsType> bny = bob;
-    internal static readonly FrozenSet<XsType> bnv = bob;
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<XsType, string> bnx = XmlSchemaMetadata.StandardNameSelector.StandardNameSelectorInstance;
-    internal static readonly Microsoft.FSharp.Core.FSharpFunc<XsType, string> boa = XmlSchemaMetadata.QNameSelector.QNameSelectorInstance;
-    internal static readonly FrozenSet<string> bnw = SeqModule.Map(bnx, bny).ToFrozenSet();
-    internal static readonly FrozenSet<string> bnz = SeqModule.Map(boa, bny).ToFrozenSet();
-    internal static readonly FrozenDictionary<string, XsType> boc =
-      bob.ToFrozenDictionary(XmlSchemaMetadata.PrefixedQNameFunction.Invoke, XmlSchemaMetadata.XsTypeIdentity.Invoke);
-    internal static readonly FrozenDictionary<string, XsType> bod =
-      bob.ToFrozenDictionary(XmlSchemaMetadata.XsTypeUriFunction.Invoke, XmlSchemaMetadata.XsTypePassThrough.Invoke);
+    internal static readonly FrozenSet<XsType> AllXsTypes = XsType.all.ToFrozenSet();
+    internal static readonly FrozenSet<XsType> KnownXsTypes = AllXsTypes;
+    internal static readonly FrozenSet<XsType> Types = AllXsTypes;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<XsType, string> StandardNameFunction = XmlSchemaMetadata.StandardNameSelector.StandardNameSelectorInstance;
+    internal static readonly Microsoft.FSharp.Core.FSharpFunc<XsType, string> QNameFunction = XmlSchemaMetadata.QNameSelector.QNameSelectorInstance;
+    internal static readonly FrozenSet<string> StandardNames = SeqModule.Map(StandardNameFunction, KnownXsTypes).ToFrozenSet();
+    internal static readonly FrozenSet<string> StandardQNames = SeqModule.Map(QNameFunction, KnownXsTypes).ToFrozenSet();
+    internal static readonly FrozenDictionary<string, XsType> StandardQNameMap =
+      AllXsTypes.ToFrozenDictionary(XmlSchemaMetadata.PrefixedQNameFunction.Invoke, XmlSchemaMetadata.XsTypeIdentity.Invoke);
+    internal static readonly FrozenDictionary<string, XsType> StandardUriMap =
+      AllXsTypes.ToFrozenDictionary(XmlSchemaMetadata.XsTypeUriFunction.Invoke, XmlSchemaMetadata.XsTypePassThrough.Invoke);
   }
 }

@@ -471,7 +471,7 @@ public static partial class TDB2Loader
         public override FSharpAsync<Unit> Invoke(Unit unit)
         {
             FSharpAsync<Unit> computation1;
-            if (IOExtensions.__n102e62382d340a66011f1829(options.triplesDataPath))
+            if (IOExtensions.IsDirectoryEmpty(options.triplesDataPath))
             {
                 Tbd2LoaderException tbd2LoaderException = new Tbd2LoaderException("Database import triples directory is empty");
                 OpenTelemetryExtensions.RecordSpanException(span, tbd2LoaderException);

@@ -41,7 +41,7 @@ internal static partial class AsyncClosures
         {
             System.Uri requestUri;
             Vallavan.Graph.Server.GraphServerInfo graphServerInfo = this.Client.serverInfo;
-            requestUri = Vallavan.Basis.UrisModule.op_AmpAmpEquals<global::System.Uri>(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new global::System.Uri(graphServerInfo.baseUri, global::System.IO.Path.Combine(graphServerInfo.serverGraphUri, "shortestPath")), "startNodeId", this.sourceId), "endNodeId", this.targetId), "predicateUri", global::Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Graph.EdgeLabel, System.Uri>((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Graph.EdgeLabel, System.Uri>)ShortestPathPredicateMapper.ShortestPathPredicateMapperInstance, FlowDetailExtensions.cvd(this.flowDetail)));
+            requestUri = Vallavan.Basis.UrisModule.op_AmpAmpEquals<global::System.Uri>(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new global::System.Uri(graphServerInfo.baseUri, global::System.IO.Path.Combine(graphServerInfo.serverGraphUri, "shortestPath")), "startNodeId", this.sourceId), "endNodeId", this.targetId), "predicateUri", global::Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Graph.EdgeLabel, System.Uri>((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Graph.EdgeLabel, System.Uri>)ShortestPathPredicateMapper.ShortestPathPredicateMapperInstance, FlowDetailExtensions.FollowedEdgeLabels(this.flowDetail)));
 
             return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::System.IO.Stream, int>(this.Client.httpGetAsync(requestUri), (global::Microsoft.FSharp.Core.FSharpFunc<global::System.IO.Stream, global::FSharp.Control.IAsyncEnumerable<int>>)new ShortestPathIntStream(cancellationToken));
         }

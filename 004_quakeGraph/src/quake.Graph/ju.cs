@@ -30,22 +30,22 @@ internal static partial class AsyncClosures
         public override global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.ProceduralGraphSearchResult>
         Invoke(global::System.Text.Json.JsonElement elem)
         {
-            global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> sourceElement = JsonActivePatterns.__n06f61b6fa5afbf76684ab855("Source", elem);
+            global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> sourceElement = JsonActivePatterns.TryProperty("Source", elem);
             if (sourceElement.Tag == 1)
             {
-                global::Microsoft.FSharp.Core.FSharpValueOption<int> sourceId = JsonActivePatterns.__n4a3ec64073af864db0330b5a(sourceElement.Item);
+                global::Microsoft.FSharp.Core.FSharpValueOption<int> sourceId = JsonActivePatterns.TryNumberAsInt32(sourceElement.Item);
                 if (sourceId.Tag == 1)
                 {
-                    global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> targetElement = JsonActivePatterns.__n06f61b6fa5afbf76684ab855("Target", elem);
+                    global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> targetElement = JsonActivePatterns.TryProperty("Target", elem);
                     if (targetElement.Tag == 1)
                     {
-                        global::Microsoft.FSharp.Core.FSharpValueOption<int> targetId = JsonActivePatterns.__n4a3ec64073af864db0330b5a(targetElement.Item);
+                        global::Microsoft.FSharp.Core.FSharpValueOption<int> targetId = JsonActivePatterns.TryNumberAsInt32(targetElement.Item);
                         if (targetId.Tag == 1)
                         {
-                            global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> depthElement = JsonActivePatterns.__n06f61b6fa5afbf76684ab855("Depth", elem);
+                            global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> depthElement = JsonActivePatterns.TryProperty("Depth", elem);
                             if (depthElement.Tag == 1)
                             {
-                                global::Microsoft.FSharp.Core.FSharpValueOption<int> depth = JsonActivePatterns.__n4a3ec64073af864db0330b5a(depthElement.Item);
+                                global::Microsoft.FSharp.Core.FSharpValueOption<int> depth = JsonActivePatterns.TryNumberAsInt32(depthElement.Item);
                                 if (depth.Tag == 1)
                                 {
                                     return global::FSharp.Control.AsyncSeq.singleton<ProceduralGraphSearchResult>(ProceduralGraphSearchResult.NewExplored(sourceId.Item, targetId.Item, depth.Item));
@@ -56,16 +56,16 @@ internal static partial class AsyncClosures
                 }
             }
 
-            global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> objectElement = JsonActivePatterns.__n06f61b6fa5afbf76684ab855("Object", elem);
+            global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> objectElement = JsonActivePatterns.TryProperty("Object", elem);
             if (objectElement.Tag == 1)
             {
-                global::Microsoft.FSharp.Core.FSharpValueOption<int> objectNodeId = JsonActivePatterns.__n4a3ec64073af864db0330b5a(objectElement.Item);
+                global::Microsoft.FSharp.Core.FSharpValueOption<int> objectNodeId = JsonActivePatterns.TryNumberAsInt32(objectElement.Item);
                 if (objectNodeId.Tag == 1)
                 {
-                    global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> countElement = JsonActivePatterns.__n06f61b6fa5afbf76684ab855("Count", elem);
+                    global::Microsoft.FSharp.Core.FSharpValueOption<JsonElement> countElement = JsonActivePatterns.TryProperty("Count", elem);
                     if (countElement.Tag == 1)
                     {
-                        global::Microsoft.FSharp.Core.FSharpValueOption<int> count = JsonActivePatterns.__n4a3ec64073af864db0330b5a(countElement.Item);
+                        global::Microsoft.FSharp.Core.FSharpValueOption<int> count = JsonActivePatterns.TryNumberAsInt32(countElement.Item);
                         if (count.Tag == 1)
                         {
                             return global::FSharp.Control.AsyncSeq.singleton<ProceduralGraphSearchResult>(ProceduralGraphSearchResult.NewUnexplored(objectNodeId.Item, count.Item));

@@ -41,7 +41,7 @@ internal static partial class AsyncClosures
             this.Client.addServerInfoTags(span);
             OpenTelemetryExtensions.SetSpanTag(span, "origin.id", this.originNode);
             OpenTelemetryExtensions.SetSpanTag(span, "direction", this.direction);
-            OpenTelemetryExtensions.__n12c31c8c05cd15b2811c98bf<int>(span, "limit", this.limit);
+            OpenTelemetryExtensions.SetSpanTagIfSome<int>(span, "limit", this.limit);
 
             return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::System.Threading.CancellationToken, global::Vallavan.Graph.ProceduralGraphSearchResult>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, (global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, global::FSharp.Control.IAsyncEnumerable<Vallavan.Graph.ProceduralGraphSearchResult>>)new ExploreRequest(this.Client, this.originNode, this.direction, this.limit, span));
         }

@@ -45,7 +45,7 @@ internal static partial class AsyncClosures
             FlowDetail flowDetail = FlowDetail.Procedural;
             System.Uri requestUri;
             Vallavan.Graph.Server.GraphServerInfo graphServerInfo = this.Client.serverInfo;
-            System.Uri uri1 = UrisModule.op_AmpAmpEquals<global::System.Uri>(new global::System.Uri(graphServerInfo.baseUri, global::System.IO.Path.Combine(graphServerInfo.serverGraphUri, "insights")), "predicateUri", global::Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Graph.EdgeLabel, System.Uri>((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Graph.EdgeLabel, System.Uri>)InsightsPredicateMapper.InsightsPredicateMapperInstance, FlowDetailExtensions.cvd(flowDetail)));
+            System.Uri uri1 = UrisModule.op_AmpAmpEquals<global::System.Uri>(new global::System.Uri(graphServerInfo.baseUri, global::System.IO.Path.Combine(graphServerInfo.serverGraphUri, "insights")), "predicateUri", global::Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Graph.EdgeLabel, System.Uri>((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Graph.EdgeLabel, System.Uri>)InsightsPredicateMapper.InsightsPredicateMapperInstance, FlowDetailExtensions.FollowedEdgeLabels(flowDetail)));
 
             if (this.objectNodeId != null)
             {

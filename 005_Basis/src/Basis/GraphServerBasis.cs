@@ -155,7 +155,7 @@ namespace Vallavan.Basis
     }
 
     /// Sets the tag when the value is there.
-    public static void __n12c31c8c05cd15b2811c98bf<T>(Activity span, string name, FSharpOption<T> value) => SetTagSafe<T>(span, name, value);
+    public static void SetSpanTagIfSome<T>(Activity span, string name, FSharpOption<T> value) => SetTagSafe<T>(span, name, value);
 
     /// Adds the event.
     public static void AddSpanEvent(Activity span, string name) => span?.AddEvent(new ActivityEvent(name));
@@ -170,11 +170,11 @@ namespace Vallavan.Basis
   public static partial class JsonActivePatterns
   {
     /// The named property of an object.
-    public static FSharpValueOption<JsonElement> __n06f61b6fa5afbf76684ab855(string name, JsonElement element) =>
+    public static FSharpValueOption<JsonElement> TryProperty(string name, JsonElement element) =>
       Vallavan.Basis.Json.JsonExtensions.tryProperty(element, name);
 
     /// The int value of a number.
-    public static FSharpValueOption<int> __n4a3ec64073af864db0330b5a(JsonElement element) => Vallavan.Basis.Json.JsonExtensions.tryInt32(element);
+    public static FSharpValueOption<int> TryNumberAsInt32(JsonElement element) => Vallavan.Basis.Json.JsonExtensions.tryInt32(element);
   }
 
   public abstract partial class ProcessDataLine

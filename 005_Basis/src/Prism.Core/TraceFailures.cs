@@ -54,19 +54,19 @@ public enum BasisId
 }
 
 /// An event report: who reports it, its code within the reporter, its instance and severity.
-public sealed record E3(BasisId Source, int Code, int InstanceId, ESeverity Severity)
+public sealed record BasisEvent(BasisId Source, int Code, int InstanceId, ESeverity Severity)
 {
-  public static E3 New(BasisId source, int code, int instanceId) => new(source, code, instanceId, ESeverity.Error);
+  public static BasisEvent New(BasisId source, int code, int instanceId) => new(source, code, instanceId, ESeverity.Error);
 
-  public static E3 WithSev(ESeverity severity, E3 e) => e with { Severity = severity };
+  public static BasisEvent WithSev(ESeverity severity, BasisEvent e) => e with { Severity = severity };
 }
 
 public static class Event
 {
-  internal static readonly ConcurrentDictionary<string, E3> shown = new();
+  internal static readonly ConcurrentDictionary<string, BasisEvent> shown = new();
 
   /// Logs the event the first time that <paramref name="key"/> is seen.
-  public static void showOnce(string key, E3 e)
+  public static void showOnce(string key, BasisEvent e)
   {
     if (!shown.TryAdd(key, e))
       return;

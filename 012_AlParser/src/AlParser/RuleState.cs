@@ -57,7 +57,7 @@ internal static class KeywordIdentifiers
         ["T_ENTITLEMENT"] = Parser.EntitlementKeywordIdentifier.Instance,
         ["T_ENUM"] = Parser.EnumKeywordIdentifier.Instance,
         ["T_ENUMEXTENSION"] = Parser.EnumExtensionKeywordIdentifier.Instance,
-        ["T_EVENT"] = Parser.bfq.ebf,
+        ["T_EVENT"] = Parser.EventAsIdentifier.Instance,
         ["T_EXIST"] = Parser.ExistIdentifier.Instance,
         ["T_EXIT"] = Parser.ExitKeywordIdentifier.Instance,
         ["T_EXTENDS"] = Parser.ExtendsAsIdentifier.Instance,

@@ -220,10 +220,10 @@ internal sealed partial class SyntaxParser
         do
         {
             var first = Cur;
-            var conditions = Cur.Is("if") ? Header(P.arn.dnc, S(Take()), ParenthesizedConditions()) : new Sym(Reduce(P.aro.dnd), first, first);
+            var conditions = Cur.Is("if") ? Header(P.IfConditionsReduction.Instance, S(Take()), ParenthesizedConditions()) : new Sym(Reduce(P.NoIfConditionsReduction.Instance), first, first);
             var nameFirst = Cur; var names = V(Names("."), nameFirst);
-            var where = Cur.Is("where") ? Where() : new Sym(Reduce(P.arj.dmy), Prev, Prev);
-            clauses.Add((TableRelation)Reduce(clauses.Count == 0 ? P.arh.dmw : new P.aas(), conditions, names, where));
+            var where = Cur.Is("where") ? Where() : new Sym(Reduce(P.NoWhereConditionsReduction.Instance), Prev, Prev);
+            clauses.Add((TableRelation)Reduce(clauses.Count == 0 ? P.TableRelationReduction.Instance : new P.ElseTableRelationReduction(), conditions, names, where));
         } while (Accept("else"));
         return L(clauses);
     }
@@ -239,16 +239,16 @@ internal sealed partial class SyntaxParser
         return Tuple.Create(method, name, conditions);
     }
 
-    Sym Where() => Header(P.ari.dmx, S(Take()), S(ExpectSym("(")), ConditionsOrNone(), S(ExpectSym(")")));
-    Sym ConditionsOrNone() => Cur.IsSymbol(")") ? new Sym(Reduce(P.arl.dna), Cur, Cur) : Header(P.ark.dmz, Conditions());
+    Sym Where() => Header(P.WhereConditionsReduction.Instance, S(Take()), S(ExpectSym("(")), ConditionsOrNone(), S(ExpectSym(")")));
+    Sym ConditionsOrNone() => Cur.IsSymbol(")") ? new Sym(Reduce(P.NoConditionsReduction.Instance), Cur, Cur) : Header(P.ConditionsReduction.Instance, Conditions());
     Sym ParenthesizedConditions() { var open = ExpectSym("("); var inner = ConditionsOrNone(); ExpectSym(")"); return new Sym(inner.Value, open, Prev); }
-    FSharpList<Condition> ConditionList() => (FSharpList<Condition>)Reduce(P.arm.dnb, Conditions());
+    FSharpList<Condition> ConditionList() => (FSharpList<Condition>)Reduce(P.ConditionListReduction.Instance, Conditions());
 
     Sym Conditions()
     {
         var first = Cur;
-        var condition = V(Header(P.arr.dng, NameSym(), S(ExpectSym("=")), ConditionExpressionSym()).Value, first);
-        return Cur.IsSymbol(",") ? Header(P.arq.dnf, condition, S(Take()), Conditions()) : Header(P.arp.dne, condition);
+        var condition = V(Header(P.ConditionReduction.Instance, NameSym(), S(ExpectSym("=")), ConditionExpressionSym()).Value, first);
+        return Cur.IsSymbol(",") ? Header(P.ConditionAndMoreReduction.Instance, condition, S(Take()), Conditions()) : Header(P.LastConditionReduction.Instance, condition);
     }
 
     // const(value) | filter(filter) | field(name) | upperlimit(field(name)) | filter(field(name)) | upperlimit(filter(field(name))) | item.field
@@ -260,24 +260,24 @@ internal sealed partial class SyntaxParser
         if (Cur.Is("const"))
         {
             var keyword = S(Take()); var open = Open();
-            if (Cur.IsSymbol(")")) { Take(); return V(Reduce(P.ars.dnh, keyword), first); }
-            if (Cur.IsName && Ahead(1).IsSymbol(")")) return V(Reduce(P.aru.dnj, keyword, open, NameSym(), Close()), first);
-            return V(Reduce(P.art.dni, keyword, open, FilterValueSym(), Close()), first);
+            if (Cur.IsSymbol(")")) { Take(); return V(Reduce(P.EmptyConstConditionReduction.Instance, keyword), first); }
+            if (Cur.IsName && Ahead(1).IsSymbol(")")) return V(Reduce(P.ConstIdentifierConditionReduction.Instance, keyword, open, NameSym(), Close()), first);
+            return V(Reduce(P.ConstConditionReduction.Instance, keyword, open, FilterValueSym(), Close()), first);
         }
-        if (Cur.Is("field")) return V(Reduce(P.arw.dnl, S(Take()), Open(), NameSym(), Close()), first);
+        if (Cur.Is("field")) return V(Reduce(P.FieldConditionReduction.Instance, S(Take()), Open(), NameSym(), Close()), first);
         if (Cur.Is("filter"))
         {
             var keyword = S(Take()); var open = Open();
-            if (Cur.Is("field") && Ahead(1).IsSymbol("(")) return V(Reduce(P.ary.dnn, keyword, open, S(Take()), Open(), NameSym(), Close(), Close()), first);
-            return V(Reduce(P.arv.dnk, keyword, open, FilterSym(), Close()), first);
+            if (Cur.Is("field") && Ahead(1).IsSymbol("(")) return V(Reduce(P.FilterFieldConditionReduction.Instance, keyword, open, S(Take()), Open(), NameSym(), Close(), Close()), first);
+            return V(Reduce(P.FilterConditionReduction.Instance, keyword, open, FilterSym(), Close()), first);
         }
         if (Cur.Is("upperlimit"))
         {
             var keyword = S(Take()); var open = Open();
-            if (Cur.Is("filter")) return V(Reduce(P.arz.dno, keyword, open, S(Take()), Open(), S(Expect("field")), Open(), NameSym(), Close(), Close(), Close()), first);
-            return V(Reduce(P.arx.dnm, keyword, open, S(Expect("field")), Open(), NameSym(), Close(), Close()), first);
+            if (Cur.Is("filter")) return V(Reduce(P.UpperLimitFilterFieldConditionReduction.Instance, keyword, open, S(Take()), Open(), S(Expect("field")), Open(), NameSym(), Close(), Close(), Close()), first);
+            return V(Reduce(P.UpperLimitFieldConditionReduction.Instance, keyword, open, S(Expect("field")), Open(), NameSym(), Close(), Close()), first);
         }
-        if (Cur.IsName && Ahead(1).IsSymbol(".")) return V(Reduce(P.asa.dnp, NameSym(), S(Take()), NameSym()), first);
+        if (Cur.IsName && Ahead(1).IsSymbol(".")) return V(Reduce(P.DataItemFieldConditionReduction.Instance, NameSym(), S(Take()), NameSym()), first);
         throw Fail("const, filter, field or upperlimit expected");
     }
 
@@ -285,14 +285,14 @@ internal sealed partial class SyntaxParser
     Sym FilterSym()
     {
         var left = FilterAnd();
-        while (Cur.IsSymbol("|")) left = Header(P.asd.dns, left, S(Take()), FilterAnd());
+        while (Cur.IsSymbol("|")) left = Header(P.CompositeFilterReduction.Instance, left, S(Take()), FilterAnd());
         return left;
     }
 
     Sym FilterAnd()
     {
         var left = FilterAtom();
-        while (Cur.IsSymbol("&")) left = Header(P.asd.dns, left, S(Take()), FilterAtom());
+        while (Cur.IsSymbol("&")) left = Header(P.CompositeFilterReduction.Instance, left, S(Take()), FilterAtom());
         return left;
     }
 
@@ -301,17 +301,17 @@ internal sealed partial class SyntaxParser
     Sym FilterAtom()
     {
         var first = Cur;
-        if (Cur.IsSymbol("(")) return Header(P.asi.dnx, S(Take()), FilterSym(), S(ExpectSym(")")));
+        if (Cur.IsSymbol("(")) return Header(P.ParenthesizedFilterReduction.Instance, S(Take()), FilterSym(), S(ExpectSym(")")));
         if (Cur.Kind == TokenKind.Symbol && FilterOperators.Contains(Cur.Text))
         {
             var op = Take();
-            var text = op.Text switch { "<" => Reduce(P.asr.dog), ">" => Reduce(P.ass.doh), "<=" => Reduce(P.ast.doi), _ => op.Text };
-            return Header(P.asb.dnq, new Sym(text, op, op), FilterValueSym());
+            var text = op.Text switch { "<" => Reduce(P.LessThanOperatorReduction.Instance), ">" => Reduce(P.GreaterThanOperatorReduction.Instance), "<=" => Reduce(P.LessOrEqualOperatorReduction.Instance), _ => op.Text };
+            return Header(P.UnaryFilterReduction.Instance, new Sym(text, op, op), FilterValueSym());
         }
         var value = FilterValueSym();
-        if (!Cur.IsSymbol("..")) return Header(P.ash.dnw, value);
+        if (!Cur.IsSymbol("..")) return Header(P.AtomicFilterReduction.Instance, value);
         var range = S(Take());
-        return IsFilterEnd() ? Header(P.asg.dnv, value, range) : Header(P.ase.dnt, value, range, FilterValueSym());
+        return IsFilterEnd() ? Header(P.RangeFromFilterReduction.Instance, value, range) : Header(P.BinaryFilterReduction.Instance, value, range, FilterValueSym());
     }
 
     bool IsFilterEnd() => Cur.IsSymbol(")") || Cur.IsSymbol("|") || Cur.IsSymbol("&") || Cur.IsSymbol(",") || Cur.Kind == TokenKind.End;
@@ -321,7 +321,7 @@ internal sealed partial class SyntaxParser
     {
         var first = Cur;
         if (Cur.Kind is TokenKind.String or TokenKind.Integer or TokenKind.Decimal or TokenKind.Date or TokenKind.Time or TokenKind.DateTime || Cur.IsName || Cur.IsSymbol("-"))
-            return Header(P.asq.dof, V(Unary(), first));
+            return Header(P.FilterValueReduction.Instance, V(Unary(), first));
         var raw = new System.Text.StringBuilder();
         while (!IsFilterEnd() && !Cur.IsSymbol("..")) raw.Append(Take().Text);
         if (raw.Length == 0) throw Fail("filter value expected");
@@ -410,7 +410,7 @@ internal sealed partial class SyntaxParser
     Expression Unary()
     {
         var first = Cur;
-        if (Cur.IsSymbol("-")) { var minus = S(Take()); var operandFirst = Cur; return (Expression)Reduce(P.asp.doe, minus, V(Unary(), operandFirst)); }
+        if (Cur.IsSymbol("-")) { var minus = S(Take()); var operandFirst = Cur; return (Expression)Reduce(P.NegationReduction.Instance, minus, V(Unary(), operandFirst)); }
         if (Cur.IsSymbol("+") || Cur.Is("not"))
         {
             var op = Take();
@@ -422,8 +422,8 @@ internal sealed partial class SyntaxParser
     Expression Postfix(Expression e, Token first)
     {
         while (true)
-            if (Cur.IsSymbol(".") && Ahead(1).IsName) e = (Expression)Reduce(P.aso.dod, V(e, first), S(Take()), NameSym());
-            else if (Cur.IsSymbol("::") && e is Expression.Identifier left && Ahead(1).IsName) e = (Expression)Reduce(P.asn.doc, V(left.Item, first), S(Take()), NameSym());
+            if (Cur.IsSymbol(".") && Ahead(1).IsName) e = (Expression)Reduce(P.MemberAccessReduction.Instance, V(e, first), S(Take()), NameSym());
+            else if (Cur.IsSymbol("::") && e is Expression.Identifier left && Ahead(1).IsName) e = (Expression)Reduce(P.NamespaceQualifiedIdentifierReduction.Instance, V(left.Item, first), S(Take()), NameSym());
             else if (Cur.IsSymbol("::")) { var op = Take(); e = Expression.NewBinaryOp((e, BinaryOperator.Namespace, Expression.NewIdentifier(Name()), ImmutableArray.Create(Rel(op)))); }
             else if (Cur.IsSymbol("(")) { var open = Take(); e = Expression.NewCall(e, Arguments(")"), Span(open, Prev)); }
             else if (Cur.IsSymbol("[")) { var open = Take(); e = Expression.NewIndex(e, Arguments("]"), Span(open, Prev)); }

@@ -314,8 +314,8 @@ internal sealed partial class SyntaxParser
         if (Accept("modify"))
         {
             ExpectSym("("); var name = Name(); ExpectSym(")");
-            var (mp, mt) = ElementBody();
-            return Vallavan.Syntax.Field.NewModification(name, mp, mt, Span(first, Prev));
+            var (modifiedProperties, modifiedTriggers) = ElementBody();
+            return Vallavan.Syntax.Field.NewModification(name, modifiedProperties, modifiedTriggers, Span(first, Prev));
         }
         Expect("field"); ExpectSym("("); int no = IntValue(); ExpectSym(";"); var fieldName = Name(); ExpectSym(";"); var type = Type(); ExpectSym(")");
         var (properties, triggers) = ElementBody();

@@ -95,20 +95,20 @@ public static partial class BcServiceClient
 
         /// Signs in to the service: checks API access with the credentials and logs how it went.
         public FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>>> AuthenticateAsync(BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials) =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new di(this, serviceInfo, credentials));
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new AuthenticateBody(this, serviceInfo, credentials));
 
         /// Signs in to the service with an Entra ID account: its credentials when the API answers.
         public FSharpAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>>> AuthenticateEntraIdAsync(BcServiceInfo.ServiceInfo serviceInfo, BcCredentialManager.EntraIdCredentials entraIdCredentials) =>
-            AsyncPrimitives.MakeAsync(new dm(AuthenticateAsync(serviceInfo, BcServiceInfo.Credentials.NewEntraIdCredentials(entraIdCredentials)), new dl(entraIdCredentials)));
+            AsyncPrimitives.MakeAsync(new EntraIdAuthenticateBind(AuthenticateAsync(serviceInfo, BcServiceInfo.Credentials.NewEntraIdCredentials(entraIdCredentials)), new EntraIdCredentialsResult(entraIdCredentials)));
     }
 
-    internal sealed partial class dd
+    internal sealed partial class ResultDelay
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>> result;
 
         [DebuggerNonUserCode]
-        internal dd(FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>> result)
+        internal ResultDelay(FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>> result)
         {
             this.result = result;
         }
@@ -116,13 +116,13 @@ public static partial class BcServiceClient
 
     /// Returns the sign-in's result.
     [Serializable]
-    internal sealed class dc : FSharpFunc<AsyncActivation<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>>>, AsyncReturn>
+    internal sealed class ResultReturn : FSharpFunc<AsyncActivation<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>> value;
 
         [DebuggerNonUserCode]
-        internal dc(FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>> value)
+        internal ResultReturn(FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, ServiceError>> value)
         {
             this.value = value;
         }

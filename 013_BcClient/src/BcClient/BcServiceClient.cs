@@ -8,22 +8,22 @@ namespace Vallavan.Prism.BcService;
 
 public static partial class BcServiceClient
 {
-    internal sealed partial class dd : FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
+    internal sealed partial class ResultDelay : FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
     {
         public override FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> Invoke(Unit unitVar)
         {
-            return AsyncPrimitives.MakeAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new dc(result));
+            return AsyncPrimitives.MakeAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new ResultReturn(result));
         }
     }
 
     [Serializable]
-    internal sealed class de : FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
+    internal sealed class ResultContinuation : FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation2;
 
         [DebuggerNonUserCode]
-        internal de(FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation2)
+        internal ResultContinuation(FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation2)
         {
             this.computation2 = computation2;
         }
@@ -35,7 +35,7 @@ public static partial class BcServiceClient
     }
 
     [Serializable]
-    internal sealed class df : FSharpFunc<AsyncActivation<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
+    internal sealed class LogThenResultBind : FSharpFunc<AsyncActivation<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<Unit> computation1;
@@ -44,7 +44,7 @@ public static partial class BcServiceClient
         public FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> part2;
 
         [DebuggerNonUserCode]
-        internal df(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> part2)
+        internal LogThenResultBind(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> part2)
         {
             this.computation1 = computation1;
             this.part2 = part2;
@@ -57,7 +57,7 @@ public static partial class BcServiceClient
     }
 
     [Serializable]
-    internal sealed class dg : FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
+    internal sealed class AuthenticationResultLogger : FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
     {
         public Context @this;
 
@@ -66,7 +66,7 @@ public static partial class BcServiceClient
         public BcServiceInfo.Credentials credentials;
 
         [DebuggerNonUserCode]
-        internal dg(Context @this, BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
+        internal AuthenticationResultLogger(Context @this, BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
         {
             this.@this = @this;
             this.serviceInfo = serviceInfo;
@@ -131,14 +131,14 @@ public static partial class BcServiceClient
                 }
                 computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
-            FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new dd(result));
-            FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder = new de(computation2);
-            return AsyncPrimitives.MakeAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new df(computation, binder));
+            FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new ResultDelay(result));
+            FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder = new ResultContinuation(computation2);
+            return AsyncPrimitives.MakeAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new LogThenResultBind(computation, binder));
         }
     }
 
     [Serializable]
-    internal sealed class dh : FSharpFunc<AsyncActivation<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
+    internal sealed class AuthenticateCheckBind : FSharpFunc<AsyncActivation<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation;
@@ -147,7 +147,7 @@ public static partial class BcServiceClient
         public FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder;
 
         [DebuggerNonUserCode]
-        internal dh(FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation, FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder)
+        internal AuthenticateCheckBind(FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation, FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder)
         {
             this.computation = computation;
             this.binder = binder;
@@ -160,7 +160,7 @@ public static partial class BcServiceClient
     }
 
     [Serializable]
-    internal sealed class di : FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
+    internal sealed class AuthenticateBody : FSharpFunc<Unit, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
     {
         public Context @this;
 
@@ -169,7 +169,7 @@ public static partial class BcServiceClient
         public BcServiceInfo.Credentials credentials;
 
         [DebuggerNonUserCode]
-        internal di(Context @this, BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
+        internal AuthenticateBody(Context @this, BcServiceInfo.ServiceInfo serviceInfo, BcServiceInfo.Credentials credentials)
         {
             this.@this = @this;
             this.serviceInfo = serviceInfo;
@@ -180,19 +180,19 @@ public static partial class BcServiceClient
         {
             @this.logger.Information<string, BcServiceInfo.ServiceInfo>("{descriptor} Authenticating {service}", BcServiceClient.descriptor, serviceInfo);
             FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation = @this.CheckApiAccess(serviceInfo, credentials);
-            FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder = new dg(@this, serviceInfo, credentials);
-            return AsyncPrimitives.MakeAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new dh(computation, binder));
+            FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder = new AuthenticationResultLogger(@this, serviceInfo, credentials);
+            return AsyncPrimitives.MakeAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new AuthenticateCheckBind(computation, binder));
         }
     }
 
     [Serializable]
-    internal sealed class dj : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
+    internal sealed class EntraIdOkReturn : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value;
 
         [DebuggerNonUserCode]
-        internal dj(FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value)
+        internal EntraIdOkReturn(FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value)
         {
             this.value = value;
         }
@@ -204,13 +204,13 @@ public static partial class BcServiceClient
     }
 
     [Serializable]
-    internal sealed class dk : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
+    internal sealed class EntraIdErrorReturn : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value;
 
         [DebuggerNonUserCode]
-        internal dk(FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value)
+        internal EntraIdErrorReturn(FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value)
         {
             this.value = value;
         }
@@ -222,12 +222,12 @@ public static partial class BcServiceClient
     }
 
     [Serializable]
-    internal sealed class dl : FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
+    internal sealed class EntraIdCredentialsResult : FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>>
     {
         public BcCredentialManager.EntraIdCredentials entraIdCredentials;
 
         [DebuggerNonUserCode]
-        internal dl(BcCredentialManager.EntraIdCredentials entraIdCredentials)
+        internal EntraIdCredentialsResult(BcCredentialManager.EntraIdCredentials entraIdCredentials)
         {
             this.entraIdCredentials = entraIdCredentials;
         }
@@ -237,16 +237,16 @@ public static partial class BcServiceClient
             if (accessResult.IsOk)
             {
                 FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value = FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>.NewOk(entraIdCredentials);
-                return AsyncPrimitives.MakeAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new dj(value));
+                return AsyncPrimitives.MakeAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new EntraIdOkReturn(value));
             }
             Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError> errorValue = accessResult.ErrorValue;
             FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value2 = FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>.NewError(errorValue);
-            return AsyncPrimitives.MakeAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new dk(value2));
+            return AsyncPrimitives.MakeAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>(new EntraIdErrorReturn(value2));
         }
     }
 
     [Serializable]
-    internal sealed class dm : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
+    internal sealed class EntraIdAuthenticateBind : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation;
@@ -255,7 +255,7 @@ public static partial class BcServiceClient
         public FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder;
 
         [DebuggerNonUserCode]
-        internal dm(FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation, FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder)
+        internal EntraIdAuthenticateBind(FSharpAsync<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>> computation, FSharpFunc<FSharpResult<BcServiceInfo.Credentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>, FSharpAsync<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>> binder)
         {
             this.computation = computation;
             this.binder = binder;
@@ -268,13 +268,13 @@ public static partial class BcServiceClient
     }
 
     [Serializable]
-    internal sealed class dn : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
+    internal sealed class EntraIdResultReturn : FSharpFunc<AsyncActivation<FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>>>, AsyncReturn>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value;
 
         [DebuggerNonUserCode]
-        internal dn(FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value)
+        internal EntraIdResultReturn(FSharpResult<BcCredentialManager.EntraIdCredentials, Tuple<BcServiceInfo.ServiceEndPoint, BcServiceClient.ServiceError>> value)
         {
             this.value = value;
         }

@@ -8,189 +8,189 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 
 public static partial class Parser {
-  internal sealed partial class arh : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed partial class TableRelationReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Microsoft.FSharp.Collections.FSharpList<Condition> _1 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(1));
       Microsoft.FSharp.Collections.FSharpList<Identifier> _2 = ((global::Microsoft.FSharp.Collections.FSharpList<Identifier>)parseState.GetInput(2));
       Microsoft.FSharp.Collections.FSharpList<Condition> _3 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(3));
       return (object)(new TableRelation(_1, new QualifiedName(ImmutableArray.CreateRange<Identifier>(_2)), _3));
     }
-    internal static readonly Parser.arh dmw = new Parser.arh();
+    internal static readonly Parser.TableRelationReduction Instance = new Parser.TableRelationReduction();
   }
   [System.Serializable]
-  internal sealed class ari : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class WhereConditionsReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ari() {
+    internal WhereConditionsReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Microsoft.FSharp.Collections.FSharpList<Condition> _3 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(3));
       return (object)_3;
     }
-    internal static readonly Parser.ari dmx = new Parser.ari();
+    internal static readonly Parser.WhereConditionsReduction Instance = new Parser.WhereConditionsReduction();
   }
   [System.Serializable]
-  internal sealed class arj : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class NoWhereConditionsReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arj() {
+    internal NoWhereConditionsReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       return (object)(FSharpList<Condition>.Empty);
     }
-    internal static readonly Parser.arj dmy = new Parser.arj();
+    internal static readonly Parser.NoWhereConditionsReduction Instance = new Parser.NoWhereConditionsReduction();
   }
   [System.Serializable]
-  internal sealed class ark : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ConditionsReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ark() {
+    internal ConditionsReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Microsoft.FSharp.Collections.FSharpList<Condition> _1 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(1));
       return (object)_1;
     }
-    internal static readonly Parser.ark dmz = new Parser.ark();
+    internal static readonly Parser.ConditionsReduction Instance = new Parser.ConditionsReduction();
   }
   [System.Serializable]
-  internal sealed class arl : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class NoConditionsReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arl() {
+    internal NoConditionsReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       return (object)(FSharpList<Condition>.Empty);
     }
-    internal static readonly Parser.arl dna = new Parser.arl();
+    internal static readonly Parser.NoConditionsReduction Instance = new Parser.NoConditionsReduction();
   }
   [System.Serializable]
-  internal sealed class arm : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ConditionListReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arm() {
+    internal ConditionListReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Microsoft.FSharp.Collections.FSharpList<Condition> _1 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(1));
       return (object)_1;
     }
-    internal static readonly Parser.arm dnb = new Parser.arm();
+    internal static readonly Parser.ConditionListReduction Instance = new Parser.ConditionListReduction();
   }
   [System.Serializable]
-  internal sealed class arn : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class IfConditionsReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arn() {
+    internal IfConditionsReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Microsoft.FSharp.Collections.FSharpList<Condition> _2 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(2));
       return (object)_2;
     }
-    internal static readonly Parser.arn dnc = new Parser.arn();
+    internal static readonly Parser.IfConditionsReduction Instance = new Parser.IfConditionsReduction();
   }
   [System.Serializable]
-  internal sealed class aro : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class NoIfConditionsReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal aro() {
+    internal NoIfConditionsReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       return (object)(FSharpList<Condition>.Empty);
     }
-    internal static readonly Parser.aro dnd = new Parser.aro();
+    internal static readonly Parser.NoIfConditionsReduction Instance = new Parser.NoIfConditionsReduction();
   }
   [System.Serializable]
-  internal sealed class arp : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class LastConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arp() {
+    internal LastConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Condition _1 = ((Condition)(parseState.GetInput(1)));
       return (object)(FSharpList<Condition>.Cons(_1, FSharpList<Condition>.Empty));
     }
-    internal static readonly Parser.arp dne = new Parser.arp();
+    internal static readonly Parser.LastConditionReduction Instance = new Parser.LastConditionReduction();
   }
   [System.Serializable]
-  internal sealed class arq : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ConditionAndMoreReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arq() {
+    internal ConditionAndMoreReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Condition _1 = ((Condition)(parseState.GetInput(1)));
       Microsoft.FSharp.Collections.FSharpList<Condition> _3 = ((global::Microsoft.FSharp.Collections.FSharpList<Condition>)parseState.GetInput(3));
       return (object)(FSharpList<Condition>.Cons(_1, _3));
     }
-    internal static readonly Parser.arq dnf = new Parser.arq();
+    internal static readonly Parser.ConditionAndMoreReduction Instance = new Parser.ConditionAndMoreReduction();
   }
   [System.Serializable]
-  internal sealed class arr : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arr() {
+    internal ConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Identifier _1 = ((Identifier)(parseState.GetInput(1)));
       ConditionExpression _3 = ((ConditionExpression)(parseState.GetInput(3)));
       return (object)(new Condition(_1, _3));
     }
-    internal static readonly Parser.arr dng = new Parser.arr();
+    internal static readonly Parser.ConditionReduction Instance = new Parser.ConditionReduction();
   }
   [System.Serializable]
-  internal sealed class ars : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class EmptyConstConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ars() {
+    internal EmptyConstConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       return (object)(ConditionExpression.NewCONST(Expression.ExpressionEmpty));
     }
-    internal static readonly Parser.ars dnh = new Parser.ars();
+    internal static readonly Parser.EmptyConstConditionReduction Instance = new Parser.EmptyConstConditionReduction();
   }
   [System.Serializable]
-  internal sealed class art : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ConstConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal art() {
+    internal ConstConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Expression _3 = ((Expression)(parseState.GetInput(3)));
       return (object)(ConditionExpression.NewCONST(_3));
     }
-    internal static readonly Parser.art dni = new Parser.art();
+    internal static readonly Parser.ConstConditionReduction Instance = new Parser.ConstConditionReduction();
   }
   [System.Serializable]
-  internal sealed class aru : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ConstIdentifierConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal aru() {
+    internal ConstIdentifierConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Identifier _3 = ((Identifier)(parseState.GetInput(3)));
       return (object)(ConditionExpression.NewCONST(Expression.NewIdentifier(_3)));
     }
-    internal static readonly Parser.aru dnj = new Parser.aru();
+    internal static readonly Parser.ConstIdentifierConditionReduction Instance = new Parser.ConstIdentifierConditionReduction();
   }
   [System.Serializable]
-  internal sealed class arv : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class FilterConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arv() {
+    internal FilterConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       FilterExpression _3 = ((FilterExpression)(parseState.GetInput(3)));
       return (object)(ConditionExpression.NewFILTER(_3));
     }
-    internal static readonly Parser.arv dnk = new Parser.arv();
+    internal static readonly Parser.FilterConditionReduction Instance = new Parser.FilterConditionReduction();
   }
   [System.Serializable]
-  internal sealed class arw : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class FieldConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arw() {
+    internal FieldConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Identifier _3 = ((Identifier)(parseState.GetInput(3)));
       return (object)(ConditionExpression.NewFIELD(_3, FSharpOption<FieldFilterExpressionExtra>.None));
     }
-    internal static readonly Parser.arw dnl = new Parser.arw();
+    internal static readonly Parser.FieldConditionReduction Instance = new Parser.FieldConditionReduction();
   }
   [System.Serializable]
-  internal sealed class arx : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class UpperLimitFieldConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arx() {
+    internal UpperLimitFieldConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
@@ -199,12 +199,12 @@ public static partial class Parser {
       FieldFilterExpressionExtra extra = new FieldFilterExpressionExtra(true, false);
       return (object)(ConditionExpression.NewFIELD(_5, FSharpOption<FieldFilterExpressionExtra>.Some(extra)));
     }
-    internal static readonly Parser.arx dnm = new Parser.arx();
+    internal static readonly Parser.UpperLimitFieldConditionReduction Instance = new Parser.UpperLimitFieldConditionReduction();
   }
   [System.Serializable]
-  internal sealed class ary : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class FilterFieldConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ary() {
+    internal FilterFieldConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
@@ -213,12 +213,12 @@ public static partial class Parser {
       FieldFilterExpressionExtra extra = new FieldFilterExpressionExtra(false, true);
       return (object)(ConditionExpression.NewFIELD(_5, FSharpOption<FieldFilterExpressionExtra>.Some(extra)));
     }
-    internal static readonly Parser.ary dnn = new Parser.ary();
+    internal static readonly Parser.FilterFieldConditionReduction Instance = new Parser.FilterFieldConditionReduction();
   }
   [System.Serializable]
-  internal sealed class arz : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class UpperLimitFilterFieldConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal arz() {
+    internal UpperLimitFilterFieldConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
@@ -228,48 +228,48 @@ public static partial class Parser {
       FieldFilterExpressionExtra extra = new FieldFilterExpressionExtra(true, true);
       return (object)(ConditionExpression.NewFIELD(_7, FSharpOption<FieldFilterExpressionExtra>.Some(extra)));
     }
-    internal static readonly Parser.arz dno = new Parser.arz();
+    internal static readonly Parser.UpperLimitFilterFieldConditionReduction Instance = new Parser.UpperLimitFilterFieldConditionReduction();
   }
   [System.Serializable]
-  internal sealed class asa : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class DataItemFieldConditionReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asa() {
+    internal DataItemFieldConditionReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Identifier _1 = ((Identifier)(parseState.GetInput(1)));
       Identifier _3 = ((Identifier)(parseState.GetInput(3)));
       return (object)(ConditionExpression.NewDataItemField(_1, _3));
     }
-    internal static readonly Parser.asa dnp = new Parser.asa();
+    internal static readonly Parser.DataItemFieldConditionReduction Instance = new Parser.DataItemFieldConditionReduction();
   }
   [System.Serializable]
-  internal sealed class asb : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class UnaryFilterReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asb() {
+    internal UnaryFilterReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Expression _2 = ((Expression)(parseState.GetInput(2)));
       return (object)(FilterExpression.NewUnaryFilterExpression(_1, _2));
     }
-    internal static readonly Parser.asb dnq = new Parser.asb();
+    internal static readonly Parser.UnaryFilterReduction Instance = new Parser.UnaryFilterReduction();
   }
   [System.Serializable]
-  internal sealed class asc : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class UnaryFilterReduction2 : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asc() {
+    internal UnaryFilterReduction2() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       string _1 = ((string)(parseState.GetInput(1)));
       Expression _2 = ((Expression)(parseState.GetInput(2)));
       return (object)(FilterExpression.NewUnaryFilterExpression(_1, _2));
     }
-    internal static readonly Parser.asc dnr = new Parser.asc();
+    internal static readonly Parser.UnaryFilterReduction2 Instance = new Parser.UnaryFilterReduction2();
   }
   [System.Serializable]
-  internal sealed class asd : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class CompositeFilterReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asd() {
+    internal CompositeFilterReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       FilterExpression _1 = ((FilterExpression)(parseState.GetInput(1)));
@@ -277,12 +277,12 @@ public static partial class Parser {
       FilterExpression _3 = ((FilterExpression)(parseState.GetInput(3)));
       return (object)(FilterExpression.NewCompositeBinaryFilterExpression(_1, _2, _3));
     }
-    internal static readonly Parser.asd dns = new Parser.asd();
+    internal static readonly Parser.CompositeFilterReduction Instance = new Parser.CompositeFilterReduction();
   }
   [System.Serializable]
-  internal sealed class ase : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class BinaryFilterReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ase() {
+    internal BinaryFilterReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
@@ -290,12 +290,12 @@ public static partial class Parser {
       Expression _3 = ((Expression)(parseState.GetInput(3)));
       return (object)(FilterExpression.NewSimpleBinaryFilterExpression(_1, _2, _3));
     }
-    internal static readonly Parser.ase dnt = new Parser.ase();
+    internal static readonly Parser.BinaryFilterReduction Instance = new Parser.BinaryFilterReduction();
   }
   [System.Serializable]
-  internal sealed class asf : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class BinaryFilterReduction2 : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asf() {
+    internal BinaryFilterReduction2() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
@@ -303,56 +303,56 @@ public static partial class Parser {
       Expression _3 = ((Expression)(parseState.GetInput(3)));
       return (object)(FilterExpression.NewSimpleBinaryFilterExpression(_1, _2, _3));
     }
-    internal static readonly Parser.asf dnu = new Parser.asf();
+    internal static readonly Parser.BinaryFilterReduction2 Instance = new Parser.BinaryFilterReduction2();
   }
   [System.Serializable]
-  internal sealed class asg : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class RangeFromFilterReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asg() {
+    internal RangeFromFilterReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
       return (object)(FilterExpression.NewRangeFromFilterExpression(_1));
     }
-    internal static readonly Parser.asg dnv = new Parser.asg();
+    internal static readonly Parser.RangeFromFilterReduction Instance = new Parser.RangeFromFilterReduction();
   }
   [System.Serializable]
-  internal sealed class ash : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class AtomicFilterReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ash() {
+    internal AtomicFilterReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
       return (object)(FilterExpression.NewAtomicFilterExpression(_1));
     }
-    internal static readonly Parser.ash dnw = new Parser.ash();
+    internal static readonly Parser.AtomicFilterReduction Instance = new Parser.AtomicFilterReduction();
   }
   [System.Serializable]
-  internal sealed class asi : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class ParenthesizedFilterReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asi() {
+    internal ParenthesizedFilterReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       FilterExpression _2 = ((FilterExpression)(parseState.GetInput(2)));
       return (object)(FilterExpression.NewParenthesizedFilterExpression(_2));
     }
-    internal static readonly Parser.asi dnx = new Parser.asi();
+    internal static readonly Parser.ParenthesizedFilterReduction Instance = new Parser.ParenthesizedFilterReduction();
   }
   [System.Serializable]
-  internal sealed class asj : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class AtomicFilterReduction2 : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asj() {
+    internal AtomicFilterReduction2() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
       return (object)(FilterExpression.NewAtomicFilterExpression(_1));
     }
-    internal static readonly Parser.asj dny = new Parser.asj();
+    internal static readonly Parser.AtomicFilterReduction2 Instance = new Parser.AtomicFilterReduction2();
   }
   [System.Serializable]
-  internal sealed class ask : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class BinaryFilterReduction3 : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ask() {
+    internal BinaryFilterReduction3() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
@@ -360,12 +360,12 @@ public static partial class Parser {
       Expression _3 = ((Expression)(parseState.GetInput(3)));
       return (object)(FilterExpression.NewSimpleBinaryFilterExpression(_1, _2, _3));
     }
-    internal static readonly Parser.ask dnz = new Parser.ask();
+    internal static readonly Parser.BinaryFilterReduction3 Instance = new Parser.BinaryFilterReduction3();
   }
   [System.Serializable]
-  internal sealed class asl : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class BinaryFilterReduction4 : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asl() {
+    internal BinaryFilterReduction4() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
@@ -373,93 +373,93 @@ public static partial class Parser {
       Expression _3 = ((Expression)(parseState.GetInput(3)));
       return (object)(FilterExpression.NewSimpleBinaryFilterExpression(_1, _2, _3));
     }
-    internal static readonly Parser.asl doa = new Parser.asl();
+    internal static readonly Parser.BinaryFilterReduction4 Instance = new Parser.BinaryFilterReduction4();
   }
   [System.Serializable]
-  internal sealed class asm : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class RangeFromFilterReduction2 : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asm() {
+    internal RangeFromFilterReduction2() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
       return (object)(FilterExpression.NewRangeFromFilterExpression(_1));
     }
-    internal static readonly Parser.asm dob = new Parser.asm();
+    internal static readonly Parser.RangeFromFilterReduction2 Instance = new Parser.RangeFromFilterReduction2();
   }
   [System.Serializable]
-  internal sealed class asn : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class NamespaceQualifiedIdentifierReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asn() {
+    internal NamespaceQualifiedIdentifierReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Identifier _1 = ((Identifier)(parseState.GetInput(1)));
       Identifier _3 = ((Identifier)(parseState.GetInput(3)));
       return (object)(Expression.NewBinaryOp(new ValueTuple<Expression, BinaryOperator, Expression, ImmutableArray<Position>>(Expression.NewIdentifier(_1), BinaryOperator.Namespace, Expression.NewIdentifier(_3), global::ParserHelper.TokenPositions.Of(2, "T_COLONCOLON", parseState))));
     }
-    internal static readonly Parser.asn doc = new Parser.asn();
+    internal static readonly Parser.NamespaceQualifiedIdentifierReduction Instance = new Parser.NamespaceQualifiedIdentifierReduction();
   }
   [System.Serializable]
-  internal sealed class aso : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class MemberAccessReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal aso() {
+    internal MemberAccessReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
       Identifier _3 = ((Identifier)(parseState.GetInput(3)));
       return (object)(Expression.NewBinaryOp(new ValueTuple<Expression, BinaryOperator, Expression, ImmutableArray<Position>>(_1, BinaryOperator.Member, Expression.NewIdentifier(_3), global::ParserHelper.TokenPositions.Of(2, "T_DOT", parseState))));
     }
-    internal static readonly Parser.aso dod = new Parser.aso();
+    internal static readonly Parser.MemberAccessReduction Instance = new Parser.MemberAccessReduction();
   }
   [System.Serializable]
-  internal sealed class asp : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class NegationReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asp() {
+    internal NegationReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _2 = ((Expression)(parseState.GetInput(2)));
       return (object)(Expression.NewUnaryOp(new ValueTuple<UnaryOperator, Expression, ImmutableArray<Position>>(UnaryOperator.Negative, _2, global::ParserHelper.TokenPositions.Of(1, "T_MINUS", parseState))));
     }
-    internal static readonly Parser.asp doe = new Parser.asp();
+    internal static readonly Parser.NegationReduction Instance = new Parser.NegationReduction();
   }
   [System.Serializable]
-  internal sealed class asq : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class FilterValueReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asq() {
+    internal FilterValueReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       Expression _1 = ((Expression)(parseState.GetInput(1)));
       return (object)(_1);
     }
-    internal static readonly Parser.asq dof = new Parser.asq();
+    internal static readonly Parser.FilterValueReduction Instance = new Parser.FilterValueReduction();
   }
   [System.Serializable]
-  internal sealed class asr : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class LessThanOperatorReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal asr() {
+    internal LessThanOperatorReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       return (object)("<");
     }
-    internal static readonly Parser.asr dog = new Parser.asr();
+    internal static readonly Parser.LessThanOperatorReduction Instance = new Parser.LessThanOperatorReduction();
   }
   [System.Serializable]
-  internal sealed class ass : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class GreaterThanOperatorReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ass() {
+    internal GreaterThanOperatorReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       return (object)(">");
     }
-    internal static readonly Parser.ass doh = new Parser.ass();
+    internal static readonly Parser.GreaterThanOperatorReduction Instance = new Parser.GreaterThanOperatorReduction();
   }
   [System.Serializable]
-  internal sealed class ast : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
+  internal sealed class LessOrEqualOperatorReduction : global::Microsoft.FSharp.Core.FSharpFunc<global::FSharp.Text.Parsing.IParseState,object> {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal ast() {
+    internal LessOrEqualOperatorReduction() {
     }
     public override object Invoke(global::FSharp.Text.Parsing.IParseState parseState) {
       return (object)("<=");
     }
-    internal static readonly Parser.ast doi = new Parser.ast();
+    internal static readonly Parser.LessOrEqualOperatorReduction Instance = new Parser.LessOrEqualOperatorReduction();
   }
 }

@@ -8,9 +8,9 @@ using Vallavan.ALParser.Common;
 namespace Vallavan.Syntax;
 
 // The parser's error function (parse_error_rich): raises the syntax error at the context's first symbol.
-internal static class rw<tok, a>
+internal static class ParseErrorHandler<tok, a>
 {
-    internal static readonly FSharpFunc<ParseErrorContext<tok>, a> cus = FuncConvert.FromFunc<ParseErrorContext<tok>, a>(context =>
+    internal static readonly FSharpFunc<ParseErrorContext<tok>, a> Raise = FuncConvert.FromFunc<ParseErrorContext<tok>, a>(context =>
         throw new AlParseException(FSharpList<IParseError>.Cons(
             new ParseError(ParserHelper.TokenPosition.OfAbsolute(1, "ErrorToken", context.ParseState), context.Message), FSharpList<IParseError>.Empty)));
 }
@@ -25,16 +25,16 @@ public static partial class Parser
             new Identifier(((string)parseState.GetInput(1)).Trim('"'), ParserHelper.TokenPosition.Of(1, "T_IF", parseState));
     }
 
-    // Ends Parser.3.cs with its constructor only; Parser.Fsharp.cs begins with the Invoke-only half `bek`: `xmlport` as an identifier.
+    // Ends Parser.3.cs with its constructor only; Parser.Fsharp.cs begins with the Invoke-only half `XmlportAsIdentifier3`: `xmlport` as an identifier.
     internal sealed partial class KeywordIdentifierAction
     {
         public override object Invoke(IParseState parseState) =>
             new Identifier(((string)parseState.GetInput(1)).Trim('"'), ParserHelper.TokenPosition.Of(1, "T_XMLPORT", parseState));
     }
 
-    // Ends ParserNew.D.cs with its constructor only; AlParser.LexYacc/Parser.cs begins with the Invoke-only half `arh`:
+    // Ends ParserNew.D.cs with its constructor only; AlParser.LexYacc/Parser.cs begins with the Invoke-only half `TableRelationReduction`:
     // a table relation clause (if-conditions, table.field, where-conditions).
-    internal sealed partial class aas
+    internal sealed partial class ElseTableRelationReduction
     {
         public override object Invoke(IParseState parseState) =>
             new TableRelation((FSharpList<Condition>)parseState.GetInput(1),

@@ -68,7 +68,7 @@ namespace Vallavan.Graph
     public static class FlowDetailExtensions
     {
         /// The edge labels followed at a detail level.
-        public static FSharpList<EdgeLabel> cvd(FlowDetail detail) => ListModule.OfArray(new[] { EdgeLabel.Flow });
+        public static FSharpList<EdgeLabel> FollowedEdgeLabels(FlowDetail detail) => ListModule.OfArray(new[] { EdgeLabel.Flow });
 
         /// The detail asked for, no more than this one.
         public static FlowDetail Limit(this FlowDetail max, FlowDetail detail) => detail <= max ? detail : max;
@@ -80,7 +80,7 @@ namespace Vallavan.Graph
     public static class SparqlQueries
     {
         static string Path(FlowDetail detail) =>
-            "(" + string.Join("|", FlowDetailExtensions.cvd(detail).Select(l => ":" + SemanticMeta.edgeLabels.Literal(l))) + ")";
+            "(" + string.Join("|", FlowDetailExtensions.FollowedEdgeLabels(detail).Select(l => ":" + SemanticMeta.edgeLabels.Literal(l))) + ")";
 
         /// The nodes a node flows to (Out) or that flow to it (In), with their labels.
         public static string getFlowsSparql(int nodeId, FlowDirection direction, FSharpOption<int> limit, FlowDetail detail) =>

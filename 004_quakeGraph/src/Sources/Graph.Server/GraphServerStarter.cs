@@ -268,7 +268,7 @@ namespace Vallavan.Basis
     public static class IOExtensions
     {
         /// Whether the directory holds no entries.
-        public static bool __n102e62382d340a66011f1829(string directoryPath) =>
+        public static bool IsDirectoryEmpty(string directoryPath) =>
             !Directory.EnumerateFileSystemEntries(directoryPath).Any();
     }
 }

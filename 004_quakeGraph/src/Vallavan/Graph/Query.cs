@@ -20,7 +20,7 @@ internal static class FilterPredicates
 
     public override bool Invoke(SparqlVariableBinding var)
     {
-      return string.Equals(var.bez, name, StringComparison.Ordinal);
+      return string.Equals(var.name, name, StringComparison.Ordinal);
     }
   }
 

@@ -44,7 +44,7 @@ public sealed class SparqlResultsFormat : IEquatable<SparqlResultsFormat>, IComp
 [Serializable]
 public sealed class SparqlVariableBinding
 {
-    internal readonly string bez;
+    internal readonly string name;
 
-    public SparqlVariableBinding(string name) => this.bez = name;
+    public SparqlVariableBinding(string name) => this.name = name;
 }

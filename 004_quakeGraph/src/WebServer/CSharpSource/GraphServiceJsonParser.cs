@@ -38,7 +38,7 @@ namespace Vallavan.Graph.Server {
         case NodeLabel.module:
           return GraphNodeParseResult.NewCreated(GraphNode.NewModule(id, elem.GetProperty("id").GetGuid()));
         default:
-          if (cws(label) is var objectTypeMatch && objectTypeMatch.IsSome) {
+          if (TryObjectType(label) is var objectTypeMatch && objectTypeMatch.IsSome) {
             var objectType = objectTypeMatch.Value;
             return GraphNodeParseResult.NewCreated(GraphNode.NewObject(id, objectType, elem.GetProperty("name").GetString()));
           } else {

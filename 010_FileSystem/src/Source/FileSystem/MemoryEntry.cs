@@ -136,7 +136,7 @@ namespace Vallavan.FileSystem
         public FileName FileName => this is File f ? FileName.NewFile(FilePath.Make(f.file.Path).Value) : FileName.NewDirectory(FilePath.Make(((Directory)this).dir.Path).Value);
 
         public IEnumerable<FileName> Enumerate(PathRecursionDepth depth) =>
-            new Closures.cp.EntryEnumerable(this, depth, null, null, null, 0, default);
+            new Closures.MemoryFileProviderHelpers.EntryEnumerable(this, depth, null, null, null, 0, default);
 
         public bool Equals(MemoryEntry obj) =>
             this switch

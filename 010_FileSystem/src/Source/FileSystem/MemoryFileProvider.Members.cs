@@ -31,7 +31,7 @@ namespace Vallavan.FileSystem
 namespace Closures
 {
     /// The closures of the memory file provider.
-    internal static class cp
+    internal static class MemoryFileProviderHelpers
     {
         /// The entries below a memory entry, each folder followed by its own down to the depth (F# seq).
         internal sealed class EntryEnumerable : GeneratedSequenceBase<FileName>

@@ -37,7 +37,7 @@ public sealed partial class MemoryFileProvider : IFileProvider, IAsyncDisposable
     /// <param name="provider">Source file provider to mirror.</param>
     /// <returns>The in-memory provider with a mirror snapshot of all available files of the source provider.</returns>
     public static FSharpAsync<IFileProvider> MirrorAsync(IFileProvider provider) =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IFileProvider>(new Closures.cp.MirrorComputation(provider));
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IFileProvider>(new Closures.MemoryFileProviderHelpers.MirrorComputation(provider));
 
     /// <summary>
     /// Given a provider, returns a mirror with contents from the given subpath.
@@ -51,14 +51,14 @@ public sealed partial class MemoryFileProvider : IFileProvider, IAsyncDisposable
             return MirrorAsync(provider);
         }
 
-        return MirrorAsync(IFileProviderExtensions2.om(provider, subpath));
+        return MirrorAsync(IFileProviderExtensions2.DownProvider(provider, subpath));
     }
 
     public static IFileProvider New(MemoryDirectory root, PathComparison comparison) =>
         new MemoryFileProvider(root, comparison);
 
     ValueTask IAsyncDisposable.DisposeAsync() =>
-        DefaultValueOperators.newLock<ValueTask>(gate, new Closures.cp.DisposeLockComputation(this));
+        DefaultValueOperators.newLock<ValueTask>(gate, new Closures.MemoryFileProviderHelpers.DisposeLockComputation(this));
 
     Uri IFileProvider.Address => resource;
 

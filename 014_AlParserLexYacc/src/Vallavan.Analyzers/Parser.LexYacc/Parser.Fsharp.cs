@@ -8,20 +8,20 @@ namespace Vallavan.Syntax
 {
   public static partial class Parser
   {
-    internal sealed partial class bek : FSharpFunc<IParseState, Object>
+    internal sealed partial class XmlportAsIdentifier3 : FSharpFunc<IParseState, Object>
     {
       public override Object Invoke(IParseState parseState)
       {
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_XMLPORT", parseState));
       }
-      internal static readonly Parser.bek dzz = new Parser.bek();
+      internal static readonly Parser.XmlportAsIdentifier3 Instance = new Parser.XmlportAsIdentifier3();
     }
     [Serializable]
-    internal sealed class bel : FSharpFunc<IParseState, Object>
+    internal sealed class CodeunitAsIdentifier3 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bel()
+      internal CodeunitAsIdentifier3()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -29,13 +29,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_CODEUNIT", parseState));
       }
-      internal static readonly Parser.bel eaa = new Parser.bel();
+      internal static readonly Parser.CodeunitAsIdentifier3 Instance = new Parser.CodeunitAsIdentifier3();
     }
     [Serializable]
-    internal sealed class bem : FSharpFunc<IParseState, Object>
+    internal sealed class MultiLanguagePropertyTypeAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bem()
+      internal MultiLanguagePropertyTypeAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -43,13 +43,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_MULTILANGUAGE", parseState));
       }
-      internal static readonly Parser.bem eab = new Parser.bem();
+      internal static readonly Parser.MultiLanguagePropertyTypeAsIdentifier2 Instance = new Parser.MultiLanguagePropertyTypeAsIdentifier2();
     }
     [Serializable]
-    internal sealed class ben : FSharpFunc<IParseState, Object>
+    internal sealed class SeparatorAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal ben()
+      internal SeparatorAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -57,13 +57,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_SEPARATOR", parseState));
       }
-      internal static readonly Parser.ben eac = new Parser.ben();
+      internal static readonly Parser.SeparatorAsIdentifier2 Instance = new Parser.SeparatorAsIdentifier2();
     }
     [Serializable]
-    internal sealed class beo : FSharpFunc<IParseState, Object>
+    internal sealed class TableFilterPropertyTypeAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal beo()
+      internal TableFilterPropertyTypeAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -71,13 +71,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_TABLEFILTER", parseState));
       }
-      internal static readonly Parser.beo ead = new Parser.beo();
+      internal static readonly Parser.TableFilterPropertyTypeAsIdentifier2 Instance = new Parser.TableFilterPropertyTypeAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bep : FSharpFunc<IParseState, Object>
+    internal sealed class ViewAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bep()
+      internal ViewAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -85,13 +85,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_VIEW", parseState));
       }
-      internal static readonly Parser.bep eae = new Parser.bep();
+      internal static readonly Parser.ViewAsIdentifier2 Instance = new Parser.ViewAsIdentifier2();
     }
     [Serializable]
-    internal sealed class beq : FSharpFunc<IParseState, Object>
+    internal sealed class ColumnAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal beq()
+      internal ColumnAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -99,13 +99,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_COLUMN", parseState));
       }
-      internal static readonly Parser.beq eaf = new Parser.beq();
+      internal static readonly Parser.ColumnAsIdentifier2 Instance = new Parser.ColumnAsIdentifier2();
     }
     [Serializable]
-    internal sealed class ber : FSharpFunc<IParseState, Object>
+    internal sealed class FilterAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal ber()
+      internal FilterAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -113,13 +113,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_FILTER", parseState));
       }
-      internal static readonly Parser.ber eag = new Parser.ber();
+      internal static readonly Parser.FilterAsIdentifier2 Instance = new Parser.FilterAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bes : FSharpFunc<IParseState, Object>
+    internal sealed class CommaSeparatedFieldsPropertyTypeAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bes()
+      internal CommaSeparatedFieldsPropertyTypeAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -127,13 +127,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_COMMASEPARATEDFIELDS", parseState));
       }
-      internal static readonly Parser.bes eah = new Parser.bes();
+      internal static readonly Parser.CommaSeparatedFieldsPropertyTypeAsIdentifier2 Instance = new Parser.CommaSeparatedFieldsPropertyTypeAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bet : FSharpFunc<IParseState, Object>
+    internal sealed class AddBeforeAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bet()
+      internal AddBeforeAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -141,13 +141,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_ADDBEFORE", parseState));
       }
-      internal static readonly Parser.bet eai = new Parser.bet();
+      internal static readonly Parser.AddBeforeAsIdentifier2 Instance = new Parser.AddBeforeAsIdentifier2();
     }
     [Serializable]
-    internal sealed class beu : FSharpFunc<IParseState, Object>
+    internal sealed class MaxAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal beu()
+      internal MaxAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -155,13 +155,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_MAX", parseState));
       }
-      internal static readonly Parser.beu eaj = new Parser.beu();
+      internal static readonly Parser.MaxAsIdentifier2 Instance = new Parser.MaxAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bev : FSharpFunc<IParseState, Object>
+    internal sealed class PageCustomizationAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bev()
+      internal PageCustomizationAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -169,13 +169,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PAGECUSTOMIZATION", parseState));
       }
-      internal static readonly Parser.bev eak = new Parser.bev();
+      internal static readonly Parser.PageCustomizationAsIdentifier2 Instance = new Parser.PageCustomizationAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bew : FSharpFunc<IParseState, Object>
+    internal sealed class UpperLimitAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bew()
+      internal UpperLimitAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -183,13 +183,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_UPPERLIMIT", parseState));
       }
-      internal static readonly Parser.bew eal = new Parser.bew();
+      internal static readonly Parser.UpperLimitAsIdentifier2 Instance = new Parser.UpperLimitAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bex : FSharpFunc<IParseState, Object>
+    internal sealed class PageFieldReferencePropertyTypeAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bex()
+      internal PageFieldReferencePropertyTypeAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -197,13 +197,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_PAGEFIELDREFERENCE", parseState));
       }
-      internal static readonly Parser.bex eam = new Parser.bex();
+      internal static readonly Parser.PageFieldReferencePropertyTypeAsIdentifier2 Instance = new Parser.PageFieldReferencePropertyTypeAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bey : FSharpFunc<IParseState, Object>
+    internal sealed class CustomizesAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bey()
+      internal CustomizesAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -211,13 +211,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_CUSTOMIZES", parseState));
       }
-      internal static readonly Parser.bey ean = new Parser.bey();
+      internal static readonly Parser.CustomizesAsIdentifier Instance = new Parser.CustomizesAsIdentifier();
     }
     [Serializable]
-    internal sealed class bez : FSharpFunc<IParseState, Object>
+    internal sealed class ReportAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bez()
+      internal ReportAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -225,13 +225,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_REPORT", parseState));
       }
-      internal static readonly Parser.bez eao = new Parser.bez();
+      internal static readonly Parser.ReportAsIdentifier2 Instance = new Parser.ReportAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bfa : FSharpFunc<IParseState, Object>
+    internal sealed class ActionAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfa()
+      internal ActionAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -239,13 +239,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_ACTION", parseState));
       }
-      internal static readonly Parser.bfa eap = new Parser.bfa();
+      internal static readonly Parser.ActionAsIdentifier Instance = new Parser.ActionAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfb : FSharpFunc<IParseState, Object>
+    internal sealed class RenderingAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfb()
+      internal RenderingAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -253,13 +253,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_RENDERING", parseState));
       }
-      internal static readonly Parser.bfb eaq = new Parser.bfb();
+      internal static readonly Parser.RenderingAsIdentifier Instance = new Parser.RenderingAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfc : FSharpFunc<IParseState, Object>
+    internal sealed class OptionValuesPropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfc()
+      internal OptionValuesPropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -267,13 +267,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_OPTIONVALUES", parseState));
       }
-      internal static readonly Parser.bfc ear = new Parser.bfc();
+      internal static readonly Parser.OptionValuesPropertyTypeAsIdentifier Instance = new Parser.OptionValuesPropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfd : FSharpFunc<IParseState, Object>
+    internal sealed class CommaSeparatedEnumLiteralsPropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfd()
+      internal CommaSeparatedEnumLiteralsPropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -281,13 +281,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_COMMASEPARATEDENUMLITERALS", parseState));
       }
-      internal static readonly Parser.bfd eas = new Parser.bfd();
+      internal static readonly Parser.CommaSeparatedEnumLiteralsPropertyTypeAsIdentifier Instance = new Parser.CommaSeparatedEnumLiteralsPropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfe : FSharpFunc<IParseState, Object>
+    internal sealed class LiteralPropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfe()
+      internal LiteralPropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -295,13 +295,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_LITERAL", parseState));
       }
-      internal static readonly Parser.bfe eat = new Parser.bfe();
+      internal static readonly Parser.LiteralPropertyTypeAsIdentifier Instance = new Parser.LiteralPropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bff : FSharpFunc<IParseState, Object>
+    internal sealed class GroupAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bff()
+      internal GroupAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -309,13 +309,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_GROUP", parseState));
       }
-      internal static readonly Parser.bff eau = new Parser.bff();
+      internal static readonly Parser.GroupAsIdentifier Instance = new Parser.GroupAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfg : FSharpFunc<IParseState, Object>
+    internal sealed class TypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfg()
+      internal TypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -323,13 +323,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_TYPE", parseState));
       }
-      internal static readonly Parser.bfg eav = new Parser.bfg();
+      internal static readonly Parser.TypeAsIdentifier Instance = new Parser.TypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfh : FSharpFunc<IParseState, Object>
+    internal sealed class WhereAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfh()
+      internal WhereAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -337,13 +337,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_WHERE", parseState));
       }
-      internal static readonly Parser.bfh eaw = new Parser.bfh();
+      internal static readonly Parser.WhereAsIdentifier Instance = new Parser.WhereAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfi : FSharpFunc<IParseState, Object>
+    internal sealed class TableViewPropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfi()
+      internal TableViewPropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -351,13 +351,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_TABLEVIEW", parseState));
       }
-      internal static readonly Parser.bfi eax = new Parser.bfi();
+      internal static readonly Parser.TableViewPropertyTypeAsIdentifier Instance = new Parser.TableViewPropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfj : FSharpFunc<IParseState, Object>
+    internal sealed class RequestPageAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfj()
+      internal RequestPageAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -365,13 +365,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_REQUESTPAGE", parseState));
       }
-      internal static readonly Parser.bfj eay = new Parser.bfj();
+      internal static readonly Parser.RequestPageAsIdentifier Instance = new Parser.RequestPageAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfk : FSharpFunc<IParseState, Object>
+    internal sealed class AssemblyAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfk()
+      internal AssemblyAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -379,13 +379,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_ASSEMBLY", parseState));
       }
-      internal static readonly Parser.bfk eaz = new Parser.bfk();
+      internal static readonly Parser.AssemblyAsIdentifier Instance = new Parser.AssemblyAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfl : FSharpFunc<IParseState, Object>
+    internal sealed class ArrayAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfl()
+      internal ArrayAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -393,13 +393,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_ARRAY", parseState));
       }
-      internal static readonly Parser.bfl eba = new Parser.bfl();
+      internal static readonly Parser.ArrayAsIdentifier Instance = new Parser.ArrayAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfm : FSharpFunc<IParseState, Object>
+    internal sealed class TableAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfm()
+      internal TableAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -407,13 +407,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_TABLE", parseState));
       }
-      internal static readonly Parser.bfm ebb = new Parser.bfm();
+      internal static readonly Parser.TableAsIdentifier2 Instance = new Parser.TableAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bfn : FSharpFunc<IParseState, Object>
+    internal sealed class MemberReferencePropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfn()
+      internal MemberReferencePropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -421,13 +421,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_MEMBERREFERENCE", parseState));
       }
-      internal static readonly Parser.bfn ebc = new Parser.bfn();
+      internal static readonly Parser.MemberReferencePropertyTypeAsIdentifier Instance = new Parser.MemberReferencePropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfo : FSharpFunc<IParseState, Object>
+    internal sealed class SystemAsIdentifier2 : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfo()
+      internal SystemAsIdentifier2()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -435,13 +435,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_SYSTEM", parseState));
       }
-      internal static readonly Parser.bfo ebd = new Parser.bfo();
+      internal static readonly Parser.SystemAsIdentifier2 Instance = new Parser.SystemAsIdentifier2();
     }
     [Serializable]
-    internal sealed class bfp : FSharpFunc<IParseState, Object>
+    internal sealed class LabelOrEnumLiteralPropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfp()
+      internal LabelOrEnumLiteralPropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -449,13 +449,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_LABELORENUMLITERAL", parseState));
       }
-      internal static readonly Parser.bfp ebe = new Parser.bfp();
+      internal static readonly Parser.LabelOrEnumLiteralPropertyTypeAsIdentifier Instance = new Parser.LabelOrEnumLiteralPropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfq : FSharpFunc<IParseState, Object>
+    internal sealed class EventAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfq()
+      internal EventAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -463,13 +463,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_EVENT", parseState));
       }
-      internal static readonly Parser.bfq ebf = new Parser.bfq();
+      internal static readonly Parser.EventAsIdentifier Instance = new Parser.EventAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfr : FSharpFunc<IParseState, Object>
+    internal sealed class TextConstAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfr()
+      internal TextConstAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -477,13 +477,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_TEXTCONST", parseState));
       }
-      internal static readonly Parser.bfr ebg = new Parser.bfr();
+      internal static readonly Parser.TextConstAsIdentifier Instance = new Parser.TextConstAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfs : FSharpFunc<IParseState, Object>
+    internal sealed class ObjectReferencePropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfs()
+      internal ObjectReferencePropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -491,13 +491,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_OBJECTREFERENCE", parseState));
       }
-      internal static readonly Parser.bfs ebh = new Parser.bfs();
+      internal static readonly Parser.ObjectReferencePropertyTypeAsIdentifier Instance = new Parser.ObjectReferencePropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bft : FSharpFunc<IParseState, Object>
+    internal sealed class DotNetAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bft()
+      internal DotNetAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -505,13 +505,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_DOTNET", parseState));
       }
-      internal static readonly Parser.bft ebi = new Parser.bft();
+      internal static readonly Parser.DotNetAsIdentifier Instance = new Parser.DotNetAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfu : FSharpFunc<IParseState, Object>
+    internal sealed class MoveBeforeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfu()
+      internal MoveBeforeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -519,13 +519,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_MOVEBEFORE", parseState));
       }
-      internal static readonly Parser.bfu ebj = new Parser.bfu();
+      internal static readonly Parser.MoveBeforeAsIdentifier Instance = new Parser.MoveBeforeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfv : FSharpFunc<IParseState, Object>
+    internal sealed class FieldsAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfv()
+      internal FieldsAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -533,13 +533,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_FIELDS", parseState));
       }
-      internal static readonly Parser.bfv ebk = new Parser.bfv();
+      internal static readonly Parser.FieldsAsIdentifier Instance = new Parser.FieldsAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfw : FSharpFunc<IParseState, Object>
+    internal sealed class SumAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfw()
+      internal SumAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -547,13 +547,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_SUM", parseState));
       }
-      internal static readonly Parser.bfw ebl = new Parser.bfw();
+      internal static readonly Parser.SumAsIdentifier Instance = new Parser.SumAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfx : FSharpFunc<IParseState, Object>
+    internal sealed class TestRequestPageAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfx()
+      internal TestRequestPageAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -561,13 +561,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_TESTREQUESTPAGE", parseState));
       }
-      internal static readonly Parser.bfx ebm = new Parser.bfx();
+      internal static readonly Parser.TestRequestPageAsIdentifier Instance = new Parser.TestRequestPageAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfy : FSharpFunc<IParseState, Object>
+    internal sealed class SystemPartAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfy()
+      internal SystemPartAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -575,13 +575,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_SYSTEMPART", parseState));
       }
-      internal static readonly Parser.bfy ebn = new Parser.bfy();
+      internal static readonly Parser.SystemPartAsIdentifier Instance = new Parser.SystemPartAsIdentifier();
     }
     [Serializable]
-    internal sealed class bfz : FSharpFunc<IParseState, Object>
+    internal sealed class PermissionPropertyTypeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bfz()
+      internal PermissionPropertyTypeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -589,13 +589,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PROPERTYTYPE_PERMISSION", parseState));
       }
-      internal static readonly Parser.bfz ebo = new Parser.bfz();
+      internal static readonly Parser.PermissionPropertyTypeAsIdentifier Instance = new Parser.PermissionPropertyTypeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bga : FSharpFunc<IParseState, Object>
+    internal sealed class PermissionSetExtensionAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bga()
+      internal PermissionSetExtensionAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -603,13 +603,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_PERMISSIONSETEXTENSION", parseState));
       }
-      internal static readonly Parser.bga ebp = new Parser.bga();
+      internal static readonly Parser.PermissionSetExtensionAsIdentifier Instance = new Parser.PermissionSetExtensionAsIdentifier();
     }
     [Serializable]
-    internal sealed class bgb : FSharpFunc<IParseState, Object>
+    internal sealed class ConstAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bgb()
+      internal ConstAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -617,13 +617,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_CONST", parseState));
       }
-      internal static readonly Parser.bgb ebq = new Parser.bgb();
+      internal static readonly Parser.ConstAsIdentifier Instance = new Parser.ConstAsIdentifier();
     }
     [Serializable]
-    internal sealed class bgc : FSharpFunc<IParseState, Object>
+    internal sealed class TextAttributeAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bgc()
+      internal TextAttributeAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -631,13 +631,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_TEXTATTRIBUTE", parseState));
       }
-      internal static readonly Parser.bgc ebr = new Parser.bgc();
+      internal static readonly Parser.TextAttributeAsIdentifier Instance = new Parser.TextAttributeAsIdentifier();
     }
     [Serializable]
-    internal sealed class bgd : FSharpFunc<IParseState, Object>
+    internal sealed class ViewsAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bgd()
+      internal ViewsAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)
@@ -645,13 +645,13 @@ namespace Vallavan.Syntax
         String _str = (String)((Object)parseState.GetInput(1));
         return (Object)new Identifier(_str.Trim('"'), ParserHelper.TokenPosition.Of(1, "T_VIEWS", parseState));
       }
-      internal static readonly Parser.bgd ebs = new Parser.bgd();
+      internal static readonly Parser.ViewsAsIdentifier Instance = new Parser.ViewsAsIdentifier();
     }
     [Serializable]
-    internal sealed partial class bge : FSharpFunc<IParseState, Object>
+    internal sealed partial class MoveFirstAsIdentifier : FSharpFunc<IParseState, Object>
     {
       [DebuggerNonUserCode]
-      internal bge()
+      internal MoveFirstAsIdentifier()
       {
       }
       public override Object Invoke(IParseState parseState)

@@ -145,9 +145,9 @@ namespace Vallavan.Prism.Site.Feedback
                 var responseRoot =
                     responseXml.Root;
 
-                var status = lt(responseRoot, "status");
+                var status = childText(responseRoot, "status");
 
-                var message = lt(responseRoot, "message");
+                var message = childText(responseRoot, "message");
 
                 if (status == null)
                 {

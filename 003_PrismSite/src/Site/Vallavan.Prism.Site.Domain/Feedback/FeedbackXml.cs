@@ -37,7 +37,7 @@ namespace Vallavan.Prism.Site.Feedback
                 new XElement("screenshot", Convert.ToBase64String(feedback.imageAttachmentData.AsSpan())));
 
         /// The text of the child element <paramref name="name"/>, or null.
-        internal static string lt(XElement element, string name) => element?.Element(name)?.Value;
+        internal static string childText(XElement element, string name) => element?.Element(name)?.Value;
     }
 }
 

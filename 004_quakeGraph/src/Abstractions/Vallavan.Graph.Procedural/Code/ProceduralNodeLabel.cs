@@ -58,12 +58,12 @@ namespace DispatchSupport
   using global::Vallavan.Graph;
 
   /// Compares two ProceduralGraphSearchResult values of the same case, field by field.
-  internal static class qg
+  internal static class ProceduralGraphSearchResultComparison
   {
-    internal static int bmr(ProceduralGraphSearchResult a, ProceduralGraphSearchResult b, IComparer comp) =>
-      bms(a, b, comp ?? LanguagePrimitives.GenericComparer);
+    internal static int CompareSameCase(ProceduralGraphSearchResult a, ProceduralGraphSearchResult b, IComparer comp) =>
+      CompareSameCaseFields(a, b, comp ?? LanguagePrimitives.GenericComparer);
 
-    internal static int bms(ProceduralGraphSearchResult a, ProceduralGraphSearchResult b, IComparer comp)
+    internal static int CompareSameCaseFields(ProceduralGraphSearchResult a, ProceduralGraphSearchResult b, IComparer comp)
     {
       (int, int, int) Fields(ProceduralGraphSearchResult r) => r switch
       {

@@ -13,7 +13,7 @@ using Vallavan.Syntax;
 public enum NodeLabel
 {
     module = 1,
-    // objects (NodeLabelActivePatterns.cws maps them to their ObjectType)
+    // objects (NodeLabelActivePatterns.TryObjectType maps them to their ObjectType)
     Table, TableExtension, Page, PageExtension, PageCustomization, Report, ReportExtension, Codeunit, XmlPort, Query,
     Enum, EnumExtension, Interface, ControlAddIn, PermissionSet, PermissionSetExtension, Profile, ProfileExtension,
     Entitlement, ReportLayout, DotNet,
@@ -112,8 +112,8 @@ public static class SemanticMeta
     /// The edge labels that are procedural flows, `Flow` included.
     public static FrozenSet<EdgeLabel> proceduralFlowSubtypeEdgeLabels => global::DispatchSupport.SemanticIndexTables.SecondaryEdgeLabelSet;
 
-    internal static IEnumerable<EdgeLabel> cyi => System.Enum.GetValues<EdgeLabel>();
-    internal static IEnumerable<EdgeLabel> cyj => System.Enum.GetValues<EdgeLabel>();
+    internal static IEnumerable<EdgeLabel> allEdgeLabels => System.Enum.GetValues<EdgeLabel>();
+    internal static IEnumerable<EdgeLabel> allEdgeLabelsForFlows => System.Enum.GetValues<EdgeLabel>();
 
     public static SuperEdge SuperEdge(this IndexedSemanticMetadata<EdgeLabel> _, EdgeLabel label) => label switch
     {
@@ -124,13 +124,13 @@ public static class SemanticMeta
 
     internal static class EdgeLabelFilters
     {
-        internal static readonly FSharpFunc<EdgeLabel, bool> cwq =
+        internal static readonly FSharpFunc<EdgeLabel, bool> IsContainsSubtype =
             FSharpFunc<EdgeLabel, bool>.FromConverter(l => edgeLabels.SuperEdge(l).HasFlag(global::Vallavan.Graph.SuperEdge.Contains));
     }
 
     internal static class EdgeLabelFilterSet
     {
-        internal static readonly FSharpFunc<EdgeLabel, bool> cwr =
+        internal static readonly FSharpFunc<EdgeLabel, bool> IsProceduralFlowSubtype =
             FSharpFunc<EdgeLabel, bool>.FromConverter(l => edgeLabels.SuperEdge(l).HasFlag(global::Vallavan.Graph.SuperEdge.ProceduralFlow));
     }
 }
@@ -212,7 +212,7 @@ public static class RdfUriActivePatterns
 public static class NodeLabelActivePatterns
 {
     /// The object type of an object's node label.
-    public static FSharpValueOption<ObjectType> cws(NodeLabel label) =>
+    public static FSharpValueOption<ObjectType> TryObjectType(NodeLabel label) =>
         label >= NodeLabel.Table && label <= NodeLabel.DotNet
             && System.Enum.TryParse<ObjectType>(System.Enum.GetName(label), out var objectType)
             ? FSharpValueOption<ObjectType>.NewValueSome(objectType)

@@ -135,8 +135,8 @@ public sealed class NonInterleavingScope
                 started = true;
 
             Event.showOnce(nameof(Start) + "/" + scopeName,
-                E3.WithSev(ESeverity.Warning,
-                    E3.New(BasisId.Id_NonInterleavingScope, 1, newId())));
+                BasisEvent.WithSev(ESeverity.Warning,
+                    BasisEvent.New(BasisId.Id_NonInterleavingScope, 1, newId())));
 
             return Disposable.Create(() =>
                 DefaultValueOperators.newLock<Unit>(gate, () =>

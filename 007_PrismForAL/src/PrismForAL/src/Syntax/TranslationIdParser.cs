@@ -18,7 +18,7 @@ public static class TranslationIdParser {
             Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThenFail<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
             (new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit, string, Microsoft.FSharp.Core.Unit, string>("Unexpected multiple id parts: %s%P()", new object[] { input.ToString() }, null));
         }
-        var id = new TranslationNodeId(res1.aeu, res1.aev.ToString());
+        var id = new TranslationNodeId(res1.Kind, res1.Name.ToString());
         return id;
     }
 
@@ -31,7 +31,7 @@ public static class TranslationIdParser {
             (new Microsoft.FSharp.Core.PrintfFormat<TranslationNodeId, Microsoft.FSharp.Core.Unit, string, TranslationNodeId, string>("Unexpected empty: %s%P()", new object[] { input.ToString() }, null));
         }
         var res1 = TranslationNodeIdParser.parseRef(enumerator.CurrentSpan);
-        var id = new TranslationNodeId(res1.aeu, res1.aev.ToString());
+        var id = new TranslationNodeId(res1.Kind, res1.Name.ToString());
         return id;
     }
 

@@ -6,13 +6,13 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Syntax.Xliff;
 
-// A trans-unit note: afk = from, afl = priority, afm = annotates, afn = the text; ordered by XliffNoteComparer.
+// A trans-unit note: From = from, Priority = priority, Annotates = annotates, Text = the text; ordered by XliffNoteComparer.
 [Serializable]
 public sealed class XliffNote : IComparable<XliffNote>, IComparable
 {
-    internal readonly FSharpValueOption<string> afk, afm, afn;
-    internal readonly FSharpValueOption<int> afl;
-    public XliffNote(FSharpValueOption<string> from, FSharpValueOption<int> priority, FSharpValueOption<string> annotates, FSharpValueOption<string> text) { afk = from; afl = priority; afm = annotates; afn = text; }
+    internal readonly FSharpValueOption<string> From, Annotates, Text;
+    internal readonly FSharpValueOption<int> Priority;
+    public XliffNote(FSharpValueOption<string> from, FSharpValueOption<int> priority, FSharpValueOption<string> annotates, FSharpValueOption<string> text) { From = from; Priority = priority; Annotates = annotates; Text = text; }
     public int CompareTo(XliffNote o) => o is null ? 1 : BuiltInTables.XliffNoteComparer.CompareNotes(this, o, null);
     public int CompareTo(object obj) => CompareTo(obj as XliffNote);
 }
@@ -26,13 +26,13 @@ public enum TranslationNodeKind
     RequestPage, QueryColumn, QueryDataItem, XmlPortNode, View, Change,
 }
 
-// One node of a translation id: its kind and name (aew = kind, aex = the name hash).
+// One node of a translation id: its kind and name (Kind = kind, Name = the name hash).
 [Serializable]
 public sealed class TranslationNodeId
 {
-    internal readonly TranslationNodeKind aew;
-    internal readonly string aex;
-    public TranslationNodeId(TranslationNodeKind kind, string name) { aew = kind; aex = name; }
+    internal readonly TranslationNodeKind Kind;
+    internal readonly string Name;
+    public TranslationNodeId(TranslationNodeKind kind, string name) { Kind = kind; Name = name; }
 
     // The node of a by-name object reference: its kind and the hash of its name.
     public static FSharpValueOption<TranslationNodeId> TryFromNameRef(ObjectReference nameRef)
@@ -44,12 +44,12 @@ public sealed class TranslationNodeId
     }
 }
 
-// A node of a translation id as a slice of the id text (aeu = kind, aev = name).
+// A node of a translation id as a slice of the id text (Kind = kind, Name = name).
 public readonly ref struct TranslationNodeIdRef
 {
-    internal readonly TranslationNodeKind aeu;
-    internal readonly ReadOnlySpan<char> aev;
-    public TranslationNodeIdRef(TranslationNodeKind kind, ReadOnlySpan<char> name) { aeu = kind; aev = name; }
+    internal readonly TranslationNodeKind Kind;
+    internal readonly ReadOnlySpan<char> Name;
+    public TranslationNodeIdRef(TranslationNodeKind kind, ReadOnlySpan<char> name) { Kind = kind; Name = name; }
 }
 
 // Walks the " - "-separated nodes of a translation id; start is -1 before the first node.
@@ -74,7 +74,7 @@ public ref struct TranslationIdEnumerator
 public sealed class TranslationIdBuilder
 {
     readonly StringBuilder text = new();
-    public TranslationIdBuilder Append(TranslationNodeId node) { if (text.Length > 0) text.Append(" - "); text.Append(node.aew).Append(' ').Append(node.aex); return this; }
+    public TranslationIdBuilder Append(TranslationNodeId node) { if (text.Length > 0) text.Append(" - "); text.Append(node.Kind).Append(' ').Append(node.Name); return this; }
     public void Clear() => text.Clear();
     public override string ToString() => text.ToString();
 }

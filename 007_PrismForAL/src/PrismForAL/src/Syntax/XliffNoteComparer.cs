@@ -7,8 +7,8 @@ namespace BuiltInTables {
         internal static int CompareNotes(Vallavan.Syntax.Xliff.XliffNote @this, Vallavan.Syntax.Xliff.XliffNote obj, Microsoft.FSharp.Core.Unit unitVar) {
             int temp;
             IComparer comporator = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-            FSharpValueOption<string> t1 = @this.afk;
-            FSharpValueOption<string> temp1 = obj.afk;
+            FSharpValueOption<string> t1 = @this.From;
+            FSharpValueOption<string> temp1 = obj.From;
             temp = t1.CompareTo(temp1, comporator);
             if (temp < 0) {
                 return temp;
@@ -20,8 +20,8 @@ namespace BuiltInTables {
             }
             comporator = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
             int temp2;
-            FSharpValueOption<int> temp3 = @this.afl;
-            FSharpValueOption<int> temp4 = obj.afl;
+            FSharpValueOption<int> temp3 = @this.Priority;
+            FSharpValueOption<int> temp4 = obj.Priority;
             temp2 = temp3.CompareTo(temp4, comporator);
             if (temp2 < 0) {
                 return temp2;
@@ -33,8 +33,8 @@ namespace BuiltInTables {
             }
             comporator = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
             int temp5;
-            FSharpValueOption<string> t4 = @this.afm;
-            FSharpValueOption<string> t5 = obj.afm;
+            FSharpValueOption<string> t4 = @this.Annotates;
+            FSharpValueOption<string> t5 = obj.Annotates;
             temp5 = t4.CompareTo(t5, comporator);
             if (temp5 < 0) {
                 return temp5;
@@ -45,8 +45,8 @@ namespace BuiltInTables {
                 }
             }
             comporator = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-            FSharpValueOption<string> t2 = @this.afn;
-            FSharpValueOption<string> t3 = obj.afn;
+            FSharpValueOption<string> t2 = @this.Text;
+            FSharpValueOption<string> t3 = obj.Text;
             return t2.CompareTo(t3, comporator);
         }
 
@@ -58,8 +58,8 @@ namespace BuiltInTables {
             }
             else {
                 int temp;
-                FSharpValueOption<string> temp1 = @this.afk;
-                FSharpValueOption<string> temp2 = objTemp.afk;
+                FSharpValueOption<string> temp1 = @this.From;
+                FSharpValueOption<string> temp2 = objTemp.From;
                 temp = temp1.CompareTo(temp2, comp);
                 if (temp < 0) {
                     return temp;
@@ -69,8 +69,8 @@ namespace BuiltInTables {
                         return temp;
                     }
                 }
-                var temp3 = @this.afl;
-                var temp4 = objTemp.afl;
+                var temp3 = @this.Priority;
+                var temp4 = objTemp.Priority;
                 var tTemp2 = temp3.CompareTo(temp4, comp);
                 if (tTemp2 < 0) {
                     return tTemp2;
@@ -80,8 +80,8 @@ namespace BuiltInTables {
                         return tTemp2;
                     }
                 }
-                var tTemp3 = @this.afm;
-                var tTemp4 = objTemp.afm;
+                var tTemp3 = @this.Annotates;
+                var tTemp4 = objTemp.Annotates;
                 var tTemp5 = tTemp3.CompareTo(tTemp4, comp);
                 if (tTemp5 < 0) {
                     return tTemp5;
@@ -91,8 +91,8 @@ namespace BuiltInTables {
                         return tTemp5;
                     }
                 }
-                var t11 = @this.afn;
-                var t21 = objTemp.afn;
+                var t11 = @this.Text;
+                var t21 = objTemp.Text;
                 return t11.CompareTo(t21, comp);
             }
         }

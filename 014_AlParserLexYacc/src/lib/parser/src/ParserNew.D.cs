@@ -598,9 +598,9 @@ public static partial class Parser
     }
 
     [Serializable]
-    internal sealed partial class aas : FSharpFunc<IParseState, object>
+    internal sealed partial class ElseTableRelationReduction : FSharpFunc<IParseState, object>
     {
         [DebuggerNonUserCode]
-        internal aas() { }
+        internal ElseTableRelationReduction() { }
     }
 }

@@ -15,11 +15,11 @@ namespace DispatchSupport
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Vallavan.Graph.IndexedSemanticMetadata<Vallavan.Graph.EdgePropertyName> EdgePropertyNameIndex = Vallavan.Graph.SemanticLiteralEnumeration.index<Vallavan.Graph.EdgePropertyName>();
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly FrozenSet<Vallavan.Graph.EdgeLabel> PrimaryEdgeLabelSet = Microsoft.FSharp.Collections.SeqModule.Filter<Vallavan.Graph.EdgeLabel>(Vallavan.Graph.SemanticMeta.EdgeLabelFilters.cwq, Vallavan.Graph.SemanticMeta.cyi).ToFrozenSet<Vallavan.Graph.EdgeLabel>((IEqualityComparer<Vallavan.Graph.EdgeLabel>)null);
+        internal static readonly FrozenSet<Vallavan.Graph.EdgeLabel> PrimaryEdgeLabelSet = Microsoft.FSharp.Collections.SeqModule.Filter<Vallavan.Graph.EdgeLabel>(Vallavan.Graph.SemanticMeta.EdgeLabelFilters.IsContainsSubtype, Vallavan.Graph.SemanticMeta.allEdgeLabels).ToFrozenSet<Vallavan.Graph.EdgeLabel>((IEqualityComparer<Vallavan.Graph.EdgeLabel>)null);
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Vallavan.Graph.EdgeLabel[] EdgeLabelValues = System.Enum.GetValues<Vallavan.Graph.EdgeLabel>();
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-  internal static readonly FrozenSet<Vallavan.Graph.EdgeLabel> SecondaryEdgeLabelSet = Microsoft.FSharp.Collections.SeqModule.Filter<Vallavan.Graph.EdgeLabel>(Vallavan.Graph.SemanticMeta.EdgeLabelFilterSet.cwr, Vallavan.Graph.SemanticMeta.cyj).ToFrozenSet<Vallavan.Graph.EdgeLabel>((IEqualityComparer<Vallavan.Graph.EdgeLabel>)null);
+  internal static readonly FrozenSet<Vallavan.Graph.EdgeLabel> SecondaryEdgeLabelSet = Microsoft.FSharp.Collections.SeqModule.Filter<Vallavan.Graph.EdgeLabel>(Vallavan.Graph.SemanticMeta.EdgeLabelFilterSet.IsProceduralFlowSubtype, Vallavan.Graph.SemanticMeta.allEdgeLabelsForFlows).ToFrozenSet<Vallavan.Graph.EdgeLabel>((IEqualityComparer<Vallavan.Graph.EdgeLabel>)null);
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Vallavan.Graph.EdgeLabel[] AllEdgeLabels = System.Enum.GetValues<Vallavan.Graph.EdgeLabel>();
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
