@@ -8,7 +8,7 @@ using Vallavan.Syntax;
 
 namespace BuiltInTables
 {
-    // The data access kinds of record functions (local to the catalog; 004 has its own Rimd union).
+    // The data access kinds of record functions (local to the catalog; the code graph has its own Rimd union).
     internal enum Rimd { Read, Modify, Delete }
 
     internal static partial class BuiltInRegistry

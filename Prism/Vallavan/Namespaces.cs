@@ -2,5 +2,5 @@
 namespace FunctionalExtensions { }
 namespace UlidExtensions { }
 namespace Vallavan.Space { }
-// The namespace Implementation/Foundation/Workspace/PackageCacheModuleAgent.cs imports; nothing of it is used there.
+// The namespace Support/PackageCacheAgentSteps.ProcessDirectory.cs imports; nothing of it is used there.
 namespace Basis { }

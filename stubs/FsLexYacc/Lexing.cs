@@ -1,5 +1,5 @@
 // Stands in for the FsLexYacc runtime's FSharp.Text.Lexing (not served here), written from its callers:
-// the 014 reduction files import the namespace, and the parse state hands out its positions.
+// the parser's reduction files import the namespace, and the parse state hands out its positions.
 namespace FSharp.Text.Lexing;
 
 // A place in the source text: line (1-based), column (1-based) and absolute character offset.

@@ -1,5 +1,5 @@
 // Stands in for the FsLexYacc runtime's FSharp.Text.Parsing (not served here), written from its callers:
-// the 014 reduction actions read their rule's values through IParseState.GetInput, and
+// the parser's reduction actions read their rule's values through IParseState.GetInput, and
 // Parser.parse_error_rich names ParseErrorContext<tok>.
 using FSharp.Text.Lexing;
 

@@ -7,7 +7,7 @@ using IOPath = System.IO.Path;
 
 namespace Prism.Tests;
 
-/// The file providers of 010, each on a folder the test makes and removes.
+/// The file providers of the file system, each on a folder the test makes and removes.
 public sealed class FileProviderTests : IDisposable
 {
   readonly string folder = System.IO.Directory.CreateTempSubdirectory("prism-providers-").FullName;

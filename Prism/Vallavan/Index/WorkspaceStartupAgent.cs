@@ -206,7 +206,7 @@ public partial class WorkspaceStartupAgent : IWorkspaceStartupAgent, IProcessAge
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IWorkspaceStartupAgent>(new ReportIndexHelpers.AgentFactories.ArtificialAsyncDeferred(sourceRef, packageCache, fileProvider, logger, reactor, loading, onObject, isResolvingModulesUsingPackageCache, acceptedModuleFormats));
     }
 
-#if ADAPTIVE_FACTORY_SHELL // repeated by the fuller body of App/Index/Workspace/WorkspaceStartupAgent.cs
+#if ADAPTIVE_FACTORY_SHELL // repeated by the fuller body of WorkspaceStartupAgent.CreateAdaptive.cs
     public static FSharpAsync<IWorkspaceStartupAgent> CreateAdaptiveAsync(WorkspaceSourceRef sourceRef, IPackageCacheAgent packageCache, Serilog.ILogger logger, [OptionalArgument] FSharpOption<FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>>> reactor, [OptionalArgument] FSharpOption<bool> memoryCacheFiles, [OptionalArgument] FSharpOption<Synchronicity> loading, [OptionalArgument] FSharpOption<bool> keepObjectsInMemory, [OptionalArgument] FSharpOption<FSharpEvent<Tuple<AlObjectInfo, Guid>>> onObject, [OptionalArgument] FSharpOption<PackageResolutionDepth> packageResolutionDepth, [OptionalArgument] FSharpOption<bool> isResolvingModulesUsingPackageCache, [OptionalArgument] FSharpOption<IPackageCachePathSettingResolver> settingResolver, [OptionalArgument] FSharpOption<ModuleFormats> acceptedModuleFormats)
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IWorkspaceStartupAgent>(new ReportIndexHelpers.AgentFactories.AdaptiveAsyncFactory(sourceRef, packageCache, logger, reactor, memoryCacheFiles, loading, keepObjectsInMemory, onObject, packageResolutionDepth, isResolvingModulesUsingPackageCache, settingResolver, acceptedModuleFormats));

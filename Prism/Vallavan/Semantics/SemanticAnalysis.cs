@@ -1,4 +1,4 @@
-// Vallavan.Semantics: what a name in AL code refers to, in the shapes the code graph (004) reads them (the F#
+// Vallavan.Semantics: what a name in AL code refers to, in the shapes the code graph reads them (the F#
 // module SemanticAnalysis), and the resolver that finds, for each name in a procedure or trigger body, its declaration by
 // AL's scoping over the workspace symbol index and the object index.
 using System;

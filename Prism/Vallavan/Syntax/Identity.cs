@@ -137,7 +137,7 @@ public sealed class CompilationUnitType : IEquatable<CompilationUnitType>, IComp
     public override int GetHashCode() => _tag;
     public int CompareTo(CompilationUnitType o) => o is null ? 1 : _tag.CompareTo(o._tag);
     public int CompareTo(object obj) => CompareTo(obj as CompilationUnitType);
-    // F# structural members, called by 001's WorkspaceFileType.
+    // F# structural members, called by the workspace's WorkspaceFileType.
     public int CompareTo(object obj, System.Collections.IComparer comp) => CompareTo(obj);
     public bool Equals(CompilationUnitType o, System.Collections.IEqualityComparer comp) => Equals(o);
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) => Equals(obj);

@@ -157,7 +157,7 @@ namespace Vallavan.Syntax
       internal static readonly ProtectedAsIdentifier Instance = new ProtectedAsIdentifier();
     }
 
-#if REPEATED_IN_PARSER_2
+#if REPEATED_IN_KEYWORD_AS_IDENTIFIER_CALLS
     [Serializable]
     internal sealed class TableDataAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -504,7 +504,7 @@ namespace Vallavan.Syntax
       internal static readonly EntitlementAsIdentifier Instance = new EntitlementAsIdentifier();
     }
 
-#if REPEATED_IN_PARSER_2
+#if REPEATED_IN_KEYWORD_AS_IDENTIFIER_CALLS
     [Serializable]
     internal sealed class PageAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -551,7 +551,7 @@ namespace Vallavan.Syntax
       internal static readonly DataSetAsIdentifier Instance = new DataSetAsIdentifier();
     }
 
-#if REPEATED_IN_PARSER_2
+#if REPEATED_IN_KEYWORD_AS_IDENTIFIER_CALLS
     [Serializable]
     internal sealed class FileUploadActionAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -613,7 +613,7 @@ namespace Vallavan.Syntax
       internal static readonly PropertyTypeTableRelationAsIdentifier Instance = new PropertyTypeTableRelationAsIdentifier();
     }
 
-#if REPEATED_IN_PARSER_2
+#if REPEATED_IN_KEYWORD_AS_IDENTIFIER_CALLS
     [Serializable]
     internal sealed class TemporaryAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -660,7 +660,7 @@ namespace Vallavan.Syntax
       internal static readonly PropertyTypeOrderByAsIdentifier Instance = new PropertyTypeOrderByAsIdentifier();
     }
 
-#if REPEATED_IN_PARSER_2
+#if REPEATED_IN_KEYWORD_AS_IDENTIFIER_CALLS
     [Serializable]
     internal sealed class LocalAsIdentifier : FSharpFunc<IParseState, object>
     {
@@ -707,7 +707,7 @@ namespace Vallavan.Syntax
       internal static readonly TriggerAsIdentifier Instance = new TriggerAsIdentifier();
     }
 
-#if REPEATED_IN_PARSER_2
+#if REPEATED_IN_KEYWORD_AS_IDENTIFIER_CALLS
     [Serializable]
     internal sealed partial class FixedAsIdentifier : FSharpFunc<IParseState, object>
     {

@@ -25,14 +25,14 @@ public static partial class Parser
             new Identifier(((string)parseState.GetInput(1)).Trim('"'), ParserHelper.TokenPosition.Of(1, "T_IF", parseState));
     }
 
-    // Ends Parser.3.cs with its constructor only; Parser.Fsharp.cs begins with the Invoke-only half `XmlportAsIdentifier3`: `xmlport` as an identifier.
+    // Ends Parser.KeywordIdentifierActions.cs with its constructor only; Parser.Fsharp.cs begins with the Invoke-only half `XmlportAsIdentifier3`: `xmlport` as an identifier.
     internal sealed partial class KeywordIdentifierAction
     {
         public override object Invoke(IParseState parseState) =>
             new Identifier(((string)parseState.GetInput(1)).Trim('"'), ParserHelper.TokenPosition.Of(1, "T_XMLPORT", parseState));
     }
 
-    // Ends ParserNew.D.cs with its constructor only; AlParser.LexYacc/Parser.cs begins with the Invoke-only half `TableRelationReduction`:
+    // Ends ParserNew.D.cs with its constructor only; Parser.Reductions.cs begins with the Invoke-only half `TableRelationReduction`:
     // a table relation clause (if-conditions, table.field, where-conditions).
     internal sealed partial class ElseTableRelationReduction
     {

@@ -14,7 +14,7 @@ namespace Vallavan.Workspace
 
     public static partial class PackageCache
     {
-#if REPEATED_IN_VALLAVAN_CS
+#if REPEATED_IN_PACKAGE_CACHE
         public static FSharpAsync<Unit> extractPackageStreamAsync(
             Stream packageStream,
             IFileProvider targetFileProvider,

@@ -1,4 +1,4 @@
-// The namespace that 010's CompositeFileProvider and PhysicalFileProvider import; none of its members is used there yet.
+// The namespace that the file system's CompositeFileProvider and PhysicalFileProvider import; none of its members is used there yet.
 namespace Vallavan.Basis.Collections
 {
 }

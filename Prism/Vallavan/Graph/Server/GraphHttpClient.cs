@@ -20,7 +20,7 @@ public sealed partial class GraphHttpClient : IDisposable
     internal readonly GraphServerInfo serverInfo;
     internal readonly HttpClient httpClient;
 
-#if STATIC_INITIALISER_OF_CLASS // the static fields are initialised by AsyncClosures (quake.Graph/ho.cs)
+#if STATIC_INITIALISER_OF_CLASS // the static fields are initialised by AsyncClosures (DispatchSupport/AsyncClosures.cs)
     static GraphHttpClient()
     {
         trace = new Basis.Trace<GraphHttpClient>();

@@ -18,7 +18,7 @@ public sealed partial class SparqlHttpClient : IDisposable
     internal readonly Uri serverQueryUri;
     internal readonly HttpClient http;
 
-#if STATIC_INITIALISER_OF_CLASS // the static fields are initialised by AsyncClosures (quake.Graph/ho.cs)
+#if STATIC_INITIALISER_OF_CLASS // the static fields are initialised by AsyncClosures (DispatchSupport/AsyncClosures.cs)
     static SparqlHttpClient()
     {
         trace = new Basis.Trace<SparqlHttpClient>("Graph.Server");
