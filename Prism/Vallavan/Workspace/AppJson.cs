@@ -25,7 +25,7 @@ namespace Vallavan.Workspace
         public int CompareTo(object obj, IComparer comp) => CompareTo(obj as AppExpression);
     }
 
-    // The members Model.cs and App.Validation.cs read on a variable: free (unbound) or bound to its text.
+    // The members AppExpression.cs and App.Validation.cs read on a variable: free (unbound) or bound to its text.
     public readonly partial struct AppVariable
     {
         public static class Tags { public const int Free = 0, Bound = 1; }
