@@ -20,7 +20,7 @@ namespace Vallavan.Workspace
 
         internal static Basis.ATrace trace => global::Support.PackageTracing.Tracer;
 
-        public static FSharpOption<long> packageZipheaderSearchOffsetOption => global::Support.PackageTracing.DefaultTimeout;
+        public static FSharpOption<long> packageZipheaderSearchOffsetOption => global::Support.PackageTracing.ZipHeaderSearchOffset;
 
         private static FSharpAsyncBuilder asyncBuilder => ExtraTopLevelOperators.DefaultAsyncBuilder;
 
