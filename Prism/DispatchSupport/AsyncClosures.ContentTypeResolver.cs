@@ -38,8 +38,7 @@ internal static partial class AsyncClosures
         public override FSharpAsync<Microsoft.FSharp.Core.Unit>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::System.Net.Http.HttpResponseMessage responseMessage = this.responseMessage;
-            global::System.Net.Http.Headers.MediaTypeHeaderValue contentType = responseMessage.Content.Headers.ContentType;
+            global::System.Net.Http.Headers.MediaTypeHeaderValue contentType = this.responseMessage.Content.Headers.ContentType;
             this.resultsFormat.contents = global::Vallavan.Graph.SparqlResultsFormat.TryParse(contentType.MediaType);
             return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }

@@ -56,10 +56,9 @@ internal static partial class AsyncClosures
             if (this.limit == null) limitOrDefault = 100000000;
             else limitOrDefault = this.limit.Value;
 
-            int limit = limitOrDefault;
             System.Uri requestUri;
             Vallavan.Graph.Server.GraphServerInfo graphServerInfo = this.Client.serverInfo;
-            requestUri = Vallavan.Basis.UrisModule.op_AmpAmpEquals<global::System.Uri>(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new global::System.Uri(graphServerInfo.baseUri, global::System.IO.Path.Combine(graphServerInfo.serverGraphUri, "explore")), "startNodeId", this.originNode), "direction", directionName), "limit", limit), "predicateUri", global::Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Graph.EdgeLabel, System.Uri>((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Graph.EdgeLabel, System.Uri>)ExplorePredicateMapper.ExplorePredicateMapperInstance, FlowDetailExtensions.FollowedEdgeLabels(flowDetail)));
+            requestUri = Vallavan.Basis.UrisModule.op_AmpAmpEquals<global::System.Uri>(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new global::System.Uri(graphServerInfo.baseUri, global::System.IO.Path.Combine(graphServerInfo.serverGraphUri, "explore")), "startNodeId", this.originNode), "direction", directionName), "limit", limitOrDefault), "predicateUri", global::Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Graph.EdgeLabel, System.Uri>((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Graph.EdgeLabel, System.Uri>)ExplorePredicateMapper.ExplorePredicateMapperInstance, FlowDetailExtensions.FollowedEdgeLabels(flowDetail)));
 
             return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::System.IO.Stream, global::Vallavan.Graph.ProceduralGraphSearchResult>(this.Client.httpGetAsync(requestUri), (global::Microsoft.FSharp.Core.FSharpFunc<global::System.IO.Stream, global::FSharp.Control.IAsyncEnumerable<Vallavan.Graph.ProceduralGraphSearchResult>>)new ProceduralSearchStreamParser(this.span, cancellationToken));
         }

@@ -28,8 +28,7 @@ internal static partial class AsyncClosures
         public override global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.GraphNodePath>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::Microsoft.FSharp.Core.FSharpRef<int> counter = this.counter;
-            counter.contents = counter.contents + 1;
+            this.counter.contents = this.counter.contents + 1;
             return global::FSharp.Control.AsyncSeq.singleton<global::Vallavan.Graph.GraphNodePath>(this.result);
         }
     }

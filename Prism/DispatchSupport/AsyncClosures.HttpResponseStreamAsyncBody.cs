@@ -31,10 +31,8 @@ internal static partial class AsyncClosures
         public override FSharpAsync<global::System.IO.Stream>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::System.Net.Http.HttpResponseMessage responseMessage = this.responseMessage;
-
             FSharpAsync<global::System.Threading.CancellationToken> computation = global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken;
-            FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<global::System.IO.Stream>> binder = new ResponseStreamGetter(responseMessage);
+            FSharpFunc<global::System.Threading.CancellationToken, FSharpAsync<global::System.IO.Stream>> binder = new ResponseStreamGetter(this.responseMessage);
             return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.IO.Stream>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.IO.Stream>, global::Microsoft.FSharp.Control.AsyncReturn>)new TokenStreamBinder(computation, binder));
         }
     }

@@ -49,8 +49,7 @@ internal static partial class AsyncClosures
 
             if (this.objectNodeId != null)
             {
-                global::Microsoft.FSharp.Core.FSharpOption<int> objectNodeId = this.objectNodeId;
-                int objectNodeId_1 = objectNodeId.Value;
+                int objectNodeId_1 = this.objectNodeId.Value;
                 uri1 = UrisModule.op_AmpEquals(uri1, "alObjectId", objectNodeId_1);
             }
 

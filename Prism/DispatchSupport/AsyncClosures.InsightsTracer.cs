@@ -40,8 +40,7 @@ internal static partial class AsyncClosures
             FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
             if (this.objectNodeId != null)
             {
-                global::Microsoft.FSharp.Core.FSharpOption<int> objectNodeId = this.objectNodeId;
-                int objectNodeId_1 = objectNodeId.Value;
+                int objectNodeId_1 = this.objectNodeId.Value;
                 OpenTelemetryExtensions.SetSpanTag(span, "object.node_id", objectNodeId_1);
                 computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }

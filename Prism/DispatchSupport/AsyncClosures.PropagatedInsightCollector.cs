@@ -34,10 +34,9 @@ internal static partial class AsyncClosures
         Invoke(RawPropagatedInsight raw)
         {
             this.nodeIds.Add(raw.nodeId);
-            global::System.Collections.Generic.Dictionary<int, global::System.Collections.Frozen.FrozenSet<ImmediateInsight>> dictionary = this.propagated;
             int nodeId = raw.nodeId;
             int[] insightIds = raw.insightIds;
-            dictionary[nodeId] = global::System.Collections.Frozen.FrozenSet.ToFrozenSet<ImmediateInsight>(global::Microsoft.FSharp.Collections.SeqModule.Map<int, ImmediateInsight>((global::Microsoft.FSharp.Core.FSharpFunc<int, ImmediateInsight>)new InitialInsightLookup(this.initial), (global::System.Collections.Generic.IEnumerable<int>)insightIds));
+            this.propagated[nodeId] = global::System.Collections.Frozen.FrozenSet.ToFrozenSet<ImmediateInsight>(global::Microsoft.FSharp.Collections.SeqModule.Map<int, ImmediateInsight>((global::Microsoft.FSharp.Core.FSharpFunc<int, ImmediateInsight>)new InitialInsightLookup(this.initial), (global::System.Collections.Generic.IEnumerable<int>)insightIds));
             return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }

@@ -36,9 +36,7 @@ internal static partial class AsyncClosures
         public override FSharpAsync<global::System.IO.Stream>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::System.Net.Http.HttpResponseMessage responseMessage = this.responseMessage;
-
-            return global::Microsoft.FSharp.Control.FSharpAsync.AwaitTask<global::System.IO.Stream>(responseMessage.Content.ReadAsStreamAsync(this.cancellationToken));
+            return global::Microsoft.FSharp.Control.FSharpAsync.AwaitTask<global::System.IO.Stream>(this.responseMessage.Content.ReadAsStreamAsync(this.cancellationToken));
         }
     }
 }

@@ -40,10 +40,8 @@ internal static partial class AsyncClosures
         public override FSharpAsync<Vallavan.Graph.SparqlResultsStream>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::System.Net.Http.HttpResponseMessage responseMessage = this.responseMessage;
-
-            FSharpAsync<global::System.IO.Stream> computation = global::Microsoft.FSharp.Control.FSharpAsync.AwaitTask<global::System.IO.Stream>(responseMessage.Content.ReadAsStreamAsync(this.cancellationToken));
-            FSharpFunc<global::System.IO.Stream, FSharpAsync<Vallavan.Graph.SparqlResultsStream>> binder = new StreamToResultsStream(responseMessage);
+            FSharpAsync<global::System.IO.Stream> computation = global::Microsoft.FSharp.Control.FSharpAsync.AwaitTask<global::System.IO.Stream>(this.responseMessage.Content.ReadAsStreamAsync(this.cancellationToken));
+            FSharpFunc<global::System.IO.Stream, FSharpAsync<Vallavan.Graph.SparqlResultsStream>> binder = new StreamToResultsStream(this.responseMessage);
             return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Graph.SparqlResultsStream>((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Graph.SparqlResultsStream>, global::Microsoft.FSharp.Control.AsyncReturn>)new StreamBinder(computation, binder));
         }
     }

@@ -31,9 +31,7 @@ internal static partial class AsyncClosures
         public override FSharpAsync<global::Microsoft.FSharp.Core.Unit>
         Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            global::System.Net.Http.HttpResponseMessage responseMessage = this.responseMessage;
-
-            _ = responseMessage.EnsureSuccessStatusCode();
+            _ = this.responseMessage.EnsureSuccessStatusCode();
             return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }

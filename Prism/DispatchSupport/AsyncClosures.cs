@@ -63,8 +63,7 @@ internal static partial class AsyncClosures
         public override FSharpAsync<Microsoft.FSharp.Core.Unit>
         Invoke(Vallavan.Graph.SparqlResultsFormat acceptable)
         {
-            global::System.Net.Http.HttpRequestMessage message = this.message;
-            message.Headers.Accept.Add(new global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue(acceptable.MimeType));
+            this.message.Headers.Accept.Add(new global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue(acceptable.MimeType));
 
             return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }

@@ -339,9 +339,8 @@ internal static partial class AsyncWorkflows
                 arr = flowNodeIds;
             }
 
-            ImmutableArray<int> flowNodeIds2 = arr;
-            FSharpAsync<Forest<int, GraphNode>> computation = ((ISpecializedCodeGraphService)@this).ContextualizeNodesAsync(flowNodeIds2);
-            FSharpFunc<Forest<int, GraphNode>, FSharpAsync<FindFlowsResultSet>> binder = new CreateFindFlowsResult(unlimitedTotal, flowNodeIds2);
+            FSharpAsync<Forest<int, GraphNode>> computation = ((ISpecializedCodeGraphService)@this).ContextualizeNodesAsync(arr);
+            FSharpFunc<Forest<int, GraphNode>, FSharpAsync<FindFlowsResultSet>> binder = new CreateFindFlowsResult(unlimitedTotal, arr);
             return AsyncPrimitives.MakeAsync(new ContextualizeBind(computation, binder));
         }
     }

@@ -67,11 +67,10 @@ namespace ReportIndexHelpers {
       public bool canProcessMessage;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
         if (this.canProcessMessage) {
-          global::Vallavan.Index.WorkspaceStartupAgentMessage unionCase = this.msg;
-          switch (unionCase.Tag) {
+          switch (this.msg.Tag) {
             case 0:
             default: {
-              global::Vallavan.Index.WorkspaceStartupAgentMessage.Start msg0 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Start;
+              global::Vallavan.Index.WorkspaceStartupAgentMessage.Start msg0 = this.msg as global::Vallavan.Index.WorkspaceStartupAgentMessage.Start;
               global::Microsoft.FSharp.Control.FSharpAsyncReplyChannel<global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Core.Unit, global::System.Exception>> replyChannel0 = msg0.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
@@ -87,7 +86,7 @@ namespace ReportIndexHelpers {
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.StartIndexing"), new AgentFactories.StartIndexingMessageHandler(this.@this, this.inbox, this.msg));
             }
             case 2: {
-              global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete msg1 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete;
+              global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete msg1 = this.msg as global::Vallavan.Index.WorkspaceStartupAgentMessage.Complete;
               global::Vallavan.Basis.ResetRef<global::Vallavan.Index.WorkspaceSymbolIndex> state0 = msg1.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
@@ -96,7 +95,7 @@ namespace ReportIndexHelpers {
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.Complete"), new AgentFactories.CompleteMessageHandler(this.@this, this.msg, state0));
             }
             case 3: {
-              global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop msg2 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop;
+              global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop msg2 = this.msg as global::Vallavan.Index.WorkspaceStartupAgentMessage.InternalStop;
               global::Microsoft.FSharp.Core.FSharpOption<global::System.Exception> errorOpt0 = msg2.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
@@ -105,7 +104,7 @@ namespace ReportIndexHelpers {
               return builder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(global::Vallavan.Index.WorkspaceStartupAgent.trace.Info("HandleMessage.InternalError"), new AgentFactories.InternalErrorHandler(this.@this, this.msg, errorOpt0));
             }
             case 4: {
-              global::Vallavan.Index.WorkspaceStartupAgentMessage.Stop msg3 = unionCase as global::Vallavan.Index.WorkspaceStartupAgentMessage.Stop;
+              global::Vallavan.Index.WorkspaceStartupAgentMessage.Stop msg3 = this.msg as global::Vallavan.Index.WorkspaceStartupAgentMessage.Stop;
               global::Microsoft.FSharp.Control.FSharpAsyncReplyChannel<global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Core.Unit, global::System.Exception>> replyChannel1 = msg3.item;
               global::Microsoft.FSharp.Control.FSharpAsyncBuilder builder = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
               if (global::Vallavan.Index.WorkspaceStartupAgent.lastAgentId < 1) {
@@ -161,10 +160,9 @@ namespace ReportIndexHelpers {
         else {
           computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
-        global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation0 = computation;
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation1 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.MessageDispatcher(this.@this, this.inbox, msg, a));
         global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part2 = new AgentFactories.ComputationThunk(computation1);
-        return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new AgentFactories.MessageLoopBind(computation0, part2));
+        return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new AgentFactories.MessageLoopBind(computation, part2));
       }
     }
     [global::System.Serializable]

@@ -12,8 +12,7 @@ internal static class SnapshotDataItemIndexer
     ObjectSnapshotIndexNodeBuilder<c> @this,
     ReportDataItemIndexNode<c> dataItem)
   {
-    ObjectSnapshotIndexNodeBuilder<c> objectSnapshotIndexNodeBuilder1 = @this;
-    objectSnapshotIndexNodeBuilder1.reportDataItemsByName.TryAdd(dataItem.identifier.Name, dataItem);
+    @this.reportDataItemsByName.TryAdd(dataItem.identifier.Name, dataItem);
     FSharpList<ReportDataItemIndexNode<c>> fsharpList1 = SeqModule.ToList<ReportDataItemIndexNode<c>>((IEnumerable<ReportDataItemIndexNode<c>>) dataItem.dataItems);
     for (FSharpList<ReportDataItemIndexNode<c>> fsharpList2 = fsharpList1.TailOrNull; fsharpList2 != null; fsharpList2 = fsharpList2.TailOrNull)
     {

@@ -9,25 +9,22 @@ namespace ReportIndexHelpers
     {
         internal static FSharpAsync<Unit> LogAndFailCompletion(Vallavan.Index.WorkspaceSymbolsAgent @this, Vallavan.Index.WorkspaceSymbolsAgentMessage msg, Exception ex)
         {
-            Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
-            msg.Descriptor.LogErrorTo(agent.agentOptions.logger, agent.agentDescriptor, ex);
-            agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
-            agent.completion.SetException(ex);
+            msg.Descriptor.LogErrorTo(@this.agentOptions.logger, @this.agentDescriptor, ex);
+            @this.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
+            @this.completion.SetException(ex);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 
         internal static FSharpAsync<Unit> HandleFileParseError(Vallavan.Index.WorkspaceSymbolsAgent @this, Vallavan.Workspace.WorkspaceFile workspaceFile,
             Exception exception)
         {
-            Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
-
             if (exception is Vallavan.ALParser.Common.AlParseException parseException && parseException.ParseErrors.Length == 1)
             {
                 Vallavan.ALParser.Common.IParseError parseError = parseException.ParseErrors.Head;
                 int position = parseError.Position();
 
                 string message;
-                if (agent.agentOptions.logger.IsEnabled(Serilog.Events.LogEventLevel.Verbose))
+                if (@this.agentOptions.logger.IsEnabled(Serilog.Events.LogEventLevel.Verbose))
                 {
                     message = parseError.LongMessage("Compilation unit error.");
                 }
@@ -38,9 +35,9 @@ namespace ReportIndexHelpers
 
                 Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.GetFileStamp(workspaceFile).Path;
 
-                agent.agentOptions.logger.Warning(parseException,
+                @this.agentOptions.logger.Warning(parseException,
                     "{agent:l} experienced error in compilation unit {fileUri}: {message}\n\nPosition = {pos}",
-                    new object[] { agent.agentDescriptor, path.FileUri, message, position });
+                    new object[] { @this.agentDescriptor, path.FileUri, message, position });
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
 
@@ -51,23 +48,21 @@ namespace ReportIndexHelpers
         internal static FSharpAsync<Unit> HandleFileUpdatedError(Vallavan.Index.WorkspaceSymbolsAgent @this, Vallavan.Workspace.WorkspaceFile workspaceFile,
             Activity handleFileUpdatedSpan, Exception ex)
         {
-            Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
-
             Vallavan.Basis.OpenTelemetryExtensions.RecordSpanException(handleFileUpdatedSpan, ex);
-            agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
-            agent.completion.SetException(ex);
+            @this.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
+            @this.completion.SetException(ex);
 
             if (ex is Vallavan.Index.SymbolIndexingException indexingException)
             {
-                Vallavan.Basis.SerilogExtensions.LogWithWriter(agent.agentOptions.logger, Serilog.Events.LogEventLevel.Error, indexingException,
-                    new CriticalFileErrorLogWriter { @this = agent });
+                Vallavan.Basis.SerilogExtensions.LogWithWriter(@this.agentOptions.logger, Serilog.Events.LogEventLevel.Error, indexingException,
+                    new CriticalFileErrorLogWriter { @this = @this });
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
 
             Vallavan.FileSystem.FilePath path = Vallavan.Workspace.WorkspaceFileExtensions.GetFileStamp(workspaceFile).Path;
 
-            Vallavan.Basis.ILoggerExtensions.LogErrorWithException(agent.agentOptions.logger, ex, "{agent:l} experienced error processing file {file}.",
-                new object[] { agent.agentDescriptor, path.Name });
+            Vallavan.Basis.ILoggerExtensions.LogErrorWithException(@this.agentOptions.logger, ex, "{agent:l} experienced error processing file {file}.",
+                new object[] { @this.agentDescriptor, path.Name });
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 
@@ -334,11 +329,9 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Activity span)
             {
-                Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
-
                 ref Vallavan.Basis.ProgressIndex progress = ref @this.progress;
 
-                agent.progress = new Vallavan.Basis.ProgressIndex(progress.Index, FSharpValueOption<uint>.NewValueSome(total));
+                @this.progress = new Vallavan.Basis.ProgressIndex(progress.Index, FSharpValueOption<uint>.NewValueSome(total));
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -388,9 +381,8 @@ namespace ReportIndexHelpers
                     new SynchronousPhaseProgress
                         (new PhaseReporter { @this = @this }.Invoke);
                 Vallavan.Index.WorkspaceSymbolIndex index = indexBuilder.Value.ToImmutable(progress);
-                Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
-                agent.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
-                agent.completion.SetResult(Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndex>.Of(index));
+                @this.state = Vallavan.Index.WorkspaceSymbolsAgentState.Stopped;
+                @this.completion.SetResult(Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndex>.Of(index));
                 @this.agentOptions.logger.Information("{agent:l} stopped (completed).", @this.agentDescriptor);
                 index.LogStatistics();
 
@@ -575,11 +567,10 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                Vallavan.Index.WorkspaceSymbolsAgent agent = @this;
                 Vallavan.Index.WorkspaceSymbolIndexBuilder builder = indexBuilder.Value;
                 int objectCount = builder.ObjectCount;
 
-                agent.objectCount = agent.objectCount + (objectCount - count1);
+                @this.objectCount = @this.objectCount + (objectCount - count1);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -865,15 +856,13 @@ namespace ReportIndexHelpers
                     current = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
-                FSharpAsync<Unit> part1 = current;
-
                 FSharpAsync<Unit> computation =
                     ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>
                         (new ProcessMessageWorkflow
                             { @this = @this, indexBuilder = indexBuilder, msg = msg, canProcessMessage = canProcessMessage });
                 FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ContinueWithAsync(computation);
                 return AsyncPrimitives.MakeAsync<Unit>
-                    (new BindMessageComputation(part1,
+                    (new BindMessageComputation(current,
                         part2));
             }
         }
@@ -1349,14 +1338,13 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                Vallavan.Index.WorkspaceSymbolsAgent agent = Agent;
-                Vallavan.Index.WorkspaceSymbolsAgentState state = agent.state;
+                Vallavan.Index.WorkspaceSymbolsAgentState state = Agent.state;
 
                 if (state.Equals(Vallavan.Index.WorkspaceSymbolsAgentState.Initial,
                     LanguagePrimitives.GenericEqualityComparer))
                 {
                     FSharpAsync<Unit> computation =
-                        Vallavan.Basis.MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<Vallavan.Index.WorkspaceSymbolsAgentMessage, Unit>(agent.agent,
+                        Vallavan.Basis.MailboxProcessorExtensions.ConfigurablePostAndAsyncReply<Vallavan.Index.WorkspaceSymbolsAgentMessage, Unit>(Agent.agent,
                             StartMessageFactory.Instance, null);
                     FSharpFunc<Unit, FSharpAsync<Unit>> binder = SucceedFactory.Instance;
 
@@ -1403,11 +1391,9 @@ namespace ReportIndexHelpers
 
             public override FSharpAsync<Unit> Invoke(Activity span)
             {
-                Vallavan.Index.WorkspaceSymbolsAgent agent = Agent;
-
                 FSharpAsync<Unit> computation =
-                    agent.agentOptions.reactor.Invoke(Vallavan.Basis.Operation<Vallavan.Basis.PrismEvent>.NewStarted(Vallavan.Basis.PrismEvent.SymbolIndexBuilderAgent));
-                FSharpFunc<Unit, FSharpAsync<Unit>> binder = new StartIfInitial(agent);
+                    Agent.agentOptions.reactor.Invoke(Vallavan.Basis.Operation<Vallavan.Basis.PrismEvent>.NewStarted(Vallavan.Basis.PrismEvent.SymbolIndexBuilderAgent));
+                FSharpFunc<Unit, FSharpAsync<Unit>> binder = new StartIfInitial(Agent);
                 return AsyncPrimitives.MakeAsync<Unit>(new BindStartedComputation(computation,
                     binder));
             }

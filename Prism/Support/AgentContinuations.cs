@@ -141,15 +141,13 @@ namespace Support
       public WorkspaceFile workspaceFile;
       public override FSharpAsync<Unit> Invoke(Activity _arg30)
       {
-        WorkspaceAgent workspaceAgent = this.@this;
         FSharpList<IWorkspaceModuleAgent> x = this.@this.modules;
-        workspaceAgent.aggregateProgress = ProgressIndex.Sum(SeqModule.Map(AgentContinuations.ProgressSelector.Instance, x));
+        this.@this.aggregateProgress = ProgressIndex.Sum(SeqModule.Map(AgentContinuations.ProgressSelector.Instance, x));
         WorkspaceFile liftedWorkspaceFile = this.@this.agentOptions.keepCompilationUnitFiles ? workspaceFile : WorkspaceFileExtensions.MapCompilationUnitFile(workspaceFile);
         this.@this.files = FSharpList<WorkspaceFile>.Cons(liftedWorkspaceFile, this.@this.files);
         this.@this.fileMap = this.@this.fileMap.SetItem(WorkspaceFileExtensions.GetFileStamp(workspaceFile).filePath, liftedWorkspaceFile);
-        WorkspaceFile workspaceFile0 = liftedWorkspaceFile;
         FSharpAsync<Unit> b;
-        if (workspaceFile0 is WorkspaceFile.CompilationUnitFile compilationUnitFile)
+        if (liftedWorkspaceFile is WorkspaceFile.CompilationUnitFile compilationUnitFile)
         {
           CompilationUnitFile cuf = compilationUnitFile.item;
           FSharpResult<CompilationUnitInfo, Exception> matchResult1 = cuf.compilationUnitResult;
@@ -165,7 +163,7 @@ namespace Support
         }
         else
         {
-          ModuleFile moduleFile = ((WorkspaceFile.ModuleFile) workspaceFile0).item;
+          ModuleFile moduleFile = ((WorkspaceFile.ModuleFile) liftedWorkspaceFile).item;
           FSharpResult<Module, Exception> matchResult0 = moduleFile.moduleResult;
           if (matchResult0.IsError)
           {
@@ -178,10 +176,9 @@ namespace Support
             b = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
           }
         }
-        FSharpAsync<Unit> computation1 = b;
         FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new AgentContinuations.FileUpdatedNotifier(@this, workspaceFile));
         FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new AgentContinuations.ProcessingContinuation(computation);
-        return AsyncPrimitives.MakeAsync(new AgentContinuations.ProcessingBind(computation1, part2));
+        return AsyncPrimitives.MakeAsync(new AgentContinuations.ProcessingBind(b, part2));
       }
     }
 

@@ -121,10 +121,9 @@ internal static partial class AsyncClosures
         this.replyChannel.Reply(FSharpResult<Unit, Exception>.NewOk((Unit)null));
         val = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
-      FSharpAsync<Unit> val2 = val;
       FSharpAsync<Unit> val3 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new WipedCleanNotifier(@this));
       FSharpFunc<Unit, FSharpAsync<Unit>> val4 = new ConstantAsyncThunk(val3);
-      return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindContinuation(val2, val4));
+      return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindContinuation(val, val4));
     }
   }
   [Serializable]
@@ -318,10 +317,9 @@ internal static partial class AsyncClosures
         msg.ReplyDroppedMessage();
         val = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
-      FSharpAsync<Unit> val2 = val;
       FSharpAsync<Unit> val3 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new HandleMessageAsync(@this, self, cancellationToken, msg, flag));
       FSharpFunc<Unit, FSharpAsync<Unit>> val4 = new ReturnMessageLoopComputation(val3);
-      return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindRunner(val2, val4));
+      return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindRunner(val, val4));
     }
   }
 }

@@ -145,13 +145,9 @@ internal static partial class PackageCacheAgentSteps {
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            PackageCacheModuleAgent pca = this.@this;
+            PackageCacheProcessingStatus pcps = PackageCacheProcessingStatus.NewPackageProcessing(this.status);
             
-            PackageProcessingStatus status = this.status;
-            
-            PackageCacheProcessingStatus pcps = PackageCacheProcessingStatus.NewPackageProcessing(status);
-            
-            FSharpAsync<Unit> progressAsync = pca.handlePackageProgressAsync(pcps);
+            FSharpAsync<Unit> progressAsync = this.@this.handlePackageProgressAsync(pcps);
 
             FSharpFunc<Unit, FSharpAsync<Unit>> continuation = PackageCacheAgentSteps.UnitAsyncContinuation.Instance;
 

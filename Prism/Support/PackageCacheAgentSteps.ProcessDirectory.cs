@@ -298,9 +298,8 @@ namespace Support
             {
                 if (canProcessMessage)
                 {
-                    var message = msg;
                     {
-                        if (message is PackageCacheModuleAgentMessage.Start start_)
+                        if (msg is PackageCacheModuleAgentMessage.Start start_)
                         {
                             var replyChannel = start_.item;
                             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(PackageCacheModuleAgent.trace.Info("HandleMessage.Start"), new StartMessageActivity(@this,
@@ -309,7 +308,7 @@ namespace Support
                         }
                     }
                     {
-                       if (message is PackageCacheModuleAgentMessage._ProcessDirectory)
+                       if (msg is PackageCacheModuleAgentMessage._ProcessDirectory)
                        {
                             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(PackageCacheModuleAgent.trace.Info("HandleMessage.ProcessDiscovery"), new ProcessDiscoveryActivity(
                             @this
@@ -318,7 +317,7 @@ namespace Support
                     }
 
                     {
-                        var stop_ = (PackageCacheModuleAgentMessage.Stop)message;
+                        var stop_ = (PackageCacheModuleAgentMessage.Stop)msg;
                         var replyChannel = stop_.item;
                         return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(PackageCacheModuleAgent.trace.Info("HandleMessage.Stop"), new StopMessageActivity(
                         @this,

@@ -301,8 +301,7 @@ namespace Support
                 FSharpAsync<Unit> init;
                 if (agentIsLive != null)
                 {
-                    var agentOption = agentIsLive;
-                    var agent = agentOption.Value;
+                    var agent = agentIsLive.Value;
                     var key = packagePath.LastNameAsPath;
                     @this.removeAgentCommitFile(key);
                     var stopAgent = ((global::Vallavan.Workspace.IProcessAgent<PackageCommit>)agent).StopAsync();

@@ -22,19 +22,18 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         Module candidate)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
         var tupledArg = ModuleExtensions.GetVersionConstraint(candidate);
         bool flag =
             (object)tupledArg == null
-            || SatisfiesVersionConstraint(@this2, ModuleRef.NewModuleId(KnownModules.Microsoft.System.Id),
+            || SatisfiesVersionConstraint(@this, ModuleRef.NewModuleId(KnownModules.Microsoft.System.Id),
                 tupledArg.Value);
         var tupledArg1 = ModuleExtensions.GetMinimumVersionConstraint(candidate);
         bool s =
             (object)tupledArg1 == null
-            || SatisfiesVersionConstraint(@this2, ModuleRef.Application, tupledArg1.Value);
+            || SatisfiesVersionConstraint(@this, ModuleRef.Application, tupledArg1.Value);
         var tupledArg2 = candidate.dependencies;
         var s0 = SeqModule.ForAll<ModuleDependency>(
-                    new DependencyCompatibilityCheck(@this2), tupledArg2);
+                    new DependencyCompatibilityCheck(@this), tupledArg2);
         if (flag && s)
         {
             return s0;
@@ -49,10 +48,9 @@ internal static partial class AgentOperations
         FilePath path, long len,
         Unit unitVar0)
     {
-        WorkspaceDiscoveryAgent @this3 = @this;
         return
             ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
-                new FetchSourceFile(inbox, settingResolution, path, len, @this3));
+                new FetchSourceFile(inbox, settingResolution, path, len, @this));
     }
 
     internal static FSharpAsync<Unit>
@@ -66,13 +64,12 @@ internal static partial class AgentOperations
         DateTimeOffset timestamp,
         Exception ex)
     {
-        WorkspaceDiscoveryAgent @this3 = @this;
         HandlePackageException(@this, cancelCts, inbox, ex);
         ILoggerExtensions.LogErrorWithException(
-            @this3.Context.Logger,
+            @this.Context.Logger,
             ex,
             "{agent:l} failed processing package file: {path}.",
-            new object[] { @this3.agentDescriptor, path.Name });
+            new object[] { @this.agentDescriptor, path.Name });
         var discovery =
             WorkspaceDiscovery.NewPackageModule(path, len, timestamp, null, null,
                 settingResolution, FSharpResult<Module, Exception>.NewError(ex));
@@ -92,9 +89,8 @@ internal static partial class AgentOperations
         DateTimeOffset timestamp,
         Unit unitVar0)
     {
-        WorkspaceDiscoveryAgent @this3 = @this;
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
-            new PackageDiscoveryBody(@this, cancelCts, inbox, settingResolution, path, len, timestamp, @this3));
+            new PackageDiscoveryBody(@this, cancelCts, inbox, settingResolution, path, len, timestamp, @this));
     }
 
     internal static void
@@ -102,14 +98,13 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         WorkspaceDiscoveryAgentState newState)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
-        WorkspaceDiscoveryAgentState tupledArg = @this2.state;
+        WorkspaceDiscoveryAgentState tupledArg = @this.state;
         var compare =
             newState.Equals(tupledArg, LanguagePrimitives.GenericEqualityComparer);
         if (!compare)
         {
-            tupledArg = @this2.state;
-            @this2.state = newState;
+            tupledArg = @this.state;
+            @this.state = newState;
             OpenTelemetryExtensions.AddEventWithTags(
                 Activity.Current,
                 "UpdateState",
@@ -120,9 +115,9 @@ internal static partial class AgentOperations
                 "UpdateState",
                 ListModule.OfArray(new[]
                     { new Tuple<string, WorkspaceDiscoveryAgentState>("state.new", newState) }));
-            @this2.Context.Logger.Verbose<string, string, string>(
+            @this.Context.Logger.Verbose<string, string, string>(
                 "{agent:l} changed state from {oldState:l} to {newState:l}",
-                @this2.agentDescriptor,
+                @this.agentDescriptor,
                 tupledArg.IsStartedDiscovery
                     ? "StartedDiscovery"
                     : tupledArg.IsStopped
@@ -145,15 +140,14 @@ internal static partial class AgentOperations
         Activity handleStartSpan,
         Exception ex)
     {
-        WorkspaceDiscoveryAgent @this3 = @this;
         OpenTelemetryExtensions.RecordException(handleStartSpan, ex);
         ILoggerExtensions.LogErrorWithException(
-            @this3.Context.Logger,
+            @this.Context.Logger,
             ex,
             "{agent:l} completion with exception.",
-            new object[] { @this3.agentDescriptor });
+            new object[] { @this.agentDescriptor });
         TransitionState(@this, WorkspaceDiscoveryAgentState.Stopped);
-        @this3.completion.SetException(ex);
+        @this.completion.SetException(ex);
         var _1 = cancelCts.Value;
         var zero = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         return zero;
@@ -166,10 +160,9 @@ internal static partial class AgentOperations
         ModuleRef requiredModuleRef,
         Unit unitVar0)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
-        var projectDiscoveriesByPriority = @this2.getSortedDiscoveries();
+        var projectDiscoveriesByPriority = @this.getSortedDiscoveries();
         return SeqModule.TryPick<WorkspaceDiscovery, ResolvedModule>(
-            new ResolvedModulePicker(@this, requiredModuleStatus, requiredModuleRef, @this2),
+            new ResolvedModulePicker(@this, requiredModuleStatus, requiredModuleRef, @this),
             projectDiscoveriesByPriority);
     }
 
@@ -178,10 +171,9 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         Unit unitVar0)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
         return
           global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Delay<ResolvedModule>(
-            new ResolvedModulesSequence(@this, @this2));
+            new ResolvedModulesSequence(@this, @this));
     }
 
     internal static FSharpAsync<Unit>
@@ -189,9 +181,8 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         Unit unitVar0)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
-            new DiscoveryBody(@this, @this2));
+            new DiscoveryBody(@this, @this));
     }
 
     internal static IEnumerable<Tuple<ModuleRef, ModuleDependency>>
@@ -199,8 +190,7 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         Module propagatingModule)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
-        return new DependencyPropagationSequence(propagatingModule, @this2, null, null, null, null, null, null, 0, null);
+        return new DependencyPropagationSequence(propagatingModule, @this, null, null, null, null, null, null, 0, null);
     }
 
     internal static IEnumerable<Tuple<ModuleRef, ModuleDependency>>
@@ -208,8 +198,7 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         Unit unitVar0)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
-        return new DependencyEdgeSequence(@this, @this2, null, null, null, 0, null);
+        return new DependencyEdgeSequence(@this, @this, null, null, null, 0, null);
     }
 
     internal static FSharpAsync<Unit>
@@ -218,10 +207,9 @@ internal static partial class AgentOperations
         Activity exceptionHandlerSpan,
         Exception ex)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
         OpenTelemetryExtensions.RecordException(exceptionHandlerSpan, ex);
         ILoggerExtensions.LogErrorWithException(
-            @this2.Context.Logger,
+            @this.Context.Logger,
             ex,
             "Internal error during discovery error handling.",
             Array.Empty<object>());
@@ -237,12 +225,11 @@ internal static partial class AgentOperations
         Lazy<Unit> determineUsedDiscoveries,
         Exception ex)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
         OpenTelemetryExtensions.RecordException(handleProcessDependenciesSpan, ex);
         FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
         return builder.Using<Activity, Unit>(
             WorkspaceDiscoveryAgent.trace.Info("ExceptionHandler"),
-            new ResolutionErrorHandler(@this, cancelCts, createCausalChain, determineUsedDiscoveries, ex, @this2));
+            new ResolutionErrorHandler(@this, cancelCts, createCausalChain, determineUsedDiscoveries, ex, @this));
     }
 
     internal static Tuple<bool, bool, int>
@@ -270,13 +257,12 @@ internal static partial class AgentOperations
         WorkspaceDiscoveryAgent @this,
         KeyValuePair<ModuleRef, RequiredModuleStatus> x)
     {
-        WorkspaceDiscoveryAgent @this2 = @this;
         FSharpValueOption<ResolvedModule> resolution = x.Value.resolution;
         if (resolution.IsSome)
         {
             return ModuleExtensions.ResolveIncludeFlag(resolution.Value.module);
         }
-        return @this2.hasDiscoveryWithPropagatedDependencies(x.Key);
+        return @this.hasDiscoveryWithPropagatedDependencies(x.Key);
     }
 
     internal static bool

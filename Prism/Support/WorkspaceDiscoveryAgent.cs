@@ -285,8 +285,7 @@ namespace Support
                     });
                     tmp = -2L;
                 }
-                long num = tmp;
-                span.setAttribute("file.length", num);
+                span.setAttribute("file.length", tmp);
                 if (discoveryMap.ContainsKey(path))
                 {
                     WorkspaceDiscovery workspaceDiscovery = discoveryMap[path];
@@ -294,7 +293,7 @@ namespace Support
                     {
                         WorkspaceDiscovery.WorkspaceModule workspaceModule = (WorkspaceDiscovery.WorkspaceModule)workspaceDiscovery;
                         FSharpResult <Vallavan.Workspace.Module, Exception> item = workspaceModule.item5;
-                        if (!item.IsError && workspaceModule.item2 == num)
+                        if (!item.IsError && workspaceModule.item2 == tmp)
                         {
                             this0.Context.Logger.Debug("{agent:l} found existing workspace discovery with a matching path last name and file length, so ignoring.", new object[]
                             {
@@ -311,7 +310,7 @@ namespace Support
                                 this0.agentDescriptor
                             });
                         }
-                        FSharpAsync<Unit> computation = AgentOperations.ProcessPackageFileAsync(this0, inbox, settingResolution, path, num, null);
+                        FSharpAsync<Unit> computation = AgentOperations.ProcessPackageFileAsync(this0, inbox, settingResolution, path, tmp, null);
                         FSharpFunc<Unit, FSharpAsync<Unit>> binder = ZeroAsyncFactory.Instance;
                         return AsyncPrimitives.MakeAsync(new AsyncBindUnit(computation, binder));
                     }
@@ -332,7 +331,7 @@ namespace Support
                         this0.agentDescriptor,
                         path.Name
                     });
-                    FSharpAsync<Unit> computation = AgentOperations.ProcessPackageFileAsync(this0, inbox, settingResolution, path, num, null);
+                    FSharpAsync<Unit> computation = AgentOperations.ProcessPackageFileAsync(this0, inbox, settingResolution, path, tmp, null);
                     FSharpFunc<Unit, FSharpAsync<Unit>> binder = ZeroAsyncFactoryAlt.Instance;
                     return AsyncPrimitives.MakeAsync(new AsyncBindUnitAlt(computation, binder));
                 }

@@ -18,8 +18,7 @@ namespace App.SuspendableEvents
 
         internal static Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> RunEventLoop<T>(Vallavan.Basis.SuspendableEvent<T> @this, Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.FSharpFunc<T, T>> aggregate, Microsoft.FSharp.Control.FSharpMailboxProcessor<Vallavan.Basis.Msg<T>> inbox, bool isPaused, Microsoft.FSharp.Core.FSharpOption<T> buffered)
         {
-            Vallavan.Basis.SuspendableEvent<T> _this = @this;
-            return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.DelayedLoop<T>(@this, aggregate, inbox, isPaused, buffered, _this));
+            return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.DelayedLoop<T>(@this, aggregate, inbox, isPaused, buffered, @this));
         }
 
         [System.Serializable]
@@ -130,10 +129,9 @@ namespace App.SuspendableEvents
                             Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> a;
                             if (this.isPaused)
                             {
-                                Microsoft.FSharp.Core.FSharpOption<T> option = this.buffered;
-                                if (option != null)
+                                if (this.buffered != null)
                                 {
-                                    T value = option.Value;
+                                    T value = this.buffered.Value;
                                     this._this.trigger(value);
                                     a = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                                 }
@@ -146,10 +144,9 @@ namespace App.SuspendableEvents
                             {
                                 a = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                             }
-                            Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation = a;
                             Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation1 = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.ResumeLoopThunk<T>(this.@this, this.aggregate, this.inbox));
                             Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> part = new SuspendableEventAsync.ConstantAsync(computation1);
-                            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.BindAsyncStep(computation, part));
+                            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new SuspendableEventAsync.BindAsyncStep(a, part));
                         }
 
                     case 2:
@@ -158,13 +155,9 @@ namespace App.SuspendableEvents
                             if (this.isPaused)
                             {
                                 T value2 = next.item;
-                                Vallavan.Basis.SuspendableEvent<T> @this = this.@this;
-                                Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.FSharpFunc<T, T>> aggregate = this.aggregate;
-                                Microsoft.FSharp.Control.FSharpMailboxProcessor<Vallavan.Basis.Msg<T>> inbox = this.inbox;
                                 bool isPaused = true;
-                                Microsoft.FSharp.Core.FSharpOption<T> option2 = this.buffered;
-                                Microsoft.FSharp.Core.FSharpOption<T> buffered = option2 != null ? Microsoft.FSharp.Core.FSharpOption<T>.Some(Microsoft.FSharp.Core.FSharpFunc<T, T>.InvokeFast<T>(this.aggregate, option2.Value, value2)) : Microsoft.FSharp.Core.FSharpOption<T>.Some(value2);
-                                return SuspendableEventAsync.RunEventLoop<T>(@this, aggregate, inbox, isPaused, buffered);
+                                Microsoft.FSharp.Core.FSharpOption<T> buffered = this.buffered != null ? Microsoft.FSharp.Core.FSharpOption<T>.Some(Microsoft.FSharp.Core.FSharpFunc<T, T>.InvokeFast<T>(this.aggregate, this.buffered.Value, value2)) : Microsoft.FSharp.Core.FSharpOption<T>.Some(value2);
+                                return SuspendableEventAsync.RunEventLoop<T>(this.@this, this.aggregate, this.inbox, isPaused, buffered);
                             }
                             else
                             {

@@ -108,13 +108,12 @@ namespace Vallavan.Basis
       {
         return 1;
       }
-      int tag = _tag;
       int tag2 = obj._tag;
-      if (tag == tag2)
+      if (_tag == tag2)
       {
         return 0;
       }
-      return tag - tag2;
+      return _tag - tag2;
     }
 
     public int CompareTo(object obj)
@@ -129,13 +128,12 @@ namespace Vallavan.Basis
       {
         return 1;
       }
-      int tag = _tag;
       int tag2 = environmentVar._tag;
-      if (tag == tag2)
+      if (_tag == tag2)
       {
         return 0;
       }
-      return tag - tag2;
+      return _tag - tag2;
     }
 
     public int GetHashCode(IEqualityComparer comp)
@@ -152,9 +150,8 @@ namespace Vallavan.Basis
     {
       if (obj != null)
       {
-        int tag = _tag;
         int tag2 = obj._tag;
-        return tag == tag2;
+        return _tag == tag2;
       }
       return false;
     }
@@ -172,9 +169,8 @@ namespace Vallavan.Basis
     {
       if (obj != null)
       {
-        int tag = _tag;
         int tag2 = obj._tag;
-        return tag == tag2;
+        return _tag == tag2;
       }
       return false;
     }

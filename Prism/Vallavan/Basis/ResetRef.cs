@@ -179,8 +179,7 @@ namespace Vallavan.Basis
                 T result = temp;
                 if (result is not null)
                 {
-                    T x = result;
-                    return x;
+                    return result;
                 }
                 string obj = "ResetRef[";
                 if (staticInitCheck < 0)

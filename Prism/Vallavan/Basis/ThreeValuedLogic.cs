@@ -121,14 +121,13 @@ namespace Vallavan.Basis
 
         public int CompareTo(ThreeValuedLogic obj)
         {
-            int a = _tag;
             int b = obj._tag;
-            if (a == b)
+            if (_tag == b)
             {
                 return 0;
             }
 
-            return a - b;
+            return _tag - b;
         }
 
         public int CompareTo(object obj)
@@ -139,14 +138,13 @@ namespace Vallavan.Basis
         public int CompareTo(object obj, IComparer comp)
         {
             ThreeValuedLogic that = (ThreeValuedLogic) obj;
-            int a = _tag;
             int b = that._tag;
-            if (a == b)
+            if (_tag == b)
             {
                 return 0;
             }
 
-            return a - b;
+            return _tag - b;
         }
 
         public int GetHashCode(IEqualityComparer comp)
@@ -161,9 +159,8 @@ namespace Vallavan.Basis
 
         public bool Equals(ThreeValuedLogic obj, IEqualityComparer comp)
         {
-            int a = _tag;
             int b = obj._tag;
-            return a == b;
+            return _tag == b;
         }
 
         public bool Equals(object obj, IEqualityComparer comp)
@@ -205,8 +202,7 @@ namespace Vallavan.Basis
         {
             if (bOpt is not null)
             {
-                FSharpOption<bool> inputTyped = bOpt;
-                if (inputTyped.Value)
+                if (bOpt.Value)
                 {
                     return ThreeValuedLogic.True;
                 }
@@ -219,9 +215,8 @@ namespace Vallavan.Basis
 
         public bool Equals(ThreeValuedLogic obj)
         {
-            int a = _tag;
             int b = obj._tag;
-            return a == b;
+            return _tag == b;
         }
 
         public override bool Equals(object obj)

@@ -21,42 +21,37 @@ public readonly struct ATrace : IEquatable<ATrace>, IStructuralEquatable
 
     public Activity? Error([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
         var contextName = this.contextName + "." + name;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Error) && PrismActivitySources.activitySource.HasListeners() ?
-            source.StartActivity(contextName) : null;
+            this.activitySource.StartActivity(contextName) : null;
     }
 
     public Activity? Warn([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
         var contextName = this.contextName + "." + name;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Warning) && PrismActivitySources.activitySource.HasListeners() ?
-            source.StartActivity(contextName) : null;
+            this.activitySource.StartActivity(contextName) : null;
     }
 
     public Activity? Info([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
         var contextName = this.contextName + "." + name;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Information) && PrismActivitySources.activitySource.HasListeners() ?
-            source.StartActivity(contextName) : null;
+            this.activitySource.StartActivity(contextName) : null;
     }
 
     public Activity? Debug([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
         var contextName = this.contextName + "." + name;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Debug) && PrismActivitySources.activitySource.HasListeners() ?
-            source.StartActivity(contextName) : null;
+            this.activitySource.StartActivity(contextName) : null;
     }
 
     public Activity? Verbose([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
         var contextName = this.contextName + "." + name;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Verbose) && PrismActivitySources.activitySource.HasListeners() ?
-            source.StartActivity(contextName) : null;
+            this.activitySource.StartActivity(contextName) : null;
     }
 
     public int GetHashCode(IEqualityComparer comp)
@@ -116,42 +111,32 @@ public readonly struct Trace<T> : IEquatable<Trace<T>>, IStructuralEquatable
 
     public Activity? Error([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
-        var tname = typeName;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Error) && PrismActivitySources.activitySource.HasListeners() ?
-                    source.StartActivity(tname + "." + name) : null;
+                    this.activitySource.StartActivity(typeName + "." + name) : null;
     }
 
     public Activity? Warn([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
-        var tname = typeName;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Warning) && PrismActivitySources.activitySource.HasListeners() ?
-                    source.StartActivity(tname + "." + name) : null;
+                    this.activitySource.StartActivity(typeName + "." + name) : null;
     }
 
     public Activity? Info([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
-        var tname = typeName;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Information) && PrismActivitySources.activitySource.HasListeners() ?
-                    source.StartActivity(tname + "." + name) : null;
+                    this.activitySource.StartActivity(typeName + "." + name) : null;
     }
 
     public Activity? Debug([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
-        var tname = typeName;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Debug) && PrismActivitySources.activitySource.HasListeners() ?
-                    source.StartActivity(tname + "." + name) : null;
+                    this.activitySource.StartActivity(typeName + "." + name) : null;
     }
 
     public Activity? Verbose([CallerMemberName] string name = "_")
     {
-        var source = this.activitySource;
-        var tname = typeName;
         return TelemetryEnv.IsEnabled(TelemetryLevel.Verbose) && PrismActivitySources.activitySource.HasListeners() ?
-                    source.StartActivity(tname + "." + name) : null;
+                    this.activitySource.StartActivity(typeName + "." + name) : null;
     }
 
     public static Activity? StartInfo([CallerMemberName] string name = "_")

@@ -124,17 +124,15 @@ public sealed partial class CompositeFileProvider : IFileProvider
     IFileProvider.
         Exists(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
-        if (@this.accepts(fileName) is false)
+        if (this.accepts(fileName) is false)
         {
             return false;
         }
 
         var exists =
-            @this.tryFind(
+            this.tryFind(
                 FSharpFunc<IFileProvider, FSharpValueOption<bool>>.FromConverter(f =>
                     f.Exists(fileName)
                         ? FSharpValueOption<bool>.NewValueSome(true)
@@ -147,14 +145,12 @@ public sealed partial class CompositeFileProvider : IFileProvider
     IFileProvider.
         TryGet(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
-        if (@this.accepts(fileName))
+        if (this.accepts(fileName))
         {
             var fileInfo =
-                @this.tryFind(
+                this.tryFind(
                     FSharpFunc<IFileProvider, FSharpValueOption<FileSystemInfo>>.FromConverter(f =>
                         f.TryGet(fileName) is { } info
                             ? FSharpValueOption<FileSystemInfo>.NewValueSome(info.Value)
@@ -172,17 +168,15 @@ public sealed partial class CompositeFileProvider : IFileProvider
     IFileProvider.
         OpenRead(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
-        if (@this.accepts(fileName) is false)
+        if (this.accepts(fileName) is false)
         {
             throw new Exception("File not found " + fileName);
         }
 
         var stream =
-            @this.tryFind(
+            this.tryFind(
                 FSharpFunc<IFileProvider, FSharpValueOption<Stream>>.FromConverter(f =>
                     f.Exists(fileName)
                         ? FSharpValueOption<Stream>.NewValueSome(f.OpenRead(fileName))
@@ -200,15 +194,13 @@ public sealed partial class CompositeFileProvider : IFileProvider
     IFileProvider.
         Move(FileName sourceFileName, FilePath targetFilePath)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
         var b = sourceFileName.With(targetFilePath);
 
-        if (@this.accepts(sourceFileName) && (@this.accepts(b)))
+        if (this.accepts(sourceFileName) && (this.accepts(b)))
         {
-            foreach (var p in @this.providers)
+            foreach (var p in this.providers)
             {
                 p.Move(sourceFileName, targetFilePath);
             }
@@ -221,15 +213,13 @@ public sealed partial class CompositeFileProvider : IFileProvider
     IFileProvider.
         Delete(FileName fileName, PathRecursionDepth recursion)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
-        if (@this.accepts(fileName))
+        if (this.accepts(fileName))
         {
             var problems = FSharpList<Exception>.Empty;
 
-            foreach (var p in @this.providers)
+            foreach (var p in this.providers)
             {
                 try
                 {
@@ -271,11 +261,9 @@ public sealed partial class CompositeFileProvider : IFileProvider
     IFileProvider.
         TryAlias(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
-        if (@this.accepts(fileName))
+        if (this.accepts(fileName))
         {
             switch (fileName.IsFile)
             {
@@ -285,7 +273,7 @@ public sealed partial class CompositeFileProvider : IFileProvider
 
             var path = fileName._directoryPath;
 
-            return FSharpOption<IFileProvider>.Some(new DownFileProvider(@this, path));
+            return FSharpOption<IFileProvider>.Some(new DownFileProvider(this, path));
         }
         else
         {

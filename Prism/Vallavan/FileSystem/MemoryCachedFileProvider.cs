@@ -123,16 +123,14 @@ namespace Vallavan.FileSystem
 
         bool IFileProvider.Exists(FileName fileName)
         {
-            MemoryCachedFileProvider @this = this;
             usage.Guard(Microsoft.FSharp.Core.FSharpOption<string>.Some(descriptor));
-            return @this.containsKey(fileName) || options.Values.Exists(fileName);
+            return this.containsKey(fileName) || options.Values.Exists(fileName);
         }
 
         Microsoft.FSharp.Core.FSharpOption<FileSystemInfo> IFileProvider.TryGet(FileName fileName)
         {
-            MemoryCachedFileProvider @this = this;
             usage.Guard(Microsoft.FSharp.Core.FSharpOption<string>.Some(descriptor));
-            return @this.lookup(fileName) switch {
+            return this.lookup(fileName) switch {
                 Microsoft.FSharp.Core.FSharpOption<MemoryCachedFileInfo> cached => cached.Value.Info,
                 _ => options.Values.TryGet(fileName)
             };
@@ -228,8 +226,7 @@ namespace Vallavan.FileSystem
 
         internal bool containsKey<TKey>(TKey key)
         {
-            MemoryCachedFileProvider @this = this;
-            return @this.lookup(key) != null;
+            return this.lookup(key) != null;
         }
     }
 }

@@ -119,8 +119,7 @@ namespace Vallavan.FileSystem
 
         public FSharpOption<MemoryEntry> Resolve(FilePath path)
         {
-            MemoryEntry @this = this;
-            return @this.Resolve(ArrayModule.ToList(PathSyntax.PathSegments(path.item)));
+            return this.Resolve(ArrayModule.ToList(PathSyntax.PathSegments(path.item)));
         }
 
         public void InvalidatePath()

@@ -83,8 +83,6 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     IFileProvider.
         Observe(FilePath path, PathRecursionDepth recursion)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
         if (((IFileProvider)this).Exists(FileName.NewDirectory(path)))
@@ -93,7 +91,7 @@ public sealed partial class PhysicalFileProvider : IFileProvider
                 FileSystemObservable
                     .Create(ResolveRootedPath(path), recursion, options.DebounceEvents, options.DebounceInterval)
                     .TakeWhile(new Func<FileSystemEvent, bool>(this.acceptsEvent))
-                    .Select(new Func<FileSystemEvent, FileProviderEvent>(@this.convertOutput));
+                    .Select(new Func<FileSystemEvent, FileProviderEvent>(this.convertOutput));
         }
         else
         {
@@ -105,20 +103,18 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     IFileProvider.
         Exists(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
         accessToken.Ensure(AccessControl.Read, fileName.Name);
 
-        if (@this.accepts(fileName))
+        if (this.accepts(fileName))
         {
             if (fileName.IsDirectory)
             {
-                return System.IO.Directory.Exists(@this.resolve(fileName._directoryPath.item));
+                return System.IO.Directory.Exists(this.resolve(fileName._directoryPath.item));
             }
 
-            return System.IO.File.Exists(@this.resolve(fileName._filePath.item));
+            return System.IO.File.Exists(this.resolve(fileName._filePath.item));
         }
         else
         {
@@ -130,34 +126,32 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     IFileProvider.
         List(FilePath path, PathRecursionDepth depth)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
         accessToken.Ensure(AccessControl.Read, path.item);
 
-        return new Closures.PhysicalFileProviderHelpers.PhysicalFileNameEnumerable(@this, depth, @this, @this.resolve(path.item), default, null, null, null, 0, default);
+        return new Closures.PhysicalFileProviderHelpers.PhysicalFileNameEnumerable(this, depth, this, this.resolve(path.item), default, null, null, null, 0, default);
 
         IEnumerable<FileName>
         list(string current)
         {
-            if(@this.accepts(FileName.NewDirectory(@this.resolveOutput(FilePath.NewFilePath(current)))))
+            if(this.accepts(FileName.NewDirectory(this.resolveOutput(FilePath.NewFilePath(current)))))
             {
                 yield return FileName.NewDirectory(FilePath.NewFilePath(current));
 
-                foreach (var fn in @this.listDirectory(current))
+                foreach (var fn in this.listDirectory(current))
 
                     yield return fn;
 
-                foreach (var fn in @this.listFiles(current))
+                foreach (var fn in this.listFiles(current))
 
-                    if(@this.accepts(fn))
+                    if(this.accepts(fn))
 
                         yield return fn;
 
                 if (depth.Tag == 1 || depth.item > 0)
                 {
-                    foreach (var f in @this.listSubDirectories(current))
+                    foreach (var f in this.listSubDirectories(current))
 
                         foreach (var x in list(f))
 
@@ -171,19 +165,17 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     IFileProvider.
         TryGet(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
         accessToken.Ensure(AccessControl.Read, fileName.Name);
 
-        if (@this.accepts(fileName))
+        if (this.accepts(fileName))
         {
             if (fileName.IsFile)
             {
                 var filePath = fileName._filePath;
 
-                var fileInfo = new System.IO.FileInfo(@this.resolve(filePath.item));
+                var fileInfo = new System.IO.FileInfo(this.resolve(filePath.item));
 
                 if(fileInfo.Exists)
                 {
@@ -205,7 +197,7 @@ public sealed partial class PhysicalFileProvider : IFileProvider
             {
                 var directoryPath = fileName._directoryPath;
 
-                var directoryInfo = new System.IO.DirectoryInfo(@this.resolve(directoryPath.item));
+                var directoryInfo = new System.IO.DirectoryInfo(this.resolve(directoryPath.item));
 
                 if(directoryInfo.Exists)
                 {
@@ -234,11 +226,9 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     IFileProvider.
         TryAlias(FileName fileName)
     {
-        var @this = this;
-
         usage.Guard(FSharpOption<string>.Some(descriptor));
 
-        if (@this.accepts(fileName))
+        if (this.accepts(fileName))
         {
             switch (fileName.IsFile)
             {
@@ -252,18 +242,16 @@ public sealed partial class PhysicalFileProvider : IFileProvider
 
             try
             {
-                var options0 = options;
-
                 var aliasedOptions =
                     new PhysicalFileProviderOptions(
-                        @this.ResolveRootedPath(path),
-                        options0.LogLevel,
-                        options0.Logger,
-                        options0.Filter,
-                        options0.AccessToken,
-                        options0.Comparison,
-                        options0.DebounceEvents,
-                        options0.DebounceInterval
+                        this.ResolveRootedPath(path),
+                        options.LogLevel,
+                        options.Logger,
+                        options.Filter,
+                        options.AccessToken,
+                        options.Comparison,
+                        options.DebounceEvents,
+                        options.DebounceInterval
                     );
 
                 aliasedProvider = FSharpOption<IFileProvider>.Some(new PhysicalFileProvider(aliasedOptions));
@@ -314,9 +302,7 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     internal string
     check(string path)
     {
-        var @this = this;
-
-        @this.validateResolvedPath(path);
+        this.validateResolvedPath(path);
 
         return path;
     }
@@ -324,20 +310,17 @@ public sealed partial class PhysicalFileProvider : IFileProvider
     internal string
     resolve(string path)
     {
-        var @this = this;
-
-        return @this.check(root.Combine(new[] { path }).item);
+        return this.check(root.Combine(new[] { path }).item);
     }
 
     internal FilePath
     ResolveRootedPath(FilePath path)
     {
-        var @this = this;
         ref var root = ref this.root;
 
         var resolvedPath = OptionModule.GetValue(root.TryCombine(path));
 
-        @this.validateResolvedPath(resolvedPath.item);
+        this.validateResolvedPath(resolvedPath.item);
         return resolvedPath;
     }
 

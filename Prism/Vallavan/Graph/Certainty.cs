@@ -79,15 +79,14 @@ public readonly struct Certainty : IEquatable<Certainty>, IStructuralEquatable, 
     public int CompareTo(global::Vallavan.Graph.Certainty obj)
     {
         int result;
-        int tag = this._tag;
         int tag2 = obj._tag;
-        if (tag == tag2)
+        if (this._tag == tag2)
         {
             result = 0;
         }
         else
         {
-            result = tag - tag2;
+            result = this._tag - tag2;
         }
 
         return result;
@@ -103,15 +102,14 @@ public readonly struct Certainty : IEquatable<Certainty>, IStructuralEquatable, 
     {
         global::Vallavan.Graph.Certainty certainty = (global::Vallavan.Graph.Certainty)obj;
         int result;
-        int tag = this._tag;
         int tag2 = certainty._tag;
-        if (tag == tag2)
+        if (this._tag == tag2)
         {
             result = 0;
         }
         else
         {
-            result = tag - tag2;
+            result = this._tag - tag2;
         }
 
         return result;
@@ -133,9 +131,8 @@ public readonly struct Certainty : IEquatable<Certainty>, IStructuralEquatable, 
     [CompilerGenerated]
     public bool Equals(global::Vallavan.Graph.Certainty obj, IEqualityComparer comp)
     {
-        int tag = this._tag;
         int tag2 = obj._tag;
-        return tag == tag2;
+        return this._tag == tag2;
     }
 
 
@@ -153,8 +150,7 @@ public readonly struct Certainty : IEquatable<Certainty>, IStructuralEquatable, 
 
     public string ToString(CertaintyStringKind kind)
     {
-        global::Vallavan.Graph.Certainty certainty = this;
-        switch (certainty.Tag)
+        switch (this.Tag)
         {
             case 0:
                 switch (kind)
@@ -220,9 +216,8 @@ public readonly struct Certainty : IEquatable<Certainty>, IStructuralEquatable, 
     [CompilerGenerated]
     public bool Equals(global::Vallavan.Graph.Certainty obj)
     {
-        int tag = this._tag;
         int tag2 = obj._tag;
-        return tag == tag2;
+        return this._tag == tag2;
     }
 
 

@@ -43,8 +43,7 @@ public static partial class CodeGraphWriterExtensions
     }
     else
       td2 = td;
-    TypeDefinition typeDefinition = td2;
-    switch (typeDefinition)
+    switch (td2)
     {
       case TypeDefinition.TypeCode typeCode:
         int item4 = typeCode.Item1;
@@ -61,7 +60,7 @@ public static partial class CodeGraphWriterExtensions
           @this.WriteProperty(EdgePropertyName.MaxLength, item5.Value);
         break;
       default:
-        if (typeDefinition.IsTypeTemporaryRecord)
+        if (td2.IsTypeTemporaryRecord)
           @this.WriteProperty(EdgePropertyName.Temporary, true);
         break;
     }
@@ -311,8 +310,7 @@ public static partial class CodeGraphWriterExtensions
   {
     if (idOpt != null)
     {
-      FSharpOption<Identifier> fsharpOption = idOpt;
-      Identifier fsharpValue = fsharpOption.Value;
+      Identifier fsharpValue = idOpt.Value;
       @this.StartWriteNode(NodeLabel.OptionIdentifier);
       @this.WriteProperty(NodePropertyName.Name, fsharpValue.Name);
       @this.WriteProperty(NodePropertyName.Position, fsharpValue.Position.StartIndex);
@@ -483,8 +481,7 @@ public static partial class CodeGraphWriterExtensions
     FSharpOption<Identifier> identifier = ies.Identifier;
     if (identifier != null)
     {
-      FSharpOption<Identifier> fsharpOption = identifier;
-      Identifier fsharpValue = fsharpOption.Value;
+      Identifier fsharpValue = identifier.Value;
       @this.WriteProperty(NodePropertyName.Name, fsharpValue.Name);
       @this.WriteProperty(NodePropertyName.Position, fsharpValue.Position.StartIndex);
     }
@@ -497,9 +494,8 @@ public static partial class CodeGraphWriterExtensions
     @this.StartWriteNode(NodeLabel.ConditionExpressionField);
     if (extraOpt != null)
     {
-      FSharpOption<FieldFilterExpressionExtra> fsharpOption = extraOpt;
-      bool flag1 = fsharpOption.Value.UpperLimit;
-      bool flag2 = fsharpOption.Value.Filter;
+      bool flag1 = extraOpt.Value.UpperLimit;
+      bool flag2 = extraOpt.Value.Filter;
       if (flag1)
         @this.WriteProperty(NodePropertyName.UpperLimit, true);
       if (flag2)
@@ -513,17 +509,14 @@ public static partial class CodeGraphWriterExtensions
     @this.StartWriteNode(NodeLabel.ViewExpression);
     if (sd != null)
     {
-      ICodeGraphWriter codeGraphWriter = @this;
       NodePropertyName propertyName = NodePropertyName.SortDirection;
-      FSharpOption<SortDirection> fsharpOption = sd;
-      SortDirection fsharpValue = fsharpOption.Value;
+      SortDirection fsharpValue = sd.Value;
       string str;
       if (fsharpValue.Tag != 1)
         str = "ascending";
       else
         str = "descending";
-      string propertyValue = str;
-      codeGraphWriter.WriteProperty(propertyName, propertyValue);
+      @this.WriteProperty(propertyName, str);
     }
     return @this.StopWriteNode();
   }
@@ -531,15 +524,13 @@ public static partial class CodeGraphWriterExtensions
   public static int WriteOrderByExpressionNode(this ICodeGraphWriter @this, SortDirection sd)
   {
     @this.StartWriteNode(NodeLabel.OrderByExpression);
-    ICodeGraphWriter codeGraphWriter = @this;
     NodePropertyName propertyName = NodePropertyName.SortDirection;
     string str;
     if (sd.Tag != 1)
       str = "ascending";
     else
       str = "descending";
-    string propertyValue = str;
-    codeGraphWriter.WriteProperty(propertyName, propertyValue);
+    @this.WriteProperty(propertyName, str);
     return @this.StopWriteNode();
   }
 

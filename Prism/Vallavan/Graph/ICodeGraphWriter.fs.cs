@@ -174,8 +174,7 @@ public sealed class SuperEdgeMaterialization : IEquatable<SuperEdgeMaterializati
     [CompilerGenerated]
     public int GetHashCode(IEqualityComparer comp)
     {
-        global::Vallavan.Graph.SuperEdgeMaterialization obj = this;
-        if (obj is not null)
+        if (this is not null)
         {
             return 0;
         }
@@ -204,11 +203,10 @@ public sealed class SuperEdgeMaterialization : IEquatable<SuperEdgeMaterializati
     [CompilerGenerated]
     public bool Equals(object obj, IEqualityComparer comp)
     {
-        global::Vallavan.Graph.SuperEdgeMaterialization that = this;
         global::Vallavan.Graph.SuperEdgeMaterialization superEdgeMaterialization = obj as global::Vallavan.Graph.SuperEdgeMaterialization;
         if (superEdgeMaterialization is global::Vallavan.Graph.SuperEdgeMaterialization)
         {
-            return that.Equals(superEdgeMaterialization, comp);
+            return this.Equals(superEdgeMaterialization, comp);
         }
 
         return false;
@@ -230,11 +228,10 @@ public sealed class SuperEdgeMaterialization : IEquatable<SuperEdgeMaterializati
     [CompilerGenerated]
     public sealed override bool Equals(object obj)
     {
-        global::Vallavan.Graph.SuperEdgeMaterialization superEdgeMaterialization = this;
         global::Vallavan.Graph.SuperEdgeMaterialization superEdgeMaterialization2 = obj as global::Vallavan.Graph.SuperEdgeMaterialization;
         if (superEdgeMaterialization2 is global::Vallavan.Graph.SuperEdgeMaterialization)
         {
-            return superEdgeMaterialization.Equals(superEdgeMaterialization2);
+            return this.Equals(superEdgeMaterialization2);
         }
 
         return false;

@@ -31,8 +31,7 @@ public sealed partial class NullCodeGraphWriter : ICodeGraphWriter
 
     int ICodeGraphWriter.StopWriteNode()
     {
-        NodeIdGenerator nodeIdGenerator = this.idGenerator;
-        return Interlocked.Increment(ref nodeIdGenerator.nextId);
+        return Interlocked.Increment(ref this.idGenerator.nextId);
     }
 
     void ICodeGraphWriter.StartWriteEdge(int _sourceId, EdgeLabel _label, int _targetId)

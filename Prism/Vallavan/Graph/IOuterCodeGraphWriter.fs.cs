@@ -59,15 +59,13 @@ public sealed partial class CountingCodeGraphWriter : IOuterCodeGraphWriter, ICo
     void ICodeGraphWriter.StartWriteNode(NodeLabel label)
     {
         this.inner.StartWriteNode(label);
-        CodeGraphCounter codeGraphCounter = this.counter;
-        int value = Interlocked.Increment(ref codeGraphCounter.nodeCount);
+        int value = Interlocked.Increment(ref this.counter.nodeCount);
     }
 
     void ICodeGraphWriter.StartWriteEdge(int sourceId, EdgeLabel label, int targetId)
     {
         this.inner.StartWriteEdge(sourceId, label, targetId);
-        CodeGraphCounter codeGraphCounter = this.counter;
-        int value = Interlocked.Increment(ref codeGraphCounter.edgeCount);
+        int value = Interlocked.Increment(ref this.counter.edgeCount);
     }
 }
 

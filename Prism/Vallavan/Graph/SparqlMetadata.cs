@@ -40,8 +40,6 @@ namespace Vallavan.Graph
       int num = 0;
       for (; num < array2.Length; num++)
       {
-        object[] obj = array2;
-        int num2 = num;
         object obj2 = array[num];
         FSharpValueOption<string> fSharpValueOption = LiteralTranslation.tryOf(obj2);
         object value;
@@ -55,11 +53,10 @@ namespace Vallavan.Graph
           value = item;
         }
 
-        obj[num2] = value;
+        array2[num] = value;
       }
 
-      object[] obj3 = array2;
-      global::System.FormattableString result = global::System.Runtime.CompilerServices.FormattableStringFactory.Create(line.Format, obj3);
+      global::System.FormattableString result = global::System.Runtime.CompilerServices.FormattableStringFactory.Create(line.Format, array2);
       return result;
     }
 

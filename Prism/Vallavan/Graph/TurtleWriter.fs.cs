@@ -38,8 +38,7 @@ public partial class TurtleWriter : ICodeGraphWriter
 
     void ICodeGraphWriter.StartWriteNode(NodeLabel label)
     {
-        NodeIdGenerator nodeIdGenerator = this.nodeIds;
-        int num = nodeIdGenerator.Next();
+        int num = this.nodeIds.Next();
         this.currentNodeId = FSharpValueOption<int>.NewValueSome(num);
         string value = SemanticMeta.nodeLabels.Literal(label);
         Utf8ValueStringBuilder utf8ValueStringBuilder = ZString.CreateUtf8StringBuilder();
@@ -128,7 +127,6 @@ public partial class TurtleWriter : ICodeGraphWriter
 
     void ICodeGraphWriter.WriteProperty(NodePropertyName name, object value)
     {
-        TurtleWriter turtleWriter = this;
         Utf8ValueStringBuilder utf8ValueStringBuilder = ZString.CreateUtf8StringBuilder();
         try
         {
@@ -140,7 +138,7 @@ public partial class TurtleWriter : ICodeGraphWriter
             utf8ValueStringBuilder.Append(':');
             utf8ValueStringBuilder.Append(SemanticMeta.nodePropertyNames.Literal(name));
             utf8ValueStringBuilder.Append(' ');
-            turtleWriter.writeLiteralNode(ref utf8ValueStringBuilder, value);
+            this.writeLiteralNode(ref utf8ValueStringBuilder, value);
             utf8ValueStringBuilder.AppendLine('.');
             this.stream.Write(utf8ValueStringBuilder.AsSpan());
         }
@@ -152,7 +150,6 @@ public partial class TurtleWriter : ICodeGraphWriter
 
     void ICodeGraphWriter.WriteProperty(EdgePropertyName name, object value)
     {
-        TurtleWriter turtleWriter = this;
         Utf8ValueStringBuilder utf8ValueStringBuilder;
         if (this.writingEdgeProperties)
         {
@@ -190,7 +187,7 @@ public partial class TurtleWriter : ICodeGraphWriter
             utf8ValueStringBuilder.Append(':');
             utf8ValueStringBuilder.Append(SemanticMeta.edgePropertyNames.Literal(name));
             utf8ValueStringBuilder.Append(' ');
-            turtleWriter.writeLiteralNode(ref utf8ValueStringBuilder, value);
+            this.writeLiteralNode(ref utf8ValueStringBuilder, value);
             this.stream.Write(utf8ValueStringBuilder.AsSpan());
         }
         finally

@@ -27,27 +27,24 @@ public sealed partial class TurtleWriterPoolPolicy : IPooledObjectPolicy<ICodeGr
 
     ICodeGraphWriter IPooledObjectPolicy<ICodeGraphWriter>.Create()
     {
-        TurtleWriterPoolPolicy turtleWriterPoolPolicy = this;
-        int num = Interlocked.Increment(ref turtleWriterPoolPolicy.fileNumber);
+        int num = Interlocked.Increment(ref this.fileNumber);
         Stream arg = this.createStream.Invoke(num);
         FSharpRef<ICodeGraphWriter> value;
-        NodeIdGenerator nodeIdGenerator = turtleWriterPoolPolicy.nodeIds;
-        value = new FSharpRef<ICodeGraphWriter>(new TurtleWriter(nodeIdGenerator, arg));
-        FSharpOption<CodeGraphCounter> fSharpOption = turtleWriterPoolPolicy.counter;
-        if (fSharpOption is not null)
+        value = new FSharpRef<ICodeGraphWriter>(new TurtleWriter(this.nodeIds, arg));
+        if (this.counter is not null)
         {
-            CodeGraphCounter codeGraphCounter = fSharpOption.Value;
+            CodeGraphCounter codeGraphCounter = this.counter.Value;
             ICodeGraphWriter codeGraphWriter = value.contents;
             value.contents = new CountingCodeGraphWriter(codeGraphWriter, codeGraphCounter);
         }
 
-        if (turtleWriterPoolPolicy.superEdgeMaterialization is not null)
+        if (this.superEdgeMaterialization is not null)
         {
             ICodeGraphWriter codeGraphWriter2 = value.contents;
             value.contents = new MaterializedInferenceWriter(codeGraphWriter2);
         }
 
-        turtleWriterPoolPolicy.log(new global::DispatchSupport.TurtleWriterLogging.LogPoolCreation(value));
+        this.log(new global::DispatchSupport.TurtleWriterLogging.LogPoolCreation(value));
         return value.contents;
     }
 }

@@ -20,7 +20,6 @@ public sealed partial class WorkspaceGraphMetricsStringBuilder
     int width = FSharpOption<int>.get_IsSome(maxWidth) ? maxWidth.Value : 180;
     Tababular.Hints Hints = new Tababular.Hints();
     Hints.MaxTableWidth = new int?(width);
-    Tababular.Hints hints = Hints;
-    return new Tababular.TableFormatter(hints).FormatObjects((object) this.metrics);
+    return new Tababular.TableFormatter(Hints).FormatObjects((object) this.metrics);
   }
 }

@@ -84,10 +84,8 @@ public sealed class WorkspaceGraphStringMetric :
       return 0;
     int hash = 0;
     int num1 = -1640531527 + (this.CountValue.GetHashCode(comp) + (hash << 6) + (hash >> 2));
-    string subIndexKey = this.SubIndexKey;
-    int num2 = -1640531527 + ((subIndexKey != null ? subIndexKey.GetHashCode() : 0) + (num1 << 6) + (num1 >> 2));
-    string indexKey = this.IndexKey;
-    int hash1 = -1640531527 + ((indexKey != null ? indexKey.GetHashCode() : 0) + (num2 << 6) + (num2 >> 2));
+    int num2 = -1640531527 + ((this.SubIndexKey != null ? this.SubIndexKey.GetHashCode() : 0) + (num1 << 6) + (num1 >> 2));
+    int hash1 = -1640531527 + ((this.IndexKey != null ? this.IndexKey.GetHashCode() : 0) + (num2 << 6) + (num2 >> 2));
     return hash1;
   }
 

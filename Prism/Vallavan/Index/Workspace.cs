@@ -80,9 +80,8 @@ namespace Vallavan.Index;
         {
             get
             {
-                var completed = this.resolutionCompletions;
                 return getAllUnionCases<WorkspaceSymbolIndexResolutionPhase>()
-                    .All(completed.Contains);
+                    .All(this.resolutionCompletions.Contains);
             }
         }
 

@@ -205,10 +205,9 @@ namespace Vallavan.Syntax
     public FSharpOption<DataType> TryDataType(TypeId typeId)
     {
       IReadOnlyDictionary<TypeId, DataType> dataTypeByName = this.dataTypeByTypeId;
-      TypeId key = typeId;
 
       DataType value = null;
-      if (dataTypeByName.TryGetValue(key, out value))
+      if (dataTypeByName.TryGetValue(typeId, out value))
       {
         return FSharpOption<DataType>.Some(value);
       }

@@ -189,13 +189,12 @@ public sealed partial record class AppExpression
 
     public Microsoft.FSharp.Core.FSharpValueOption<string> TryFullyEvaluatedString()
     {
-        var this2 = this;
         return Block.forall(FSharpFunc<AppExpressionSegment, bool>.FromConverter(static (AppExpressionSegment seg) => seg switch
         {
             AppExpressionSegment.Var { Item: { IsUnbound: true } } => false,
             _ => true,
         }), Segments)
-            ? Microsoft.FSharp.Core.FSharpValueOption<string>.NewValueSome(this2.ToEvaluatedString())
+            ? Microsoft.FSharp.Core.FSharpValueOption<string>.NewValueSome(this.ToEvaluatedString())
             : Microsoft.FSharp.Core.FSharpValueOption<string>.ValueNone;
     }
 }

@@ -291,9 +291,8 @@ namespace Vallavan.Workspace {
       return this.entries.Count;
     } }
     public bool IsBound { get {
-      var value = this;
-      var properties = value.Properties;
-      return global::Microsoft.FSharp.Collections.SeqModule.ForAll<global::Vallavan.Workspace.AppProperty>((global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.AppProperty, bool>)new global::Support.DirectoryParserCache.PropertyBoundPredicate<T>(value), properties);
+      var properties = this.Properties;
+      return global::Microsoft.FSharp.Collections.SeqModule.ForAll<global::Vallavan.Workspace.AppProperty>((global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.AppProperty, bool>)new global::Support.DirectoryParserCache.PropertyBoundPredicate<T>(this), properties);
     } }
     public global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Workspace.AppProperty> Properties{ get {
       return this.entries.Keys;
@@ -302,9 +301,8 @@ namespace Vallavan.Workspace {
       return this.entries.ContainsKey(property);
     }
     public global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.AppPropertyValue<T>> TryFind(global::Vallavan.Workspace.AppProperty property) {
-      var match = this.entries;
       global::Vallavan.Workspace.AppPropertyValue<T> value = null;
-      return (match.TryGetValue(property, out value) ? global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.AppPropertyValue<T>>.Some(value) : null);
+      return (this.entries.TryGetValue(property, out value) ? global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.AppPropertyValue<T>>.Some(value) : null);
     }
     public bool Equals(global::Vallavan.Workspace.AppPropertyMap<T> obj) {
       return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(this.entries, obj.entries);

@@ -235,8 +235,7 @@ public class CriticalModuleError :
                 item = ((!(_conflict is VersionConstraintsConflict.MultipleExactVersions)) ? "Unconstrained (expected at least one version constraint)" : "Multiple exact versions");
             }
 
-            string message = item;
-            return global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<string>(new global::Microsoft.FSharp.Core.PrintfFormat<string, global::Microsoft.FSharp.Core.Unit, string, string, System.Tuple<ModuleRef, string>>("Dependency version conflict for dependency on %P(): %P()", new object[] { _dependencyModuleId, message }, null));
+            return global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<string>(new global::Microsoft.FSharp.Core.PrintfFormat<string, global::Microsoft.FSharp.Core.Unit, string, string, System.Tuple<ModuleRef, string>>("Dependency version conflict for dependency on %P(): %P()", new object[] { _dependencyModuleId, item }, null));
         }
 
         if (IsEmptyWorkspace)

@@ -137,12 +137,11 @@ public readonly partial struct DependencyAppProperty : System.IEquatable<global:
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.DependencyAppProperty, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.DependencyAppProperty, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Vallavan.Workspace.DependencyAppProperty>("%+A")).Invoke(this);
     }
     public int CompareTo(global::Vallavan.Workspace.DependencyAppProperty obj) {
-        int _tag = this._tag;
         int tag = obj._tag;
-        if (_tag == tag) {
+        if (this._tag == tag) {
             return 0;
         }
-        return _tag - tag;
+        return this._tag - tag;
     }
 
     public int CompareTo(object obj) {
@@ -151,12 +150,11 @@ public readonly partial struct DependencyAppProperty : System.IEquatable<global:
 
     public int CompareTo(object obj, System.Collections.IComparer comp) {
         global::Vallavan.Workspace.DependencyAppProperty other = (global::Vallavan.Workspace.DependencyAppProperty)obj;
-        int _tag = this._tag;
         int tag = other._tag;
-        if (_tag == tag) {
+        if (this._tag == tag) {
             return 0;
         }
-        return _tag - tag;
+        return this._tag - tag;
     }
 
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
@@ -168,9 +166,8 @@ public readonly partial struct DependencyAppProperty : System.IEquatable<global:
     }
 
     public bool Equals(global::Vallavan.Workspace.DependencyAppProperty obj, System.Collections.IEqualityComparer comp) {
-        int thisTag = _tag;
         int otherTag = obj._tag;
-        return thisTag == otherTag;
+        return _tag == otherTag;
     }
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) {

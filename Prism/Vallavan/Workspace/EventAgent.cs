@@ -123,8 +123,7 @@ namespace Vallavan.Workspace
         this.agent.Post(EventAgentMessage<T>.NewTrigger(data));
         return;
       }
-      FSharpOption<System.TimeSpan> timeoutTyped1 = timeout;
-      var timeoutValue = timeoutTyped1.Value;
+      var timeoutValue = timeout.Value;
       this.agent.TryPostAndReply<Unit>(new Support.EventAgentClosures.TriggerReplyMessage<T>(data), FSharpOption<int>.Some((int)timeoutValue.TotalMilliseconds));
     }
 
@@ -134,21 +133,18 @@ namespace Vallavan.Workspace
       {
         return this.agent.PostAndAsyncReply<Unit>(new Support.EventAgentClosures.TriggerAsyncMessage<T>(data), null);
       }
-      FSharpOption<System.TimeSpan> timeoutTyped1 = timeout;
-      var timeoutValue = timeoutTyped1.Value;
+      var timeoutValue = timeout.Value;
       return FSharpAsync.Ignore<FSharpOption<Unit>>(this.agent.PostAndTryAsyncReply<Unit>(new Support.EventAgentClosures.TriggerAsyncTimeoutMessage<T>(data), FSharpOption<int>.Some((int)timeoutValue.TotalMilliseconds)));
     }
 
     public ValueTask StopAsync()
     {
-      var agentTyped1 = this;
-      return this.usage.DisposeAsync(new Support.EventAgentClosures.StopAgent<T>(agentTyped1), null);
+      return this.usage.DisposeAsync(new Support.EventAgentClosures.StopAgent<T>(this), null);
     }
 
     ValueTask IAsyncDisposable.DisposeAsync()
     {
-      var __ = this;
-      return __.StopAsync();
+      return this.StopAsync();
     }
 
     IDisposable IObservable<T>.Subscribe(IObserver<T> observer)
@@ -162,14 +158,12 @@ namespace Vallavan.Workspace
 
      FSharpAsync<IDisposable> IEventAgent<T>.Subscribe(FSharpFunc<T, Unit> handler)
     {
-      var agentTyped1 = this;
-      return agentTyped1.agent.PostAndAsyncReply<IDisposable>(new Support.EventAgentClosures.SubscribeMessage<T>(handler), null);
+      return this.agent.PostAndAsyncReply<IDisposable>(new Support.EventAgentClosures.SubscribeMessage<T>(handler), null);
     }
 
      FSharpAsync<IDisposable> IEventAgent<T>.Subscribe(FSharpFunc<T, FSharpAsync<Unit>> handler)
     {
-      var agentTyped1 = this;
-      return agentTyped1.agent.PostAndAsyncReply<IDisposable>(new Support.EventAgentClosures.SubscribeAsyncMessage<T>(handler), null);
+      return this.agent.PostAndAsyncReply<IDisposable>(new Support.EventAgentClosures.SubscribeAsyncMessage<T>(handler), null);
     }
 
      FSharpAsync<Unit> IEventAgent<T>.Cycle => this.agent.PostAndAsyncReply<Unit>(Support.EventAgentClosures.InterfaceCycleMessage<T>.Instance, null);

@@ -108,8 +108,7 @@ namespace Vallavan.Workspace
                 case EventAgentMessage<T>.Subscribe subscribe:
                     var id = System.Threading.Interlocked.Increment(ref lastHandlerId);
                     handlers.Add(new(id, subscribe.item1));
-                    var self = agent;
-                    subscribe.item2.Reply(System.Reactive.Disposables.Disposable.Create(() => self.Post(EventAgentMessage<T>.NewUnsubscribe(id))));
+                    subscribe.item2.Reply(System.Reactive.Disposables.Disposable.Create(() => agent.Post(EventAgentMessage<T>.NewUnsubscribe(id))));
                     return builder.Zero();
                 case EventAgentMessage<T>.Unsubscribe unsubscribe:
                     handlers.RemoveAll(h => h.Key == unsubscribe.item);
@@ -184,8 +183,7 @@ namespace Vallavan.Workspace
             switch (msg)
             {
                 case EventCollectorMessage<TEvent, TSnapshot>.Start start:
-                    var self = agent;
-                    return builder.Bind(options.Agent.Subscribe(FuncConvert.FromAction<TEvent>(e => self.Post(EventCollectorMessage<TEvent, TSnapshot>.NewEvent(e)))),
+                    return builder.Bind(options.Agent.Subscribe(FuncConvert.FromAction<TEvent>(e => agent.Post(EventCollectorMessage<TEvent, TSnapshot>.NewEvent(e)))),
                         FuncConvert.FromFunc<IDisposable, FSharpAsync<Unit>>(s => { subscription = s; start.item.Reply(null); return builder.Zero(); }));
                 case EventCollectorMessage<TEvent, TSnapshot>.Event e:
                     var next = options.Accumulator.Invoke(e.item).Invoke(accumulated);

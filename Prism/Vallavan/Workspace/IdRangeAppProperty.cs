@@ -69,12 +69,11 @@ public readonly partial struct IdRangeAppProperty : System.IEquatable<global::Va
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.IdRangeAppProperty, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.IdRangeAppProperty, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Vallavan.Workspace.IdRangeAppProperty>("%+A")).Invoke(this);
     }
     public int CompareTo(global::Vallavan.Workspace.IdRangeAppProperty obj) {
-        int _tag = this._tag;
         int tag = obj._tag;
-        if (_tag == tag) {
+        if (this._tag == tag) {
             return 0;
         }
-        return _tag - tag;
+        return this._tag - tag;
     }
 
     public int CompareTo(object obj) {
@@ -83,12 +82,11 @@ public readonly partial struct IdRangeAppProperty : System.IEquatable<global::Va
 
     public int CompareTo(object obj, System.Collections.IComparer comp) {
         global::Vallavan.Workspace.IdRangeAppProperty other = (global::Vallavan.Workspace.IdRangeAppProperty)obj;
-        int _tag = this._tag;
         int tag = other._tag;
-        if (_tag == tag) {
+        if (this._tag == tag) {
             return 0;
         }
-        return _tag - tag;
+        return this._tag - tag;
     }
 
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
@@ -100,9 +98,8 @@ public readonly partial struct IdRangeAppProperty : System.IEquatable<global::Va
     }
 
     public bool Equals(global::Vallavan.Workspace.IdRangeAppProperty obj, System.Collections.IEqualityComparer comp) {
-        int thisTag = _tag;
         int otherTag = obj._tag;
-        return thisTag == otherTag;
+        return _tag == otherTag;
     }
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) {

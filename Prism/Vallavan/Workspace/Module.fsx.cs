@@ -18,8 +18,7 @@ namespace Vallavan.Workspace
         {
             Guid ownId=@this.id,
              dependencyId=dependency.moduleId;
-            Guid current=ownId;
-            if((current.Equals(dependencyId))==true) throw new Exception("Module cannot have a dependency to itself.");
+            if((ownId.Equals(dependencyId))==true) throw new Exception("Module cannot have a dependency to itself.");
             if( SetModule.Exists(ModuleExtensions.RedundantDependencyPredicate.New(dependency),@this.dependencies)==true) throw new Exception("Module cannot have a redundant dependency.");
             return new Module(@this.property0,@this.id,@this.name,@this.publisher,@this.property4,@this.property5,@this.version,@this.property7,@this.property8,@this.property9,@this.property10,@this.property11,@this.dependencies.Add(dependency),@this.property13,@this.applicationVersion,@this.property15,@this.showMyCode,@this.resourceExposurePolicy,@this.target,@this.property19,@this.property20,@this.property21,@this.property22,@this.property23,@this.property24,@this.property25,@this.minimumVersion,@this.propagateDependencies,@this.property28,@this.property29,@this.property30,@this.property31,@this.property32,@this.property33,@this.property34,@this.property35,@this.property36,@this.property37);
         }
@@ -31,16 +30,14 @@ namespace Vallavan.Workspace
         {
             Guid moduleId=module.id,
              systemId=Support.BuiltInModuleCatalog.SystemModuleData.Value.id;
-            Guid current=moduleId;
-            return Operators.op_Inequality(current.Equals(systemId),true)&&((module.applicationVersion)!=null);
+            return Operators.op_Inequality(moduleId.Equals(systemId),true)&&((module.applicationVersion)!=null);
         }
         public static FSharpOption<VersionConstraint> GetVersionConstraint(Module module)
         {
             var versionOption=module.applicationVersion;
             if((versionOption)!=null)
             {
-                var someVersion=versionOption;
-                var versionText=someVersion.Value;
+                var versionText=versionOption.Value;
                 global::System.Version parsed=null;
                 if(global::System.Version.TryParse(versionText,out parsed))
                 {
@@ -60,8 +57,7 @@ namespace Vallavan.Workspace
         {
             Guid moduleId=module.id,
              systemId=Support.BuiltInModuleCatalog.SystemModuleData.Value.id;
-            Guid current=moduleId;
-            return (Operators.op_Inequality(current.Equals(systemId),true)&&((module.applicationVersion)!=null))?(WithDependency(module,new ModuleDependency(
+            return (Operators.op_Inequality(moduleId.Equals(systemId),true)&&((module.applicationVersion)!=null))?(WithDependency(module,new ModuleDependency(
              Support.BuiltInModuleCatalog.SystemModuleData.Value.dependency.Value.moduleId,
              Support.BuiltInModuleCatalog.SystemModuleData.Value.dependency.Value.moduleName,
              Support.BuiltInModuleCatalog.SystemModuleData.Value.dependency.Value.publisherName,
@@ -77,18 +73,16 @@ namespace Vallavan.Workspace
             var policy=module.resourceExposurePolicy;
             if((showMyCode)!=null)
             {
-                var someShowMyCode=showMyCode;
                 if((policy)!=null)
                 {
-                    var somePolicy=policy;
-                    var showMyCodeValue=someShowMyCode.Value;
-                    var policyValue=somePolicy.Value;
+                    var showMyCodeValue=showMyCode.Value;
+                    var policyValue=policy.Value;
                     var includeSource=policyValue.includeSourceInSymbolFile;
                     return (includeSource)!=null?(includeSource.Value):(showMyCodeValue);
                 }
                 else
                 {
-                    var onlyShowMyCode=someShowMyCode.Value;
+                    var onlyShowMyCode=showMyCode.Value;
                     return onlyShowMyCode;
                 }
             }
@@ -136,8 +130,7 @@ namespace Vallavan.Workspace
                 var idRef=( moduleRef)as ModuleRef.ModuleId;
                 var refId=idRef.item;
                 var ownId=@this.id;
-                Guid current=refId;
-                return current.Equals(ownId);
+                return refId.Equals(ownId);
             }
         }
         public static ModuleTarget GetDefaultTarget(Module module)
@@ -155,8 +148,7 @@ namespace Vallavan.Workspace
             var versionOption=module.minimumVersion;
             if((versionOption)!=null)
             {
-                var someVersion=versionOption;
-                var versionText=someVersion.Value;
+                var versionText=versionOption.Value;
                 global::System.Version parsed=null;
                 if(global::System.Version.TryParse(versionText,out parsed))
                 {
@@ -191,8 +183,7 @@ namespace Vallavan.Workspace
             var versionConstraint=GetDependencyVersionConstraint(@this);
             if((versionConstraint)!=null)
             {
-                var someConstraint=versionConstraint;
-                someConstraint.Value.Write(writer);
+                versionConstraint.Value.Write(writer);
             }
             else
             {
@@ -216,8 +207,7 @@ namespace Vallavan.Workspace
             var magic=dependency.magicScope;
             if((magic)!=null)
             {
-                var someMagic=magic;
-                var tag=someMagic.Value.Tag;
+                var tag=magic.Value.Tag;
                 switch(tag)
                 {
                     case 0:
@@ -240,8 +230,7 @@ namespace Vallavan.Workspace
             {
                 Guid existingId=d.moduleId,
                  newId=dependency.moduleId;
-                Guid current=existingId;
-                if((current.Equals(newId))==true)
+                if((existingId.Equals(newId))==true)
                 {
                     return Operators.Equals(d.magicScope,dependency.magicScope);
                 }
@@ -262,8 +251,7 @@ namespace Vallavan.Workspace
             {
                 Guid dependencyId=dep.moduleId,
                  systemId=Support.BuiltInModuleCatalog.SystemModuleData.Value.id;
-                Guid current=dependencyId;
-                return current.Equals(systemId);
+                return dependencyId.Equals(systemId);
             }
             public static readonly ApplicationDependencyPredicate Instance=new ApplicationDependencyPredicate();
         }
@@ -274,8 +262,7 @@ namespace Vallavan.Workspace
             public override Boolean Invoke(ModuleDependency dep)
             {
                 Guid dependencyId=dep.moduleId;
-                Guid current=dependencyId;
-                return current.Equals(moduleId);
+                return dependencyId.Equals(moduleId);
             }
             public static ModuleIdPredicate New(Guid moduleId)
             {
@@ -290,8 +277,7 @@ namespace Vallavan.Workspace
             public override Boolean Invoke(ModuleDependency dep)
             {
                 Guid dependencyId=dep.moduleId;
-                Guid current=dependencyId;
-                if((current.Equals(moduleId))==true)
+                if((dependencyId.Equals(moduleId))==true)
                 {
                     return check.Invoke(dep);
                 }
@@ -317,8 +303,7 @@ namespace Vallavan.Workspace
                 var magic=@this.magicScope;
                 if((magic)!=null)
                 {
-                    var someMagic=magic;
-                    switch(someMagic.Value.Tag)
+                    switch(magic.Value.Tag)
                     {
                         case 2:
                             writer.Eq("DependencyMagic","System");

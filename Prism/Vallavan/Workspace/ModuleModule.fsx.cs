@@ -84,12 +84,10 @@ namespace Vallavan.Workspace
             var targetParsed=TryParseVersion(targetVersion);
             if((sourceParsed)!=null)
             {
-                var someSource=sourceParsed;
                 if((targetParsed)!=null)
                 {
-                    var someTarget=targetParsed;
-                    var target=someTarget.Value;
-                    var source=someSource.Value;
+                    var target=targetParsed.Value;
+                    var source=sourceParsed.Value;
                     return (source.Major)==(target.Major);
                 }
                 else

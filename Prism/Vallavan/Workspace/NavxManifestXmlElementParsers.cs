@@ -167,8 +167,6 @@ public static class NavxManifestXmlElementParsers {
 
         FSharpOption<System.Uri> item1 = XmlHelpers.optional<System.Uri>(XmlHelpers.xparse<System.Uri>(XmlHelpers.xattr(xo, property), NavxManifestXmlElementParsers.UriStringParserH.Instance));
 
-        System.Xml.Linq.XElement element = xo;
-
         sourceProperty = SourceAppProperty.Commit;
 
         switch (sourceProperty.Tag) {
@@ -185,7 +183,7 @@ public static class NavxManifestXmlElementParsers {
 
         property = of;
 
-        return new ModuleCommit(item1, XmlHelpers.optional<string>(XmlHelpers.xstr(element, property)));
+        return new ModuleCommit(item1, XmlHelpers.optional<string>(XmlHelpers.xstr(xo, property)));
     }
 
     [System.Serializable]

@@ -112,9 +112,8 @@ public class PackageCacheProcessingStatus : IEquatable<PackageCacheProcessingSta
         {
             if (obj != null)
             {
-                int num = this._tag;
                 int tag = obj._tag;
-                return num == tag && GenericOperators.StatusEqualsUsing(this, obj, comp, null);
+                return this._tag == tag && GenericOperators.StatusEqualsUsing(this, obj, comp, null);
             }
             return false;
         }

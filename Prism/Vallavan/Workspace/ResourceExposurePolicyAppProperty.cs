@@ -86,12 +86,11 @@ public readonly partial struct ResourceExposurePolicyAppProperty : System.IEquat
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ResourceExposurePolicyAppProperty, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ResourceExposurePolicyAppProperty, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Vallavan.Workspace.ResourceExposurePolicyAppProperty>("%+A")).Invoke(this);
     }
     public int CompareTo(global::Vallavan.Workspace.ResourceExposurePolicyAppProperty obj) {
-        int _tag = this._tag;
         int tag = obj._tag;
-        if (_tag == tag) {
+        if (this._tag == tag) {
             return 0;
         }
-        return _tag - tag;
+        return this._tag - tag;
     }
 
     public int CompareTo(object obj) {
@@ -100,12 +99,11 @@ public readonly partial struct ResourceExposurePolicyAppProperty : System.IEquat
 
     public int CompareTo(object obj, System.Collections.IComparer comp) {
         global::Vallavan.Workspace.ResourceExposurePolicyAppProperty other = (global::Vallavan.Workspace.ResourceExposurePolicyAppProperty)obj;
-        int _tag = this._tag;
         int tag = other._tag;
-        if (_tag == tag) {
+        if (this._tag == tag) {
             return 0;
         }
-        return _tag - tag;
+        return this._tag - tag;
     }
 
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
@@ -117,9 +115,8 @@ public readonly partial struct ResourceExposurePolicyAppProperty : System.IEquat
     }
 
     public bool Equals(global::Vallavan.Workspace.ResourceExposurePolicyAppProperty obj, System.Collections.IEqualityComparer comp) {
-        int thisTag = _tag;
         int otherTag = obj._tag;
-        return thisTag == otherTag;
+        return _tag == otherTag;
     }
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) {

@@ -131,10 +131,9 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
     {
       if (obj != null)
       {
-        int num1 = this._tag;
         int num2 = obj._tag;
 
-        return num1 == num2 ? 0 : num1 - num2;
+        return this._tag == num2 ? 0 : this._tag - num2;
       }
 
       return 1;
@@ -159,10 +158,9 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
     {
       if (obj2 != null)
       {
-        int num1 = this._tag;
         int num2 = obj2._tag;
 
-        return num1 == num2 ? 0 : num1 - num2;
+        return this._tag == num2 ? 0 : this._tag - num2;
       }
 
       return 1;
@@ -193,10 +191,9 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
     {
       if (obj != null)
       {
-        int num1 = this._tag;
         int num2 = obj._tag;
 
-        return num1 == num2;
+        return this._tag == num2;
       }
 
       return false;
@@ -207,11 +204,10 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
 
   public bool Equals(object obj, System.Collections.IEqualityComparer comp)
   {
-    WorkspaceAgentState obj2 = this;
     WorkspaceAgentState workspaceAgentState = obj as WorkspaceAgentState;
 
     if (workspaceAgentState != null)
-      return obj2.Equals(workspaceAgentState, comp);
+      return this.Equals(workspaceAgentState, comp);
 
     return false;
   }
@@ -220,11 +216,10 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
   {
     get
     {
-      WorkspaceAgentState obj = this;
       WorkspaceAgentState stopped = WorkspaceAgentState.Stopped;
       System.Collections.IEqualityComparer genericEqualityComparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer;
 
-      return obj.Equals(stopped, genericEqualityComparer);
+      return this.Equals(stopped, genericEqualityComparer);
     }
   }
 
@@ -239,11 +234,10 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
       case 4:
         return this.Tag == 1;
       default:
-        WorkspaceAgentState obj = this;
         WorkspaceAgentState stopped = WorkspaceAgentState.Stopped;
         System.Collections.IEqualityComparer genericEqualityComparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer;
 
-        return !obj.Equals(stopped, genericEqualityComparer);
+        return !this.Equals(stopped, genericEqualityComparer);
     }
   }
 
@@ -253,10 +247,9 @@ internal sealed class WorkspaceAgentState : System.IEquatable<WorkspaceAgentStat
     {
       if (obj != null)
       {
-        int num1 = this._tag;
         int num2 = obj._tag;
 
-        return num1 == num2;
+        return this._tag == num2;
       }
 
       return false;

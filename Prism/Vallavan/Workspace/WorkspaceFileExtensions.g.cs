@@ -268,17 +268,15 @@ public static partial class WorkspaceFileExtensions
       position1 = new Vallavan.Syntax.Position(0, 0, 0, 0);
     else
       position1 = first.Value;
-    Vallavan.Syntax.Position startPos = position1;
 
     FSharpOption<Vallavan.Syntax.Position> last = Block.tryLast<Vallavan.Syntax.Position>(positions);
     Vallavan.Syntax.Position position2;
     if (last == null)
-      position2 = startPos;
+      position2 = position1;
     else
       position2 = last.Value;
 
-    Vallavan.Syntax.Position stopPos = position2;
-    return new AlObjectInfo(this1.IdReference, this1.NameReference, fileStamp, startPos, stopPos, FSharpOption<AlObject>.Some(this1));
+    return new AlObjectInfo(this1.IdReference, this1.NameReference, fileStamp, position1, position2, FSharpOption<AlObject>.Some(this1));
   }
 
   [Serializable()]

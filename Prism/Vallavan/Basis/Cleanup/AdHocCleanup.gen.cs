@@ -24,21 +24,18 @@ public sealed partial class AdHocCleanup
 
   public FSharpList<TaggedDisposeAction<string>> Build()
   {
-    var tmp0 = this;
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
-    return tmp0.buildUnguarded();
+    return this.buildUnguarded();
   }
 
   public void ExecuteSync([global::Microsoft.FSharp.Core.OptionalArgumentAttribute] FSharpOption<bool> ensureSuccess)
   {
-    var tmp0 = this.usage;
-    tmp0.DisposeSync(new global::App.SuspendableEvents.ValueTaskBridge.CleanupThunk(this, ensureSuccess));
+    this.usage.DisposeSync(new global::App.SuspendableEvents.ValueTaskBridge.CleanupThunk(this, ensureSuccess));
   }
 
   public global::System.Threading.Tasks.Task ExecuteAsync([global::Microsoft.FSharp.Core.OptionalArgumentAttribute] FSharpOption<bool> ensureSuccess)
   {
-    var tmp0 = this.usage;
-    var tmp1 = tmp0.DisposeAsync(
+    var tmp1 = this.usage.DisposeAsync(
       new global::App.SuspendableEvents.ValueTaskBridge.CleanupTaskThunk(this, ensureSuccess),
       (FSharpOption<Serilog.ILogger>)null);
     return tmp1.AsTask();
@@ -57,46 +54,41 @@ public sealed partial class AdHocCleanup
 
   public global::Vallavan.Basis.Cleanup.AdHocCleanup AddDisposable(global::System.IDisposable resource)
   {
-    var tmp0 = this;
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
     global::System.ArgumentNullException.ThrowIfNull(resource);
     var tmp1 = global::Vallavan.Basis.Cleanup.DisposeAction.NewDisposable(resource);
-    return tmp0.Add(tmp1, null);
+    return this.Add(tmp1, null);
   }
 
   public global::Vallavan.Basis.Cleanup.AdHocCleanup AddSync(FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> action)
   {
-    var tmp0 = this;
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
     var tmp1 = global::Vallavan.Basis.Cleanup.DisposeAction.NewSync(action);
-    return tmp0.Add(tmp1, null);
+    return this.Add(tmp1, null);
   }
 
   public global::Vallavan.Basis.Cleanup.AdHocCleanup AddAsync(FSharpAsync<Microsoft.FSharp.Core.Unit> action)
   {
-    var tmp0 = this;
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
     var tmp1 = global::Vallavan.Basis.Cleanup.DisposeAction.NewAsync(action);
-    return tmp0.Add(tmp1, null);
+    return this.Add(tmp1, null);
   }
 
   public global::Vallavan.Basis.Cleanup.AdHocCleanup AddAsyncDisposable(global::System.IAsyncDisposable resource)
   {
-    var tmp0 = this;
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
     var tmp1 = global::Vallavan.Basis.Cleanup.DisposeAction.NewAsyncDisposable(resource);
-    return tmp0.Add(tmp1, null);
+    return this.Add(tmp1, null);
   }
 
   public global::Vallavan.Basis.Cleanup.AdHocCleanup AddCancellationTokenSource(
     global::System.Threading.CancellationTokenSource cts,
     bool cancel)
   {
-    var tmp0 = this;
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
     FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> tmp1 = new global::App.SuspendableEvents.ValueTaskBridge.CancelSourceOnDispose(cts, cancel);
     var tmp2 = global::Vallavan.Basis.Cleanup.DisposeAction.NewSync(tmp1);
-    return tmp0.Add(tmp2, null);
+    return this.Add(tmp2, null);
   }
 
   internal FSharpList<TaggedDisposeAction<string>> buildUnguarded()

@@ -175,8 +175,7 @@ namespace Vallavan.Basis.Cleanup
             string a;
             if (objectName is not null)
             {
-                FSharpOption<string> owner = objectName;
-                string value = owner.Value;
+                string value = objectName.Value;
                 a = value;
             }
             else

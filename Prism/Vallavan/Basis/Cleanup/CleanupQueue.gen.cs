@@ -46,10 +46,8 @@ public sealed partial class CleanupQueue<T> : global::System.IDisposable, global
   public void Add(TaggedDisposeAction<T> action)
   {
     this.usage.Guard(FSharpOption<string>.Some(this.descriptor));
-    var tmp0 = this.actions;
-    var obj1 = this.synchronizationContext;
-    var tmp1 = (obj1 != null && obj1.Value != null) ? new TaggedDisposeAction<T>(action.tag, action.action, obj1.Value) : action;
-    tmp0.Enqueue(tmp1);
+    var tmp1 = (this.synchronizationContext != null && this.synchronizationContext.Value != null) ? new TaggedDisposeAction<T>(action.tag, action.action, this.synchronizationContext.Value) : action;
+    this.actions.Enqueue(tmp1);
   }
 
   public FSharpAsync<Microsoft.FSharp.Core.Unit> DisposeAsync() => global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new global::App.SuspendableEvents.CleanupAsyncHelpers.DisposeQueueStep<T>(this));
@@ -58,15 +56,13 @@ public sealed partial class CleanupQueue<T> : global::System.IDisposable, global
 
   void IDisposable.Dispose()
   {
-    var tmp0 = this;
-    var tmp1 = tmp0.DisposeAsync();
+    var tmp1 = this.DisposeAsync();
     FSharpAsync.RunSynchronously<Microsoft.FSharp.Core.Unit>(tmp1, (FSharpOption<int>)null, (FSharpOption<global::System.Threading.CancellationToken>)null);
   }
 
   global::System.Threading.Tasks.ValueTask IAsyncDisposable.DisposeAsync()
   {
-    var tmp0 = this;
-    var tmp1 = tmp0.DisposeAsync();
+    var tmp1 = this.DisposeAsync();
     var tmp2 = FSharpAsync.StartAsTask<Microsoft.FSharp.Core.Unit>(tmp1, (FSharpOption<global::System.Threading.Tasks.TaskCreationOptions>)null, (FSharpOption<global::System.Threading.CancellationToken>)null);
     return new global::System.Threading.Tasks.ValueTask(tmp2);
   }

@@ -228,9 +228,8 @@ namespace Vallavan.Basis.XamlPath
         public int CompareTo(XamlPath obj)
         {
             IComparer genericComparer = LanguagePrimitives.GenericComparer;
-            FSharpList<XamlPathStep> head = this.steps;
             FSharpList<XamlPathStep> other = obj.steps;
-            return head.CompareTo(other, genericComparer);
+            return this.steps.CompareTo(other, genericComparer);
         }
 
         public int CompareTo(object obj)
@@ -241,9 +240,8 @@ namespace Vallavan.Basis.XamlPath
         public int CompareTo(object obj, IComparer comp)
         {
             XamlPath xamlPath = (XamlPath)obj;
-            FSharpList<XamlPathStep> head = this.steps;
             FSharpList<XamlPathStep> other = xamlPath.steps;
-            return head.CompareTo(other, comp);
+            return this.steps.CompareTo(other, comp);
         }
 
         public int GetHashCode(IEqualityComparer comp)
@@ -259,9 +257,8 @@ namespace Vallavan.Basis.XamlPath
 
         public bool Equals(XamlPath obj, IEqualityComparer comp)
         {
-            FSharpList<XamlPathStep> head = this.steps;
             FSharpList<XamlPathStep> other = obj.steps;
-            return head.Equals(other, comp);
+            return this.steps.Equals(other, comp);
         }
 
         public bool Equals(object obj, IEqualityComparer comp)

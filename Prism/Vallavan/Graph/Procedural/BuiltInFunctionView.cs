@@ -92,10 +92,8 @@ namespace Vallavan.Graph.Procedural
         {
             if (obj is BuiltInFunctionView view)
             {
-                BuiltInFunctionView @struct = view;
-                BuiltInFunctionView obj2 = @struct;
                 NodeView obj3 = nodeView;
-                return obj3.Equals(obj2.nodeView);
+                return obj3.Equals(view.nodeView);
             }
 
             return false;

@@ -87,16 +87,15 @@ namespace Vallavan.Graph.Procedural
         }
         public int CompareTo(MethodKind obj)
         {
-            int index = this._tag;
             int index2 = obj._tag;
 
-            if (index == index2)
+            if (this._tag == index2)
             {
                 return 0;
             }
             else
             {
-                return index - index2;
+                return this._tag - index2;
             }
         }
 
@@ -108,24 +107,21 @@ namespace Vallavan.Graph.Procedural
         public int CompareTo(object obj, global::System.Collections.IComparer comp)
         {
             MethodKind other = (MethodKind)obj;
-            int index = this._tag;
             int index2 = other._tag;
 
-            if (index == index2)
+            if (this._tag == index2)
             {
                 return 0;
             }
             else
             {
-                return index - index2;
+                return this._tag - index2;
             }
         }
 
         public int GetHashCode(global::System.Collections.IEqualityComparer comp)
         {
-            int index = this._tag;
-
-            return index;
+            return this._tag;
         }
 
         public override int GetHashCode()
@@ -135,10 +131,9 @@ namespace Vallavan.Graph.Procedural
 
         public bool Equals(MethodKind obj, global::System.Collections.IEqualityComparer comp)
         {
-            int index = this._tag;
             int index2 = obj._tag;
 
-            return index == index2;
+            return this._tag == index2;
         }
 
         public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
@@ -156,10 +151,9 @@ namespace Vallavan.Graph.Procedural
 
         public bool Equals(MethodKind obj)
         {
-            int index = this._tag;
             int index2 = obj._tag;
 
-            return index == index2;
+            return this._tag == index2;
         }
 
         public override bool Equals(object obj)

@@ -65,9 +65,8 @@ namespace Vallavan.Graph.Procedural
 
         public bool Equals(NodeView obj, IEqualityComparer comp)
         {
-            ProceduralModel obj2 = modelRef;
             ProceduralModel obj3 = obj.modelRef;
-            if (obj2.Equals(obj3, comp))
+            if (modelRef.Equals(obj3, comp))
             {
                 return nodeId == obj.nodeId;
             }

@@ -47,14 +47,12 @@ namespace Vallavan.Graph.Procedural
 
         public int CompareTo(ProceduralModelBuilderOptions obj)
         {
-            var impl = this;
-            if (impl is not null)
+            if (this is not null)
             {
                 if (!(obj is null))
                 {
-                    var commitId = impl.commitIdValue;
                     var otherCommitId = obj.commitIdValue;
-                    return (commitId > otherCommitId ? 1 : 0) - (commitId < otherCommitId ? 1 : 0);
+                    return (this.commitIdValue > otherCommitId ? 1 : 0) - (this.commitIdValue < otherCommitId ? 1 : 0);
                 }
 
                 return 1;
@@ -65,21 +63,18 @@ namespace Vallavan.Graph.Procedural
 
         public int CompareTo(object obj)
         {
-            var impl = this;
-            return impl.CompareTo((ProceduralModelBuilderOptions)obj);
+            return this.CompareTo((ProceduralModelBuilderOptions)obj);
         }
 
         public int CompareTo(object obj, IComparer comp)
         {
             var proceduralModelBuilderOptions2 = (ProceduralModelBuilderOptions)obj;
-            var proceduralModelBuilderOptions3 = this;
-            if (proceduralModelBuilderOptions3 is not null)
+            if (this is not null)
             {
                 if ((ProceduralModelBuilderOptions)obj is not null)
                 {
-                    var commitId = proceduralModelBuilderOptions3.commitIdValue;
                     var otherCommitId = proceduralModelBuilderOptions2.commitIdValue;
-                    return (commitId > otherCommitId ? 1 : 0) - (commitId < otherCommitId ? 1 : 0);
+                    return (this.commitIdValue > otherCommitId ? 1 : 0) - (this.commitIdValue < otherCommitId ? 1 : 0);
                 }
 
                 return 1;
@@ -90,11 +85,10 @@ namespace Vallavan.Graph.Procedural
 
         public int GetHashCode(IEqualityComparer comp)
         {
-            var proceduralModelBuilderOptions = this;
-            if (proceduralModelBuilderOptions is not null)
+            if (this is not null)
             {
                 var num = 0;
-                num = -1640531527 + (proceduralModelBuilderOptions.commitIdValue + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (this.commitIdValue + ((num << 6) + (num >> 2)));
                 return num;
             }
 
@@ -109,28 +103,24 @@ namespace Vallavan.Graph.Procedural
 
         public bool Equals(ProceduralModelBuilderOptions obj, IEqualityComparer comp)
         {
-            var proceduralModelBuilderOptions = this;
-            return proceduralModelBuilderOptions is not null ? !(obj is null) && proceduralModelBuilderOptions.commitIdValue == obj.commitIdValue : obj is null;
+            return this is not null ? !(obj is null) && this.commitIdValue == obj.commitIdValue : obj is null;
         }
 
         public bool Equals(object obj, IEqualityComparer comp)
         {
-            var curOption = this;
             var optionValue = obj as ProceduralModelBuilderOptions;
-            return optionValue is not null && curOption.Equals(optionValue, comp);
+            return optionValue is not null && this.Equals(optionValue, comp);
         }
 
         public bool Equals(ProceduralModelBuilderOptions obj)
         {
-            var proceduralModelBuilderOptions = this;
-            return proceduralModelBuilderOptions is not null ? !(obj is null) && proceduralModelBuilderOptions.commitIdValue == obj.commitIdValue : obj is null;
+            return this is not null ? !(obj is null) && this.commitIdValue == obj.commitIdValue : obj is null;
         }
 
         public sealed override bool Equals(object obj)
         {
-            var curOption = this;
             var optionValue = obj as ProceduralModelBuilderOptions;
-            return optionValue is not null && ((IEquatable<ProceduralModelBuilderOptions>)curOption).Equals(optionValue);
+            return optionValue is not null && ((IEquatable<ProceduralModelBuilderOptions>)this).Equals(optionValue);
         }
     }
 
@@ -179,13 +169,12 @@ namespace Vallavan.Graph.Procedural
 
         public void Add(ProceduralAtom atom)
         {
-            var thisModel = this;
             switch (atom.Tag)
             {
                 case 0:
                 {
                     var moduleIdData = (ProceduralAtom.ModuleId)atom;
-                    thisModel.moduleIds.Add(moduleIdData.item1, moduleIdData.item2);
+                    this.moduleIds.Add(moduleIdData.item1, moduleIdData.item2);
                     return;
                 }
                 case 1:
@@ -193,14 +182,14 @@ namespace Vallavan.Graph.Procedural
                     var objectSymbolData = (ProceduralAtom.ObjectSymbol)atom;
                     var symbol = objectSymbolData.item2;
                     var nodeId = objectSymbolData.item1;
-                    thisModel.objectSymbols.Add(nodeId, symbol);
-                    var flag = thisModel.alObjectsIndex.Add(nodeId);
+                    this.objectSymbols.Add(nodeId, symbol);
+                    var flag = this.alObjectsIndex.Add(nodeId);
                     return;
                 }
                 case 2:
                 {
                     var parentData = (ProceduralAtom.Parent)atom;
-                    thisModel.parents.Add(parentData.item1, parentData.item2);
+                    this.parents.Add(parentData.item1, parentData.item2);
                     return;
                 }
                 case 3:
@@ -208,8 +197,7 @@ namespace Vallavan.Graph.Procedural
                     var childData = (ProceduralAtom.Child)atom;
                     var childId = childData.item1;
                     var nodeId = childData.item2;
-                    var map = thisModel.children;
-                    thisModel.addOneToMany(map, childId, nodeId);
+                    this.addOneToMany(this.children, childId, nodeId);
                     return;
                 }
                 case 4:
@@ -217,8 +205,7 @@ namespace Vallavan.Graph.Procedural
                     var flowInData = (ProceduralAtom.FlowIn)atom;
                     var flowId = flowInData.item2;
                     var nodeId = flowInData.item1;
-                    var map = thisModel.flowIn;
-                    thisModel.addOneToMany(map, nodeId, flowId);
+                    this.addOneToMany(this.flowIn, nodeId, flowId);
                     return;
                 }
                 case 5:
@@ -226,26 +213,25 @@ namespace Vallavan.Graph.Procedural
                     var flowOutData = (ProceduralAtom.FlowOut)atom;
                     var flowId = flowOutData.item2;
                     var nodeId = flowOutData.item1;
-                    var map = thisModel.flowOut;
-                    thisModel.addOneToMany(map, nodeId, flowId);
+                    this.addOneToMany(this.flowOut, nodeId, flowId);
                     return;
                 }
                 case 6:
                 {
                     var positionData = (ProceduralAtom.Position)atom;
-                    thisModel.positions.Add(positionData.item1, positionData.item2);
+                    this.positions.Add(positionData.item1, positionData.item2);
                     return;
                 }
                 case 7:
                 {
                     var nameData = (ProceduralAtom.Name)atom;
-                    thisModel.names.Add(nameData.item1, nameData.item2);
+                    this.names.Add(nameData.item1, nameData.item2);
                     return;
                 }
                 case 8:
                 {
                     var methodKindData = (ProceduralAtom.MethodKind)atom;
-                    thisModel.methodKinds.Add(methodKindData.item1, methodKindData.item2);
+                    this.methodKinds.Add(methodKindData.item1, methodKindData.item2);
                     return;
                 }
                 case 9:
@@ -263,39 +249,39 @@ namespace Vallavan.Graph.Procedural
                     {
                         case 0:
                         {
-                            var flag = thisModel.modulesIndex.Add(nodeId);
+                            var flag = this.modulesIndex.Add(nodeId);
                             return;
                         }
                         case 1:
                         {
-                            var flag = thisModel.alObjectsIndex.Add(nodeId);
+                            var flag = this.alObjectsIndex.Add(nodeId);
                             return;
                         }
                         case 2:
                         {
-                            var flag = thisModel.proceduresIndex.Add(nodeId);
+                            var flag = this.proceduresIndex.Add(nodeId);
                             return;
                         }
                         case 3:
                         {
-                            var flag = thisModel.triggersIndex.Add(nodeId);
+                            var flag = this.triggersIndex.Add(nodeId);
                             return;
                         }
                         case 4:
                         {
-                            var flag = thisModel.declarationsIndex.Add(nodeId);
+                            var flag = this.declarationsIndex.Add(nodeId);
                             return;
                         }
                         case 5:
                             return;
                         case 6:
                         {
-                            var flag = thisModel.rimdsIndex.Add(nodeId);
+                            var flag = this.rimdsIndex.Add(nodeId);
                             return;
                         }
                         case 7:
                         {
-                            var flag = thisModel.userActionsIndex.Add(nodeId);
+                            var flag = this.userActionsIndex.Add(nodeId);
                             return;
                         }
                         case 8:
@@ -360,22 +346,19 @@ namespace Vallavan.Graph.Procedural
 
         void ICodeGraphWriter.StartWriteNode(NodeLabel label)
         {
-            var obj = this;
-            var nodeId = Interlocked.Increment(ref obj.nodeIds.nextId);
-            obj.currentNodeId = FSharpValueOption<int>.NewValueSome(nodeId);
-            var builder = obj.builder;
-            builder.labels.Add(nodeId, obj.asProcedural(label));
+            var nodeId = Interlocked.Increment(ref this.nodeIds.nextId);
+            this.currentNodeId = FSharpValueOption<int>.NewValueSome(nodeId);
+            this.builder.labels.Add(nodeId, this.asProcedural(label));
         }
 
         void ICodeGraphWriter.StartWriteEdge(int sourceId, EdgeLabel label, int targetId)
         {
-            var builder = this.builder;
             if (SemanticMeta.containsSubtypeEdgeLabels.Contains(label))
-                builder.AddParentChild(sourceId, targetId);
+                this.builder.AddParentChild(sourceId, targetId);
             else if (SemanticMeta.proceduralFlowSubtypeEdgeLabels.Contains(label))
-                builder.AddFlow(sourceId, targetId);
+                this.builder.AddFlow(sourceId, targetId);
             if (label == EdgeLabel.Annotation)
-                builder.AddAnnotation(sourceId, targetId);
+                this.builder.AddAnnotation(sourceId, targetId);
         }
 
         void ICodeGraphWriter.StopWriteEdge()
@@ -384,29 +367,25 @@ namespace Vallavan.Graph.Procedural
 
         int ICodeGraphWriter.StopWriteNode()
         {
-            var obj = this;
-            var value = obj.currentNodeId.Value;
-            obj.currentNodeId = FSharpValueOption<int>.ValueNone;
+            var value = this.currentNodeId.Value;
+            this.currentNodeId = FSharpValueOption<int>.ValueNone;
             return value;
         }
 
         void ICodeGraphWriter.WriteProperty(NodePropertyName name, object value)
         {
-            var obj = this;
             switch (name)
             {
                 case NodePropertyName.LocalKey:
                 {
                     var index = (int)value;
-                    var builder = obj.builder;
-                    builder.positions.Add(obj.currentNodeId.Value, index);
+                    this.builder.positions.Add(this.currentNodeId.Value, index);
                     return;
                 }
                 case NodePropertyName.Name:
                 {
                     var nameValue = (string)value;
-                    var builder = obj.builder;
-                    builder.names.Add(obj.currentNodeId.Value, nameValue);
+                    this.builder.names.Add(this.currentNodeId.Value, nameValue);
                     return;
                 }
             }

@@ -272,12 +272,11 @@ namespace Vallavan.Graph.Procedural
 
     public int CompareTo(global::Vallavan.Graph.Procedural.ProceduralNodeKind obj)
     {
-      int tag = this._tag;
       int otherTag = obj._tag;
-      if (tag == otherTag) {
+      if (this._tag == otherTag) {
         return 0;
       }
-      return tag - otherTag;
+      return this._tag - otherTag;
     }
 
     public int CompareTo(object obj)
@@ -288,12 +287,11 @@ namespace Vallavan.Graph.Procedural
     public int CompareTo(object obj, IComparer comp)
     {
       global::Vallavan.Graph.Procedural.ProceduralNodeKind other = (global::Vallavan.Graph.Procedural.ProceduralNodeKind)obj;
-      int tag = this._tag;
       int otherTag = other._tag;
-      if (tag == otherTag) {
+      if (this._tag == otherTag) {
         return 0;
       }
-      return tag - otherTag;
+      return this._tag - otherTag;
     }
 
     public int GetHashCode(IEqualityComparer comp)
@@ -308,9 +306,8 @@ namespace Vallavan.Graph.Procedural
 
     public bool Equals(global::Vallavan.Graph.Procedural.ProceduralNodeKind obj, IEqualityComparer comp)
     {
-      int tag = this._tag;
       int otherTag = obj._tag;
-      return tag == otherTag;
+      return this._tag == otherTag;
     }
 
     public bool Equals(object obj, IEqualityComparer comp)
@@ -324,9 +321,8 @@ namespace Vallavan.Graph.Procedural
 
     public bool Equals(global::Vallavan.Graph.Procedural.ProceduralNodeKind obj)
     {
-      int tag = this._tag;
       int otherTag = obj._tag;
-      return tag == otherTag;
+      return this._tag == otherTag;
     }
 
     public override bool Equals(object obj)

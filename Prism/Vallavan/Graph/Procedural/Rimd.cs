@@ -163,10 +163,9 @@ namespace Vallavan.Graph.Procedural
 
         public int CompareTo(Rimd obj)
         {
-            int index = this._tag;
             int index2 = obj._tag;
 
-            if (index == index2)
+            if (this._tag == index2)
             {
                 switch (this.Tag)
                 {
@@ -177,35 +176,32 @@ namespace Vallavan.Graph.Procedural
                     case 1:
                         {
                             var tmp = GenericComparer;
-                            ThreeValuedLogic item = this.item;
                             ThreeValuedLogic item2 = obj.item;
 
-                            return item.CompareTo(item2, tmp);
+                            return this.item.CompareTo(item2, tmp);
                         }
 
                     case 2:
                         {
                             var tmp = GenericComparer;
-                            ThreeValuedLogic item = this.item;
                             ThreeValuedLogic item2 = obj.item;
 
-                            return item.CompareTo(item2, tmp);
+                            return this.item.CompareTo(item2, tmp);
                         }
 
                     default:
                         {
                             var tmp = GenericComparer;
-                            ThreeValuedLogic item = this.item;
                             ThreeValuedLogic item2 = obj.item;
 
-                            return item.CompareTo(item2, tmp);
+                            return this.item.CompareTo(item2, tmp);
                         }
 
                 }
             }
             else
             {
-                return index - index2;
+                return this._tag - index2;
             }
         }
 
@@ -217,10 +213,9 @@ namespace Vallavan.Graph.Procedural
         public int CompareTo(object obj, global::System.Collections.IComparer comp)
         {
             Rimd other = (Rimd)obj;
-            int index = this._tag;
             int index2 = other._tag;
 
-            if (index == index2)
+            if (this._tag == index2)
             {
                 switch (this.Tag)
                 {
@@ -230,71 +225,63 @@ namespace Vallavan.Graph.Procedural
                         return 0;
                     case 1:
                         {
-                            ThreeValuedLogic item = this.item;
                             ThreeValuedLogic item2 = other.item;
 
-                            return item.CompareTo(item2, comp);
+                            return this.item.CompareTo(item2, comp);
                         }
 
                     case 2:
                         {
-                            ThreeValuedLogic item = this.item;
                             ThreeValuedLogic item2 = other.item;
 
-                            return item.CompareTo(item2, comp);
+                            return this.item.CompareTo(item2, comp);
                         }
 
                     default:
                         {
-                            ThreeValuedLogic item = this.item;
                             ThreeValuedLogic item2 = other.item;
 
-                            return item.CompareTo(item2, comp);
+                            return this.item.CompareTo(item2, comp);
                         }
 
                 }
             }
             else
             {
-                return index - index2;
+                return this._tag - index2;
             }
         }
 
         public int GetHashCode(global::System.Collections.IEqualityComparer comp)
         {
-            int index = this._tag;
-
             switch (this.Tag)
             {
                 case 0:
                     return 0;
                 case 4:
-                    return index;
+                    return this._tag;
                 case 1:
                     {
                         int num = 1;
                         int num2 = -1640531527;
-                        ThreeValuedLogic item = this.item;
 
-                        return num2 + (item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+                        return num2 + (this.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
                     }
 
                 case 2:
                     {
                         int num = 2;
                         int num2 = -1640531527;
-                        ThreeValuedLogic item = this.item;
 
-                        return num2 + (item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+                        return num2 + (this.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
                     }
 
                 default:
                     {
                         int num = 3;
                         int num2 = -1640531527;
-                        ThreeValuedLogic item = this.item;
 
-                        return num2 + (item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+                        return num2 + (this.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
                     }
 
             }
@@ -307,10 +294,9 @@ namespace Vallavan.Graph.Procedural
 
         public bool Equals(Rimd obj, global::System.Collections.IEqualityComparer comp)
         {
-            int index = this._tag;
             int index2 = obj._tag;
 
-            if (index == index2)
+            if (this._tag == index2)
             {
                 switch (this.Tag)
                 {
@@ -321,30 +307,27 @@ namespace Vallavan.Graph.Procedural
                     case 1:
                         {
                             {
-                                ThreeValuedLogic item = this.item;
                                 ThreeValuedLogic item2 = obj.item;
 
-                                return item.Equals(item2, comp);
+                                return this.item.Equals(item2, comp);
                             }
                         }
 
                     case 2:
                         {
                             {
-                                ThreeValuedLogic item = this.item;
                                 ThreeValuedLogic item2 = obj.item;
 
-                                return item.Equals(item2, comp);
+                                return this.item.Equals(item2, comp);
                             }
                         }
 
                     default:
                         {
                             {
-                                ThreeValuedLogic item = this.item;
                                 ThreeValuedLogic item2 = obj.item;
 
-                                return item.Equals(item2, comp);
+                                return this.item.Equals(item2, comp);
                             }
                         }
 
@@ -371,10 +354,9 @@ namespace Vallavan.Graph.Procedural
 
         public bool Equals(Rimd obj)
         {
-            int index = this._tag;
             int index2 = obj._tag;
 
-            if (index == index2)
+            if (this._tag == index2)
             {
                 switch (this.Tag)
                 {
@@ -385,30 +367,27 @@ namespace Vallavan.Graph.Procedural
                     case 1:
                         {
                             {
-                                ThreeValuedLogic item = this.item;
                                 ThreeValuedLogic item2 = obj.item;
 
-                                return item.Equals(item2);
+                                return this.item.Equals(item2);
                             }
                         }
 
                     case 2:
                         {
                             {
-                                ThreeValuedLogic item = this.item;
                                 ThreeValuedLogic item2 = obj.item;
 
-                                return item.Equals(item2);
+                                return this.item.Equals(item2);
                             }
                         }
 
                     default:
                         {
                             {
-                                ThreeValuedLogic item = this.item;
                                 ThreeValuedLogic item2 = obj.item;
 
-                                return item.Equals(item2);
+                                return this.item.Equals(item2);
                             }
                         }
 

@@ -161,9 +161,8 @@ namespace Vallavan.Graph.Procedural
     {
       if (obj is global::Vallavan.Graph.Procedural.RimdView) {
         global::Vallavan.Graph.Procedural.RimdView rimdView = (global::Vallavan.Graph.Procedural.RimdView)obj;
-        global::Vallavan.Graph.Procedural.RimdView rimdView1 = rimdView;
         NodeView view = this.View;
-        return view.Equals(rimdView1.View);
+        return view.Equals(rimdView.View);
       }
       return false;
     }

@@ -32,15 +32,14 @@ namespace Vallavan.Graph.Server {
         }
       }
       var parsedNodeId = elem.GetProperty("nodeId").GetInt32();
-      var id = parsedNodeId;
       var label = Enum.Parse<NodeLabel>(elem.GetProperty("rdfType").GetString());
       switch (label) {
         case NodeLabel.module:
-          return GraphNodeParseResult.NewCreated(GraphNode.NewModule(id, elem.GetProperty("id").GetGuid()));
+          return GraphNodeParseResult.NewCreated(GraphNode.NewModule(parsedNodeId, elem.GetProperty("id").GetGuid()));
         default:
           if (TryObjectType(label) is var objectTypeMatch && objectTypeMatch.IsSome) {
             var objectType = objectTypeMatch.Value;
-            return GraphNodeParseResult.NewCreated(GraphNode.NewObject(id, objectType, elem.GetProperty("name").GetString()));
+            return GraphNodeParseResult.NewCreated(GraphNode.NewObject(parsedNodeId, objectType, elem.GetProperty("name").GetString()));
           } else {
             var nameProperty = elem.TryGetOptionalProperty("name");
             var name = nameProperty.IsSome
@@ -54,7 +53,7 @@ namespace Vallavan.Graph.Server {
             var isPublisher = isPublisherProperty.IsSome
               ? FSharpValueOption<bool>.NewValueSome(isPublisherProperty.Item.GetBoolean())
               : FSharpValueOption<bool>.ValueNone;
-            return GraphNodeParseResult.NewCreated(GraphNode.NewSyntax(id, label, name, localKey, isFlowNode.Invoke(id), isPublisher));
+            return GraphNodeParseResult.NewCreated(GraphNode.NewSyntax(parsedNodeId, label, name, localKey, isFlowNode.Invoke(parsedNodeId), isPublisher));
           }
       }
     }

@@ -47,8 +47,7 @@ public static class XmlSchemaMetadata
     FSharpValueOption<XsType> result;
     if (flag)
     {
-      XsType item = value;
-      result = FSharpValueOption<XsType>.NewValueSome(item);
+      result = FSharpValueOption<XsType>.NewValueSome(value);
     }
     else
     {
@@ -64,8 +63,7 @@ public static class XmlSchemaMetadata
     FSharpValueOption<XsType> result;
     if (flag)
     {
-      XsType item = value;
-      result = FSharpValueOption<XsType>.NewValueSome(item);
+      result = FSharpValueOption<XsType>.NewValueSome(value);
     }
     else
     {
@@ -126,8 +124,7 @@ public static class XmlSchemaMetadata
           FSharpResult<object, string> result2;
           if (num2 <= 0)
           {
-            long item2 = num2;
-            result2 = FSharpResult<object, string>.NewOk(item2);
+            result2 = FSharpResult<object, string>.NewOk(num2);
           }
           else
           {
@@ -146,8 +143,7 @@ public static class XmlSchemaMetadata
           FSharpResult<object, string> result3;
           if (num3 < 0)
           {
-            long item3 = num3;
-            result3 = FSharpResult<object, string>.NewOk(item3);
+            result3 = FSharpResult<object, string>.NewOk(num3);
           }
           else
           {
@@ -166,8 +162,7 @@ public static class XmlSchemaMetadata
           FSharpResult<object, string> result;
           if (num >= 0)
           {
-            long item = num;
-            result = FSharpResult<object, string>.NewOk(item);
+            result = FSharpResult<object, string>.NewOk(num);
           }
           else
           {
@@ -186,8 +181,7 @@ public static class XmlSchemaMetadata
           FSharpResult<object, string> result4;
           if (num4 > 0)
           {
-            long item4 = num4;
-            result4 = FSharpResult<object, string>.NewOk(item4);
+            result4 = FSharpResult<object, string>.NewOk(num4);
           }
           else
           {

@@ -96,8 +96,7 @@ public static partial class BcServiceClient
                 {
                     portText = "";
                 }
-                string portSuffix = portText;
-                string serviceString = $"{endPoint} on {serviceInfo.Host(endPoint)}{portSuffix}";
+                string serviceString = $"{endPoint} on {serviceInfo.Host(endPoint)}{portText}";
                 if (error.IsTimeout)
                 {
                     string message = ((BcServiceClient.ServiceError.Timeout)error).item;

@@ -526,10 +526,9 @@ public static partial class FeatureEventKindMetadata {
         }
         
         public bool Equals(object obj, IEqualityComparer comp) {
-            FeatureInfo self = this;
             if (obj is FeatureInfo other)
             {
-                return self.Equals(other, comp);
+                return this.Equals(other, comp);
             }
             else
             {

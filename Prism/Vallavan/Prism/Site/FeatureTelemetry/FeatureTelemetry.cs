@@ -56,33 +56,28 @@ public sealed partial class FeatureTelemetry {
 
 	public static void Trigger(TelemetryEventKind kind, [OptionalArgument] FSharpOption<WorkspaceId> workspace, [OptionalArgument] FSharpOption<int> @object, [OptionalArgument] FSharpOption<object> arguments) {
 		Ulid ulid = Ulid.NewUlid();
-		TelemetryEventKind telemetryEventKind = kind;
 		FSharpOption<Ulid> fsharpOption;
 		if (workspace != null) {
-			FSharpOption<WorkspaceId> fsharpOption2 = workspace;
-			WorkspaceId workspaceId = fsharpOption2.Value;
+			WorkspaceId workspaceId = workspace.Value;
 			fsharpOption = FSharpOption<Ulid>.Some(workspaceId.Item);
 		} else {
 			fsharpOption = null;
 		}
 		FSharpValueOption<int> fsharpValueOption;
 		if (@object != null) {
-			FSharpOption<int> fsharpOption3 = @object;
-			fsharpValueOption = FSharpValueOption<int>.NewValueSome(fsharpOption3.Value);
+			fsharpValueOption = FSharpValueOption<int>.NewValueSome(@object.Value);
 		} else {
 			fsharpValueOption = FSharpValueOption<int>.ValueNone;
 		}
 		object obj;
 		if (arguments != null) {
-			FSharpOption<object> fsharpOption4 = arguments;
-			object value = fsharpOption4.Value;
+			object value = arguments.Value;
 			Exception ex = value as Exception;
 			if (ex != null) {
-				Exception ex2 = ex;
 				string text;
 				try {
 					text = ((object)
-                        ex2).ToString();
+                        ex).ToString();
 				} catch (Exception) {
 					text = null;
 				}
@@ -94,7 +89,7 @@ public sealed partial class FeatureTelemetry {
 			obj = null;
 		}
 		FeatureTelemetryPayload featureTelemetryPayload = new FeatureTelemetryPayload(ulid,
-			telemetryEventKind,
+			kind,
 			fsharpOption, fsharpValueOption,
 			obj);
 		FeatureTelemetryPayload featureTelemetryPayload2 = SerializationSafePayload(featureTelemetryPayload);
@@ -121,9 +116,8 @@ public sealed partial class FeatureTelemetry {
 		(jsonSerializerOptions.Converters).Add(new ExceptionJsonConverter());
 		(jsonSerializerOptions.Converters).Add(new JsonStringEnumConverter());
 		(jsonSerializerOptions.Converters).Add(new UlidJsonConverter());
-		JsonSerializerOptions options = jsonSerializerOptions;
-		JsonFSharpConverterExtensions.AddToJsonSerializerOptions(JsonFSharpOptions.Default(), options);
-		return options;
+		JsonFSharpConverterExtensions.AddToJsonSerializerOptions(JsonFSharpOptions.Default(), jsonSerializerOptions);
+		return jsonSerializerOptions;
 	}
 }
 

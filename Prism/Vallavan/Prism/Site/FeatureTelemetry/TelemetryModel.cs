@@ -306,11 +306,10 @@ public sealed class TelemetryEventKindMetric : System.IEquatable<TelemetryEventK
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp)
     {
-        TelemetryEventKindMetric _this = this;
         TelemetryEventKindMetric _obj = (obj as TelemetryEventKindMetric);
         if (_obj != null)
         {
-            return _this.Equals(_obj, comp);
+            return this.Equals(_obj, comp);
         }
         else
         {
@@ -580,11 +579,10 @@ public sealed class TelemetryObject : System.IEquatable<TelemetryObject>, System
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp)
     {
-        TelemetryObject _this = this;
         TelemetryObject _obj = (obj as TelemetryObject);
         if (_obj != null)
         {
-            return _this.Equals((_obj), comp);
+            return this.Equals((_obj), comp);
         }
         else
         {
