@@ -135,7 +135,7 @@ internal static partial class AsyncWorkflows
 
         public IProgress<ProgressInfo> progress;
 
-        public override FSharpAsync<Unit> Invoke(GraphHttpClient _arg21)
+        public override FSharpAsync<Unit> Invoke(GraphHttpClient graphClient)
         {
             @this.Logger.Debug("{Descriptor:l} stopping code graph service {Id}", @this.Descriptor, ((ICodeGraphService)@this).Configuration.Id);
             FSharpRef<ProgressIndex> progIndex = new FSharpRef<ProgressIndex>(new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome(2u)));
@@ -156,7 +156,7 @@ internal static partial class AsyncWorkflows
 
         public IProgress<ProgressInfo> progress;
 
-        public override FSharpAsync<Unit> Invoke(SparqlHttpClient _arg20)
+        public override FSharpAsync<Unit> Invoke(SparqlHttpClient sparqlClient)
         {
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using(@this.graphClient, new StopGraphHttpClient(@this, progress));
         }

@@ -6,7 +6,7 @@ namespace ReportIndexHelpers {
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Vallavan.Index.WorkspaceStartupAgentMessage msg;
       public global::Microsoft.FSharp.Core.FSharpOption<global::System.Exception> errorOpt;
-      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity _arg25) {
+      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity span) {
         if (this.@this.state.Equals(global::Vallavan.Index.WorkspaceStartupAgentState.Stopped, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer)) {
           return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -53,7 +53,7 @@ namespace ReportIndexHelpers {
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Vallavan.Index.WorkspaceStartupAgentMessage msg;
       public global::Microsoft.FSharp.Control.FSharpAsyncReplyChannel<global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Core.Unit, global::System.Exception>> replyChannel;
-      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity _arg27) {
+      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity span) {
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> a = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.StopReplyHandler(this.@this, this.replyChannel));
         return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new AgentFactories.ProtectedMessageHandler(this.@this, this.msg, a));
       }
@@ -232,7 +232,7 @@ namespace ReportIndexHelpers {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Microsoft.FSharp.Control.FSharpMailboxProcessor<global::Vallavan.Index.WorkspaceStartupAgentMessage> inbox;
-      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Basis.Cleanup.CleanupQueue<string> _arg5) {
+      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Basis.Cleanup.CleanupQueue<string> cleanup) {
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.While(new AgentFactories.NotStoppedCondition(this.@this), global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.ReceiveLoop(this.@this, this.inbox)));
         global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation0 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new AgentFactories.ExitLogger(this.@this));
         global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part2 = new AgentFactories.ResultThunk(computation0);
@@ -245,7 +245,7 @@ namespace ReportIndexHelpers {
       public global::Vallavan.Index.WorkspaceStartupAgent @this;
       public global::Vallavan.Basis.Cleanup.CleanupQueue<string> cleanup;
       public global::Microsoft.FSharp.Control.FSharpMailboxProcessor<global::Vallavan.Index.WorkspaceStartupAgentMessage> inbox;
-      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.IDisposable _arg4) {
+      public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.IDisposable mailboxProcessorSpan) {
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::Vallavan.Basis.Cleanup.CleanupQueue<string>, global::Microsoft.FSharp.Core.Unit>(this.cleanup, new AgentFactories.CleanupLoop(this.@this, this.inbox));
       }
     }

@@ -48,7 +48,7 @@ namespace Support
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
       public uint tally;
-      public override FSharpAsync<Unit> Invoke(Activity _arg29)
+      public override FSharpAsync<Unit> Invoke(Activity span)
       {
         this.@this.fileTallyAggregate = this.@this.fileTallyAggregate + tally;
         this.@this.fileTalliesCompleted = this.@this.fileTalliesCompleted + 1;
@@ -71,7 +71,7 @@ namespace Support
       {
       }
 
-      public override ProgressIndex Invoke(IWorkspaceModuleAgent _arg31) => _arg31.Progress;
+      public override ProgressIndex Invoke(IWorkspaceModuleAgent moduleAgent) => moduleAgent.Progress;
     }
 
     [Serializable]
@@ -139,7 +139,7 @@ namespace Support
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceAgent @this;
       public WorkspaceFile workspaceFile;
-      public override FSharpAsync<Unit> Invoke(Activity _arg30)
+      public override FSharpAsync<Unit> Invoke(Activity span)
       {
         FSharpList<IWorkspaceModuleAgent> x = this.@this.modules;
         this.@this.aggregateProgress = ProgressIndex.Sum(SeqModule.Map(AgentContinuations.ProgressSelector.Instance, x));

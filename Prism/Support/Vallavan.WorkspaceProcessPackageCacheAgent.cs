@@ -140,7 +140,7 @@ namespace Support
             }
 
             internal static readonly CompletedUnitStep Instance = new CompletedUnitStep();
-            public override FSharpAsync<Unit> Invoke(Unit _arg43)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 return AsyncPrimitives.MakeAsync<Unit>(CompletedStep.Instance);
             }
@@ -172,7 +172,7 @@ namespace Support
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FilePath packagePath;
             public FilePath key;
-            public override FSharpAsync<Unit> Invoke(Unit _arg42)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 @this.options.Logger.Information<string, string>("{agent:l} wiped clean package {path}.", @this.agentDescriptor, key.Name);
                 var notify = @this.onEvent.TriggerAsync(PackageCacheAgentEvent.NewWipedCleanPackage(packagePath), null);
@@ -206,7 +206,7 @@ namespace Support
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] public global::Vallavan.Workspace.PackageCacheAgent @this;
             public FilePath packagePath;
             public FilePath key;
-            public override FSharpAsync<Unit> Invoke(Unit _arg41)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 @this.packageAgentsByFilePath = @this.packageAgentsByFilePath.Remove(key);
                 var wipeAgentDirectory = @this.removeAgentDirectory(key);

@@ -88,7 +88,7 @@ namespace Support
 
             public global::System.Diagnostics.Activity handleProcessDependenciesSpan;
 
-            public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit _arg31)
+            public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
                 global::System.Lazy<global::Microsoft.FSharp.Core.Unit> cancelCheck = global::Microsoft.FSharp.Control.LazyExtensions.Create<global::Microsoft.FSharp.Core.Unit>(new LazyCancelCheck(this.@this));
                 global::System.Lazy<global::Microsoft.FSharp.Core.Unit> causalCheck = global::Microsoft.FSharp.Control.LazyExtensions.Create<global::Microsoft.FSharp.Core.Unit>(new LazyCausalCheck(this.@this));

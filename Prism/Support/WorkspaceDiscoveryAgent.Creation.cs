@@ -351,7 +351,7 @@ internal static partial class AgentOperations
         {
         }
 
-        public override FSharpAsync<Unit> Invoke(TArg _arg1)
+        public override FSharpAsync<Unit> Invoke(TArg arg)
         {
             return
                 ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(

@@ -162,7 +162,7 @@ namespace Support
             {
             }
 
-            public override FSharpAsync<Unit> Invoke(Unit _arg7)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 return AsyncPrimitives.MakeAsync(ReturnUnitActivation.Instance);
             }
@@ -216,7 +216,7 @@ namespace Support
             {
             }
 
-            public override FSharpAsync<Unit> Invoke(Unit _arg8)
+            public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 return AsyncPrimitives.MakeAsync(ReturnUnitActivationAlt.Instance);
             }

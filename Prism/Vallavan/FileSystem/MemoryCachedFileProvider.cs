@@ -212,7 +212,7 @@ namespace Vallavan.FileSystem
             }
         }
 
-        Microsoft.FSharp.Core.FSharpOption<IFileProvider> IFileProvider.TryAlias(FileName _arg1)
+        Microsoft.FSharp.Core.FSharpOption<IFileProvider> IFileProvider.TryAlias(FileName fileName)
         {
             usage.Guard(Microsoft.FSharp.Core.FSharpOption<string>.Some(descriptor));
             return null;
@@ -363,7 +363,7 @@ namespace Closures {
                 this.Owner = owner;
                 this.length = length;
             }
-            internal void Invoke(object _arg4, object _arg3, Microsoft.Extensions.Caching.Memory.EvictionReason _arg2, object _arg1)
+            internal void Invoke(object key, object value, Microsoft.Extensions.Caching.Memory.EvictionReason reason, object state)
             {
                 _ = Vallavan.Basis.DefaultValueOperators.newLock(this.Owner.gate, new RemoveCacheEntryUsage(this.Owner, this.length));
                 if (this.Owner.options.Logger.IsEnabled(Serilog.Events.LogEventLevel.Verbose)) {
@@ -445,7 +445,7 @@ namespace Closures {
             {
                 this.Owner = owner;
             }
-            internal bool Invoke(FileProviderEvent _arg1)
+            internal bool Invoke(FileProviderEvent fileEvent)
             {
                 return this.Owner.accessToken.Allows(Vallavan.Basis.AccessControl.Read);
             }

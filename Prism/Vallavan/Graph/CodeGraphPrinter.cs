@@ -135,7 +135,7 @@ public static partial class CodeGraphPrinter
         {
         }
 
-        public override FSharpAsync<Unit> Invoke(Unit _arg1)
+        public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
             return AsyncPrimitives.MakeAsync<Unit>(AsyncUnitReturn.Singleton);
         }

@@ -35,7 +35,7 @@ public static class JsonEnvTypeExtensions
     return FSharpValueOption<string>.ValueNone;
   }
 
-  internal static string ThrowStringNotFound(string name, Unit _arg1)
+  internal static string ThrowStringNotFound(string name, Unit unitVar)
   {
     Exception exception = new Exception("Property '" + name + "': Could not find or parse string");
     throw exception;
@@ -95,7 +95,7 @@ public static class JsonEnvTypeExtensions
     return FSharpValueOption<bool>.ValueNone;
   }
 
-  internal static int ThrowInt32NotFound(string name, Unit _arg2)
+  internal static int ThrowInt32NotFound(string name, Unit unitVar)
   {
     Exception exception = new Exception("Property '" + name + "': Could not find or parse int32");
     throw exception;

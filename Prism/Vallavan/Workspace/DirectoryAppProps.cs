@@ -62,31 +62,31 @@ public static partial class DirectoryAppPropsJsonParser {
         }
         return new DirectoryAppProps(vars, props);
     }
-    internal static FSharpAsync<DirectoryAppPropsFile> ErrorToFileAsync(Vallavan.FileSystem.FilePath filePath, Exception _arg4) {
-        if (_arg4 is AggregateException { InnerExceptions.Count: 1 } aggregate) _arg4 = aggregate.InnerException;
+    internal static FSharpAsync<DirectoryAppPropsFile> ErrorToFileAsync(Vallavan.FileSystem.FilePath filePath, Exception exception) {
+        if (exception is AggregateException { InnerExceptions.Count: 1 } aggregate) exception = aggregate.InnerException;
         switch (true)
         {
-            case var _ when _arg4 is DirectoryAppPropsJsonParser.ParseException:
+            case var _ when exception is DirectoryAppPropsJsonParser.ParseException:
                 {
-                    var ex = (DirectoryAppPropsJsonParser.ParseException)_arg4;
+                    var ex = (DirectoryAppPropsJsonParser.ParseException)exception;
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidPropsFile(ex)), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new InvalidPropsFileResult(e));
                 }
-            case var _ when _arg4 is JsonException:
+            case var _ when exception is JsonException:
                 {
-                    var ex = (JsonException)_arg4;
+                    var ex = (JsonException)exception;
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewInvalidJson(new Vallavan.Basis.JsonParseException(ex.Message, ex))), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new InvalidJsonFileResult(e));
                 }
-            case var _ when _arg4 is System.IO.IOException:
+            case var _ when exception is System.IO.IOException:
                 {
-                    var ioEx = (System.IO.IOException)_arg4;
+                    var ioEx = (System.IO.IOException)exception;
                     var e = new DirectoryAppPropsFile(FSharpResult<DirectoryAppProps, DirectoryAppPropsError>.NewError(DirectoryAppPropsError.NewIOError(ioEx)), filePath);
                     return AsyncPrimitives.MakeAsync<DirectoryAppPropsFile>(new IoErrorFileResult(e));
                 }
             default:
                 {
-                    ExceptionDispatchInfo.Capture(_arg4).Throw();
+                    ExceptionDispatchInfo.Capture(exception).Throw();
                     return default;
                 }
         }

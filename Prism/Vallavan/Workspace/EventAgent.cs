@@ -168,7 +168,7 @@ namespace Vallavan.Workspace
 
      FSharpAsync<Unit> IEventAgent<T>.Cycle => this.agent.PostAndAsyncReply<Unit>(Support.EventAgentClosures.InterfaceCycleMessage<T>.Instance, null);
 
-     internal void sendEvent(T _arg1)
+     internal void sendEvent(T data)
     {
       return;
     }

@@ -93,7 +93,7 @@ namespace Vallavan.Workspace
         internal static FSharpAsync<FSharpResult<PackageArchive, Exception>> openPackageRecAsync(Stream packageStream, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress, int level) =>
             asyncBuilder.Delay(func((Unit unitVar) =>
                 asyncBuilder.Using(trace.Info("openPackageAsync"), func((Activity span) =>
-                    asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.SeekingZipHeader), func((Unit _arg2) =>
+                    asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.SeekingZipHeader), func((Unit unitVar0) =>
                     {
                         FSharpOption<Stream> packageZipStreamOption = Basis.ZipCompression.tryFindZipSubstream(packageStream, packageZipheaderSearchOffsetOption);
                         if (packageZipStreamOption == null)
@@ -113,19 +113,19 @@ namespace Vallavan.Workspace
                             case 0:
                                 FSharpAsync<FSharpOption<ReadyToRunArchiveEntry>> readyToRunComputation = tryFindReadyToRunArchiveEntryAsync(packageArchive);
 
-                                return asyncBuilder.Bind(readyToRunComputation, func((FSharpOption<ReadyToRunArchiveEntry> _arg3) =>
+                                return asyncBuilder.Bind(readyToRunComputation, func((FSharpOption<ReadyToRunArchiveEntry> readyToRunOption) =>
                                 {
-                                    if (_arg3 == null)
+                                    if (readyToRunOption == null)
                                     {
                                         return asyncBuilder.Return(FSharpResult<PackageArchive, Exception>.NewOk(packageArchive));
                                     }
-                                    var readyToRun = _arg3.Value;
+                                    var readyToRun = readyToRunOption.Value;
                                     return asyncBuilder.Using(readyToRun.archiveEntry.Open(), func((Stream embeddedStream) =>
                                     {
                                         var embeddedInMemoryStream = new MemoryStream();
                                         FSharpAsync<Unit> copyComputation = FSharpAsync.AwaitTask(embeddedStream.CopyToAsync(embeddedInMemoryStream));
 
-                                        return asyncBuilder.Bind(copyComputation, func((Unit _arg5) =>
+                                        return asyncBuilder.Bind(copyComputation, func((Unit unitVar1) =>
                                         {
                                             embeddedInMemoryStream.Position = 0;
                                             FSharpAsync<FSharpResult<PackageArchive, Exception>> computation = openPackageRecAsync(embeddedInMemoryStream, progress, 1);
@@ -151,14 +151,14 @@ namespace Vallavan.Workspace
                     }))))));
 
         internal static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> ReportManifestParseError(FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress, Exception ex) =>
-            asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.NewParsingPackageManifestResult(FSharpResult<Module, Exception>.NewError(ex))), func((Unit _arg12) =>
+            asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.NewParsingPackageManifestResult(FSharpResult<Module, Exception>.NewError(ex))), func((Unit unitVar) =>
                 asyncBuilder.Return(FSharpResult<Tuple<Module, string>, Exception>.NewError(ex))));
 
         public static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> parsePackageManifestFromArchiveAsync(ZipArchive archive, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress) =>
             asyncBuilder.Delay(func((Unit unitVar) =>
-                asyncBuilder.Using(trace.Info("parsePackageManifestFromArchiveAsync"), func((Activity _arg1) =>
+                asyncBuilder.Using(trace.Info("parsePackageManifestFromArchiveAsync"), func((Activity span) =>
                     asyncBuilder.Bind(FSharpAsync.CancellationToken, func((CancellationToken cancellationToken) =>
-                        asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.SearchingForPackageManifestFile), func((Unit _arg3) =>
+                        asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.SearchingForPackageManifestFile), func((Unit unitVar0) =>
                         {
                             FSharpOption<ZipArchiveEntry> matchValue = SeqModule.TryFind(func((ZipArchiveEntry e) => string.Equals(decodeUrlString(e.Name), "NavxManifest.xml", StringComparison.OrdinalIgnoreCase)), archive.Entries);
 
@@ -169,18 +169,18 @@ namespace Vallavan.Workspace
 
                             ZipArchiveEntry entry = matchValue.Value;
 
-                            return asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.ExtracingPackageManifestFile), func((Unit _arg4) =>
+                            return asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.ExtracingPackageManifestFile), func((Unit unitVar1) =>
                                 asyncBuilder.Using(entry.Open(), func((Stream stream) =>
                                     asyncBuilder.Using(new StreamReader(stream), func((StreamReader streamReader) =>
                                         asyncBuilder.Bind(FSharpAsync.AwaitTask(streamReader.ReadToEndAsync(cancellationToken)), func((string text) =>
                                         {
-                                            FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> computation = asyncBuilder.Delay(func((Unit _arg7) =>
-                                                asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.ParsingPackageManifest), func((Unit _arg8) =>
+                                            FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> computation = asyncBuilder.Delay(func((Unit unitVar2) =>
+                                                asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.ParsingPackageManifest), func((Unit unitVar3) =>
                                                     asyncBuilder.Bind(NavxManifestXmlParser.parseAsync(text), func((Module moduleDef) =>
                                                     {
                                                         Module normalizedModuleDef = ModuleExtensions.WithApplicationDependency(moduleDef);
 
-                                                        return asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.NewParsingPackageManifestResult(FSharpResult<Module, Exception>.NewOk(normalizedModuleDef))), func((Unit _arg10) =>
+                                                        return asyncBuilder.Bind(progress.Invoke(PackageProcessingStatus.NewParsingPackageManifestResult(FSharpResult<Module, Exception>.NewOk(normalizedModuleDef))), func((Unit unitVar4) =>
                                                             asyncBuilder.Return(FSharpResult<Tuple<Module, string>, Exception>.NewOk(new Tuple<Module, string>(normalizedModuleDef, text)))));
                                                     }))))));
 
@@ -191,7 +191,7 @@ namespace Vallavan.Workspace
         public static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> extractPackageManifestFromStreamAsync(Stream packageStream, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress)
         {
             return asyncBuilder.Delay(func((Unit unitVar) =>
-                asyncBuilder.Using(trace.Info("extractPackageManifestFromStreamAsync"), func((Activity _arg1) =>
+                asyncBuilder.Using(trace.Info("extractPackageManifestFromStreamAsync"), func((Activity span) =>
                     asyncBuilder.Bind(openPackageAsync(packageStream, progress), func((FSharpResult<PackageArchive, Exception> archiveResult) =>
                     {
                         if (archiveResult.IsError)
@@ -211,7 +211,7 @@ namespace Vallavan.Workspace
         public static FSharpAsync<FSharpResult<Tuple<Module, FSharpOption<PackageSignature>, string>, Exception>> extractPackageManifestFromAccessorAsync(IFileAccessor packageAccessor, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress)
         {
             return asyncBuilder.Delay(func((Unit unitVar) =>
-                asyncBuilder.Using(trace.Info("extractPackageManifestFromAccessorAsync"), func((Activity _arg1) =>
+                asyncBuilder.Using(trace.Info("extractPackageManifestFromAccessorAsync"), func((Activity span) =>
                     asyncBuilder.Using(packageAccessor.OpenRead(), func((Stream stream1) =>
                     {
                         FSharpOption<PackageSignature> signature = findSignature(stream1, false);
@@ -238,11 +238,11 @@ namespace Vallavan.Workspace
         public static FSharpAsync<FSharpResult<Module, Exception>> extractPackageManifestFromPackageZipArchiveAsync(ZipArchive packageZipArchive, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress)
         {
             return asyncBuilder.Delay(func((Unit unitVar) =>
-                asyncBuilder.Using(trace.Info("extractPackageManifestFromPackageZipArchiveAsync"), func((Activity _arg1) =>
+                asyncBuilder.Using(trace.Info("extractPackageManifestFromPackageZipArchiveAsync"), func((Activity span) =>
                 {
-                    return asyncBuilder.Bind(parsePackageManifestFromArchiveAsync(packageZipArchive, progress), func((FSharpResult<Tuple<Module, string>, Exception> _arg3) =>
+                    return asyncBuilder.Bind(parsePackageManifestFromArchiveAsync(packageZipArchive, progress), func((FSharpResult<Tuple<Module, string>, Exception> manifestResult) =>
                         {
-                            var result = _arg3.IsOk ? FSharpResult<Module, Exception>.NewOk(_arg3.ResultValue.Item1) : FSharpResult<Module, Exception>.NewError(_arg3.ErrorValue);
+                            var result = manifestResult.IsOk ? FSharpResult<Module, Exception>.NewOk(manifestResult.ResultValue.Item1) : FSharpResult<Module, Exception>.NewError(manifestResult.ErrorValue);
                             return asyncBuilder.Return(result);
                         }));
                 }))));

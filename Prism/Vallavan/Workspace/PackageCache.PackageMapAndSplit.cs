@@ -267,7 +267,7 @@ public static partial class PackageCache
 		{
 		}
 
-		public override FSharpAsync<Unit> Invoke(Unit _arg11)
+		public override FSharpAsync<Unit> Invoke(Unit unitVar)
 		{
 			return AsyncPrimitives.MakeAsync<Unit>(CompletedUnitActivation.SharedCompletedUnit);
 		}
@@ -314,7 +314,7 @@ public static partial class PackageCache
 			this.objectPath = objectPath;
 		}
 
-		public override FSharpAsync<Unit> Invoke(Unit _arg10)
+		public override FSharpAsync<Unit> Invoke(Unit unitVar)
 		{
 			progressIndex.contents = progressIndex.contents.Increment;
 			if (progressIndex.contents.HasCompleted)

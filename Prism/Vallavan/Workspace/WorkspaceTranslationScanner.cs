@@ -15,7 +15,7 @@ public static partial class WorkspaceTranslationScanner
 {
     internal sealed partial class DelayedUnitAsyncFunc : FSharpFunc<Tunit, FSharpAsync<Tunit>>
     {
-        public override FSharpAsync<Tunit> Invoke(Tunit _arg4)
+        public override FSharpAsync<Tunit> Invoke(Tunit unitVar)
         {
             return AsyncPrimitives.MakeAsync<Tunit>(ReturnCopyUnitSuccess.ReturnCopyUnitInstance);
         }
@@ -70,7 +70,7 @@ public static partial class WorkspaceTranslationScanner
             this.ex = ex;
         }
 
-        public override FSharpAsync<Tunit> Invoke(Stream _arg6)
+        public override FSharpAsync<Tunit> Invoke(Stream stream)
         {
             ExceptionDispatchInfo.Capture(ex).Throw();
             throw new Exception("Unreachable code detected.");
@@ -341,7 +341,7 @@ public static partial class WorkspaceTranslationScanner
         {
         }
 
-        public override FSharpAsync<Tunit> Invoke(Tunit _arg3)
+        public override FSharpAsync<Tunit> Invoke(Tunit unitVar)
         {
             return AsyncPrimitives.MakeAsync<Tunit>(ReturnUnitSuccess.ReturnUnitInstance);
         }

@@ -2228,9 +2228,9 @@ public static class BcServiceInfo
 		{
 		}
 
-		public override bool Invoke(string _arg1)
+		public override bool Invoke(string segment)
 		{
-			return _arg1.Contains("=");
+			return segment.Contains("=");
 		}
 
 		internal static readonly ContainsEquals Instance = new ContainsEquals();

@@ -125,5 +125,5 @@ public sealed partial class FeatureTelemetry {
 public sealed class FeatureMetricsProcessor : BaseProcessor<System.Diagnostics.Activity> {
 	internal System.Collections.Frozen.FrozenDictionary<FeatureEventKind, System.Diagnostics.Metrics.UpDownCounter<int>> features;
 
-	public override void OnEnd(System.Diagnostics.Activity _arg1) { }
+	public override void OnEnd(System.Diagnostics.Activity activity) { }
 }

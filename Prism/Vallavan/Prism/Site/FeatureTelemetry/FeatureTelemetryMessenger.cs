@@ -116,7 +116,7 @@ public sealed partial class ExceptionJsonConverter : JsonConverter<Exception> {
   public override void Write(
     Utf8JsonWriter writer,
     Exception value,
-    JsonSerializerOptions _arg4)
+    JsonSerializerOptions options)
   {
     writer.WriteStartObject();
     writer.WriteString("Message", value.Message);
