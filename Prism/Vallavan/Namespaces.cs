@@ -1,4 +1,4 @@
-// Namespaces that Module.fsx.cs and ModuleModule.fsx.cs import but nothing of theirs uses (F# opens of modules that are not kept).
+// Namespaces that ModuleExtensions.cs and Modules.cs import but nothing of theirs uses (F# opens of modules that are not kept).
 namespace FunctionalExtensions { }
 namespace UlidExtensions { }
 namespace Vallavan.Space { }

@@ -139,7 +139,7 @@ namespace Vallavan.Basis.Json
   }
 }
 
-// F# Json.Decode module: opened by AppProps.fsx.cs, none of its members kept.
+// F# Json.Decode module: opened by AppPropertyValue.cs, none of its members kept.
 namespace Vallavan.Basis.Json.Decode { }
 
 namespace Vallavan.Basis

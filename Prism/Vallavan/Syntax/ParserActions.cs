@@ -32,7 +32,7 @@ public static partial class Parser
             new Identifier(((string)parseState.GetInput(1)).Trim('"'), ParserHelper.TokenPosition.Of(1, "T_XMLPORT", parseState));
     }
 
-    // Ends ParserNew.D.cs with its constructor only; Parser.Reductions.cs begins with the Invoke-only half `TableRelationReduction`:
+    // Ends Parser.HeaderReductions.cs with its constructor only; Parser.Reductions.cs begins with the Invoke-only half `TableRelationReduction`:
     // a table relation clause (if-conditions, table.field, where-conditions).
     internal sealed partial class ElseTableRelationReduction
     {

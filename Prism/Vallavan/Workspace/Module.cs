@@ -226,7 +226,7 @@ public static class ModuleTargets
     public static FrozenDictionary<string, ModuleTarget> moduleTargets => Support.BuiltInModuleCatalog.ModuleTargetLookupValue;
 }
 
-// Module functions that Module.fsx.cs and Support/BuiltInModuleCatalog.cs call but do not hold.
+// Module functions that ModuleExtensions.cs and Support/BuiltInModuleCatalog.cs call but do not hold.
 public static partial class ModuleExtensions
 {
     /// The template module: no id, names or properties.
