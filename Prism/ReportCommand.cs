@@ -54,9 +54,6 @@ public sealed class StrictGraphTranslationException(WorkspaceSymbolIndex symbols
 
 internal static class StrictFailure
 {
-    /// The exception a task or async computation failed with, out of the AggregateExceptions that awaiting wraps it in.
-    internal static Exception Unwrap(Exception ex) => ex is AggregateException { InnerExceptions.Count: 1 } aggregate ? Unwrap(aggregate.InnerException) : ex;
-
     internal static void Write(int count, string what) =>
         System.Console.Error.WriteLine($"Strict mode failure: {count} {what} error{(count == 1 ? "" : "s")}");
 }
@@ -274,7 +271,7 @@ internal sealed class GenerateReportBody(GenerateReportOptions options, ILogger 
         }
         catch (Exception ex)
         {
-            return await Start(Report.rethrowFileLocked(fileLockedMessage, StrictFailure.Unwrap(ex)));
+            return await Start(Report.rethrowFileLocked(fileLockedMessage, ExceptionChecks.unwrap(ex)));
         }
     }
 
@@ -314,15 +311,15 @@ public sealed class ReportCommandHandler(ReportKind report)
                 $"The report file {output.FullName} is locked: close the program that has it open, and try again.", SourceRef(workspace), output), null, null);
             code = PrismCmdExit.Success;
         }
-        catch (Exception failure) when (StrictFailure.Unwrap(failure) is StrictSymbolIndexingException ex)
+        catch (Exception failure) when (ExceptionChecks.unwrap(failure) is StrictSymbolIndexingException ex)
         {
             code = Report.handleSymbolIndexingError(ex);
         }
-        catch (Exception failure) when (StrictFailure.Unwrap(failure) is StrictGraphTranslationException ex)
+        catch (Exception failure) when (ExceptionChecks.unwrap(failure) is StrictGraphTranslationException ex)
         {
             code = Report.handleGraphTranslationError(ex);
         }
-        catch (Exception failure) when (StrictFailure.Unwrap(failure) is var ex)
+        catch (Exception failure) when (ExceptionChecks.unwrap(failure) is var ex)
         {
             logger.Error(ex, "The {report} report failed", report.Name);
             Console.failure(FuncConvert.FromAction(() => System.Console.Error.WriteLine($"The {report.Name.ToLower()} report failed: {ex.Message}")));

@@ -24,6 +24,9 @@ namespace Vallavan.Basis
             }
         }
 
+        /// The exception a task or async computation failed with, out of the AggregateExceptions that awaiting wraps it in.
+        public static Exception unwrap(Exception ex) => ex is AggregateException { InnerExceptions.Count: 1 } aggregate ? unwrap(aggregate.InnerException) : ex;
+
         public static bool isReturn(Exception ex)
         {
             switch (ex)

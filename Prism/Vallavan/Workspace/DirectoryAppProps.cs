@@ -63,7 +63,7 @@ public static partial class DirectoryAppPropsJsonParser {
         return new DirectoryAppProps(vars, props);
     }
     internal static FSharpAsync<DirectoryAppPropsFile> ErrorToFileAsync(Vallavan.FileSystem.FilePath filePath, Exception exception) {
-        if (exception is AggregateException { InnerExceptions.Count: 1 } aggregate) exception = aggregate.InnerException;
+        exception = Vallavan.Basis.ExceptionChecks.unwrap(exception);
         switch (true)
         {
             case var _ when exception is DirectoryAppPropsJsonParser.ParseException:

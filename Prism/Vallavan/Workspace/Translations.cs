@@ -244,7 +244,7 @@ public static partial class WorkspaceTranslationScanner
         public override AsyncReturn Invoke(AsyncActivation<TranslationFileMetadata> ctxt) => AsyncPrimitives.TryWith(ctxt, loadAsync,
             FuncConvert.FromFunc<Exception, FSharpOption<FSharpAsync<TranslationFileMetadata>>>(error =>
             {
-                var ex = error is AggregateException { InnerExceptions.Count: 1 } single ? single.InnerException : error;
+                var ex = ExceptionChecks.unwrap(error);
                 OpenTelemetryExtensions.RecordException(span, ex);
                 logger.Warning(ex, "Translation file {path} of module {module} could not be read ({loadKind})", filePath.Name, moduleId, loadKind);
                 return FSharpOption<FSharpAsync<TranslationFileMetadata>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Return(
