@@ -133,12 +133,22 @@ public class ReportCommandTests : IDisposable
   public void OnPremUsagesListEachProcedureThatReachesAPackageProcedureMarkedOnPremWithItsPathAndLeaveNoGraphServerRunning()
   {
     WriteCaller();
+    File.WriteAllText(IOPath.Combine(Workspace, "BoxCard.Page.al"), "page 50111 \"Box Card\" { SourceTable = Box; trigger OnAfterGetCurrRecord() begin end; }");
+    File.WriteAllText(IOPath.Combine(Workspace, "CardEvents.Codeunit.al"), """
+      codeunit 50112 "Card Events"
+      {
+          [EventSubscriber(ObjectType::Page, Page::"Box Card", 'OnAfterGetCurrRecordEvent', '', false, false)]
+          local procedure ShowCard() var Caller: Codeunit Caller; begin Caller.RunSecret(); end;
+      }
+      """);
     var (code, output) = Run(ReportKind.OnPremUsages);
 
     Assert.Equal((int)PrismCmdExit.Success, code);
     Assert.Equal(["Module,Object Type,Object Id,Object Name,Procedure,OnPrem Procedure,Path",
+      "A,Page,50111,Box Card,OnAfterGetCurrRecord,\"Codeunit \"\"C Box\"\".Secret\",\"Page \"\"Box Card\"\".OnAfterGetCurrRecord > Codeunit \"\"Card Events\"\".ShowCard > Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\"",
       "A,Codeunit,50110,Caller,Outer,\"Codeunit \"\"C Box\"\".Secret\",\"Codeunit Caller.Outer > Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\"",
-      "A,Codeunit,50110,Caller,RunSecret,\"Codeunit \"\"C Box\"\".Secret\",\"Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\""], File.ReadAllLines(output));
+      "A,Codeunit,50110,Caller,RunSecret,\"Codeunit \"\"C Box\"\".Secret\",\"Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\"",
+      "A,Codeunit,50112,Card Events,ShowCard,\"Codeunit \"\"C Box\"\".Secret\",\"Codeunit \"\"Card Events\"\".ShowCard > Codeunit Caller.RunSecret > Codeunit \"\"C Box\"\".Secret\""], File.ReadAllLines(output));
     var server = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(IOPath.Combine(folder, "prism.log")), @"GraphServer process started with PID=(\d+)");
     Assert.True(server.Success);
     Assert.Throws<ArgumentException>(() => System.Diagnostics.Process.GetProcessById(int.Parse(server.Groups[1].Value)));

@@ -57,11 +57,11 @@ public static class NodeLookup
             case PageTriggerEvent.OnDeleteRecord:
             case PageTriggerEvent.OnQueryClosePage:
             case PageTriggerEvent.OnAfterGetRecord:
+            case PageTriggerEvent.OnAfterGetCurrRecord:
                 var pageEvent = new PageEvent(symbol, triggerEvent);
                 return dispatchIndex.pageIndex.eventEntries.TryGetValue(pageEvent, out var node)
                     ? FSharpValueOption<int>.Some(node)
                     : FSharpValueOption<int>.None;
-            case PageTriggerEvent.OnAfterGetCurrRecord:
             case PageTriggerEvent.OnAfterValidate:
             case PageTriggerEvent.OnValidate:
             case PageTriggerEvent.OnLookup:
