@@ -74,9 +74,10 @@ public sealed class RequiredModuleStatus(ResolvableVersionConstraints constraint
     public RequiredModuleStatus AddResolution(ModuleRef target, ResolvedModule resolved) =>
         With(constraints, FSharpValueOption<ResolvedModule>.NewValueSome(resolved), ChangeModuleStatus.NewAddResolution(resolved));
 
-    /// Requires the Application module at the version a module's application property names.
+    /// Requires the Application module at the version a module's application property names (the module is not known: the template stands for it).
     public RequiredModuleStatus AddApplicationMagic(VersionConstraint versionConstraint) =>
-        With(constraints, resolution, ChangeModuleStatus.NewAddApplicationMagicVersionContraint(ModuleRef.Application, versionConstraint));
+        With(constraints.Add(FSharpOption<TraceableVersionConstraint>.Some(TraceableVersionConstraint.FromApplicationMagic(ModuleExtensions.TemplateModule(), versionConstraint))),
+            resolution, ChangeModuleStatus.NewAddApplicationMagicVersionContraint(ModuleRef.Application, versionConstraint));
 }
 
 public abstract partial class TraceableVersionConstraint
